@@ -1,0 +1,23 @@
+using UnityEngine;
+using Mosframe;
+
+namespace Dorvaria.Japan
+{
+    /// <summary>
+    /// Deck shop table with standard shop rows; the first instance is kept as I.
+    /// </summary>
+    [xUnityObjectTableRow(typeof(DB_Shop.Row))]
+    public class DB_DeckShop : DB_Shop
+    {
+        /* Static Instance **************************************************/
+        public static DB_DeckShop I;
+
+        /* Unity Callback ***************************************************/
+        protected override void Awake()
+        {
+            base.Awake();
+            if (I == null) { I = this; }
+        }
+        public new Row this[long Key] { get { return base[Key] as Row; } }
+    }
+}

@@ -1,0 +1,89 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+using Mosframe;
+
+namespace Dorvaria.Japan
+{
+    /// <summary>
+    /// Handler that claims an achievement and applies the granted data.
+    /// </summary>
+    [xUnityObjectTableRow(typeof(Row))]
+    public class RM_SetAchievement : RM_Data {
+        public static RM_SetAchievement I;
+
+        /// <summary>
+        /// The last requested ID is stored here and kept after the request.
+        /// </summary>
+        int AchievementID;
+        
+        public RM_SetAchievement() {
+        }
+
+        protected override void Awake() {
+            base.Awake();
+
+            if (I == null)
+                I = this;
+        }
+
+        public RM_SetAchievement CreateInstance() {
+            RM_SetAchievement Instance = (RM_SetAchievement)CreateBaseInstance();
+            xRemoteMethod.OutObjectInfo MethodInfo = new xRemoteMethod.OutObjectInfo();
+            MethodInfo.Object = Instance.gameObject;
+            MethodInfo.Component = Instance.GetType().Name;
+            MethodInfo.Name = "";
+            MethodInfo.AutoKey = true;
+            MethodInfo.SubName = "";
+            MethodInfo.ClearList = false;
+            Instance.Method.OutObjectItems.Add(MethodInfo);
+            return Instance;
+        }
+
+        public RM_SetAchievement SetParams(int AchievementID)
+        {
+            this.AchievementID = AchievementID;
+            Method.SetInParam("AchievementID", AchievementID, true);
+            return this;
+        }
+
+        protected override bool OnResponseProcess(xRemoteMethod Method) {
+            if (base.OnResponseProcess(Method) == true) return true;
+
+            switch (Method.ResultCode) {
+                case (int)ErrorCode.SUCCESS:
+                    break;
+
+                case (int)ErrorCode.CONNECTION_INVALID:
+                case (int)ErrorCode.AUTH_FAIL:
+                case (int)ErrorCode.VERIFY_ERROR:
+                case (int)ErrorCode.INVALID_USER:
+                // ALREADY_EXIST counts as handled, so claiming the same achievement twice changes
+                // nothing locally.
+                case (int)ErrorCode.ALREADY_EXIST:
+                case (int)ErrorCode.INVALID_CODE:
+                case (int)ErrorCode.CTABLE_MISMATCH:
+                case (int)ErrorCode.CASH:
+                    return true;
+
+                default:
+                    return false;
+            }
+
+            foreach (KeyValuePair<long, object> CurrRowItem in this) {
+                Row CurrRow = (Row)CurrRowItem.Value;
+
+                    // All rows are applied to the account no matter what per-row status they
+                    // carry.
+                    DataMapping(DB_Account.I.MID, CurrRow);
+            }
+
+            return true;
+        }
+
+        [Serializable]
+        public class Row : RM_Data.Row {
+        }
+    }
+}

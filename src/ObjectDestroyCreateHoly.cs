@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ObjectDestroyCreateHoly : MonoBehaviour
+{
+  public float timeout;
+
+  private void Start()
+  {
+  }
+
+  private void Update()
+  {
+  }
+
+  /// <summary>
+  /// Set up in Awake, so the object is removed timeout seconds after it is created.
+  /// </summary>
+  private void Awake()
+  {
+    Destroy(base.gameObject, timeout);
+  }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ctrlFriendAlarm : sslControlUnit
+{
+    /// <summary>
+    /// Empty per-frame hook; the class has no other behaviour.
+    /// </summary>
+    private void Update()
+    {
+    }
+}

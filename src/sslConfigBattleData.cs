@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class sslConfigBattleData : sslConfigFileData
+{
+    public sslConfigBattleData()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class sslConfigBattleFile : sslConfigFile
+{
+    public sslConfigBattleFile()
+        : base()
+    {
+    }
+}

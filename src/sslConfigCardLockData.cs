@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// One record is "invenIdx,isLock", for example "1024,True".
+/// </summary>
+public class sslConfigCardLockData : sslConfigFileData
+{
+	public long	invenIdx;
+	public bool isLock;
+
+
+	public sslConfigCardLockData() {}
+
+	public override string ConvertToString()
+	{
+		string key = string.Format("{0},{1}", invenIdx, isLock);
+		return key;
+	}
+
+	public override void ConvertToData(string strData)
+	{
+		if (string.IsNullOrEmpty(strData))
+			return;
+
+		int idx = 0;
+		string[] aSep;
+		aSep = strData.Split(',');
+		// Read back with int.Parse, so an index outside the int range does not survive a save and
+		// load.
+		invenIdx = int.Parse(aSep[idx++]);
+		isLock = bool.Parse(aSep[idx++]);
+		return;
+	}
+}

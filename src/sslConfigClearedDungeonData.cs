@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class sslConfigClearedDungeonData : sslConfigFileData
+{
+    public sslConfigClearedDungeonData()
+    {
+    }
+}

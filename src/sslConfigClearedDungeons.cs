@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class sslConfigClearedDungeons : sslConfigFile
+{
+    public sslConfigClearedDungeons()
+        : base()
+    {
+    }
+}

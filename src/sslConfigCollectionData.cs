@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class sslConfigCollectionData : sslConfigFileData
+{
+    public sslConfigCollectionData()
+    {
+    }
+}

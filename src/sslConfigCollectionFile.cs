@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class sslConfigCollectionFile : sslConfigFile
+{
+    public sslConfigCollectionFile()
+        : base()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class sslConfigGuideHelperData : sslConfigFileData
+{
+    public sslConfigGuideHelperData()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class sslConfigGuideHelperFile : sslConfigFile
+{
+    public sslConfigGuideHelperFile()
+        : base()
+    {
+    }	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class sslConfigQuestData : sslConfigFileData
+{
+    public sslConfigQuestData()
+    {
+    }
+}

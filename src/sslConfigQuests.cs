@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class sslConfigQuests : sslConfigFile
+{
+    public sslConfigQuests()
+        : base()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class sslConfigUnit : MonoBehaviour
+{
+	public sslConfigUnit() {}
+
+	virtual public void Initialize()
+	{
+	}
+
+	virtual public void Shutdown()
+	{
+	}
+}
