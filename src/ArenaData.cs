@@ -1,7 +1,7 @@
 using SSL;
 using SSLServer.Packet;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// ArenaData

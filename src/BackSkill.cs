@@ -1,6 +1,6 @@
 using UnityEngine;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// 逆轉技能記憶內容

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 using SSL;
 using SSLServer.Packet;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
+using PRIRORA;
 
 /// <summary>
 /// BattleData

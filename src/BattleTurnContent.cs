@@ -1,5 +1,5 @@
 using Mosframe;
-using Table.Enumerations;
+using static Table.Enumerations;
 using System.Collections.Generic;
 
 public class BattleTurnContent : BattleTurnNet

@@ -1,7 +1,6 @@
 using System;
 using SSL;
 using SSLServer.Packet;
-using TraceProject.Core;
 using UnityEngine;
 
 public class CharacterRefSubData : NetData {

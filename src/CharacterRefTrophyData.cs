@@ -1,9 +1,8 @@
 using Dorvaria.Japan;
 using SSL;
-using SSL.Function;
 using SSLServer.Packet;
-using TraceProject.Core;
 using UnityEngine;
+using PRIRORA;
 
 public class CharacterRefTrophyData : NetData {
     public CT_TrophyInfos.Row TrophyInfoR = null;

@@ -1,6 +1,5 @@
 using System;
 using SSLServer.Packet;
-using TraceProject.Core;
 
 public class CraftData : NetData {
     private CraftBase data = new CraftBase();

@@ -1,7 +1,5 @@
-using SSL.Function;
 using SSLServer.Packet;
-using TraceProject.Core;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 public class DiceData : NetData {
     private DiceBase data = new DiceBase();

@@ -1,6 +1,5 @@
 using SSLServer.Packet;
-using Table.Enumerations;
-using TraceProject.Core;
+using static Table.Enumerations;
 using System;
 using Dorvaria.Japan;
 

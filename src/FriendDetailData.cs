@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Dorvaria.Japan;
 using SSL;
 using SSLServer.Packet;
-using TraceProject.Core;
 
 public class FriendDetailData : NetData {
     private FriendDetailBase data = new FriendDetailBase();

@@ -1,6 +1,5 @@
 using System;
 using SSLServer.Packet;
-using TraceProject.Core;
 
 /// <summary>
 /// Incoming friend request; From* fields describe the sender.

@@ -1,5 +1,4 @@
 using SSLServer.Packet;
-using TraceProject.Core;
 
 /// <summary>
 /// OrderNum is kept as given; nothing here sorts banners by it.

@@ -1,5 +1,4 @@
 using SSLServer.Packet;
-using TraceProject.Core;
 using System;
 
 public class GCBonusRewardInfoData : NetData {

@@ -1,10 +1,10 @@
 using System;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 using SSL;
 using SSLServer.Packet;
-using TraceProject.Core;
 using UnityEngine;
+using PRIRORA;
 
 public class InventoryData : NetData {
     /// <summary>

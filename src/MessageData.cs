@@ -1,7 +1,6 @@
 using Dorvaria.Japan;
 using SSL;
 using SSLServer.Packet;
-using TraceProject.Core;
 using System;
 using System.Collections.Generic;
 

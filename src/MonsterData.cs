@@ -1,7 +1,7 @@
 using Dorvaria.Japan;
 using SSL;
 using SSLServer.Packet;
-using TraceProject.Core;
+using PRIRORA;
 
 public class MonsterData : NetData
 {

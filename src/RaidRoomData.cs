@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using SSLServer.Packet;
-using SSLServer.Structure;
 using Table;
 
 public class RaidRoomData : NetData

@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 
 	/// <summary>

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Mosframe;
 using Dorvaria.Japan;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSL;
 
 // Tutorial Table Data

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -6,7 +6,7 @@ using Dorvaria.Japan;
 
 using SSL;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 public class ctrlBannerItem : sslControlUnit
 {

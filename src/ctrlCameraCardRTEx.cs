@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Dorvaria.Japan;
-using Dorvaria.Japan.Database;
 
 /// <summary>
 /// Renders card or thumbnail images through this object's camera and saves each as a PNG named

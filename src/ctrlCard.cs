@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dorvaria;
 using Dorvaria.Japan;
+using Japan = Dorvaria.Japan;
 
 /// <summary>
 /// 카드 프리팹과 연결되어, 이하 서비스 코드를 구현합니다.

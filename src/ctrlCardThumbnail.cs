@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 
 /// <summary>

@@ -8,6 +8,7 @@ using Table;
 using Mosframe;
 using LitJson;
 using SSL;
+using static Table.Enumerations;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

@@ -3,6 +3,7 @@ using Dorvaria.Japan;
 using Table;
 using LitJson;
 using Mosframe;
+using static Table.Enumerations;
 
 /// <summary>
 /// 컬렉션 보상

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Table;
 using Dorvaria.Japan;
+using static Table.Enumerations;
 using Debug = UnityEngine.Debug;
 #endregion
 

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using Table;
 using Dorvaria.Japan;
+using static Table.Enumerations;
 #endregion
 
 public class ctrlCraftConfirmList_Item_Card : ctrlCraftConfirmList_Item

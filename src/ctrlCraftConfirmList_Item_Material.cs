@@ -3,9 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using NGUIExtend;
-using Table.Enumerations;
-using Game;
+using static Table.Enumerations;
 using SSL;
 /// <summary>
 /// 제작 리스트 - 제작 확인 팝업 - 재료 정보

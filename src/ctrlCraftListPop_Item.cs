@@ -3,9 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using NGUIExtend;
-using W = SSL.Word;
-using Game;
 using Table;
 using SSL;
 

@@ -4,11 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Dorvaria.Japan;
-using NGUIExtend;
-using W = SSL.Word;
-using F = SSL.API.Foundation;
-using Game;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Table;
 using SSL;
 /// <summary>

@@ -1,11 +1,7 @@
 using UnityEngine;
 using Dorvaria.Japan;
-using NGUIExtend;
-using W = SSL.Word;
-using F = SSL.API.Foundation;
-using Game;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 /// <summary>
 /// 제작 리스트 - 아이템
 /// </summary>

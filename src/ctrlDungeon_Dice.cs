@@ -1,11 +1,12 @@
 using UnityEngine;
 using System.Collections;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria;
 using Dorvaria.Japan;
 using Mosframe;
 using System.Collections.Generic;
+using Japan = Dorvaria.Japan;
 
 /// <summary>
 /// Drives one dice turn: checks card slots and Ki, requests the roll, animates the die, then hands

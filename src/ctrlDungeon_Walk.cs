@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using EventType = Table.Enumerations.EventType;
 
 /// <summary>

@@ -2,7 +2,7 @@ using Dorvaria.Japan;
 using Mosframe;
 using System.Collections;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 public class ctrlHighDungeon_Item : sslControlUnit

@@ -1,12 +1,8 @@
 using UnityEngine;
-using Global = Dorvaria.Japan.Global;
-using DB = Dorvaria.Japan.DB;
-using SSL = Dorvaria.Japan.SSL;
+using DB = Dorvaria.Japan;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using VIEW = Dorvaria.Japan.VIEW;
-using TABLE = Dorvaria.Japan.TABLE;
 using RM = Dorvaria.Japan.RM;
 using Mosframe;
 using Dorvaria.Japan;

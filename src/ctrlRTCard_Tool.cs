@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 public class ctrlRTCard_Tool : sslControlUnit {
 

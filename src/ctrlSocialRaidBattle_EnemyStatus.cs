@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// 레이드 보스 상태 표시 제어 클래스

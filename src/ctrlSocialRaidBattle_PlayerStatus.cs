@@ -7,7 +7,7 @@ using Dorvaria.Japan;
 
 using Mosframe;
 
-using Table.Enumerations;
+using static Table.Enumerations;
 
 using SSL.Battle;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Zaldetia.Table;
 using SSL.Battle;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SSL.Battle;
 using UnityEngine;
 using Dorvaria.Japan;
-using Zaldetia.Table;
 using Mosframe.Linq;
 
 public class ctrlSocialRaidMember : sslControlUnit

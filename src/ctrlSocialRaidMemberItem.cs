@@ -4,7 +4,6 @@ using SSL;
 using SSL.Battle;
 using UnityEngine;
 using Dorvaria.Japan;
-using Zaldetia.Table;
 
 public class ctrlSocialRaidMemberItem : sslControlUnit  
 {

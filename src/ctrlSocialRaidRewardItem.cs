@@ -1,10 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Zaldetia.Table;
 using SSL;
 using SSL.Battle;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 public class ctrlSocialRaidRewardItem : sslControlUnit  

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Dorvaria.Japan;
 using SSL;
 
-using eManagerKind = SSL.Battle.eManagerKind;
-using eLayerType = BattleManager.eLayerType;
 
 public class ctrlSocialRaidRewardMemberItem : sslControlUnit
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Dorvaria.Japan;
 using SSL;
 
-using Pelvonix.StructExtensions;
 
 public class ctrlSocialRaidSupportMixSkill : sslControlUnit
 {

@@ -5,8 +5,6 @@ using SSL;
 using SSL.Battle;
 using Dorvaria.Japan;
 
-using Pelvonix.ExceptionExtensions;
-using Pelvonix.StructExtensions;
 
 public class ctrlSocialRaid_Leader : sslControlUnit
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// One radio-style entry in a sort/filter list; it is configured by one of three Setting overloads,

@@ -3,7 +3,7 @@
 /// </summary>
 using UnityEngine;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Mosframe;
 
 /// <summary>

@@ -6,6 +6,7 @@ using System;
 using Dorvaria.Japan;
 using System.Linq;
 using System.Collections;
+using static Table.Enumerations;
 
 /// <summary>
 /// Layout for the battle list screen. The dungeon, social raid and outpost lists each have a fixed

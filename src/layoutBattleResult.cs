@@ -6,7 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 public class layoutBattleResult : sslLayoutUnit

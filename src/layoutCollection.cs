@@ -2,7 +2,6 @@ using UnityEngine;
 using Mosframe;
 using System.Collections.Generic;
 using System.Collections;
-using Define;
 using SSL;
 using Dorvaria.Japan;
 

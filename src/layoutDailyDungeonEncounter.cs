@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 using Stats = DeckUtil.DeckStat;

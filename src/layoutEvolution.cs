@@ -3,9 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Mosframe;
-using TNetSdk;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 
 /// <summary>

@@ -3,7 +3,7 @@ using Mosframe;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 public class layoutHighDungeon : sslLayoutUnit

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 
 /// <summary>

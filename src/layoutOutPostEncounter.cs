@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System;
 using Dorvaria.Japan;
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Encounter screen before an outpost battle: both players' deck attack, HP, level, rank and house,

@@ -6,8 +6,6 @@ using Mosframe;
 using Mosframe.Linq;
 using Table;
 using SSL;
-using Defines;
-using SDefine;
 using Dorvaria.Japan;
 
 public class layoutOutpostDungeonLobby : sslLayoutUnit

@@ -7,7 +7,7 @@ using Dorvaria.Japan ;
 using SSL ;
 using SSL.Battle ;
 using Table ;
-using Table.Enumerations ;
+using static Table.Enumerations;
 using Mosframe ;
 
 public class layoutSocialRaidResult : sslLayoutUnit

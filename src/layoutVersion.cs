@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 using Mosframe;
 using Dorvaria.Japan;

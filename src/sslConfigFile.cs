@@ -6,7 +6,7 @@ using System.Text;
 using System.Security.Cryptography;
 
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// SSL_ConfigFile

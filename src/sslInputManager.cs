@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 
 using Dorvaria.Japan;
-using Dorvaria.Japan.CHAR_INFO;
 
 /// <summary>
 /// input manager.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Dorvaria.Japan;
-using Dorvaria.Japan.CHAR_INFO;
 
 /// <summary>
 /// 레이아웃 매니저

@@ -10,7 +10,7 @@ using Mosframe.AssetBundle;
 
 using Dorvaria.Japan;
 
-using Table.Enumerations;
+using static Table.Enumerations;
 
 public class sslProcess : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 using Mosframe;
 

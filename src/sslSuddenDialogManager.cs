@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using SSL;
 using Dorvaria.Japan;
-using GameNetSystemControllInterface;
 using Table;
-using Table.Enumerations;
-using ControllersInterface;
+using static Table.Enumerations;
 using Mosframe.Linq;
 /**
 * @sslSuddenDialogManager.cs

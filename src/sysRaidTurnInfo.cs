@@ -1,4 +1,4 @@
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Plain data holder pairing a raid turn's type with its message.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SSL;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 public class tutLayerGuid : sslTutorialUnit
 {

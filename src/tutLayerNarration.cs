@@ -4,7 +4,7 @@ using SSL;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 /// <summary>

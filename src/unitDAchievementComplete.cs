@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// 업적 완료 Dialog

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Dialog for ticking which items to pick automatically; the choice is saved per AutoSelectType

@@ -1,7 +1,7 @@
 using System.Collections;
 
 using UnityEngine;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSL;
 using Dorvaria.Japan;
 

@@ -2,15 +2,11 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Master;
 using Mosframe;
 using SSL;
 using Table;
 using Dorvaria.Japan;
-using Dorvaria.Japan.Model;
-using Dorvaria.Japan.Request.Member;
 using LitJson;
-using Dorvaria.Japan.Request.Gacha;
 
 /// <summary>
 /// Popup showing one card's skills, linked cards, story, level progress and remaining time. It is

@@ -5,7 +5,6 @@ using UnityEngine;
 using Mosframe;
 
 using Dorvaria.Japan;
-using GameDefine;
 
 /// <summary>
 /// Crafting list dialog: one grid per result type, a detail pane for the selected entry, and a

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GameDefine;
 using Dorvaria.Japan;
 
 // Luckybox, Cards에 필요한 재료 팝업

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameDefine;
 using Dorvaria.Japan;
 using Mosframe;
 

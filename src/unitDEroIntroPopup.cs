@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 //--------------------------------------------------------------------------------
 #region class unitDEroIntroPopup

@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Dorvaria.Japan.Protocol;
 
 /// <summary>
 /// Dialog listing the coin-collection event dungeon's reward rows and the player's progress toward

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Dorvaria.Japan.Protocol;
-using Dorvaria.Japan.SystemData;
 
 /// <summary>
 /// Dialog showing a friend's deck, one card per posCard slot.

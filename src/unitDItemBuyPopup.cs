@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Confirmation popup for a shop or exchange row: shows the product name and what it costs, then

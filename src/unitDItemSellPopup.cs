@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Lets the player choose how many of an item to sell, shows the total price, and sends the sale to

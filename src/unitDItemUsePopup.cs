@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Asks the player to confirm using one unit of an item, sends the use request, and then notifies

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 using System;
 using System.Collections.Generic;

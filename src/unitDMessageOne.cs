@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 
-using SSL.Const;
 
 /// <summary>
 /// Single-button notice with an NPC portrait; the one button runs an optional callback and then

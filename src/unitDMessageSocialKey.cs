@@ -4,7 +4,6 @@ using System;
 
 using Dorvaria.Japan;
 
-using SSL.Const;
 
 /// <summary>
 /// Dialog that shows a key item with its owned count and, on OK, requests a social raid from the

@@ -4,7 +4,6 @@ using System;
 
 using Dorvaria.Japan;
 
-using SSL.Const;
 
 /// <summary>
 /// Dialog that buys a soul-stone key from the first soul-stone shop entry, showing the pay item's

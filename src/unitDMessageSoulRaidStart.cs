@@ -4,7 +4,6 @@ using System;
 
 using Dorvaria.Japan;
 
-using SSL.Const;
 
 /// <summary>
 /// Brief notice of the player's house standing in the current conquest, shown for three seconds and

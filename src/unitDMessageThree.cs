@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using SSL.Const;
 
 /// <summary>
 /// Three-button notice; each button sends a named message to the caller object, with the target as

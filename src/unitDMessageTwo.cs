@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 
-using SSL.Const;
 
 /// <summary>
 /// Two-button notice; each button runs its own Action, and a null entry makes that button close

@@ -7,7 +7,7 @@ using System;
 using Dorvaria.Japan;
 using SSL;
 using SSL.Battle;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Notice overlay: a top banner that scrolls notices in rank order, a bottom ticker fed by raid and

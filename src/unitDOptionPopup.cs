@@ -1,8 +1,7 @@
 using System;
 using System.Collections;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
-using FCommonProtocol;
 using System.Text;
 using LitJson;
 using Dorvaria.Japan;

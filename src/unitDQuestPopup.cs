@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 using System;
 
 public class unitDQuestPopup : sslDialogUnit

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 
 public class unitDStoryPopup : sslDialogUnit

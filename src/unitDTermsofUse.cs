@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Dorvaria.Japan;
 
 /// <summary>
 /// Shows a list of legal documents. Choosing one swaps to a detail view filled from a TextAsset

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSL;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Dorvaria.Japan;
-using Dorvaria.Japan.DTO;
-using DorvariaCommon;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Text;
 using UnityEngine;
 using Dorvaria.Japan;
-using DorvariaCommon;
 using Mosframe;
 using SSL;
 

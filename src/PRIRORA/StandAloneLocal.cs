@@ -3,7 +3,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
+using SSL;
 
 namespace PRIRORA
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PRIRORA;
+using SSL;
 
 namespace PRIRORA
 {

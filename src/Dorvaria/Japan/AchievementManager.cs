@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Mosframe;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using Mosframe;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan
 {

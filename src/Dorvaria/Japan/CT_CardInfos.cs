@@ -1,6 +1,6 @@
 using UnityEngine;
 using Mosframe;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSL;
 
 namespace Dorvaria.Japan

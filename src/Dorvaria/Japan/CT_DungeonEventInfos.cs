@@ -2,7 +2,7 @@ namespace Dorvaria.Japan
 {
 	using System;
 	using Mosframe;
-	using Table.Enumerations;
+	using static Table.Enumerations;
 
     /// <summary>
     /// Several rows may share a DungeonEventID. CT_DungeonInfos links to that ID through its

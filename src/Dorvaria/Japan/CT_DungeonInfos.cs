@@ -2,7 +2,7 @@ namespace Dorvaria.Japan
 {
 	using System;
     using Mosframe;
-    using Table.Enumerations;
+    using static Table.Enumerations;
 
     /// <summary>
     /// One row per dungeon, holding its scene images, linked event tables, enemy groups, level

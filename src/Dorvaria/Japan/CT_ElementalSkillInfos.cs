@@ -2,7 +2,7 @@ namespace Dorvaria.Japan
 {
 	using System;
     using Mosframe;
-    using Table.Enumerations;
+    using static Table.Enumerations;
 
     /// <summary>
     /// Each row ties an elemental skill and Level to a value and its display texts.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Mosframe;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 namespace Dorvaria.Japan

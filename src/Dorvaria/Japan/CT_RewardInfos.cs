@@ -1,5 +1,5 @@
 using Mosframe;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 namespace Dorvaria.Japan

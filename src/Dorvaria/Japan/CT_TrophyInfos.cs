@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Mosframe;
 
 namespace Dorvaria.Japan

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Mosframe;
 
 namespace Dorvaria.Japan

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan
 {

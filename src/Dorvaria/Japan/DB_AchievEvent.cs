@@ -2,7 +2,7 @@ using Mosframe;
 using System;
 using System.Collections.Generic;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan
 {

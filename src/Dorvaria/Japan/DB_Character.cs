@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Mosframe;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan
 {

@@ -1,12 +1,10 @@
 using UnityEngine;
 
-using SimpleJSON;
 using LitJson;
 using System.Collections.Generic;
 using Mosframe;
 using System;
 
-using Card;
 using Table;
 
 namespace Dorvaria.Japan

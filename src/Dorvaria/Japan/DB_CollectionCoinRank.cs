@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Mosframe;
-using SimpleJSON;
 using System;
 
 namespace Dorvaria.Japan

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Mosframe;
-using SimpleJSON;
 using System;
 
 namespace Dorvaria.Japan

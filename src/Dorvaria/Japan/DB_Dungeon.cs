@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Mosframe;
 using Mosframe.Linq;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan
 {

@@ -3,8 +3,7 @@ using System;
 using Mosframe;
 using LitJson;
 using Table;
-using Table.Enumerations;
-using SocketCmd;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan {
     [xUnityObjectTableRow(typeof(DB_IntegratedData.Row))]

@@ -1,5 +1,4 @@
 using Mosframe;
-using SocketCmd;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Dmmgp.MiniJSON;
 using Dmmgp.Unity;
 using Mosframe;
 using SSL;

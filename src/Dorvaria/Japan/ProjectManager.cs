@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Mosframe;
 using Mosframe.AssetBundle;
-using MEC;
 using Table;
-using Table.DBState;
 
 namespace Dorvaria.Japan
 {

@@ -1,8 +1,7 @@
 using Mosframe;
 using System.Collections;
 using System.Collections.Generic;
-using Table.DBState;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 namespace Dorvaria.Japan

@@ -3,7 +3,7 @@ using Mosframe;
 using System;
 using System.Linq;
 using System.Threading;
-using Table.Enumerations;
+using static Table.Enumerations;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using SSL;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 namespace Dorvaria.Japan

@@ -4,7 +4,7 @@ using UnityEngine;
 using Mosframe;
 using Mosframe.Linq;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace Dorvaria.Japan
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Mosframe;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSL;
 
 namespace Dorvaria.Japan

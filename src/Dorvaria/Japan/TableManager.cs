@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Mosframe;
 using Mosframe.AssetBundle;
 using Mosframe.Linq;
-using MEC;
 
 namespace Dorvaria.Japan
 {

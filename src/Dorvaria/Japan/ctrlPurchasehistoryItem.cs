@@ -6,15 +6,6 @@ namespace Dorvaria.Japan
 	using System.Collections;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using key_cmn0900 = Table.cmn0900;
-	using key_mst0200 = Table.mst0200_Local;
-	using key_mst0600 = Table.mst0600;
-	using key_mst0700 = Table.mst0700;
-	using key_mst1100 = Table.mst1100;
-	using key_mst1200 = Table.mst1200;
-	using key_mst1700 = Table.mst1700;
-	using key_mst9000 = Table.mst9000;
-	using RM_CheckMultiBattle = RM_CheckMultiBattleDungeon;
 
 	/// <summary>
 	/// A purchase or currency history row. One of the two SetData overloads fills either the

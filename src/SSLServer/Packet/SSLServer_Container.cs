@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 
 using System.Net.Sockets;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace SSLServer.Packet
 {
