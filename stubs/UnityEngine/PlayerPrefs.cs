@@ -65,7 +65,7 @@ namespace UnityEngine
                 string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(t).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
             }
-            File.WriteAllText(loadedFrom ?? FilePath, sb.ToString(), Encoding.UTF8);
+            File.WriteAllText(loadedFrom ?? FilePath, sb.ToString(), new UTF8Encoding(false));
         }
         static void Set(string key, object value) { Values[key] = value; Save(); }
 

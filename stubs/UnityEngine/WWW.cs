@@ -36,7 +36,7 @@ namespace UnityEngine
                     bool first = true;
                     foreach (var f in fields)
                     {
-                        var s = (first ? "" : "&") + Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.Value));
+                        var s = (first ? "" : "&") + WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(Encoding.UTF8.GetString(f.Value));
                         var b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); first = false;
                     }
                     return ms.ToArray();
