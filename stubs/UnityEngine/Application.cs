@@ -20,7 +20,8 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform =>
             string.Equals(Environment.GetEnvironmentVariable("GAME_PLATFORM"), "Android", StringComparison.OrdinalIgnoreCase) ? RuntimePlatform.Android : RuntimePlatform.WindowsEditor;
-        public static bool isEditor => platform == RuntimePlatform.WindowsEditor;
+        /// <summary>Always the editor in play mode (GAME_PLATFORM=Android changes only the platform, for the Android-only paths).</summary>
+        public static bool isEditor => true;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android;
         public static bool isPlaying => true;
         public static bool isFocused => true;

@@ -136,7 +136,7 @@ namespace UnityEngine
                     case Phase.EndOfFrame: ready = w is WaitForEndOfFrame; break;
                     default:
                         if (w is WaitForFixedUpdate || w is WaitForEndOfFrame) ready = false;
-                        else if (w is WaitForSeconds) ready = Time.time >= co.resumeAt;
+                        else if (w is WaitForSeconds) ready = Time.time >= co.resumeAt && co.stepFrame < Time.frameCount;
                         else if (w is Coroutine c) ready = c.done;
                         else if (w is AsyncOperation op) ready = op.isDone;
                         else ready = co.stepFrame < Time.frameCount;

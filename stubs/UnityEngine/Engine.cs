@@ -347,6 +347,11 @@ namespace UnityEngine
             {
                 roots.Add(cloneRoot);
                 if (pos.HasValue) { ct.localPosition = pos.Value; ct.localRotation = rot ?? Quaternion.identity; }
+                else if (!ReferenceEquals(srcGo.transform.parentT, null))
+                {
+                    var st = srcGo.transform;
+                    ct.localPosition = st.position; ct.localRotation = st.rotation; ct.localScale = st.lossyScale;
+                }
             }
             if (cloneRoot.activeInHierarchy) HierarchyActiveChanged(cloneRoot, true);
             return map[original];

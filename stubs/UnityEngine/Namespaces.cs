@@ -58,7 +58,7 @@ namespace UnityEngine.SceneManagement
             {
                 Engine.LoadScene();
                 active = s;
-                UnityPlayer.SceneStart?.Invoke();
+                try { UnityPlayer.SceneStart?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
             }
             op?.Complete();
             sceneLoaded?.Invoke(s, mode);

@@ -101,7 +101,7 @@ namespace UnityEngine
         public static void LoadFirstScene()
         {
             SceneManager.active = new Scene { sceneName = FirstSceneName, index = 0 };
-            SceneStart?.Invoke();
+            try { SceneStart?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
             RunUntilIdle(SettleTime);
         }
 
