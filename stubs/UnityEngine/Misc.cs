@@ -60,15 +60,15 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
-        readonly string className;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string methodName, params object[] args) { if (methodName == "runOnUiThread" && args.Length > 0 && args[0] is AndroidJavaRunnable r) r(); }
         public T Call<T>(string methodName, params object[] args) => default(T);
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => default(T);
         public T Get<T>(string fieldName) => default(T);
         public void Set<T>(string fieldName, T val) { }
-        public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + fieldName) : default(T);
+        /// <summary>There is no Java VM here: static fields read as null/zero.</summary>
+        public T GetStatic<T>(string fieldName) => default(T);
         public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
     }

@@ -42,6 +42,25 @@ namespace UnityEngine
 
         public static bool QuitRequested => quitRequested;
 
+        static readonly List<System.Threading.Tasks.Task> tracked = new List<System.Threading.Tasks.Task>();
+        /// <summary>Background work (e.g. an HTTP request made without WWW) that commands wait for, like WWW requests:
+        /// while it runs, frames keep pace with real time and a command does not return before it ends.</summary>
+        public static void Track(System.Threading.Tasks.Task task)
+        {
+            if (task == null || task.IsCompleted) return;
+            lock (tracked) tracked.Add(task);
+            task.ContinueWith(_ => postedSignal.Release());
+        }
+        /// <summary>True while WWW requests or tracked tasks are running, or their results wait for the next frame.</summary>
+        public static bool Busy
+        {
+            get
+            {
+                if (WWW.InFlight > 0 || !posted.IsEmpty || NetWatch.Busy) return true;
+                lock (tracked) { tracked.RemoveAll(t => t.IsCompleted); return tracked.Count > 0; }
+            }
+        }
+
         /// <summary>Runs an action on the main thread before the next frame (used by background work such as WWW).</summary>
         public static void Post(Action action) { posted.Enqueue(action); postedSignal.Release(); }
         internal static void Print(string line)
@@ -53,9 +72,11 @@ namespace UnityEngine
         // ---------------- frame loop ----------------
         static void Pump() { while (posted.TryDequeue(out var a)) { try { a(); } catch (Exception e) { Debug.LogException(e); } } }
 
+        static UnityPlayer() { NetWatch.Start(); }
+
         static void Frame()
         {
-            if (WWW.InFlight > 0 && posted.IsEmpty) postedSignal.Wait(TimeSpan.FromSeconds(FrameDeltaTime));
+            if (posted.IsEmpty && Busy) postedSignal.Wait(TimeSpan.FromSeconds(FrameDeltaTime));
             while (postedSignal.CurrentCount > 0 && postedSignal.Wait(0)) { }
             Pump();
             Time.Advance(FrameDeltaTime);
@@ -89,9 +110,15 @@ namespace UnityEngine
             float until = Time.unscaledTime + seconds - FrameDeltaTime * 0.5f;
             while (!quitRequested)
             {
-                bool busy = WWW.InFlight > 0 || !posted.IsEmpty;
+                bool busy = Busy;
+                if (!busy && Time.unscaledTime >= until)
+                {
+                    // requests started by the last frames may take a moment to show up
+                    postedSignal.Wait(TimeSpan.FromMilliseconds(20));
+                    busy = Busy;
+                    if (!busy) break;
+                }
                 if (busy) until = Math.Max(until, Time.unscaledTime + SettleTime);
-                else if (Time.unscaledTime >= until) break;
                 if (busy && sw.Elapsed.TotalSeconds > NetworkTimeout) { Print("error: network timeout"); break; }
                 Frame();
             }
