@@ -131,17 +131,44 @@ namespace UnityEngine
             return any;
         }
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+        static bool referencesLoaded;
+        /// <summary>Loads every assembly the loaded ones reference (a stand-in library may not be loaded before its first type is named).</summary>
+        static void LoadReferences()
+        {
+            referencesLoaded = true;
+            var seen = new HashSet<string>();
+            var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+            while (queue.Count > 0)
+            {
+                var a = queue.Dequeue();
+                if (!seen.Add(a.FullName)) continue;
+                foreach (var r in a.GetReferencedAssemblies())
+                {
+                    if (seen.Contains(r.FullName) || r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard" || r.Name == "mscorlib") continue;
+                    try { queue.Enqueue(Assembly.Load(r)); } catch (Exception) { }
+                }
+            }
+        }
         internal static Type FindType(string name)
         {
             if (typeCache.TryGetValue(name, out var t)) return t;
+            t = SearchType(name);
+            if (t == null && !referencesLoaded) { LoadReferences(); t = SearchType(name); }
+            if (t != null) typeCache[name] = t;
+            return t;
+        }
+        static Type SearchType(string name)
+        {
+            Type t = null;
             foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type[] types;
                 try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-                foreach (var x in types) if (x != null && (x.FullName == name || x.Name == name)) { if (t == null || x.FullName == name) t = x; }
+                foreach (var x in types)
+                    if (x != null && (x.FullName == name || x.Name == name))
+                        if (t == null || x.FullName == name || (!typeof(Object).IsAssignableFrom(t) && typeof(Object).IsAssignableFrom(x))) t = x;
                 if (t != null && t.FullName == name) break;
             }
-            if (t != null) typeCache[name] = t;
             return t;
         }
 
