@@ -223,6 +223,11 @@ namespace UnityEngine
                 }
                 return capture.ToString();
             }
+            catch (Exception e)
+            {
+                capture.AppendLine("error: " + e);
+                return capture.ToString();
+            }
             finally { capture = outer; }
         }
 
