@@ -4,8 +4,8 @@ using UnityEngine;
 
 public class unitDDebugPopup : sslDialogUnit
 {
-	public UIGridLabel gridLog;
-	public UIGridLabel gridMem;
+	public UIGrid gridLog;
+	public UIGrid gridMem;
 	public UILabel labelMemory;
 	
 	public GameObject tabExtend;						// 확장 상태에서 활성/비활성화될 항목
