@@ -20,8 +20,7 @@ static public class NGUITools
 		return go;
 	}
 
-	/// An instance of the prefab under the parent, keeping the prefab's local position, rotation
-	/// and scale, on the parent's layer.
+	/// An instance of the prefab under the parent, at the parent's origin, on the parent's layer.
 	static public GameObject AddChild (GameObject parent, GameObject prefab)
 	{
 		if (prefab == null) return AddChild(parent);
@@ -30,9 +29,9 @@ static public class NGUITools
 		{
 			Transform t = go.transform;
 			t.parent = parent.transform;
-			t.localPosition = prefab.transform.localPosition;
-			t.localRotation = prefab.transform.localRotation;
-			t.localScale = prefab.transform.localScale;
+			t.localPosition = Vector3.zero;
+			t.localRotation = Quaternion.identity;
+			t.localScale = Vector3.one;
 			go.layer = parent.layer;
 		}
 		return go;
@@ -46,7 +45,7 @@ static public class NGUITools
 			foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true))
 				if (w.depth + 1 > depth) depth = w.depth + 1;
 		GameObject child = AddChild(go);
-		child.name = typeof(T).Name;
+		child.name = typeof(T).Name.StartsWith("UI") ? typeof(T).Name.Substring(2) : typeof(T).Name;
 		T widget = child.AddComponent<T>();
 		widget.width = 100;
 		widget.height = 100;

@@ -173,7 +173,7 @@ public class UIInput : UIWidgetContainer, IScreenInfo
 		finally { current = null; }
 	}
 
-	public string ScreenInfo () { return enabled ? "input \"" + value + "\"" : null; }
+	public string ScreenInfo () { return "input \"" + value + "\""; }
 }
 
 public class UIPopupList : UIWidgetContainer, IScreenInfo

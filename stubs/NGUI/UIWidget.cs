@@ -9,6 +9,8 @@ public abstract class UIRect : MonoBehaviour
 {
 	static UIRect () { UICamera.RegisterHooks(); }
 
+	protected virtual void Awake () { UICamera.RegisterHooks(); }
+
 	public GameObject cachedGameObject { get { return gameObject; } }
 	public Transform cachedTransform { get { return transform; } }
 
@@ -163,7 +165,7 @@ public class UILabel : UIWidget, IScreenInfo
 
 	public string ScreenInfo ()
 	{
-		return enabled ? "label \"" + NGUIText.StripSymbols(mText).Replace("\n", "\\n") + "\"" : null;
+		return !string.IsNullOrEmpty(mText) ? "label \"" + NGUIText.StripSymbols(mText).Replace("\n", "\\n") + "\"" : null;
 	}
 }
 
@@ -203,7 +205,7 @@ public class UISprite : UIBasicSprite, IScreenInfo
 
 	public string ScreenInfo ()
 	{
-		return enabled && mSpriteName.Length > 0 ? "sprite " + mSpriteName : null;
+		return !string.IsNullOrEmpty(mSpriteName) ? "sprite " + mSpriteName : null;
 	}
 }
 
@@ -237,7 +239,7 @@ public class UITexture : UIBasicSprite, IScreenInfo
 	public string ScreenInfo ()
 	{
 		Texture tex = mainTexture;
-		return enabled && tex != null && !string.IsNullOrEmpty(tex.name) ? "texture " + tex.name : null;
+		return tex != null && !string.IsNullOrEmpty(tex.name) ? "texture " + tex.name : null;
 	}
 }
 
