@@ -95,5 +95,5 @@ static public class NGUIMath
 
 static public class RealTime
 {
-	static public float deltaTime { get { return Time.timeScale > 0f ? Time.deltaTime / Time.timeScale : UnityPlayer.FrameDeltaTime; } }
+	static public float deltaTime { get { return Time.unscaledDeltaTime; } }
 }

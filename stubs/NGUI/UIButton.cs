@@ -13,7 +13,8 @@ public class UIButtonColor : UIWidgetContainer
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
 
-	GameObject mTweenTarget;
+	/// The object whose widget changes colour (this object unless set).
+	public GameObject tweenTarget;
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
 	public Color disabledColor = Color.grey;
@@ -23,9 +24,6 @@ public class UIButtonColor : UIWidgetContainer
 	[System.NonSerialized] protected Color mDefaultColor;
 	[System.NonSerialized] protected bool mInitDone = false;
 	[System.NonSerialized] protected UIWidget mWidget;
-
-	/// The object whose widget changes colour (this object unless set).
-	public GameObject tweenTarget { get { return mTweenTarget; } set { mTweenTarget = value; } }
 
 	public State state { get { return mState; } set { SetState(value, false); } }
 
@@ -49,8 +47,8 @@ public class UIButtonColor : UIWidgetContainer
 	protected virtual void OnInit ()
 	{
 		mInitDone = true;
-		if (mTweenTarget == null) mTweenTarget = gameObject;
-		mWidget = mTweenTarget.GetComponent<UIWidget>();
+		if (tweenTarget == null) tweenTarget = gameObject;
+		mWidget = tweenTarget.GetComponent<UIWidget>();
 		mDefaultColor = mWidget != null ? mWidget.color : Color.white;
 	}
 
@@ -228,16 +226,14 @@ public class UIButtonMessage : MonoBehaviour
 
 public class UIPlayTween : MonoBehaviour
 {
-	GameObject mTweenTarget;
+	/// The object whose tweens play (this object unless set).
+	public GameObject tweenTarget;
 	public int tweenGroup = 0;
 	public bool includeChildren = false;
 	public bool resetOnPlay = false;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int mActive = 0;
-
-	/// The object whose tweens play (this object unless set).
-	public GameObject tweenTarget { get { return mTweenTarget; } set { mTweenTarget = value; } }
 
 	void OnClick ()
 	{
@@ -248,7 +244,7 @@ public class UIPlayTween : MonoBehaviour
 	/// last of them ends.
 	public void Play (bool forward)
 	{
-		GameObject go = mTweenTarget != null ? mTweenTarget : gameObject;
+		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
 		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
 		mActive = 0;
 		foreach (UITweener tw in tweens)
