@@ -1,6 +1,7 @@
 // NGUI stand-in: the things a player presses. UIWidgetContainer, UIButtonColor (state colours),
-// UIButton (state sprites, onClick list), UIButtonMessage (click -> SendMessage) and
-// UIPlayTween (click -> play tweens). Clicks arrive through UICamera's click handler.
+// UIButton (state sprites, onClick list), UIButtonMessage (click -> SendMessage), UIPlayTween
+// (click -> play tweens) and UIEventListener (click -> delegate). Clicks arrive through UICamera's
+// click handler.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -262,5 +263,22 @@ public class UIPlayTween : MonoBehaviour
 	void OnTweenFinished ()
 	{
 		if (--mActive == 0) EventDelegate.Execute(onFinished);
+	}
+}
+
+public class UIEventListener : MonoBehaviour
+{
+	public delegate void VoidDelegate (GameObject go);
+
+	public VoidDelegate onClick;
+
+	void OnClick () { if (onClick != null) onClick(gameObject); }
+
+	/// The listener on the object, added if missing.
+	static public UIEventListener Get (GameObject go)
+	{
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (listener == null) listener = go.AddComponent<UIEventListener>();
+		return listener;
 	}
 }
