@@ -6,7 +6,7 @@ using UnityEngine;
 public class UIGrid : UIWidgetContainer
 {
 	public enum Arrangement { Horizontal, Vertical, CellSnap }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public Sorting sorting = Sorting.None;
@@ -15,7 +15,6 @@ public class UIGrid : UIWidgetContainer
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool hideInactive = true;
-	public System.Comparison<Transform> onCustomSort;
 
 	protected bool mReposition = false;
 	protected bool mInitDone = false;
@@ -36,7 +35,6 @@ public class UIGrid : UIWidgetContainer
 		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
 		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
 		return list;
 	}
 
@@ -116,7 +114,7 @@ public class UIGrid : UIWidgetContainer
 public class UITable : UIWidgetContainer
 {
 	public enum Direction { Down, Up }
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+	public enum Sorting { None, Alphabetic, Horizontal, Vertical }
 
 	public int columns = 0;
 	public Direction direction = Direction.Down;

@@ -41,8 +41,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 	float mDuration = 0f;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	protected virtual void Start () { Update(); }
 
 	protected virtual void Update ()
