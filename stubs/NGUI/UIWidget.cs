@@ -41,6 +41,24 @@ public class UIWidget : UIRect
 
 	public Vector2 localSize { get { return new Vector2(width, height); } }
 
+	/// Alpha as drawn: the widget's own times that of every panel above it.
+	public float finalAlpha
+	{
+		get
+		{
+			float a = mColor.a;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				UIPanel p = t.GetComponent<UIPanel>();
+				if (p != null) a *= p.alpha;
+			}
+			return a;
+		}
+	}
+
+	/// Seen on screen: not fully transparent.
+	protected bool isVisible { get { return finalAlpha > 0.001f; } }
+
 	/// Where the pivot sits in the widget: (0,0) bottom-left, (1,1) top-right.
 	public Vector2 pivotOffset
 	{
@@ -165,7 +183,7 @@ public class UILabel : UIWidget, IScreenInfo
 
 	public string ScreenInfo ()
 	{
-		return !string.IsNullOrEmpty(mText) ? "label \"" + NGUIText.StripSymbols(mText).Replace("\n", "\\n") + "\"" : null;
+		return isVisible && !string.IsNullOrEmpty(mText) ? "label \"" + NGUIText.StripSymbols(mText).Replace("\n", "\\n") + "\"" : null;
 	}
 }
 
@@ -205,7 +223,7 @@ public class UISprite : UIBasicSprite, IScreenInfo
 
 	public string ScreenInfo ()
 	{
-		return !string.IsNullOrEmpty(mSpriteName) ? "sprite " + mSpriteName : null;
+		return isVisible && !string.IsNullOrEmpty(mSpriteName) ? "sprite " + mSpriteName : null;
 	}
 }
 
@@ -239,7 +257,7 @@ public class UITexture : UIBasicSprite, IScreenInfo
 	public string ScreenInfo ()
 	{
 		Texture tex = mainTexture;
-		return tex != null && !string.IsNullOrEmpty(tex.name) ? "texture " + tex.name : null;
+		return isVisible && tex != null && !string.IsNullOrEmpty(tex.name) ? "texture " + tex.name : null;
 	}
 }
 
