@@ -132,14 +132,20 @@ public class UIInput : UIWidgetContainer, IScreenInfo
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] protected string mValue;
+	[System.NonSerialized] string mDefaultText = "";
 
 	static UIInput () { UICamera.RegisterHooks(); }
 
+	/// The label's text at start is the hint shown while the value is empty.
 	void Awake ()
 	{
 		UICamera.RegisterHooks();
 		if (label == null) label = GetComponentInChildren<UILabel>();
-		if (mValue == null) mValue = label != null ? label.text : "";
+		if (label != null)
+		{
+			mDefaultText = label.text;
+			if (!string.IsNullOrEmpty(mValue)) label.text = mValue;
+		}
 	}
 
 	/// The text; setting it shows it on the label and runs onChange.
@@ -150,9 +156,9 @@ public class UIInput : UIWidgetContainer, IScreenInfo
 		{
 			if (value == null) value = "";
 			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-			if (value == mValue) return;
+			if (value == this.value) return;
 			mValue = value;
-			if (label != null) label.text = value;
+			if (label != null) label.text = value.Length > 0 ? value : mDefaultText;
 			Run(onChange);
 		}
 	}
