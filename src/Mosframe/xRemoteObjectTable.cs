@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -16,9 +17,9 @@ namespace Mosframe
             base.Awake();
         }
 
-        protected override string ResolvePath()
+        protected override IEnumerable<string> CandidatePaths()
         {
-            return string.IsNullOrEmpty(TableFile) ? null : TableFile;
+            if (!string.IsNullOrEmpty(TableFile)) yield return TableFile;
         }
 
         string CachePath(long MID)

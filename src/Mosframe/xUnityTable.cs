@@ -53,15 +53,18 @@ namespace Mosframe
             return string.Empty;
         }
 
-        /// <summary> The resource path the table loads from, or null when there is none to try. </summary>
-        protected virtual string ResolvePath()
+        /// <summary>
+        /// The resource paths the table file is looked for at, in order: TableFile, then
+        /// TablePath + the object's name, then TablePath + the class name.
+        /// </summary>
+        protected virtual IEnumerable<string> CandidatePaths()
         {
-            if (!string.IsNullOrEmpty(TableFile)) return TableFile;
-            var objectName = name;
-            if (string.IsNullOrEmpty(objectName)) return null;
+            if (!string.IsNullOrEmpty(TableFile)) yield return TableFile;
+            var objectName = name ?? string.Empty;
             int clone = objectName.IndexOf("(Clone)", StringComparison.Ordinal);
             if (clone >= 0) objectName = objectName.Substring(0, clone).Trim();
-            return xUnityTableManager.CurrentTablePath + objectName;
+            if (objectName.Length > 0) yield return xUnityTableManager.CurrentTablePath + objectName;
+            yield return xUnityTableManager.CurrentTablePath + GetType().Name;
         }
 
         /// <summary> Loads the file once, on first use of the table. </summary>
@@ -76,12 +79,14 @@ namespace Mosframe
         public bool Load()
         {
             loadTried = true;
-            var path = ResolvePath();
-            if (string.IsNullOrEmpty(path)) return false;
-            var asset = Resources.Load<TextAsset>(path);
-            if (asset == null) return false;
-            LoadText(asset.text);
-            return true;
+            foreach (var path in CandidatePaths())
+            {
+                var asset = Resources.Load<TextAsset>(path);
+                if (asset == null) continue;
+                LoadText(asset.text);
+                return true;
+            }
+            return false;
         }
 
         /// <summary> Reads table text (format at the top of this file), replacing what was loaded. </summary>
