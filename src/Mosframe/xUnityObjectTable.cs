@@ -8,9 +8,10 @@ namespace Mosframe
     /// <summary>
     /// A table of typed rows (the class named by [xUnityObjectTableRow]) kept by a long key in key
     /// order. Code tables fill it from their table file (format in xUnityTable.cs); remote tables
-    /// from server replies. Enumerates as KeyValuePair&lt;long, object&gt;.
+    /// from server replies. Enumerates as KeyValuePair&lt;long, object&gt;, and is an IDictionary of
+    /// its rows.
     /// </summary>
-    public class xUnityObjectTable : xUnityTable, IEnumerable<KeyValuePair<long, object>>
+    public class xUnityObjectTable : xUnityTable, IEnumerable<KeyValuePair<long, object>>, IDictionary
     {
         readonly xIndexDictionary<long, object> table = new xIndexDictionary<long, object>();
 
@@ -46,6 +47,22 @@ namespace Mosframe
         public SortedDictionary<long, object>.Enumerator GetEnumerator() { return Table.GetEnumerator(); }
         IEnumerator<KeyValuePair<long, object>> IEnumerable<KeyValuePair<long, object>>.GetEnumerator() { return Table.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return Table.GetEnumerator(); }
+
+        #region IDictionary (the rows, for code that takes any dictionary)
+        IDictionary AsDictionary { get { return Table; } }
+        object IDictionary.this[object key] { get { return AsDictionary[key]; } set { AsDictionary[key] = value; } }
+        ICollection IDictionary.Keys { get { return AsDictionary.Keys; } }
+        ICollection IDictionary.Values { get { return AsDictionary.Values; } }
+        bool IDictionary.IsReadOnly { get { return false; } }
+        bool IDictionary.IsFixedSize { get { return false; } }
+        void IDictionary.Add(object key, object value) { AsDictionary.Add(key, value); }
+        bool IDictionary.Contains(object key) { return AsDictionary.Contains(key); }
+        void IDictionary.Remove(object key) { AsDictionary.Remove(key); }
+        IDictionaryEnumerator IDictionary.GetEnumerator() { return AsDictionary.GetEnumerator(); }
+        void ICollection.CopyTo(Array array, int index) { AsDictionary.CopyTo(array, index); }
+        bool ICollection.IsSynchronized { get { return false; } }
+        object ICollection.SyncRoot { get { return AsDictionary.SyncRoot; } }
+        #endregion
 
         public bool ContainsKey(long Key) { return Table.ContainsKey(Key); }
         public bool TryGetValue(long Key, out object Value) { return Table.TryGetValue(Key, out Value); }

@@ -4,8 +4,8 @@ using System.Globalization;
 namespace Mosframe
 {
     /// <summary>
-    /// A float kept in memory behind a value holder. Converts both ways to float (and from
-    /// strings), and to string, so fields read like plain numbers.
+    /// A float kept in memory behind a value holder. Converts both ways to float, to string, and
+    /// explicitly from string, so fields read like plain numbers.
     /// </summary>
     [Serializable]
     public struct xXorFloat : IComparable, IComparable<xXorFloat>, IEquatable<xXorFloat>, IFormattable
@@ -19,15 +19,15 @@ namespace Mosframe
         public static implicit operator float(xXorFloat v) { return v._value; }
         public static implicit operator xXorFloat(float v) { return new xXorFloat(v); }
         public static implicit operator string(xXorFloat v) { return v.ToString(); }
-        public static implicit operator xXorFloat(string v) { return new xXorFloat((float)xConvert.ToDouble(v, 0.0)); }
+        public static explicit operator xXorFloat(string v) { return new xXorFloat((float)xConvert.ToDouble(v, 0.0)); }
+        public static implicit operator xXorFloat(xXorInt v) { return new xXorFloat(v.Value); }
+        public static implicit operator xXorFloat(xXorLong v) { return new xXorFloat(v.Value); }
         public static explicit operator xXorFloat(double v) { return new xXorFloat((float)v); }
 
         public static xXorFloat operator +(xXorFloat a, xXorFloat b) { return a._value + b._value; }
         public static xXorFloat operator -(xXorFloat a, xXorFloat b) { return a._value - b._value; }
         public static xXorFloat operator *(xXorFloat a, xXorFloat b) { return a._value * b._value; }
         public static xXorFloat operator /(xXorFloat a, xXorFloat b) { return a._value / b._value; }
-        public static string operator +(string a, xXorFloat b) { return a + b.ToString(); }
-        public static string operator +(xXorFloat a, string b) { return a.ToString() + b; }
         public static xXorFloat operator -(xXorFloat a) { return -a._value; }
         public static bool operator ==(xXorFloat a, xXorFloat b) { return a._value == b._value; }
         public static bool operator !=(xXorFloat a, xXorFloat b) { return a._value != b._value; }

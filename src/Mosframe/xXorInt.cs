@@ -4,8 +4,8 @@ using System.Globalization;
 namespace Mosframe
 {
     /// <summary>
-    /// An int kept in memory behind a value holder. Converts both ways to int (and from strings),
-    /// and to string, so fields read like plain numbers: <c>public xXorInt Grade = 0;</c>.
+    /// An int kept in memory behind a value holder. Converts both ways to int, to string, and
+    /// explicitly from string, so fields read like plain numbers: <c>public xXorInt Grade = 0;</c>.
     /// </summary>
     [Serializable]
     public struct xXorInt : IComparable, IComparable<xXorInt>, IEquatable<xXorInt>, IFormattable
@@ -19,8 +19,8 @@ namespace Mosframe
         public static implicit operator int(xXorInt v) { return v._value; }
         public static implicit operator xXorInt(int v) { return new xXorInt(v); }
         public static implicit operator string(xXorInt v) { return v.ToString(); }
-        public static implicit operator xXorInt(string v) { return new xXorInt((int)xConvert.ToInt64(v, 0L)); }
-        public static explicit operator xXorInt(long v) { return new xXorInt((int)v); }
+        public static explicit operator xXorInt(string v) { return new xXorInt((int)xConvert.ToInt64(v, 0L)); }
+        public static implicit operator xXorInt(long v) { return new xXorInt((int)v); }
         public static explicit operator xXorInt(float v) { return new xXorInt((int)v); }
         public static explicit operator xXorInt(double v) { return new xXorInt((int)v); }
 
@@ -29,8 +29,6 @@ namespace Mosframe
         public static xXorInt operator *(xXorInt a, xXorInt b) { return a._value * b._value; }
         public static xXorInt operator /(xXorInt a, xXorInt b) { return a._value / b._value; }
         public static xXorInt operator %(xXorInt a, xXorInt b) { return a._value % b._value; }
-        public static string operator +(string a, xXorInt b) { return a + b.ToString(); }
-        public static string operator +(xXorInt a, string b) { return a.ToString() + b; }
         public static xXorInt operator -(xXorInt a) { return -a._value; }
         public static xXorInt operator ++(xXorInt a) { return a._value + 1; }
         public static xXorInt operator --(xXorInt a) { return a._value - 1; }

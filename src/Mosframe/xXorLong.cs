@@ -4,8 +4,8 @@ using System.Globalization;
 namespace Mosframe
 {
     /// <summary>
-    /// A long kept in memory behind a value holder. Converts both ways to long (and from strings),
-    /// and to string, so fields read like plain numbers: <c>public xXorLong EventIdx = 0;</c>.
+    /// A long kept in memory behind a value holder. Converts both ways to long, to string, and
+    /// explicitly from string, so fields read like plain numbers: <c>public xXorLong EventIdx = 0;</c>.
     /// </summary>
     [Serializable]
     public struct xXorLong : IComparable, IComparable<xXorLong>, IEquatable<xXorLong>, IFormattable
@@ -18,8 +18,11 @@ namespace Mosframe
 
         public static implicit operator long(xXorLong v) { return v._value; }
         public static implicit operator xXorLong(long v) { return new xXorLong(v); }
+        public static implicit operator int(xXorLong v) { return (int)v._value; }
+        public static implicit operator xXorLong(int v) { return new xXorLong(v); }
+        public static implicit operator xXorLong(ulong v) { return new xXorLong((long)v); }
         public static implicit operator string(xXorLong v) { return v.ToString(); }
-        public static implicit operator xXorLong(string v) { return new xXorLong(xConvert.ToInt64(v, 0L)); }
+        public static explicit operator xXorLong(string v) { return new xXorLong(xConvert.ToInt64(v, 0L)); }
         public static implicit operator xXorLong(xXorInt v) { return new xXorLong(v.Value); }
         public static explicit operator xXorLong(float v) { return new xXorLong((long)v); }
         public static explicit operator xXorLong(double v) { return new xXorLong((long)v); }
@@ -29,8 +32,6 @@ namespace Mosframe
         public static xXorLong operator *(xXorLong a, xXorLong b) { return a._value * b._value; }
         public static xXorLong operator /(xXorLong a, xXorLong b) { return a._value / b._value; }
         public static xXorLong operator %(xXorLong a, xXorLong b) { return a._value % b._value; }
-        public static string operator +(string a, xXorLong b) { return a + b.ToString(); }
-        public static string operator +(xXorLong a, string b) { return a.ToString() + b; }
         public static xXorLong operator -(xXorLong a) { return -a._value; }
         public static xXorLong operator ++(xXorLong a) { return a._value + 1; }
         public static xXorLong operator --(xXorLong a) { return a._value - 1; }

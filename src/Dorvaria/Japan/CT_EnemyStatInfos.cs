@@ -38,7 +38,7 @@ namespace Dorvaria.Japan
             // This lookup has no null check, so MonsterID must exist both in CT_EnemyInfos and in
             // this table.
             CT_EnemyInfos.Row Monster_Data = CT_EnemyInfos.I[MonsterID];
-            switch (Monster_Data.EnemyType)
+            switch ((int)Monster_Data.EnemyType)
             {
                 // Types 1 to 3, and any type not listed here, take level-scaled stats. Only type 4
                 // differs.

@@ -256,7 +256,7 @@ namespace Dorvaria.Japan
             // The table is chosen by the raid type of the current raid, and the closed row is
             // looked up under that raid's index.
             DB_Raid.Row kRow = SSL.Battle.RaidStaticData.CurRaidData;
-            if (kRow.GetRaidType() == Table.Enumerations.RaidType.Social)
+            if (kRow.GetRaidType() == global::Table.Enumerations.RaidType.Social)
                 return DB_ClosedSocialRaid.I[kRow.Idx];
             else
                 return DB_ClosedOutpostRaid.I[kRow.Idx];

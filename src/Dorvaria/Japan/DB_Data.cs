@@ -97,26 +97,26 @@ namespace Dorvaria.Japan
                         switch (ServerItemName.ToLower())
                         {
                             case NAME.EXP:
-                                return Table.Enumerations.RewardType.Exp;
+                                return global::Table.Enumerations.RewardType.Exp;
                             case NAME.KARMA:
-                                return Table.Enumerations.RewardType.Karma;
+                                return global::Table.Enumerations.RewardType.Karma;
                             case NAME.CHARGED_DINA:
                             // Charged and free dina both map to the same Cash reward.
                             case NAME.FREE_DINA:
-                                return Table.Enumerations.RewardType.Cash;
+                                return global::Table.Enumerations.RewardType.Cash;
                             case NAME.FAME:
-                                return Table.Enumerations.RewardType.Fame;
+                                return global::Table.Enumerations.RewardType.Fame;
                         }
 
                         // A character name that is not listed falls through to None.
                         break;
                 case TYPE.CARD:
-                    return Table.Enumerations.RewardType.Card;
+                    return global::Table.Enumerations.RewardType.Card;
                 case TYPE.ITEM:
-                    return Table.Enumerations.RewardType.Item;
+                    return global::Table.Enumerations.RewardType.Item;
             }
 
-            return Table.Enumerations.RewardType.None;
+            return global::Table.Enumerations.RewardType.None;
         }
 
         public static int GetDataID(string ServerItemType, string ServerItemName)

@@ -183,34 +183,34 @@ namespace Dorvaria.Japan
 							switch (ii.Name)
 							{
 								case "exp":
-									md.m_RewardType = Table.Enumerations.RewardType.Exp;
+									md.m_RewardType = global::Table.Enumerations.RewardType.Exp;
 									md.m_Value += ii.Count;
 									break;
 
 								case "karma":
-									md.m_RewardType = Table.Enumerations.RewardType.Karma;
+									md.m_RewardType = global::Table.Enumerations.RewardType.Karma;
 									md.m_Value += ii.Count;
 									break;
 
 								case "cash":
-									md.m_RewardType = Table.Enumerations.RewardType.Cash;
+									md.m_RewardType = global::Table.Enumerations.RewardType.Cash;
 									md.m_Value += ii.Count;
 									break;
 
 								case "dina":
-									md.m_RewardType = Table.Enumerations.RewardType.Dina;
+									md.m_RewardType = global::Table.Enumerations.RewardType.Dina;
 									md.m_Value += ii.Count;
 									break;
 
 								case "fame":
-									md.m_RewardType = Table.Enumerations.RewardType.Fame;
+									md.m_RewardType = global::Table.Enumerations.RewardType.Fame;
 									md.m_Value += ii.Count;
 									break;
 							}
 							break;
 
 						case "card":
-							md.m_RewardType = Table.Enumerations.RewardType.Card;
+							md.m_RewardType = global::Table.Enumerations.RewardType.Card;
 							md.m_RefID = xConvert.ToInt32(ii.Name,0);
 							// A card counts one per entry in m_Value, and ii.Count goes to
 							// m_Value2; merging below sums only m_Value, so two entries for card 5
@@ -220,13 +220,13 @@ namespace Dorvaria.Japan
 							break;
 
 						case "item":
-							md.m_RewardType = Table.Enumerations.RewardType.Item;
+							md.m_RewardType = global::Table.Enumerations.RewardType.Item;
 							md.m_RefID = xConvert.ToInt32(ii.Name,0);
 							md.m_Value += ii.Count;
 							break;
 
 						case "rankcoin":
-							md.m_RewardType = Table.Enumerations.RewardType.CollectCoin;
+							md.m_RewardType = global::Table.Enumerations.RewardType.CollectCoin;
 							// The coin id comes from the season that is active when the mail is
 							// converted, not when it was sent.
 							DB_Season.Row season = DB_Season.I.GetActiveEvent<DB_Season.Row>();
@@ -239,7 +239,7 @@ namespace Dorvaria.Japan
 					// Cards and items are keyed by RefID so repeats add up, for example item 7
 					// twice with counts 3 and 4 gives one entry of 7; a card and an item with the
 					// same RefID share one key.
-					if (md.m_RewardType == Table.Enumerations.RewardType.Card || md.m_RewardType == Table.Enumerations.RewardType.Item)
+					if (md.m_RewardType == global::Table.Enumerations.RewardType.Card || md.m_RewardType == global::Table.Enumerations.RewardType.Item)
 					{
 						if (rm.rewardList.ContainsKey(md.m_RefID))
 						{

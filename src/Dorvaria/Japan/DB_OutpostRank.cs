@@ -30,7 +30,7 @@ namespace Dorvaria.Japan
         /// Server "Name" field read as the house id.
         /// </summary>
         [Mosframe.xFieldName("Name")]
-		public Mosframe.xXorInt HouseID = string.Empty;
+		public Mosframe.xXorInt HouseID = (Mosframe.xXorInt)string.Empty;
 
         protected override void Awake()
         {

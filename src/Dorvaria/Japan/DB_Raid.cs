@@ -96,15 +96,15 @@ namespace Dorvaria.Japan
 					switch (raidinfo.RaidType)
 					{
 						case "social":
-							return Table.Enumerations.RaidType.Social;
+							return global::Table.Enumerations.RaidType.Social;
 						default:
 							break;
 					}
 
-					return Table.Enumerations.RaidType.Outpost;
+					return global::Table.Enumerations.RaidType.Outpost;
 				}
 
-				return Table.Enumerations.RaidType.None;
+				return global::Table.Enumerations.RaidType.None;
 			}
             public RaidRoomData GetRaidRoomData()
             {

@@ -51,20 +51,20 @@ namespace Dorvaria.Japan
 				switch( tRewardItem.ItemType )
 				{
 				case "item":
-					cRankingRewardData.eRewardType = Table.Enumerations.RewardType.Item;
+					cRankingRewardData.eRewardType = global::Table.Enumerations.RewardType.Item;
 					// An ItemName that does not parse as a number falls back to Id 0, so such
 					// rewards merge together.
 					cRankingRewardData.Id    = xConvert.ToInt64(tRewardItem.ItemName, 0);
 					cRankingRewardData.Count = (int)tRewardItem.ItemCount;
 					break;
 				case "card":
-					cRankingRewardData.eRewardType = Table.Enumerations.RewardType.Card;
+					cRankingRewardData.eRewardType = global::Table.Enumerations.RewardType.Card;
 					cRankingRewardData.Id    = xConvert.ToInt64(tRewardItem.ItemName, 0);;
 					// A card always counts as one per entry, whatever ItemCount says.
 					cRankingRewardData.Count++;
 					break;
 				case "title":
-					cRankingRewardData.eRewardType = Table.Enumerations.RewardType.Title;
+					cRankingRewardData.eRewardType = global::Table.Enumerations.RewardType.Title;
 					cRankingRewardData.Id    = xConvert.ToInt64(tRewardItem.ItemName, 0);
 					cRankingRewardData.Count = (int)tRewardItem.ItemCount;
 					break;

@@ -139,7 +139,7 @@ namespace Dorvaria.Japan
 
             // An arena opponent's max HP is its deck HP plus the player balance bonus; a monster's
             // is the members' max HP plus the monster bonus.
-            if(_BattleRow.GetMonsterType() == Table.Enumerations.MonsterType.AnotherPlayer)
+            if(_BattleRow.GetMonsterType() == global::Table.Enumerations.MonsterType.AnotherPlayer)
             {
                 var _Deck = RO_Deck.GetArena(_BattleRow.ID);
                 _BattleRow.MaxHP = _Deck.GetHP(_BattleRow.ID) + DB_Balance.GetPlayerInfo().HP;

@@ -197,30 +197,30 @@ namespace Dorvaria.Japan
                         // default.
                         switch((int)row.DiceEndType)
                         {
-                            case DICE_END.NOTHING:      DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.Default;     break;
-                            case DICE_END.PLAYER:       DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.FriendList;      break;
-                            case DICE_END.MONSTER:      DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.Encounter;       break;
+                            case DICE_END.NOTHING:      DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.Default;     break;
+                            case DICE_END.PLAYER:       DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.FriendList;      break;
+                            case DICE_END.MONSTER:      DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.Encounter;       break;
                             // Only the collection and item results change local data; the others
                             // only set up what is shown.
                             case DICE_END.COLLECTION:
                                 DataMapping(DB_Account.I.MID, row);
-                                DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.CollectCoin;
+                                DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.CollectCoin;
                                 break;
                             case DICE_END.ITEM:         
                                 DataMapping(DB_Account.I.MID, row);
-                                DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.ItemAdd;
+                                DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.ItemAdd;
                                 break;
-                            case DICE_END.ENEMY:        DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.Anotherhouse; break;
-                            case DICE_END.HOUSE_BUFF:   DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.Default; break;
-                            case DICE_END.BOSS:         DiceEnd.DiceEndType = Table.Enumerations.DiceEndType.Encounter; break;
+                            case DICE_END.ENEMY:        DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.Anotherhouse; break;
+                            case DICE_END.HOUSE_BUFF:   DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.Default; break;
+                            case DICE_END.BOSS:         DiceEnd.DiceEndType = global::Table.Enumerations.DiceEndType.Encounter; break;
                         }
                         
                         switch((int)row.LuckyID)
                         {
-                            case LUCKY_ID.NONE:     DiceEnd.rewardType = Table.Enumerations.LuckyEventRewardType.None; break;
-                            case LUCKY_ID.NORMAL:   DiceEnd.rewardType = Table.Enumerations.LuckyEventRewardType.Luck; break;
-                            case LUCKY_ID.BIG:      DiceEnd.rewardType = Table.Enumerations.LuckyEventRewardType.Big; break;
-                            case LUCKY_ID.HUGE:     DiceEnd.rewardType = Table.Enumerations.LuckyEventRewardType.Huge; break;
+                            case LUCKY_ID.NONE:     DiceEnd.rewardType = global::Table.Enumerations.LuckyEventRewardType.None; break;
+                            case LUCKY_ID.NORMAL:   DiceEnd.rewardType = global::Table.Enumerations.LuckyEventRewardType.Luck; break;
+                            case LUCKY_ID.BIG:      DiceEnd.rewardType = global::Table.Enumerations.LuckyEventRewardType.Big; break;
+                            case LUCKY_ID.HUGE:     DiceEnd.rewardType = global::Table.Enumerations.LuckyEventRewardType.Huge; break;
                         }
                         DiceEnd.luckyEventID = row.Lucky;
                         DiceEnd.ItemID = Mosframe.xConvert.ToInt32(row.Name);

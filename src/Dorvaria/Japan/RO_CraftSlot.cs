@@ -8,7 +8,7 @@ namespace Dorvaria.Japan
 	public class RO_CraftSlot : DB_Base.Row
 	{
 		[xFieldName("Name")]
-		public xXorInt SlotIndex 			= string.Empty;
+		public xXorInt SlotIndex 			= (xXorInt)string.Empty;
 		[xFieldName("Count")]
 		public xXorLong CraftIndex 			= 0;
 		public DateTime Created 			= DateTime.MinValue;
