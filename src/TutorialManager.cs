@@ -65,7 +65,7 @@ public class sslTutorialManager : sslManager
         xDebug.Log();
 
         // only Outgame
-        if (sslProcess.I.Layer.GetLayoutType() == eLayOutType.InGame)
+        if (sslProcess.I.Layer.GetLayoutType() >= eLayOutInst.Main)
         {
             yield break;
         }

@@ -445,7 +445,7 @@ public class ctrlBattle_PlayerDeck : sslControlUnit
                 case Table.Enumerations.SkillAffectType.DAPoison:
                     // HolyType.None means the actor has no holy record, so no deck effect is shown
                     // for the damage skill.
-                    if (actor.ActorHolyID != SSL.HolyType.None) {
+                    if (actor.ActorHolyID != Table.Enumerations.HolyID.None) {
                         Dorvaria.Japan.CT_HolyInfos.Row holyR =
                             Dorvaria.Japan.CT_HolyInfos.I[(long)actor.ActorHolyID];
 

@@ -103,15 +103,15 @@ public class ctrlCollectionCardsItem : sslControlUnit
 			// For owned cards, the effect shows when any of the get, max level or max rank events
 			// applies. The level and rank checks also need an archive entry with a value above
 			// zero.
-			if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.CardGet, _cardInfosR.CardID) != SSL.ON_OFF.OFF) // 카드 획득
+			if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.CardGet, _cardInfosR.CardID) != SSL.eEroValidType.None) // 카드 획득
 			{
 				texEffect.gameObject.SetActive(true);
 			}
-			else if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.MaxLevel, _cardInfosR.CardID) != SSL.ON_OFF.OFF && DB_GetCardArchive.I.ContainsKey(_cardInfosR.CardID) && DB_GetCardArchive.I[_cardInfosR.CardID].Attribute.MaxLevel > 0) // 최대 레벨달성
+			else if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.MaxLevel, _cardInfosR.CardID) != SSL.eEroValidType.None && DB_GetCardArchive.I.ContainsKey(_cardInfosR.CardID) && DB_GetCardArchive.I[_cardInfosR.CardID].Attribute.MaxLevel > 0) // 최대 레벨달성
 			{
 				texEffect.gameObject.SetActive(true);
 			}
-			else if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.MaxRank, _cardInfosR.CardID) != SSL.ON_OFF.OFF && DB_GetCardArchive.I.ContainsKey(_cardInfosR.CardID) && DB_GetCardArchive.I[_cardInfosR.CardID].Attribute.MaxRank > 0)  // 최대 랭크 달성
+			else if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.MaxRank, _cardInfosR.CardID) != SSL.eEroValidType.None && DB_GetCardArchive.I.ContainsKey(_cardInfosR.CardID) && DB_GetCardArchive.I[_cardInfosR.CardID].Attribute.MaxRank > 0)  // 최대 랭크 달성
 			{
 				texEffect.gameObject.SetActive(true);
 			}

@@ -65,7 +65,7 @@ public class ctrlCraftConfirmList_Item_Card : ctrlCraftConfirmList_Item
       yield break;
 
     if (inventoryID == 0) {
-      if (SSL.sslMode.modeDebug != SSL.eMode.MODE_RELEASE)
+      if (SSL.sslMode.modeDebug != SSL.eDebugMode.Release)
         Debug.LogWarning(string.Format("[CraftConfirm] >> Inventory Id is zero."));
 
       yield break;

@@ -234,7 +234,7 @@ public class ctrlElemental : sslControlUnit
 
 		// Iterates enum values from Head up to, but not including, Total. This relies on the
 		// layers being contiguous and starting at Head.
-		for( Table.Enumerations.TouchLayer layer = Table.Enumerations.TouchLayer.Head; layer < Table.Enumerations.TouchLayer.Total; ++layer )
+		for( Table.Enumerations.TouchLayer layer = Table.Enumerations.TouchLayer.Head; layer < Table.Enumerations.TouchLayer.Max; ++layer )
 		{
 			GameObject childObj = NGUITools.AddChild( this.gameObject );
 			if( null == childObj )

@@ -92,7 +92,7 @@ public class ctrlIntroContents : Mosframe.AssetBundle.xAssetBundleBehaviour
 
 		// The intro only starts by itself when the current layout is LAYOUT. Otherwise the caller
 		// starts it through SettingIntro.
-		if (sslProcess.I.Layer.GetLayoutType() == sslLayoutManager.eLayoutType.LAYOUT)
+		if (sslProcess.I.Layer.GetLayoutType() == SSL.eLayOutInst.Empty)
 		{
 			// Intro Layer 에서만 동작
 			btnSkip.SetActive(false);

@@ -348,7 +348,7 @@ public class ctrlPlayerStatusLevel : sslControlUnit
 	public void SetTimeIcon(layoutMain.eDayNightType type)
 	{
 		// For Non, the current sprite is left as it is.
-		if (type == layoutMain.eDayNightType.Non)
+		if (type == layoutMain.eDayNightType.None)
 		{
 			return;
 		}

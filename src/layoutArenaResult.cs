@@ -60,7 +60,7 @@ public class layoutArenaResult : sslLayoutUnit
 
         // Only a Sub layout builds the result screen; any other layout type stops here without
         // initializing.
-        if (sslProcess.I.Layer.GetLayoutType() != SSL.sslLayoutT.Sub)
+        if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.ArenaResult)
         {
             yield break;
         }

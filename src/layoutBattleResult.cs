@@ -200,11 +200,11 @@ public class layoutBattleResult : sslLayoutUnit
 
         if (sslProcess.I.dataLocal.IsWinLose)
         {
-            sslProcess.I.Sound.Play_SoundBG(SoundType.WIN);
+            sslProcess.I.Sound.Play_SoundBG(11);
         }
         else
         {
-            sslProcess.I.Sound.Play_SoundBG(SoundType.LOSE);
+            sslProcess.I.Sound.Play_SoundBG(12);
         }
 
         StartCoroutine(SetStartResultEffectForNormal());
@@ -1277,7 +1277,7 @@ public class layoutBattleResult : sslLayoutUnit
 
     public void MsgClickConfirm()
     {
-        sslProcess.I.Sound.Play_Sound(SoundType.BUTTON_OK);
+        sslProcess.I.Sound.Play_Sound(100);
 
         // Set before leaving, so the adventure or dungeon screen opens without its intro.
         sslProcess.I.dataLocal.AdventureIntroSkip = true;
@@ -1349,7 +1349,7 @@ public class layoutBattleResult : sslLayoutUnit
 
     public void MsgClickEditDeck()
     {
-        sslProcess.I.Sound.Play_Sound(SoundType.BUTTON_OK);
+        sslProcess.I.Sound.Play_Sound(100);
 
         StartCoroutine(OpenQuickDeckSelect());
     }
@@ -1365,7 +1365,7 @@ public class layoutBattleResult : sslLayoutUnit
 
     public void MsgClickRetryBattle()
     {
-        sslProcess.I.Sound.Play_Sound(SoundType.BUTTON_DELETE);
+        sslProcess.I.Sound.Play_Sound(101);
 
         // 기력이 충분한지 체크
         if (false == IsEnoughKi())
@@ -1409,7 +1409,7 @@ public class layoutBattleResult : sslLayoutUnit
 
     public void MsgBattlePass()
     {
-        sslProcess.I.Sound.Play_Sound(SoundType.BUTTON_OK);
+        sslProcess.I.Sound.Play_Sound(100);
 
         // Buttons are disabled before any check. Every early exit below routes its dialog to
         // CancelPass, and the confirm dialog's cancel goes to MsgCancelPass. Both re-enable the

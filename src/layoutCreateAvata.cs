@@ -211,7 +211,7 @@ public class layoutCreateAvata : sslLayoutUnit
 			{
 				sslProcess.I.Layer.Change(SSL.eLayOutInst.CreateHoly , false );
 			}
-			else if( DB_Character.O.GetHouseID() == Table.Enumerations.HouseID.None )
+			else if( DB_Character.O.GetHouseID() == SSL.HouseID.None )
 			{
 				sslProcess.I.Layer.Change(SSL.eLayOutInst.CreateFamily, false );
 			}else

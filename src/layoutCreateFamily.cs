@@ -82,7 +82,7 @@ public class layoutCreateFamily : sslLayoutUnit
 
 		if( textDescription == null )
 		{
-			if( SSL.sslMode.modeDebug == SSL.eModeDebug.On )
+			if( SSL.sslMode.modeDebug == SSL.eDebugMode.Debug )
 			{
 				Debug.LogError("layoutCreateFamily in not Valid");
 			}
@@ -203,7 +203,7 @@ public class layoutCreateFamily : sslLayoutUnit
 	{
 		sslProcess.I.Sound.Play_Sound(100);
 		// OK does nothing until a family has been picked.
-		if( scriptFamily.GetFamilyID() != Table.Enumerations.HouseID.None )
+		if( scriptFamily.GetFamilyID() != (int)SSL.HouseID.None )
 		{
 			RM.SetHouse((int)scriptFamily.GetFamilyID()).RequestSuccess( ( RM_Base rm ) => 
 			{

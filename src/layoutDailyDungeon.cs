@@ -38,7 +38,7 @@ public class layoutDailyDungeon : sslLayoutUnit
 
 		// The screen starts only when the active layout is the daily dungeon; otherwise the
 		// coroutine stops without initializing.
-		if(sslProcess.I.Layer.GetLayoutType() != SSL.eLayoutT.DailyDungeon)
+		if(sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.DailyDungeon)
 			yield break;
 
 		while(!sslProcess.I.isDataReadyEnable)

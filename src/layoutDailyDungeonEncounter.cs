@@ -423,7 +423,7 @@ public class layoutDailyDungeonEncounter : sslLayoutUnit
                         {
                             totalCost += cardInfosR.Cost;
 
-                            if(SSL.DeckSlotNum.Leader == (SSL.DeckSlotNum)i)
+                            if(SSL.DeckSlotNum.ElementalSlot == (SSL.DeckSlotNum)i)
                             {
                                 myElemHolyInfosR = CT_HolyInfos.I[(int)cardInfosR.HolyID];
                             }

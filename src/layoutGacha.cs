@@ -897,7 +897,7 @@ public class layoutGacha : sslLayoutUnit
 
 		//イベントでNPC差し替え
 		int CardID = data.CardID;
-		if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.CardGet, CardID) != SSL.eEroEventType.Non)
+		if (CT_CardInfos.I.GetEroEvent(SSL.eEroEventType.CardGet, CardID) != SSL.eEroValidType.None)
 		{
 			strNPC = "Npc_Summon_Ero";
 		}

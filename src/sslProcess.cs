@@ -212,11 +212,11 @@ public class sslProcess : MonoBehaviour
 	[HideInInspector] public bool isNetTimeOut = false;
 	[HideInInspector] public bool isNetRetryEnable = false;
 
-	public SSL.StandAloneLocal dataLocal;
-	public SSL.NetDataSingle dataSingle;
+	public PRIRORA.StandAloneLocal dataLocal;
+	public PRIRORA.NetDataSingle dataSingle;
 
 	public int CloneDataCount = 5;
-	public SSL.NetDataClone dataClone;
+	public PRIRORA.NetDataClone dataClone;
 
 	public SSL.eLoginType _currLoginType = SSL.eLoginType.Normal;
 
@@ -322,7 +322,7 @@ public class sslProcess : MonoBehaviour
 
 			// Click input is restored only on the main layout or later, and not while a purchase
 			// or connection retry owns the input.
-			if (I.Layer.GetLayoutType() >= SSL.eLayOutType.Main && !IsPurchasing && !I.IsConnectionRetry)
+			if (I.Layer.GetLayoutType() >= SSL.eLayOutInst.Main && !IsPurchasing && !I.IsConnectionRetry)
 				I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENT);
 		}
 	}
@@ -366,9 +366,9 @@ public class sslProcess : MonoBehaviour
 		mgrTutorial		= gameObject.AddComponent<sslTutorialManager>();
 		mgrSuddenDialog	= gameObject.AddComponent<sslSuddenDialogManager>();
 
-		dataLocal		= new SSL.StandAloneLocal();
-		dataSingle		= new SSL.NetDataSingle();
-		dataClone		= new SSL.NetDataClone(CloneDataCount);
+		dataLocal		= new PRIRORA.StandAloneLocal();
+		dataSingle		= new PRIRORA.NetDataSingle();
+		dataClone		= new PRIRORA.NetDataClone(CloneDataCount);
 
 		gameObject.AddComponent<WebPlugin>();
 

@@ -218,7 +218,7 @@ public class sslSoundManager : sslManager
         {
             // First choice is any channel past index 0 in the Disable state; the channel is
             // cleared and marked Ready so no other request takes it before loading ends.
-            if (soundList[i]._enable == SOUNDDATA.DataState.Disable)
+            if (soundList[i]._enable == SOUNDDATA.DataState.None)
             {
                 soundList[i].ClipRelease();
                 soundList[i]._enable = SOUNDDATA.DataState.Ready;

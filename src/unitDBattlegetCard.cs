@@ -379,7 +379,7 @@ public class unitDBattleGetCard : sslDialogUnit
 		// The story scene button shows only for cards whose get event is not NotEXng.
 		eEroValidType _eType = CT_CardInfos.I.GetEroEvent(eEroEventType.CardGet, _invenData.CardID);
 
-        if (_eType == eEroValidType.NotEXng)
+        if (_eType == eEroValidType.None)
         {
             _btnEroEvent.gameObject.SetActive(false);
         }

@@ -296,7 +296,7 @@ public class unitDBuffLinkInfoPopup : sslDialogUnit
 
 			switch( deckCard.Key )
 			{
-				case SSL.DeckSlotNum.MateSlot :
+				case SSL.DeckSlotNum.ElementalSlot :
 					// Mate slot cards show the elemental skill that comes from the card's general
 					// skill group.
 					AddElementalInfoItemToList(	CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>( "ElementalSkillID", CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>( "SkillGroupID", cardInfo.GeneralSkillID ).SkillID ) );

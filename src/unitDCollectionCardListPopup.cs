@@ -86,7 +86,7 @@ public class unitDCollectionCardListPopup : sslDialogUnit
 
         // The popup only builds itself on the Base layout; on any other layout Start stops and
         // Initialize never runs.
-        if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutT.Base)
+        if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.Empty)
             yield break;
 
         // Polls every 0.25 s until game data is ready, since the card tables read below would

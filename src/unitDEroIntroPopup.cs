@@ -406,7 +406,7 @@ public class unitDEroIntroPopup : sslDialogUnit
         {
             for (int i = 0; i < _eroIntroInfos.Count; ++i)
             {
-                if(_eroIntroInfos[i].StoryPosition != StoryPosition.Non )
+                if(_eroIntroInfos[i].StoryPosition != StoryPosition.None )
                 {
                     _twpNarr.transform.localPosition = _posNarr[(int)_eroIntroInfos[i].StoryPosition - 1];
                     break;
@@ -491,7 +491,7 @@ public class unitDEroIntroPopup : sslDialogUnit
     #region void SetVibration(CT_EroIntroSceneInfos.Row row)
     private void SetVibration(CT_EroIntroSceneInfos.Row row)
     {
-        if (row.StoryVibration == StoryVibration.Non)
+        if (row.StoryVibration == StoryVibration.None)
             return;
 
         if (row.StoryVibration == StoryVibration.Char)

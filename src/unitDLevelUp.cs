@@ -80,7 +80,7 @@ public class unitDLevelUp : sslDialogUnit
     protected override IEnumerator Start()
     {
         yield return StartCoroutine(base.Start());
-        if (sslProcess.I.Layer.GetLayoutType() == SSL.eLayoutType.FULL)
+        if (sslProcess.I.Layer.GetLayoutType() == SSL.eLayOutInst.Empty)
         {
             yield return new WaitForSeconds(5f);
             yield return StartCoroutine(Initialize());

@@ -57,7 +57,7 @@ public class unitDLucky : sslDialogUnit
         yield return StartCoroutine(base.Start());
         // Only in the Unity layout does the popup initialize itself, after 5 seconds. In other
         // layouts the opener has to call Initialize.
-        if (SSL.eLayout.Unity == sslProcess.I.Layer.GetLayoutType())
+        if (SSL.eLayOutInst.Empty == sslProcess.I.Layer.GetLayoutType())
         {
             yield return new WaitForSeconds(5f);
             yield return StartCoroutine(Initialize());

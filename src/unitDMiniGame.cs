@@ -254,7 +254,7 @@ public class unitDMiniGame : sslDialogUnit
 
     public void Go_Main()
     {
-        SSL.sslProcess.I.Layer.Change(SSL.eLayOutInst.Main, false);
+        sslProcess.I.Layer.Change(SSL.eLayOutInst.Main, false);
     }
 
     private void disableButton(GameObject _button)

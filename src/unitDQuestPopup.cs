@@ -90,7 +90,7 @@ public class unitDQuestPopup : sslDialogUnit
 
     public override void GotoTop()
     {
-        if (sslProcess.eLayout.Layout_None != sslProcess.I.Layer.GetLayoutType())
+        if (SSL.eLayOutInst.None != sslProcess.I.Layer.GetLayoutType())
         {
             base.GotoTop();
         }

@@ -170,7 +170,7 @@ public class unitDQuickDeckSelect : sslDialogUnit
 		
 		// A leader slot outside MainSlot1..SubInventory5 falls back to MainSlot1, so the
 		// dictionary lookup below gets a key in the slot range.
-		if(DeckSlotNum.MainSlot1>currLeaderDeckNum || DeckSlotNum.SubInventory5<currLeaderDeckNum){
+		if(DeckSlotNum.MainSlot1>currLeaderDeckNum || DeckSlotNum.SupportSlot4<currLeaderDeckNum){
 			currLeaderDeckNum = DeckSlotNum.MainSlot1;
 		}
 		

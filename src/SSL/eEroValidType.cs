@@ -8,6 +8,7 @@ namespace SSL
 		None = 0,
 		Disable = 1,
 		Enable = 2,
-		END = 3
+		END = 3,
+		CountOver = 4
     }
 }

@@ -277,12 +277,14 @@ namespace Table
 			OUT = 0,
 			EXPLORE = 1,
 			BATTLE = 2,
-			REWARD = 3
+			REWARD = 3,
+			Clear = 4
 		}
 
 		public enum DungeonSubType
 		{
 			None = 0,
+			Normal = 0,
 			Boss = 1,
 			Soul = 2,
 			Max = 3
@@ -604,7 +606,8 @@ namespace Table
 			AllMenu = 20,
 			Inventory = 21,
 			DailyDungeon = 22,
-			Max = 23
+			Max = 23,
+			All = 24
 		}
         //팝업 넘어 갈때
         public enum MoveToLayout
@@ -658,7 +661,8 @@ namespace Table
 			NPCSeth = 18,
 			NPCTethys = 19,
 			NPCHina = 20,
-			Max = 21
+			Max = 21,
+			SSL_NPC_NIRD_00 = 22
 		}
 
         public enum OutlineType
@@ -1024,6 +1028,25 @@ namespace Table
 			Effect = 2,
 			Voice = 3,
 			Max = 4
+		}
+
+		/// <summary>
+		/// Sound table entries named by their index (SSL_SE100 is effect 100).
+		/// </summary>
+		public enum SoundIDEnum
+		{
+			SSL_SE100 = 100,
+			SSL_SE101 = 101,
+			SSL_SE105 = 105
+		}
+
+		/// <summary>
+		/// Background music entries of the sound table: 1 title, 8 battle.
+		/// </summary>
+		public enum Sound_Kind
+		{
+			Title_BG = 1,
+			Battle_BG = 8
 		}
 
 		public enum StepType

@@ -422,6 +422,9 @@ namespace Dorvaria.Japan
 			/// 레이드인덱스에 해당되는 정보만 가져옴
 			/// </summary>
 			public const int RAIDIDX = 4;
+			public const int CREATE = CREATED;
+			public const int OPENEDRAID = OPENED;
+			public const int CLOSERAID = CLOSED;
 		};
 
 		[System.Serializable]
