@@ -111,7 +111,7 @@ namespace Dorvaria.Japan
 	{
 		public static class CODE
 		{
-			public const int ERROR_PARAM = eResultCode.ERROR_LOCAL_DATA_INVALID;
+			public const int ERROR_PARAM = 200;	// eResultCode.ERROR_LOCAL_DATA_INVALID
 		}
 	}
 
