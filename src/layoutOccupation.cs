@@ -901,7 +901,7 @@ public class layoutOccupation : sslLayoutUnit
                 // HouseID must be 0 to 3, since strMarkName has four entries and index 0 is the
                 // empty mark.
                 FamilyMark = strMarkName[HouseID];
-                MyFamily = DB_Character.O.GetHouseID() == HouseID;
+                MyFamily = (int)DB_Character.O.GetHouseID() == HouseID;
             }
 
             public RankInfo(long mid, double per, DB_Outpost.Row.RANKING.RANKINGINFO rank)
@@ -913,7 +913,7 @@ public class layoutOccupation : sslLayoutUnit
                 HouseID = (int)rank.HouseID;
 
                 FamilyMark = strMarkName[HouseID];
-                MyFamily = DB_Character.O.GetHouseID() == HouseID;
+                MyFamily = (int)DB_Character.O.GetHouseID() == HouseID;
             }
         }
 

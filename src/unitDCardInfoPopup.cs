@@ -1017,21 +1017,21 @@ public class unitDCardInfoPopup : sslDialogUnit
 	{
 		// Event types are checked in priority order: MaxRank, then MaxLevel, then CardGet. A
 		// result of CardGet means no event of that type.
-		if(eEroEventType.CardGet != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxRank, currCardID))
+		if(eEroValidType.None != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxRank, currCardID))
 		{
 			_typeEroEvent = eEroEventType.MaxRank;
 			btnEroEvent.gameObject.SetActive(true);
 
 			CheckActiveEro();
 		}
-		else if(eEroEventType.CardGet != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxLevel, currCardID))
+		else if(eEroValidType.None != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxLevel, currCardID))
 		{
 			_typeEroEvent = eEroEventType.MaxLevel;
 			btnEroEvent.gameObject.SetActive(true);
 
 			CheckActiveEro();
 		}
-		else if(eEroEventType.CardGet != CT_CardInfos.I.GetEroEvent(eEroEventType.CardGet, currCardID))
+		else if(eEroValidType.None != CT_CardInfos.I.GetEroEvent(eEroEventType.CardGet, currCardID))
 		{
 			_typeEroEvent = eEroEventType.CardGet;
 			btnEroEvent.gameObject.SetActive(true);
@@ -1053,7 +1053,7 @@ public class unitDCardInfoPopup : sslDialogUnit
 		{
 			// The button is enabled only when the archive holds the card with MaxRank above zero.
 			// Otherwise it shows the disabled sprite and falls out of the input lock.
-			if(eEroEventType.CardGet != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxRank, currCardID) &&
+			if(eEroValidType.None != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxRank, currCardID) &&
 			   true == DB_GetCardArchive.I.ContainsKey(currCardID) &&
 			   DB_GetCardArchive.I[currCardID].Attribute.MaxRank > 0)
 			{
@@ -1070,7 +1070,7 @@ public class unitDCardInfoPopup : sslDialogUnit
 		}
 		else if(_typeEroEvent == eEroEventType.MaxLevel)
 		{
-			if(eEroEventType.CardGet != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxLevel, currCardID) &&
+			if(eEroValidType.None != CT_CardInfos.I.GetEroEvent(eEroEventType.MaxLevel, currCardID) &&
 			   true == DB_GetCardArchive.I.ContainsKey(currCardID) &&
 			   DB_GetCardArchive.I[currCardID].Attribute.MaxLevel > 0)
 			{
