@@ -54,6 +54,8 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRow(typeof(DB_ArenaRank.Row))]
     public class DB_ArenaMyRank : DB_ArenaRank
     {
+        public new const string NAME = "RANK";
+        public new class KEYS { public const string ARENA = "ARENA"; }
         /* Static Instance **************************************************/
         public static DB_ArenaMyRank I;
         public static DB_ArenaRank.Row O { get { return I.Find<DB_ArenaRank.Row>("MID", DB_Account.I.MID); } }

@@ -11,6 +11,7 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRowAttribute(typeof(DB_BuyCraftArchive.Row))]
     public class DB_BuyCraftArchive : DB_Archive
     {
+        public new const string NAME = ARCHIVE_TYPE.BUY_CRAFT;
         public static DB_BuyCraftArchive I;
 
         protected override void Awake()

@@ -11,6 +11,7 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRowAttribute(typeof(DB_BuyGachaArchive.Row))]
     public class DB_BuyGachaArchive : DB_Archive
     {
+        public new const string NAME = ARCHIVE_TYPE.BUY_GACHA;
         public static DB_BuyGachaArchive I;
 
         protected override void Awake()

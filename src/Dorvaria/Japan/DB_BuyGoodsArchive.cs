@@ -11,6 +11,7 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRowAttribute(typeof(DB_BuyGoodsArchive.Row))]
     public class DB_BuyGoodsArchive : DB_Archive
     {
+        public new const string NAME = ARCHIVE_TYPE.BUY_GOODS;
         public static DB_BuyGoodsArchive I;
 
         protected override void Awake()

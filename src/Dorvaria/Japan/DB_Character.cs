@@ -10,6 +10,17 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRow(typeof(Row))]
     public class DB_Character : DB_Base
     {
+        public new const string NAME = DB_Data.TYPE.CHARACTER;
+        /// <summary>Row names of the character type (DB_Data.NAME holds the same strings).</summary>
+        public new class KEYS
+        {
+            public const string KI = DB_Data.NAME.KI, EXP = DB_Data.NAME.EXP, CARDBOX = DB_Data.NAME.CARDBOX, HOUSE = DB_Data.NAME.HOUSE;
+            public const string KITIME = DB_Data.NAME.KI_TIME, SOULTIME = DB_Data.NAME.SOUL_TIME, HP = DB_Data.NAME.HP, MMT = DB_Data.NAME.MOMENTUM;
+            public const string SOULSTONE = DB_Data.NAME.SOUL, KARMA = DB_Data.NAME.KARMA, CASH = DB_Data.NAME.FREE_DINA, DINA = DB_Data.NAME.CHARGED_DINA;
+            public const string FAME = DB_Data.NAME.FAME, HOLY = DB_Data.NAME.HOLY, TITLE = DB_Data.NAME.TITLE, LEVEL = DB_Data.NAME.LEVEL;
+            public const string TROPHY = DB_Data.NAME.TROPHY, TITLE_EFFECT = DB_Data.NAME.TITLE_EFFECT, DECK_EX = DB_Data.NAME.DECK;
+            public const string CRAFT_SLOT = DB_Data.NAME.CRAFTSLOT, AP_TIME = DB_Data.NAME.AP_TIME, AP = DB_Data.NAME.AP;
+        }
         public static DB_Character I;
 
         public class Row : DB_Base.Row

@@ -12,6 +12,7 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRowAttribute(typeof(DB_ClearDungeonArchive.Row))]
     public class DB_ClearDungeonArchive : DB_Archive
     {
+        public new const string NAME = ARCHIVE_TYPE.CLEAR_DUNGEON;
         public static DB_ClearDungeonArchive I;
 
         protected override void Awake()

@@ -11,6 +11,8 @@ namespace Dorvaria.Japan
     /// </summary>
     public class DB_CollectionCoinRank : DB_Rank
     {
+        public new const string NAME = "COIN";
+        public new class KEYS { public const string FIRST = COIN_TYPE.COIN_FIRST; public const string SECOND = COIN_TYPE.COIN_SECOND; }
         public class COIN_TYPE
         {
             public const string COIN_ALL = "ALL";

@@ -13,6 +13,7 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRowAttribute(typeof(DB_GetCardArchive.Row))]
     public class DB_GetCardArchive : DB_Archive
     {
+        public new const string NAME = ARCHIVE_TYPE.GET_CARD;
         public static DB_GetCardArchive I;
 
         protected override void Awake()

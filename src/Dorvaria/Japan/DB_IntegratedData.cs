@@ -9,6 +9,7 @@ using SocketCmd;
 namespace Dorvaria.Japan {
     [xUnityObjectTableRow(typeof(DB_IntegratedData.Row))]
     public class DB_IntegratedData : DB_Data {
+        public new const string NAME = TYPE.INTEGRATED_DATA;
         /// <summary>
         /// String keys stored in the Type column of each row; the mixed casing does not matter to
         /// ToEnum, which compares ignoring case, but GetRow is passed these exact literals.

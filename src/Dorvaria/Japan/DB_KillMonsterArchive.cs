@@ -11,6 +11,7 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRowAttribute(typeof(DB_KillMonsterArchive.Row))]
     public class DB_KillMonsterArchive : DB_Archive
     {
+        public new const string NAME = ARCHIVE_TYPE.KILL_MONSTER;
         public static DB_KillMonsterArchive I;
 
         protected override void Awake()

@@ -11,6 +11,7 @@ namespace Dorvaria.Japan
     [xUnityObjectTableRowAttribute(typeof(DB_OpenStoryArchive.Row))]
     public class DB_OpenStoryArchive : DB_Archive
     {
+        public new const string NAME = ARCHIVE_TYPE.OPEN_STORY;
         public static DB_OpenStoryArchive I;
 
         protected override void Awake()
