@@ -60,7 +60,7 @@ public class MatineeTreasureChest_garage : xAssetBundleBehaviour {
 	protected override IEnumerator Start()
 	{
 		yield return base.StartCoroutine(base.Start());
-		if (sslProcess.I.Layer.GetLayoutType() != LayoutType.Battle)
+		if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.Battle)
 		{
 			yield break;
 		}

@@ -109,7 +109,7 @@ public abstract class ctrlCraftConfirmList_Item : sslControlUnit
       return retCnt;
     }
     else if (materialInfo.MaterialType == NeedCraftType.Karma) {
-      CharacterRef characterRefMainData = DB_Character.O.GetCharacterRefMainData();
+      CharacterRefMainData characterRefMainData = DB_Character.O.GetCharacterRefMainData();
       return characterRefMainData.Karma;
     }
 

@@ -183,7 +183,7 @@ public class layoutCreateAvata : sslLayoutUnit
 	{
 		// Ki is sent with an unknown color and the character's current total; the screen only
 		// advances on a success result code.
-		RM.SetKi((int)eKiColor.Unknown , DB_Character.O.GetTotalKi()).Request(
+		RM.SetKi(RM_SetData.MODE.SET , DB_Character.O.GetTotalKi()).Request(
 			( RM_Base _rb ) =>
 		{
 			if( _rb.Method.ResultCode == (int)ResultCodeT.Success )

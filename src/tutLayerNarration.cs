@@ -437,7 +437,7 @@ public class tutLayerNarration : sslTutorialUnit
 		{
 			this.inputSpeach.text = this.activeData.NpcSpeech;
 		}
-		if (data.NpcVoice != eVoice.None)
+		if (data.NpcVoice != 0)
 		{
 			this.soundData = sslProcess.I.Sound.Play_Sound((int)data.NpcVoice, null, new Action<SOUNDDATA>(this.VoiceComplete));
 			this.narContents |= NarrationContentType.Voice;

@@ -1062,6 +1062,26 @@ namespace Table
 			Max = 4
 		}
 
+		/// <summary>
+		/// Sound indexes (CT_SoundInfos) of the outpost screens: background music, the encounter
+		/// screen's battle button, and the common click.
+		/// </summary>
+		public enum Sound_Kind
+		{
+			Title_BG = 1,
+			Battle_BG = 8
+		}
+
+		public enum Sound_Grp_EncounterScene
+		{
+			Battle_readybutton = 111
+		}
+
+		public enum Sound_Grp_KindOfTable
+		{
+			Commons = 100
+		}
+
 		public enum TBattleAction
 		{
 			None = 0,

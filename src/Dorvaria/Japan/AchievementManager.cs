@@ -227,7 +227,7 @@ namespace Dorvaria.Japan
                                 // unless the dungeon is cleared.
                                 if(DB_Dungeon.I.InDungeon != null)
                                 {
-                                    if(DB_Dungeon.I.InDungeon.State == (int)eDungeonUserState.Ing)
+                                    if(DB_Dungeon.I.InDungeon.State == DB_Dungeon.STATE.EXPLORE)
                                     {
                                         StartCoroutine(DoCheckNotice());
                                         AutoExplorationManager.I.AutoPause();
@@ -235,7 +235,7 @@ namespace Dorvaria.Japan
                                     else
                                     {
                                         sslProcess.I.Layer.GetDialogAgent().UnLockDialog(SSL.eLoadingVis.Data);
-                                        if(DB_Dungeon.I.InDungeon.State != (int)eDungeonUserState.Clear && AutoExplorationManager.I.TurnOnAuto)
+                                        if(DB_Dungeon.I.InDungeon.State != DB_Dungeon.STATE.REWARD && AutoExplorationManager.I.TurnOnAuto)
                                         {
                                             AutoExplorationManager.I.AutoResume(false);
                                         }

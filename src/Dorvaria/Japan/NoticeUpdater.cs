@@ -59,7 +59,7 @@ namespace Dorvaria.Japan
                 var rm = RM_SetMessage.I.CreateInstance();
                 foreach(var key in RemoveKeys)
                 {
-                    rm.SetParams(RM_Type.Remove, key);
+                    rm.SetParams(RM_SetMessage.CATEGORY.DEL, key);
                 }
 
                 rm.RequestSuccess(null);

@@ -80,7 +80,7 @@ namespace Dorvaria.Japan
 			return _RM;
 		}
 
-		public RM_SetRaid SetParams(int RequestType, object Value)
+		public RM_SetRaid SetParams(int RequestType, object Value = null)
 		{
 			var rd = RaidStaticData.CurRaidData;
 			Method.HostName			= string.Format("{0}:{1}", rd.Host, rd.Port);

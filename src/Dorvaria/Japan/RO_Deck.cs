@@ -91,7 +91,7 @@ namespace Dorvaria.Japan
 
             if (!xUnityObjectTable.ValidateObject(Attribute, TableManager.I.CodeTables))
             {
-                rm.OpenErrorMessage(RM_Result.CODE.ERROR_PARAM);
+                rm.OpenErrorMessage(eResultCode.ERROR_LOCAL_DATA_INVALID);
             }
         }
 

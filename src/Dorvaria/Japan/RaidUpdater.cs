@@ -28,7 +28,7 @@ namespace Dorvaria.Japan
         private void SetRaid()
         {
             // The response is ignored; this call only pushes state every UpdateCycle seconds.
-            RM_SetRaid.I.CreateInstance().SetParams(RM_Type.Main).Request(rm => { });
+            RM_SetRaid.I.CreateInstance().SetParams(RM_SetRaid.REQUEST_TYPE.SYNC).Request(rm => { });
         }
     }
 }
