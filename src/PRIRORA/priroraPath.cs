@@ -227,14 +227,14 @@ namespace PRIRORA
 			
 			return type == ePathT.Streaming
 				? string.Format( "{0}{1}/{2}{3}{4}", 
-				                PRIRORAConvert.platformPathForDLC(string.Empty),
+				                SSL.SSLConvert.platformPathForDLC(string.Empty),
 				                priroraDLC.PACK_DLC_INTRO, 
 				                GetPath(type), 
 				                filename, 
 				                priroraDLC.WORD_DLC_EXT)
 					: string.Format( "{0}{1}{2}/{3}{4}{5}", 
 				                priroraDLC.WORD_PREFIX,
-				                PRIRORAConvert.platformPathForDLC(string.Empty),
+				                SSL.SSLConvert.platformPathForDLC(string.Empty),
 				                priroraDLC.PACK_DLC_INTRO, 
 				                GetPath(type), 
 				                filename, 
@@ -251,14 +251,14 @@ namespace PRIRORA
 			
 			return type == ePathT.Streaming
 				? string.Format( "{0}{1}/{2}{3}{4}", 
-				                PRIRORAConvert.platformPathForDLC(string.Empty), 
+				                SSL.SSLConvert.platformPathForDLC(string.Empty), 
 				                priroraDLC.PACK_DLC_GAME, 
 				                GetPath(type), 
 				                filename, 
 				                priroraDLC.WORD_DLC_EXT)
 					: string.Format( "{0}{1}{2}/{3}{4}{5}", 
 				                priroraDLC.WORD_PREFIX,
-				                PRIRORAConvert.platformPathForDLC(string.Empty), 
+				                SSL.SSLConvert.platformPathForDLC(string.Empty), 
 				                priroraDLC.PACK_DLC_GAME, 
 				                GetPath(type), 
 				                filename, 
