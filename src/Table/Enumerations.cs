@@ -1063,15 +1063,9 @@ namespace Table
 		}
 
 		/// <summary>
-		/// Sound indexes (CT_SoundInfos) of the outpost screens: background music, the encounter
-		/// screen's battle button, and the common click.
+		/// Sound indexes (CT_SoundInfos) of the outpost screens: the encounter screen's battle
+		/// button and the common click.
 		/// </summary>
-		public enum Sound_Kind
-		{
-			Title_BG = 1,
-			Battle_BG = 8
-		}
-
 		public enum Sound_Grp_EncounterScene
 		{
 			Battle_readybutton = 111
