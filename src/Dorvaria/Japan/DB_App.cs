@@ -20,7 +20,7 @@ namespace Dorvaria.Japan
         // Stored from the getapp reply.
         public xXorInt AppVer = 0;
         public xXorInt AppIdx = 0;
-        public xVersion ServerVer = "0.0.0";
+        public ServerVersion ServerVer = "0.0.0";
         public xXorString PublicModulus = string.Empty;
         public xXorString PublicExponent = string.Empty;
         public string ResPatchURL = string.Empty;
@@ -46,6 +46,21 @@ namespace Dorvaria.Japan
         public xXorInt CoinTopRanks = 50;
         public xXorInt CoinMyAroundRanks = 5;
         public xXorInt OutpostMyAroundRanks = 5;
+
+        /// <summary>
+        /// The server version as getapp sends it (text such as "0.9.0"), compared with versions
+        /// made by xVersion.ToVersion: <c>DB_App.I.ServerVer &gt;= xVersion.ToVersion("0.9.0")</c>.
+        /// </summary>
+        [Serializable]
+        public struct ServerVersion
+        {
+            public string Text;
+
+            public static implicit operator ServerVersion(string text) { return new ServerVersion { Text = text }; }
+            public static implicit operator string(ServerVersion version) { return version.Text; }
+            public static implicit operator Version(ServerVersion version) { return xVersion.ToVersion(version.Text); }
+            public override string ToString() { return Text; }
+        }
 
         protected override void Awake()
         {
