@@ -1085,6 +1085,20 @@ namespace Table
 			Max = 4
 		}
 
+		/// <summary>
+		/// Sound indexes (CT_SoundInfos) of the outpost screens: the encounter screen's battle
+		/// button and the common click.
+		/// </summary>
+		public enum Sound_Grp_EncounterScene
+		{
+			Battle_readybutton = 111
+		}
+
+		public enum Sound_Grp_KindOfTable
+		{
+			Commons = 100
+		}
+
 		public enum TBattleAction
 		{
 			None = 0,
