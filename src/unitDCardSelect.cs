@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
 using SSL;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// Card picker opened by the deck, enchant, evolution, sale and craft screens. It lists the
@@ -85,6 +85,30 @@ public class unitDCardSelect : sslDialogUnit
 	{
 		ClearCells();
 		yield return StartCoroutine(base.Shutdown());
+	}
+
+	/// <summary>
+	/// Besides the move out of view, the widgets are switched off while the picker waits hidden,
+	/// and on again when it is shown.
+	/// </summary>
+	public override void DialogEnable()
+	{
+		base.DialogEnable();
+		SetChildrenActive(true);
+	}
+
+	public override void DialogDisable()
+	{
+		base.DialogDisable();
+		SetChildrenActive(false);
+	}
+
+	private void SetChildrenActive(bool isActive)
+	{
+		foreach (Transform child in transform)
+		{
+			child.gameObject.SetActive(isActive);
+		}
 	}
 
 	protected override void Awake()

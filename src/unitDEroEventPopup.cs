@@ -34,6 +34,29 @@ public class unitDEroEventPopup : sslDialogUnit
 		base.GotoTop();
 	}
 
+	/// <summary>
+	/// While it waits hidden behind the intro, its widgets are switched off too.
+	/// </summary>
+	public override void DialogEnable()
+	{
+		base.DialogEnable();
+		SetChildrenActive(true);
+	}
+
+	public override void DialogDisable()
+	{
+		base.DialogDisable();
+		SetChildrenActive(false);
+	}
+
+	private void SetChildrenActive(bool isActive)
+	{
+		foreach (Transform child in transform)
+		{
+			child.gameObject.SetActive(isActive);
+		}
+	}
+
 	public override IEnumerator Initialize()
 	{
 		yield return StartCoroutine(base.Initialize());
