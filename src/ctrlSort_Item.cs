@@ -51,7 +51,7 @@ public class ctrlSort_Item : sslControlUnit
     public HolyID holyType { get { return _holyType; } }
     public CardSort cardSort { get { return _cardSort; } }
 
-    public void Setting(Action<ctrlSort_Item> targetAction, ItemType cardType_, string titleText, bool activated)
+    public void Setting(Action<ctrlSort_Item> targetAction, ItemType cardType_, string titleText, bool activated = false)
     {
         _itemType = eSortItemType.CardType;
         _cardType = cardType_;
@@ -59,7 +59,7 @@ public class ctrlSort_Item : sslControlUnit
         Setting(targetAction, titleText, string.Empty, activated, Color.white);
     }
 
-    public void Setting(Action<ctrlSort_Item> targetAction, HolyID holyType_, string titleText, bool activated)
+    public void Setting(Action<ctrlSort_Item> targetAction, HolyID holyType_, string titleText, bool activated = false)
     {
         _itemType = eSortItemType.HolyType;
         _holyType = holyType_;
@@ -77,7 +77,7 @@ public class ctrlSort_Item : sslControlUnit
         Setting(targetAction, titleText, string.Empty, activated, color_);
     }
 
-    public void Setting(Action<ctrlSort_Item> targetAction, CardSort cardSort_, string titleText, string arrowText, bool activated)
+    public void Setting(Action<ctrlSort_Item> targetAction, CardSort cardSort_, string titleText, string arrowText, bool activated = false)
     {
         _itemType = eSortItemType.SortType;
         _cardSort = cardSort_;

@@ -25,16 +25,21 @@ public class unitTabManager : MonoBehaviour
 			Transform tab = FindTab(tabName);
 			if (null != tab)
 			{
-				UIEventListener.Get(tab.gameObject).onClick = OnClickTab;
+				UIButton button = tab.GetComponent<UIButton>();
+				if (null == button)
+				{
+					button = tab.gameObject.AddComponent<UIButton>();
+				}
+				EventDelegate.Add(button.onClick, OnClickTab);
 			}
 		}
 	}
 
-	private void OnClickTab(GameObject tab)
+	private void OnClickTab()
 	{
-		if (null != eventReceiver && false == string.IsNullOrEmpty(functionName))
+		if (null != UIButton.current && null != eventReceiver && false == string.IsNullOrEmpty(functionName))
 		{
-			eventReceiver.SendMessage(functionName, tab.name, SendMessageOptions.DontRequireReceiver);
+			eventReceiver.SendMessage(functionName, UIButton.current.name, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
