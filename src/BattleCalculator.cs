@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static Table.Enumerations;
 
 public class BattleCalculator
 {
@@ -29,11 +30,11 @@ public class BattleCalculator
         {
             return 1.0f;
         }
-        if (data.AddAtkAtom == (int)target)
+        if (data.AddAtkAtom == target)
         {
             return data.AAValue;
         }
-        else if (data.SubAtkAtom == (int)target)
+        else if (data.SubAtkAtom == target)
         {
             return data.SAValue;
         }
@@ -624,7 +625,7 @@ public class BattleCalculator
             {
                 continue;
             }
-            if (HolyInfo.AddAtkAtom == (int)curAttrHoly)
+            if (HolyInfo.AddAtkAtom == curAttrHoly)
             {
                 ++supportCount;
             }

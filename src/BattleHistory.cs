@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using SSL;
 using SSLServer.Packet;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 /// <summary>
 /// BattleHistory

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SSL.Battle;
 using Dorvaria.Japan;
+using PRIRORA.Battle;
 
 /// <summary>
 /// Runs a two-actor turn-based fight; Turn picks whose move it is and states advance NONE, INIT,

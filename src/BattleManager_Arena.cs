@@ -1,6 +1,7 @@
 using UnityEngine;
 using SSL.Battle;
 using Dorvaria.Japan;
+using PRIRORA.Battle;
 
 
 /// <summary>

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System;
 using Mosframe;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 using SSL;
 
-using Dorvaria.Table;
 
 public class sysBattleFigure
 {

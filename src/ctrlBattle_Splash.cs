@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SSL;
 using SSL.Battle;
+using PRIRORA.Battle;
 
 /// <summary>フルスクリーンマテチネエフェクト用
 /// 

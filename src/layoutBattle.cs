@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Linq = Mosframe.Linq;
 using Mosframe;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSLServer.Packet;
 using System.Linq;
 

@@ -5,12 +5,11 @@ using Dorvaria.Japan;
 using SSL;
 using SSL.Battle;
 using SSLServer.Packet;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using SSL.Msg;
-using Util;
 using Table;
+using PRIRORA.Battle;
 
 public class layoutNewBattle : sslLayoutUnit, IBattleLayout
 {

@@ -9,7 +9,6 @@ using Dorvaria.Japan;
 using SSL;
 using SSL.Battle;
 using Mosframe;
-using Mosframe.LinqExtensions;
 
 public class layoutNewSocialRaid : sslLayoutUnit, IBattleLayout
 {

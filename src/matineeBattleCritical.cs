@@ -2,15 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using SSL;
-using Dorvaria.Japan.CT;
-using Dorvaria.Japan.DB.MySQL;
-using Dorvaria.Japan.Protocols.Servers;
-using Dorvaria.Japan.Protocols.Clients;
-using Dorvaria.Japan.NetWork;
 using Mosframe;
-using PacketHelper;
 using Mosframe.AssetBundle;
-using Dorvaria.Japan.Protocol;
 
 public class matineeBattleCritical : MonoBehaviour {
 

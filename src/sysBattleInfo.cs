@@ -1,4 +1,4 @@
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 using Dorvaria.Japan;
 

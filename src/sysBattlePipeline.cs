@@ -5,8 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SSL;
 using Table;
-using Table.Enumerations;
-using FX_Potion;
+using static Table.Enumerations;
 using Mosframe;
 using Dorvaria.Japan;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 using Mosframe;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 
 // =====================================
 // class : sysBattlePlayer

@@ -2,7 +2,7 @@ using SSL;
 using LitJson;
 using Mosframe;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 
 /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using LitJson;
 using SSL;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Mosframe;
 using Dorvaria;
 using Dorvaria.Japan;

@@ -5,11 +5,10 @@ using System.Collections.Generic;
 using LitJson;
 
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Mosframe;
 using Dorvaria;
 using Dorvaria.Japan;
-using Dorvaria.Japan.DB;
 
 namespace SSL
 {

@@ -1,10 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Linq.Mosframe;
 using LitJson;
 
-using Table.Enumerations;
-using Table.PackTables;
+using static Table.Enumerations;
+using Dorvaria.Japan;
+using SSL;
+using SSL.Battle;
+using BuffType = SSL.Battle.BuffType;
 
 namespace PRIRORA.Battle
 {

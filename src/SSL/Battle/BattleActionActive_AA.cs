@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 
 //------------------------------------------------------------------------------

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
 using Mosframe;
+using static Table.Enumerations;
 
 namespace SSL.Battle
 {
@@ -598,7 +599,7 @@ namespace SSL.Battle
 			return SelectCardForLinkSkillCasting (linkCards);
 		}
 
-		protected void ExcuteAttack (BattleSkill skill)
+		protected void ExcuteAttack (BattleSkill skill = null)
 		{
 			IsCritical = CheckCritical ();
 

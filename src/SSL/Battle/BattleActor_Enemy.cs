@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Table.Enumerations;
+using static Table.Enumerations;
 
 namespace SSL.Battle
 {

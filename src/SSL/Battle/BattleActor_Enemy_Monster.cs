@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Mosframe;
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 using DB_Balance = Dorvaria.Japan.DB_Balance;
 

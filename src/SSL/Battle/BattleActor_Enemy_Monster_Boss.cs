@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 
 namespace SSL.Battle

@@ -14,8 +14,8 @@
  * */
 
 using Dorvaria.Japan;
-using SSL.Table;
-using SSL.Table.Enumerations;
+using Table;
+using static Table.Enumerations;
 using Mosframe;
 using System;
 using System.Collections.Generic;

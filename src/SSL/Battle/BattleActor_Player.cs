@@ -2,10 +2,9 @@ namespace SSL.Battle
 {
     using Dorvaria.Japan;
     using Mosframe;
-    using Mosframe.CelShader;
     using System;
     using System.Collections.Generic;
-    using Table.Enumerations;
+    using static Table.Enumerations;
     using UnityEngine;
 
     /// <summary>

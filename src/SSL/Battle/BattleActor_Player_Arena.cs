@@ -13,7 +13,7 @@ namespace SSL.Battle
         ///<summary>
         ///コンストラクタ
         ///</summary>
-        public BattleActor_Player_Arena(BattleManager manager, Dictionary<DeckSlotNum, InventoryData> deck) : base(manager, deck)
+        public BattleActor_Player_Arena(BattleManager manager, Dictionary<DeckSlotNum, InventoryData> deck) : base(manager, deck, null)
         {}
 
         /// <summary>

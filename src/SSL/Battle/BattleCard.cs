@@ -2,6 +2,8 @@ using Dorvaria.Japan;
 using SSL.Battle;
 using System.Collections.Generic;
 using UnityEngine;
+using static Table.Enumerations;
+using PRIRORA.Battle;
 
 namespace SSL.Battle
 {

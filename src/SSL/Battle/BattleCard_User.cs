@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Dorvaria.Japan;
+using PRIRORA.Battle;
 
 namespace SSL.Battle
 {

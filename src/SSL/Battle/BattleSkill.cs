@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Dorvaria.Japan;
+using static Table.Enumerations;
 
 //------------------------------------------------------------------------------
 // BattleSkillBase.
@@ -174,7 +175,7 @@ namespace SSL.Battle
         }
 
         // スキルバフ値取得.
-        protected float GetBuffValue_DeckType(int v1, float v2, BattleActor target, bool pvp, bool defence)
+        protected float GetBuffValue_DeckType(int v1, float v2, BattleActor target, bool pvp = false, bool defence = false)
         {
             float baseValue = v1 * v2;
 
@@ -183,7 +184,7 @@ namespace SSL.Battle
         /// <summary>
         /// Card-type buff base is v1 * (1 + v2) * v3, the same shape as card-type damage.
         /// </summary>
-        protected float GetBuffValue_CardType(int v1, float v2, float v3, BattleActor target, bool pvp, bool defence)
+        protected float GetBuffValue_CardType(int v1, float v2, float v3, BattleActor target, bool pvp = false, bool defence = false)
         {
             float baseValue = v1 * (1f + v2) * v3;
 

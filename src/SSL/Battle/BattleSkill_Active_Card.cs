@@ -171,7 +171,7 @@ namespace SSL.Battle
 
             // Charm value is a percentage of the target's own max HP, so it scales with the target
             // and not with the caster.
-            float value = GetBuffValue_DeckType(target.MaxHp, SkillInfo.BuffValue, target, is_Per: true);
+            float value = GetBuffValue_DeckType(target.MaxHp, SkillInfo.BuffValue, target, true, false);
 
             //状態異常設定.
             BattleSkill_Continuous_Charm continuous = new BattleSkill_Continuous_Charm(target, SkillInfo, turnCount, (int)SkillInfo.Duration, value, caster);
@@ -595,7 +595,7 @@ namespace SSL.Battle
                     break;
 
                 case 1:     //魅了.
-                    value = GetBuffValue_DeckType(target.MaxHp, SkillInfo.BuffValue, target, is_Per: true);
+                    value = GetBuffValue_DeckType(target.MaxHp, SkillInfo.BuffValue, target, true, false);
                     continuous = new BattleSkill_Continuous_Charm(target, SkillInfo, turnCount, (int)SkillInfo.Duration, value, caster);
                     break;
 

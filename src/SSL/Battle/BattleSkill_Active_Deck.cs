@@ -71,7 +71,7 @@ namespace SSL.Battle
             int totalATK = BattleCalculator.GetBattleTotalATK(caster);
             int rateATK = (int)BattleCalculator.GetActorAttr(totalATK, caster.AddAtkRateForDot, caster.AddAtkForDot);
             
-            float value = GetBuffValue_DeckType(rateATK, SkillInfo.BuffValue, target, is_CA: true, is_Per: true);
+            float value = GetBuffValue_DeckType(rateATK, SkillInfo.BuffValue, target, true, true);
 
             //状態異常設定.
             BattleSkill_Continuous_Blood continuous = new BattleSkill_Continuous_Blood(target, SkillInfo, turnCount, (int)SkillInfo.Duration, value);
@@ -100,7 +100,7 @@ namespace SSL.Battle
             int totalATK = BattleCalculator.GetBattleTotalATK(caster);
             int rateATK = (int)BattleCalculator.GetActorAttr(totalATK, caster.AddAtkRateForDot, caster.AddAtkForDot);
 
-            float value = GetBuffValue_DeckType(rateATK, SkillInfo.BuffValue, target, is_CA: true, is_Per: true);
+            float value = GetBuffValue_DeckType(rateATK, SkillInfo.BuffValue, target, true, true);
 
             //状態異常設定.
             BattleSkill_Continuous_Burns continuous = new BattleSkill_Continuous_Burns(target, SkillInfo, turnCount, (int)SkillInfo.Duration, value);

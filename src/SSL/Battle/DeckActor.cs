@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Dorvaria.Japan;
+using static Table.Enumerations;
 
 namespace SSL.Battle
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSL.Battle;
 using UnityEngine;
 using Dorvaria.Japan;

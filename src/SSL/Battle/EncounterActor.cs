@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Dorvaria.Japan;
 using UnityEngine;
 using Table;
+using static Table.Enumerations;
 
 namespace SSL.Battle
 {
