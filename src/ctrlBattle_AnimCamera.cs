@@ -38,6 +38,8 @@ public class ctrlBattle_AnimCamera : sslControlUnit
 		CardUp1,
 		PlayNormalDamage1,
 		PlaySkillDamage1,
+		PlaySkillDamage2,
+		PlaySkillDamage4,
 
 		Max
 	}

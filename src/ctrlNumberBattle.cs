@@ -32,6 +32,10 @@ public class ctrlNumberBattle : sslControlUnit
 		DamageDivide,			// 震動浮動
 		Healing,				// 變色震動浮動
 		Max,
+		DamageCritical = DamageMainCritical,
+		Damage = DamageMain,
+		Critical = DamageMainCritical,
+		Once = DamageMain,
 
 	}
 

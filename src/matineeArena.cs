@@ -20,7 +20,15 @@ public class matineeArena : MonoBehaviour
 
   public GameObject[] attackOrderEffect = new GameObject[3];
 
-  public GameObject pos;
+  public GameObject posRoot;
+
+  // Slots of the per-side arrays: the two sides, then the centre.
+  public enum pos
+  {
+    LEFT = 0,
+    RIGHT,
+    CENTER,
+  }
 
   public int attackOeder;
 
@@ -98,7 +106,7 @@ public class matineeArena : MonoBehaviour
       twpObjVs[num2].enabled = true;
       twpObjVs[num2].ResetToBeginning();
     }
-    instEffect[1] = NGUITools.AddChild(pos, effect[1]);
+    instEffect[1] = NGUITools.AddChild(posRoot, effect[1]);
     if (instEffect[1] != null)
     {
       ctrlRenderQueuePack component = instEffect[1].GetComponent<ctrlRenderQueuePack>();
@@ -108,7 +116,7 @@ public class matineeArena : MonoBehaviour
       }
     }
     yield return new WaitForSeconds(delayTime[0]);
-    instEffect[0] = NGUITools.AddChild(pos, effect[0]);
+    instEffect[0] = NGUITools.AddChild(posRoot, effect[0]);
     if (instEffect[0] != null)
     {
       ctrlRenderQueuePack component = instEffect[0].GetComponent<ctrlRenderQueuePack>();
@@ -122,10 +130,10 @@ public class matineeArena : MonoBehaviour
     yield return new WaitForSeconds(0.4f);
     sslProcess.I.Sound.Play_Sound(226);
     yield return new WaitForSeconds(0.1f);
-    instAttackOrderEffect[2] = NGUITools.AddChild(pos, attackOrderEffect[2]);
+    instAttackOrderEffect[2] = NGUITools.AddChild(posRoot, attackOrderEffect[2]);
     // attackOeder picks the effect slot; setting it to 2 makes this replace the slot-2 instance,
     // so only the second one is kept.
-    instAttackOrderEffect[attackOeder] = NGUITools.AddChild(pos, attackOrderEffect[attackOeder]);
+    instAttackOrderEffect[attackOeder] = NGUITools.AddChild(posRoot, attackOrderEffect[attackOeder]);
     if (instAttackOrderEffect[2] != null)
     {
       ctrlRenderQueuePack component = instAttackOrderEffect[2].GetComponent<ctrlRenderQueuePack>();
