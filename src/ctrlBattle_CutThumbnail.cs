@@ -40,7 +40,7 @@ public class ctrlBattle_CutThumbnail : sslControlUnit
 
 		if (cardInfo != null && inputCut != null && !string.IsNullOrEmpty(cardInfo.CutImage))
 		{
-			yield return StartCoroutine(LoadBundle(ePathT.CardPng, cardInfo.CutImage, true));
+			yield return LoadBundle(ePathT.CardPng, cardInfo.CutImage, true);
 			Material mat = GetBundleAsset<Material>(ePathT.CardPng, cardInfo.CutImage, true);
 			if (mat != null)
 			{

@@ -2528,7 +2528,7 @@ public class layoutNewBattle : sslLayoutUnit, IBattleLayout
 
             if (actor.IsSkillAttack == true)
             {
-                if (actor.ActorHolyID != HolyInfoType.None)
+                if (actor.ActorHolyID != HolyID.None)
                 {
                     selectEffectName = CT_HolyInfos.I[(int)actor.ActorHolyID].CardEffect;
                 }
@@ -2618,13 +2618,13 @@ public class layoutNewBattle : sslLayoutUnit, IBattleLayout
         if (isBattleFlag)
         {
             RM.BattleWin(totalPlayerBattlePower, totalEnemyBattlePower).RequestSuccess(rm1 =>
-                RM.SetMomentum(MomeontumApplyType.BattleEnd, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
+                RM.SetMomentum(RM_SetData.MODE.SET, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
                     OnResult((RM_EndBattle)rm1, true)));
         }
         else
         {
             RM.BattleLose(sendData._TotalMonsterHP, totalPlayerBattlePower, totalEnemyBattlePower).RequestSuccess(rm1 =>
-                RM.SetMomentum(MomeontumApplyType.BattleEnd, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
+                RM.SetMomentum(RM_SetData.MODE.SET, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
                     OnResult((RM_EndBattle)rm1, false)));
         }
     }
@@ -2637,7 +2637,7 @@ public class layoutNewBattle : sslLayoutUnit, IBattleLayout
             {
                 if (sslProcess.I.Tutorial.IsWaiting())
                 {
-                    RM.SetTutorial(GameType.BattleEnd, sslProcess.I.Tutorial.CurrentProgress.Index + 1).RequestSuccess();
+                    RM.SetTutorial(RM_SetData.MODE.SET, sslProcess.I.Tutorial.CurrentProgress.Index + 1).RequestSuccess();
                 }
             }
         }
@@ -2739,7 +2739,7 @@ public class layoutNewBattle : sslLayoutUnit, IBattleLayout
         if (isBattleFlag)
         {
             RM.BattleWin(totalPlayerBattlePower, totalEnemyBattlePower).RequestSuccess(rm1 =>
-                RM.SetMomentum(MomeontumApplyType.BattleEnd, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
+                RM.SetMomentum(RM_SetData.MODE.SET, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
                     RM.GetArenaMyRank().RequestSuccess(rm =>
                     {
                         sslProcess.I.Layer.Change(eLayOutInst.ArenaResult);
@@ -2748,7 +2748,7 @@ public class layoutNewBattle : sslLayoutUnit, IBattleLayout
         else
         {
             RM.BattleLose(sendData._TotalMonsterHP, totalPlayerBattlePower, totalEnemyBattlePower).RequestSuccess(rm1 =>
-                RM.SetMomentum(MomeontumApplyType.BattleEnd, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
+                RM.SetMomentum(RM_SetData.MODE.SET, battleManager.Player.CurMMT).RequestSuccess(rm2 =>
                     RM.GetArenaMyRank().RequestSuccess(rm =>
                     {
                         sslProcess.I.Layer.Change(eLayOutInst.ArenaResult);

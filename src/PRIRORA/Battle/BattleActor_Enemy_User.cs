@@ -42,7 +42,7 @@ namespace PRIRORA.Battle
                 Dorvaria.Japan.CT_CardInfos.Row cardInfo = deckCard.GetCardInfo();
                 // Time-limited cards past their expiry are left out of every slot list, so they
                 // give neither attacks nor stat bonuses.
-                if (cardInfo != null && cardInfo.DurationType == DurationType.Duration && deckCard.ExpireTime < priroraProcess.I.CurrTime ) continue;
+                if (cardInfo != null && cardInfo.DurationType == DurationType.Duration && deckCard.ExpireTime < sslProcess.I.CurrTime ) continue;
                 switch (elem.Key)
                 {
                     case DeckSlotNum.MainSlot1:
@@ -717,13 +717,13 @@ namespace PRIRORA.Battle
             for (int i = 0; i < outpostList.Count; i++)
             {
                 OutpostData outpost = outpostList[i];
-                OutpostStatus status = priroraProcess.I.dataSingle.GetOutpostStatus(outpost);
+                OutpostStatus status = sslProcess.I.dataSingle.GetOutpostStatus(outpost);
                 
                 // Only finished outposts won by this actor's house with a buff that has not ended
                 // count, each scaled by 0.01, e.g. 15 gives 0.15.
                 if (outpost.Status != OutpostStatus.End) continue;
                 if (outpost.WinHouseID != (int)this.ActorHouseID) continue;
-                if (outpost.BuffEndDate < priroraProcess.I.CurrTime) continue;
+                if (outpost.BuffEndDate < sslProcess.I.CurrTime) continue;
 
                 // 요새에 올라가있는 거점 버프는 15인 것 * 0.01로 나눠야 함
                 this.AddBuffToDic(BuffType.ADD_HP_RATE, outpost.AddHPFloat * 0.01f, ref buffDic);
