@@ -1,0 +1,889 @@
+// Stand-in for the game server's game services: events, coupons, shops and purchases, gacha,
+// dungeons (dice exploration), battles, mini games, card enchant/evolution/sale, items and crafting.
+// The shop and gacha catalogues are the server's own (the client has no table of them); they are
+// made from the game's tables (items, lucky boxes) when the server starts.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServerStandIn
+{
+    public sealed partial class GameServer
+    {
+        List<JsonObject> events, shops, gachas;
+        readonly DateTime started = DateTime.Now;
+
+        void RegisterGame()
+        {
+            On("getevent", GetEvent);
+            On("geteventinfo", GetEventInfo);
+            On("geteventstate", GetEventState);
+            On("setevent", SetEvent);
+            On("usecoupon", UseCoupon);
+            On("getshop", GetShop);
+            On("getshopinfo", (q, r) => { r["TargetIdx"] = q.Items.Count > 0 ? Json.Long(q.Items[0]["Idx"]) : 0; return 0; });
+            On("buyshop", BuyShop);
+            On("getpurchase", GetPurchase);
+            On("getgacha", GetGacha);
+            On("buygacha", BuyGacha);
+            On("getdungeon", GetDungeon);
+            On("indungeon", InDungeon);
+            On("exploredungeon", ExploreDungeon);
+            On("outdungeon", OutDungeon);
+            On("getbattle", GetBattle);
+            On("startbattle", StartBattle);
+            On("endbattle", EndBattle);
+            On("resultgame", (q, r) =>
+            {
+                long value = q.PL("Value");
+                AddCount(q.Account, "character", "karma", Math.Max(0, Math.Min(value * 10, 1000)), Rows(r));
+                return 0;
+            });
+            On("enchantcard", EnchantCard);
+            On("evolutioncard", EvolutionCard);
+            On("sellcard", SellCard);
+            On("useitem", UseItem);
+            On("equipitem", EquipItem);
+            On("getcraft", GetCraft);
+            On("setcraft", SetCraft);
+            On("resultcraft", ResultCraft);
+        }
+
+        // ---------------------------------------------------------------- events
+        /// <summary>
+        /// The events the server runs: a season, Ki/soul stone/AP recharge rules, and the balance
+        /// rows (from CT_PlayerInfos); events.json in the data folder, a list of event rows,
+        /// replaces them.
+        /// </summary>
+        List<JsonObject> Events()
+        {
+            if (events != null) return events;
+            var file = Path.Combine(DataDir, "events.json");
+            if (File.Exists(file))
+            {
+                try { events = JsonNode.Parse(File.ReadAllText(file)).AsArray().Select(n => (JsonObject)n).ToList(); return events; }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] events.json: " + e.Message); }
+            }
+            events = new List<JsonObject>();
+            long start = UnixMs(new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc));
+            long end = UnixMs(new DateTime(2099, 12, 31, 0, 0, 0, DateTimeKind.Utc));
+            long idx = 1;
+            JsonObject Ev(string type, string name, JsonObject attr)
+            {
+                var e = new JsonObject
+                {
+                    ["Idx"] = idx++, ["Type"] = type, ["Name"] = name, ["Content"] = string.Empty, ["ContentType"] = "text",
+                    ["Use"] = "Y", ["State"] = "1", ["Attribute"] = attr.ToJsonString(Json.Options), ["Date_Start"] = start, ["Date_End"] = end,
+                    ["RepeatType"] = 0, ["Reward"] = 0, ["IsResult"] = false, ["ResultType"] = 0, ["RewardID"] = 0,
+                };
+                events.Add(e);
+                return e;
+            }
+            long coin = Tables.Get("CT_CollectCoinInfos").Select(t => t.L("CollectCoinID")).FirstOrDefault();
+            var season = Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
+            season["SeasonID"] = 1;
+            JsonObject Charge(long seconds) => new JsonObject
+            {
+                ["1"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
+                ["2"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
+                ["3"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
+            };
+            Ev("recharge", "ki", Charge(180));
+            Ev("recharge", "soulstone", Charge(10800));
+            Ev("recharge", "ap", Charge(10800));
+            var raidDungeon = Tables.Get("CT_DungeonInfos").Select(t => t.L("DungeonID")).FirstOrDefault();
+            Ev("raid", "social", new JsonObject
+            {
+                ["Info"] = new JsonObject { ["DungeonID"] = raidDungeon, ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 5 },
+                ["Cost"] = new JsonObject
+                {
+                    ["Call"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
+                    ["ENTER"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
+                },
+                ["Match"] = new JsonObject { ["BossHP"] = 100000 },
+            });
+            foreach (long id in new long[] { 100, 200, 300 })
+            {
+                var p = Tables.Find("CT_PlayerInfos", "PlayerID", id);
+                var attr = new JsonObject
+                {
+                    ["hp"] = p == null ? 0 : p.L("HP"), ["atk"] = p == null ? 0 : p.L("ATK"), ["def"] = p == null ? 0 : p.L("DEF"),
+                    ["cp"] = p == null ? 0 : Num(p.S("CP")), ["cia"] = p == null ? 0 : Num(p.S("CIA")), ["res"] = p == null ? 0 : Num(p.S("RES")),
+                    ["sr"] = p == null ? 0 : Num(p.S("SR")), ["mmt"] = p == null ? 0 : p.L("MMT"), ["mll"] = p == null ? 0 : p.L("MLL"),
+                };
+                Ev("balance", id.ToString(), attr);
+            }
+            return events;
+        }
+
+        static double Num(string s) { double d; return double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0; }
+
+        JsonObject EventByIdx(long idx) { return Events().FirstOrDefault(e => Json.Long(e["Idx"]) == idx); }
+
+        /// <summary> getevent: Category 1 all, 2 by Type (per item), 3 by Type and Name, 4 changed since a time (none: the events do not change). </summary>
+        int GetEvent(Request q, JsonObject r)
+        {
+            long cat = q.PL("Category", 1);
+            var rows = Rows(r);
+            var sent = new HashSet<long>();
+            IEnumerable<JsonObject> found = Enumerable.Empty<JsonObject>();
+            if (cat == 1) found = Events();
+            else if (cat == 2 || cat == 3)
+                foreach (var item in q.Items)
+                {
+                    var type = Json.Str(item["Type"]);
+                    var name = Json.Str(item["Name"]);
+                    found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
+                }
+            foreach (var e in found.ToList())
+                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(e.DeepClone());
+            return 0;
+        }
+
+        int GetEventInfo(Request q, JsonObject r)
+        {
+            var rows = Rows(r);
+            foreach (var item in q.Items)
+            {
+                var ev = EventByIdx(Json.Long(item["Idx"]));
+                if (ev == null || !(ev["Rewards"] is JsonArray rewards)) continue;
+                foreach (var reward in rewards)
+                {
+                    var row = (JsonObject)reward.DeepClone();
+                    row["InfoIdx"] = Json.Long(ev["Idx"]);
+                    rows.Add(row);
+                }
+            }
+            return 0;
+        }
+
+        int GetEventState(Request q, JsonObject r)
+        {
+            var rows = Rows(r);
+            foreach (var item in q.Items)
+            {
+                long idx = Json.Long(item["Idx"]);
+                long count;
+                q.Account.EventCounts.TryGetValue(idx, out count);
+                rows.Add(new JsonObject { ["Idx"] = idx, ["Reward"] = q.Account.RewardedEvents.Contains(idx) ? 1 : 0, ["State"] = (int)count, ["IsResult"] = 0 });
+            }
+            return 0;
+        }
+
+        /// <summary> setevent: adds to the account's count of the event; its rewards (the event row's Rewards) once, unless NoReward. </summary>
+        int SetEvent(Request q, JsonObject r)
+        {
+            long idx = q.PL("Idx");
+            var ev = EventByIdx(idx);
+            if (ev == null) return 10222;
+            var a = q.Account;
+            long count;
+            a.EventCounts.TryGetValue(idx, out count);
+            a.EventCounts[idx] = count + q.PL("Count");
+            r["Idx"] = idx;
+            var rows = Rows(r);
+            if (q.PL("NoReward") == 0 && !a.RewardedEvents.Contains(idx) && ev["Rewards"] is JsonArray rewards && rewards.Count > 0)
+            {
+                a.RewardedEvents.Add(idx);
+                foreach (var reward in rewards) GiveTyped(a, Json.Str(reward["Type"]), Json.Str(reward["Name"]), Json.Long(reward["Count"]), rows);
+                AddLog(a, "eventreward", idx.ToString(), idx);
+            }
+            return 0;
+        }
+
+        /// <summary> usecoupon: codes from coupons.json in the data folder ({"CODE": [{"Type","Name","Count"}...]}), once per account. </summary>
+        int UseCoupon(Request q, JsonObject r)
+        {
+            var code = (q.P("Code") ?? string.Empty).Trim();
+            if (code.Length == 0) return 10201;
+            var file = Path.Combine(DataDir, "coupons.json");
+            JsonObject coupons = null;
+            if (File.Exists(file)) { try { coupons = JsonNode.Parse(File.ReadAllText(file)) as JsonObject; } catch (JsonException) { } }
+            if (coupons == null || !(coupons[code] is JsonArray gifts)) return 10212;
+            if (q.Account.UsedCoupons.Contains(code)) return 10215;
+            q.Account.UsedCoupons.Add(code);
+            var rows = Rows(r);
+            foreach (var g in gifts) GiveTyped(q.Account, Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1), rows);
+            return 0;
+        }
+
+        /// <summary> Gives by the server's (Type, Name) pair: ("character", currency), ("card", CardID), ("item", ItemID). </summary>
+        void GiveTyped(Account a, string type, string name, long count, JsonArray rows)
+        {
+            switch ((type ?? string.Empty).ToLowerInvariant())
+            {
+                case "card": for (int i = 0; i < Math.Max(1, count); i++) GiveCard(a, ToLong(name), 0, rows); break;
+                case "item": GiveItem(a, ToLong(name), Math.Max(1, count), rows); break;
+                case "character":
+                    if (Eq(name, "exp")) Give(a, new RewardEntry { Kind = "exp", Count = count }, rows);
+                    else AddCount(a, "character", (name ?? string.Empty).ToLowerInvariant(), count, rows);
+                    break;
+                default: AddCount(a, type, name, count, rows); break;
+            }
+        }
+
+        // ---------------------------------------------------------------- shops
+        /// <summary>
+        /// The shop catalogue: shops.json in the data folder (a list of DB_Shop rows), else one made
+        /// from the tables: items for karma (ItemShop), soul stones, AP, card slots and karma for
+        /// cash (the free in-game currency), and cash packs for yen (CashShop, never paid).
+        /// </summary>
+        List<JsonObject> Shops()
+        {
+            if (shops != null) return shops;
+            var file = Path.Combine(DataDir, "shops.json");
+            if (File.Exists(file))
+            {
+                try { shops = JsonNode.Parse(File.ReadAllText(file)).AsArray().Select(n => (JsonObject)n).ToList(); return shops; }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] shops.json: " + e.Message); }
+            }
+            shops = new List<JsonObject>();
+            long idx = 1;
+            void Add(string shop, string name, string itemType, string itemName, long count, string payType, string payName, double price)
+            {
+                var product = new JsonObject { ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["Name"] = name, ["Description"] = string.Empty, ["ItemType"] = itemType, ["ItemName"] = itemName, ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = string.Empty, ["Count"] = count, ["PlusCount"] = 0, ["Detail"] = string.Empty, ["ImageUrl"] = string.Empty };
+                var pay = new JsonObject { ["Price"] = price, ["SaleCount"] = 0, ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["ItemType"] = payType, ["ItemName"] = payName };
+                var attr = new JsonObject { ["Attr"] = new JsonObject { ["OrderNum"] = idx }, ["Product"] = new JsonArray(product), ["Pays"] = new JsonArray(pay) };
+                shops.Add(new JsonObject
+                {
+                    ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = shop, ["Name"] = name, ["Code"] = shop + "." + idx,
+                    ["Date_Start"] = "2020-01-01 00:00:00", ["Date_End"] = "2099-12-31 00:00:00", ["State"] = payName == "JPY" ? 2 : 1,
+                    ["Attribute"] = attr.ToJsonString(Json.Options), ["BuyType"] = "NORMAL", ["BuyCount"] = 0, ["Step"] = 0,
+                });
+                idx++;
+            }
+            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0).Take(12))
+            {
+                long price = Math.Max(10, item.L("SellAmount") * 2);
+                Add("ItemShop", item.S("Name"), "item", item.L("ItemlID", "ItemID").ToString(), 1, "character", "karma", price);
+            }
+            Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "cash", 10);
+            Add("ApShop", "ap", "character", "ap", 1, "character", "cash", 10);
+            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "cash", 20);
+            Add("PlusOperShop", "karma", "character", "karma", 1000, "character", "cash", 10);
+            Add("CashShop", "cash 100", "character", "cash", 100, "JPY", "JPY", 120);
+            Add("CashShop", "cash 500", "character", "cash", 500, "JPY", "JPY", 600);
+            return shops;
+        }
+
+        long BuyCount(Account a, string code)
+        {
+            return a.Purchases.Count(p => Json.Str(p["Code"]) == code);
+        }
+
+        JsonObject ShopRowFor(Account a, JsonObject s)
+        {
+            var row = (JsonObject)s.DeepClone();
+            long n = BuyCount(a, Json.Str(s["Code"]));
+            row["BuyCount"] = n;
+            row["Step"] = n;
+            return row;
+        }
+
+        /// <summary> getshop: the rows of the shop Type named in the items (all when none), with the caller's purchase step. </summary>
+        int GetShop(Request q, JsonObject r)
+        {
+            var rows = Rows(r);
+            var types = q.Items.Select(i => Json.Str(i["Type"])).Where(t => t != null).ToList();
+            foreach (var s in Shops())
+                if (types.Count == 0 || types.Any(t => Eq(t, Json.Str(s["Type"])))) rows.Add(ShopRowFor(q.Account, s));
+            r["CallbackUrl"] = "payment/callback";
+            r["FinishPageUrl"] = "payment/finish";
+            return 0;
+        }
+
+        static JsonObject Tier(JsonObject attr, string list, long step)
+        {
+            var arr = attr[list] as JsonArray;
+            if (arr == null || arr.Count == 0) return null;
+            foreach (var t in arr)
+                if (Json.Long(t["BuyStart"]) <= step && step <= Json.Long(t["BuyEnd"])) return (JsonObject)t;
+            return (JsonObject)arr[0];
+        }
+
+        /// <summary>
+        /// buyshop: Category 1 is a real-money purchase (DMM payment): never paid, so 10701.
+        /// Category 2 pays the product's price in an in-game currency (10216 when short) and gives it.
+        /// </summary>
+        int BuyShop(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            if (q.PL("Category") == 1) return 10701;
+            var code = q.P("Code");
+            var shop = Shops().FirstOrDefault(s => Json.Str(s["Code"]) == code);
+            if (shop == null) return 10212;
+            var attr = Json.Obj(shop["Attribute"]);
+            long step = BuyCount(a, code);
+            var product = Tier(attr, "Product", step);
+            var pay = Tier(attr, "Pays", step);
+            if (product == null || pay == null) return 10221;
+            var payType = Json.Str(pay["ItemType"]) ?? string.Empty;
+            var payName = (Json.Str(pay["ItemName"]) ?? string.Empty).ToLowerInvariant();
+            long price = (long)Math.Ceiling(Json.Double(pay["Price"]) * (1 - Json.Double(pay["SaleCount"]) / 100.0));
+            if (!Eq(payType, "character") && !Eq(payType, "item")) return 10701;
+            var rows = Rows(r);
+            if (!Pay(a, payType, payName, price, rows)) return 10216;
+            GiveTyped(a, Json.Str(product["ItemType"]), Json.Str(product["ItemName"]), Json.Long(product["Count"]) + Json.Long(product["PlusCount"]), rows);
+            a.Purchases.Add(new JsonObject { ["Idx"] = State.NewIdx(), ["Code"] = code, ["Type"] = Json.Str(shop["Type"]), ["Name"] = Json.Str(shop["Name"]), ["Count"] = 1, ["Price"] = price, ["Attribute"] = pay.ToJsonString(Json.Options), ["Created"] = Json.Time(DateTime.Now) });
+            AddCount(a, "shoprecord", Json.Str(shop["Type"]), 1, rows);
+            AddLog(a, "buygoods", code, price, payName);
+            return 0;
+        }
+
+        /// <summary> Takes price from a currency ("character", name) or an item; false (nothing taken) when short. </summary>
+        bool Pay(Account a, string type, string name, long price, JsonArray rows)
+        {
+            if (price <= 0) return true;
+            var key = Eq(type, "item") ? "item" : "character";
+            var d = a.Find(key, name);
+            if (d == null || d.Count < price) return false;
+            SetCount(a, key, name, d.Count - price, rows);
+            return true;
+        }
+
+        int GetPurchase(Request q, JsonObject r)
+        {
+            var rows = Rows(r);
+            if (q.PL("Category") != 2) return 0;
+            int pos = (int)q.PL("Pos");
+            int limit = (int)q.PL("Limit", 50);
+            foreach (var p in q.Account.Purchases.AsEnumerable().Reverse().Skip(pos).Take(limit <= 0 ? 50 : limit)) rows.Add(p.DeepClone());
+            return 0;
+        }
+
+        // ---------------------------------------------------------------- gacha
+        /// <summary>
+        /// The gacha catalogue: gachas.json in the data folder (a list of DB_Gacha rows), else one
+        /// "primium" gacha per card lucky box of CT_LuckyBoxInfos (first three), with a one-draw
+        /// box for cash and a karma box.
+        /// </summary>
+        List<JsonObject> Gachas()
+        {
+            if (gachas != null) return gachas;
+            var file = Path.Combine(DataDir, "gachas.json");
+            if (File.Exists(file))
+            {
+                try { gachas = JsonNode.Parse(File.ReadAllText(file)).AsArray().Select(n => (JsonObject)n).ToList(); return gachas; }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] gachas.json: " + e.Message); }
+            }
+            gachas = new List<JsonObject>();
+            var boxes = Tables.Get("CT_LuckyBoxInfos").Where(t => t.E("RewardType", Tables.RewardTypeNames) == 1).Select(t => t.L("LuckyBoxID")).Distinct().Take(3).ToList();
+            if (boxes.Count == 0) boxes.Add(0);
+            long idx = 1;
+            foreach (var box in boxes)
+            {
+                var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == box).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
+                JsonObject Box(string pos, string payName, long price, long count) => new JsonObject
+                {
+                    ["BoxID"] = box, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
+                    ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1, ["Desc"] = string.Empty,
+                };
+                var attr = new JsonObject
+                {
+                    ["Attr"] = new JsonObject { ["Title"] = "gacha " + idx, ["Npc"] = string.Empty },
+                    ["Fevereffects"] = new JsonArray(),
+                    ["Banner"] = new JsonObject { ["URL"] = string.Empty, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
+                    ["ProbInfo"] = new JsonObject { ["Cards"] = new JsonArray(cards.Take(5).Select(c => (JsonNode)c).ToArray()), ["CLists"] = new JsonArray(cards.Select(c => (JsonNode)c.DeepClone()).ToArray()), ["Probs"] = new JsonArray() },
+                    ["Boxs"] = new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
+                };
+                gachas.Add(new JsonObject
+                {
+                    ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = "primium", ["Name"] = "gacha" + idx,
+                    ["Date_Start"] = "2020-01-01 00:00:00", ["Date_End"] = "2099-12-31 00:00:00", ["State"] = 1,
+                    ["Attribute"] = attr.ToJsonString(Json.Options), ["FeverTime"] = 0, ["LimitBuy"] = 0,
+                });
+                idx++;
+            }
+            return gachas;
+        }
+
+        int GetGacha(Request q, JsonObject r)
+        {
+            var rows = Rows(r);
+            var types = q.Items.Select(i => Json.Long(i["Category"]) == 0 ? null : Json.Str(i["Type"])).ToList();
+            foreach (var g in Gachas())
+                if (types.Count == 0 || types.Any(t => t == null || Eq(t, Json.Str(g["Type"])))) rows.Add(g.DeepClone());
+            return 0;
+        }
+
+        /// <summary>
+        /// buygacha: pays the box price (23 NotEnoughGold when short) and draws Count times from the
+        /// box's lucky box rows (CT_LuckyBoxInfos by ProbWeight) with System.Random; without such
+        /// rows, from the main and support cards of CT_CardInfos, rarer grades less often.
+        /// </summary>
+        int BuyGacha(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var gacha = Gachas().FirstOrDefault(g => Json.Long(g["Idx"]) == q.PL("Idx"));
+            if (gacha == null) return 21;
+            var boxes = Json.Obj(gacha["Attribute"])["Boxs"] as JsonObject;
+            var boxID = q.P("BoxID");
+            JsonObject box = null;
+            if (boxes != null)
+                foreach (var pair in boxes)
+                    if (box == null && (boxID == null || Json.Str(pair.Value?["BoxID"]) == boxID || pair.Key == boxID)) box = pair.Value as JsonObject;
+            if (box == null) return 21;
+            var rows = Rows(r);
+            if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
+            long draws = Math.Max(1, Json.Long(box["Count"]));
+            if (a.OfType("card").Count() + draws > Math.Max(1, Char(a, "cardbox"))) { return 10216; }
+            for (int i = 0; i < draws; i++)
+            {
+                var got = LuckyBox(Json.Long(box["BoxID"]));
+                if (got.Count == 0)
+                {
+                    var pool = Tables.Get("CT_CardInfos").Where(c => { var k = c.E("ItemType", Tables.ItemTypeNames); return (k == 1 || k == 2) && c.L("CardID") > 0; }).ToList();
+                    if (pool.Count == 0) continue;
+                    var pick = Weighted(pool, c => 1L << (int)Math.Max(0, 6 - Math.Min(6, c.L("Grade"))));
+                    got.Add(new RewardEntry { Kind = "card", ID = pick.L("CardID"), Count = 1 });
+                }
+                foreach (var e in got) Give(a, e, rows);
+            }
+            AddCount(a, "randboxrecord", Json.Str(gacha["Type"]), 1, rows);
+            AddLog(a, "buygacha", Json.Str(gacha["Idx"]), draws);
+            r["IDX"] = Json.Long(gacha["Idx"]);
+            r["FeverTime"] = 0;
+            r["BoxID"] = Json.Str(box["BoxID"]);
+            return 0;
+        }
+
+        // ---------------------------------------------------------------- dungeons
+        TableRow DungeonInfo(long id) { return Tables.Find("CT_DungeonInfos", "DungeonID", id); }
+
+        static JsonObject DungeonJson(DungeonRun d)
+        {
+            return new JsonObject
+            {
+                ["Idx"] = d.Idx, ["Type"] = d.Type, ["DungeonID"] = d.DungeonID, ["Step"] = d.Step, ["MaxStep"] = d.MaxStep,
+                ["State"] = d.State, ["Avoid"] = d.Avoid, ["Created"] = Json.Time(DateTime.Now), ["Name"] = d.EnemyMID,
+            };
+        }
+
+        DungeonRun Run(Account a, long idx)
+        {
+            return a.Dungeons.FirstOrDefault(d => d.Idx == idx) ?? a.Dungeons.FirstOrDefault(d => d.Idx == a.CurrentDungeon);
+        }
+
+        int GetDungeon(Request q, JsonObject r)
+        {
+            long cat = q.PL("Category", 1);
+            var type = q.P("Type");
+            var rows = Rows(r);
+            foreach (var d in q.Account.Dungeons)
+                if (cat != 2 || Eq(d.Type, type)) rows.Add(DungeonJson(d));
+            return 0;
+        }
+
+        /// <summary> indungeon: starts (or resumes) a run of DungeonID for its Type; steps from CT_DungeonInfos RoomNo. </summary>
+        int InDungeon(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var type = q.P("Type") ?? "Dungeon";
+            long id = q.PL("DungeonID");
+            var info = DungeonInfo(id);
+            if (info == null && Tables.Get("CT_DungeonInfos").Count > 0) return 10222;
+            if (info != null && info.L("LimitLevel") > Char(a, "level")) return 10212;
+            var run = a.Dungeons.FirstOrDefault(d => Eq(d.Type, type));
+            if (run == null || run.DungeonID != id || run.State == 0)
+            {
+                if (run != null) a.Dungeons.Remove(run);
+                int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
+                run = new DungeonRun { Idx = State.NewIdx(), Type = type, DungeonID = id, Step = 0, MaxStep = rooms, State = 1, EnemyMID = q.PL("EnemyMID") };
+                if (Eq(type, "Arena")) { run.State = 2; run.InBattle = true; }
+                a.Dungeons.Add(run);
+            }
+            a.CurrentDungeon = run.Idx;
+            foreach (var p in DungeonJson(run)) r[p.Key] = p.Value?.DeepClone();
+            r["Name"] = run.EnemyMID.ToString();
+            return 0;
+        }
+
+        /// <summary>
+        /// exploredungeon: spends the dungeon's Ki (10216 when short), rolls a die (System.Random),
+        /// gives karma or exp on each square passed, and ends on nothing, an item, a monster, or
+        /// the boss at the last square (the run then waits for its battle).
+        /// </summary>
+        int ExploreDungeon(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var run = Run(a, q.PL("Idx"));
+            if (run == null) return 10211;
+            if (run.State == 2) return 10601;
+            var info = DungeonInfo(run.DungeonID);
+            long spend = info == null ? 0 : info.L("SpendKi");
+            var rows = Rows(r);
+            var changed = new JsonArray();
+            if (spend > 0)
+            {
+                if (Char(a, "ki") < spend) return 10216;
+                SetCount(a, "character", "ki", Char(a, "ki") - spend, changed);
+            }
+            int dice = Random.Next(1, 7);
+            int from = run.Step;
+            run.Step = Math.Min(run.MaxStep, run.Step + dice);
+            for (int s = from + 1; s <= run.Step; s++)
+            {
+                bool karma = Random.Next(2) == 0;
+                long value = karma ? Random.Next(10, 51) : Random.Next(5, 21);
+                rows.Add(new JsonObject { ["ResultType"] = 2, ["DiceType"] = karma ? 1 : 3, ["Count"] = value, ["LuckyID"] = 1, ["Target"] = "view" });
+                if (karma) AddCount(a, "character", "karma", value, changed);
+                else Give(a, new RewardEntry { Kind = "exp", Count = value }, changed);
+            }
+            var end = new JsonObject { ["ResultType"] = 3, ["LuckyID"] = 1, ["Lucky"] = 0, ["Count"] = 0, ["OldCount"] = 0, ["Name"] = "0", ["Target"] = "view" };
+            if (run.Step >= run.MaxStep)
+            {
+                end["DiceEndType"] = 10;
+                run.State = 2;
+            }
+            else
+            {
+                int roll = Random.Next(100);
+                if (roll < 30) { end["DiceEndType"] = 3; run.State = 2; }
+                else if (roll < 50)
+                {
+                    var items = Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0).ToList();
+                    if (items.Count > 0)
+                    {
+                        var item = items[Random.Next(items.Count)];
+                        var d = GiveItem(a, item.L("ItemlID", "ItemID"), 1, null);
+                        var data = RowJson(d, "data", OP_COUNT_ADD, a.MID);
+                        foreach (var p in data) end[p.Key] = p.Value?.DeepClone();
+                        end["ResultType"] = 3;
+                        end["DiceEndType"] = 5;
+                        end["LuckyID"] = 1;
+                    }
+                    else end["DiceEndType"] = 1;
+                }
+                else end["DiceEndType"] = 1;
+            }
+            run.InBattle = run.State == 2;
+            foreach (var c in changed)
+            {
+                var row = (JsonObject)c.DeepClone();
+                row["ResultType"] = 1;
+                rows.Add(row);
+            }
+            rows.Add(end);
+            r["Idx"] = run.Idx; r["Type"] = run.Type; r["DungeonID"] = run.DungeonID; r["DiceCount"] = dice;
+            r["Step"] = run.Step; r["MaxStep"] = run.MaxStep; r["State"] = run.State; r["Avoid"] = run.Avoid;
+            return 0;
+        }
+
+        /// <summary> outdungeon: Category 1 takes the cleared run's reward (CT_DungeonInfos RewardID), 2 leaves the run. </summary>
+        int OutDungeon(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var run = Run(a, q.PL("Idx"));
+            long cat = q.PL("Category", 2);
+            r["Category"] = cat;
+            if (run == null) return cat == 2 ? 0 : 10211;
+            r["Idx"] = run.Idx;
+            var rows = Rows(r);
+            if (cat == 1)
+            {
+                if (run.State != 3) return 10216;
+                var info = DungeonInfo(run.DungeonID);
+                if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
+                AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+            }
+            a.Dungeons.Remove(run);
+            if (a.CurrentDungeon == run.Idx) a.CurrentDungeon = 0;
+            return 0;
+        }
+
+        int GetBattle(Request q, JsonObject r)
+        {
+            var run = Run(q.Account, q.PL("Idx"));
+            if (run == null) return 10212;
+            r["Battle"] = new JsonObject
+            {
+                ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
+                ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
+            };
+            return 0;
+        }
+
+        /// <summary> startbattle: spends the Ki the battle uses (UseKi; 10216 when short). </summary>
+        int StartBattle(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var run = Run(a, q.PL("Idx"));
+            long use = Math.Max(0, q.PL("UseKi"));
+            if (use > 0)
+            {
+                if (Char(a, "ki") < use) return 10216;
+                SetCount(a, "character", "ki", Char(a, "ki") - use, Rows(r));
+            }
+            if (run != null) { run.InBattle = true; run.EnemyHP = q.PL("EnemyMaxHP"); }
+            return 0;
+        }
+
+        /// <summary>
+        /// endbattle (the client fights; the server books it): 1 win gives exp and karma by the
+        /// dungeon level and moves the run on (the boss clears it), 2 lose and 3 avoid end the fight;
+        /// arena results add to the arena rank.
+        /// </summary>
+        int EndBattle(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var run = Run(a, q.PL("Idx"));
+            if (run == null) return 10211;
+            long cat = q.PL("Category");
+            var rows = Rows(r);
+            r["EnemyHp"] = cat == 1 ? 0 : q.PL("HP");
+            run.InBattle = false;
+            bool arena = Eq(run.Type, "Arena");
+            if (cat == 1)
+            {
+                var info = DungeonInfo(run.DungeonID);
+                long lv = Math.Max(1, info == null ? Char(a, "level") : Math.Max(1, info.L("PlayerMinLevel")));
+                Give(a, new RewardEntry { Kind = "exp", Count = 10 * lv }, rows);
+                AddCount(a, "character", "karma", 20 * lv, rows);
+                if (arena)
+                {
+                    AddRank(a, "RANK", "ARENA", 10);
+                    AddCount(a, "integrateddata", "arena1", 1, rows);
+                }
+                run.State = run.Step >= run.MaxStep || arena ? 3 : 1;
+            }
+            else
+            {
+                if (arena) AddRank(a, "RANK", "ARENA", -5);
+                run.State = arena ? 0 : 1;
+                if (cat == 3) run.Avoid++;
+            }
+            foreach (var row in rows) ((JsonObject)row)["ResultType"] = 1;
+            if (arena)
+                rows.Add(new JsonObject { ["ResultType"] = 2, ["Target"] = "view", ["VIEWTYPE"] = 1, ["WIN"] = cat == 1 ? 1 : 0, ["BATTLE"] = 1, ["Type"] = "RANK", ["Name"] = "ARENA", ["Count"] = Rank(a, "RANK", "ARENA") });
+            return 0;
+        }
+
+        // ---------------------------------------------------------------- cards
+        DataRow Card(Account a, long idx)
+        {
+            var d = a.Find(idx);
+            return d != null && Eq(d.Type, "card") ? d : null;
+        }
+
+        /// <summary> enchantcard: material cards (items CardIdx) are used up and give their level as exp; levels by CT_CardExpInfos or every 100 exp. </summary>
+        int EnchantCard(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var main = Card(a, q.PL("MainCardIdx"));
+            if (main == null) return 10212;
+            var materials = q.Items.SelectMany(i => Json.Longs(i["CardIdx"])).Distinct().Select(i => Card(a, i)).ToList();
+            if (materials.Count == 0 || materials.Any(m => m == null || m == main)) return 10201;
+            long cost = materials.Count * 100 * Math.Max(1, main.Count);
+            var rows = Rows(r);
+            if (!Pay(a, "character", "karma", cost, rows)) return 10216;
+            var attr = Json.Obj(main.Attribute);
+            long exp = Json.Long(attr["Exp"]) + materials.Sum(m => 50 * Math.Max(1, m.Count));
+            var info = Tables.Find("CT_CardInfos", "CardID", ToLong(main.Name));
+            long maxLv = info != null && info.L("MaxLevel") > 0 ? info.L("MaxLevel") : 50;
+            long before = main.Count;
+            long lv = main.Count;
+            while (lv < maxLv && exp >= 100 * lv) { exp -= 100 * lv; lv++; }
+            attr["Exp"] = exp;
+            main.Attribute = attr.ToJsonString(Json.Options);
+            main.OldCount = before;
+            main.Count = lv;
+            main.Modified = DateTime.Now;
+            foreach (var m in materials) { a.Rows.Remove(m); rows.Add(RowJson(m, "del", OP_DEL, a.MID)); }
+            rows.Add(RowJson(main, "data", OP_ATTR_SET, a.MID));
+            bool lucky = Random.Next(10) == 0;
+            r["CardIdx"] = main.Idx;
+            r["EnchantLuckyID"] = lucky ? 1 : 0;
+            r["EnchantLuckyValue"] = lucky ? 1 : 0;
+            return 0;
+        }
+
+        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (rank kept, level 1); 1 with a copy card, 2 with an item, 3 with materials. </summary>
+        int EvolutionCard(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var main = Card(a, q.PL("MainCardIdx"));
+            if (main == null) return 10212;
+            var info = Tables.Find("CT_CardInfos", "CardID", ToLong(main.Name));
+            long target = info == null ? 0 : info.L("EvolutionTarget");
+            if (target <= 0) return 10221;
+            var rows = Rows(r);
+            long cat = q.PL("Category");
+            long sub = q.PL("SubItemIdx");
+            if (cat == 1)
+            {
+                var m = Card(a, sub);
+                if (m == null || m == main) return 10212;
+                a.Rows.Remove(m);
+                rows.Add(RowJson(m, "del", OP_DEL, a.MID));
+            }
+            else if (cat == 2)
+            {
+                var item = a.Find(sub);
+                if (item == null || !Eq(item.Type, "item") || item.Count < 1) return 10216;
+                SetCount(a, "item", item.Name, item.Count - 1, rows);
+            }
+            else if (!Pay(a, "character", "karma", 1000, rows)) return 10216;
+            main.OldCount = main.Count;
+            main.Name = target.ToString();
+            main.Count = 1;
+            main.Modified = DateTime.Now;
+            rows.Add(RowJson(main, "data", OP_SET, a.MID));
+            AddCount(a, "cardrecord", target.ToString(), 1, rows);
+            return 0;
+        }
+
+        /// <summary> sellcard: removes the cards (items CardIdx) for karma by CT_CardSellAmountInfos or 100 a level; locked cards are refused. </summary>
+        int SellCard(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var cards = q.Items.SelectMany(i => Json.Longs(i["CardIdx"])).Distinct().Select(i => Card(a, i)).ToList();
+            if (cards.Count == 0 || cards.Any(c => c == null)) return 10212;
+            if (cards.Any(c => Json.Long(Json.Obj(c.Attribute)["Lock"]) != 0)) return 10201;
+            var rows = Rows(r);
+            long total = 0;
+            foreach (var c in cards)
+            {
+                var info = Tables.Find("CT_CardInfos", "CardID", ToLong(c.Name));
+                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Grade", info.L("Grade"));
+                total += sell != null && sell.L("SellAmount", "Amount", "Karma") > 0 ? sell.L("SellAmount", "Amount", "Karma") : 100 * Math.Max(1, c.Count);
+                a.Rows.Remove(c);
+                rows.Add(RowJson(c, "del", OP_DEL, a.MID));
+            }
+            AddCount(a, "character", "karma", total, rows);
+            return 0;
+        }
+
+        // ---------------------------------------------------------------- items
+        /// <summary> useitem: Category 2 uses items (a lucky box item opens its box), 1 sells them for their SellAmount in karma. </summary>
+        int UseItem(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            long cat = q.PL("Category", 2);
+            var rows = Rows(r);
+            foreach (var it in q.Items)
+            {
+                var d = a.Find(Json.Long(it["Idx"]));
+                long n = Math.Max(1, Json.Long(it["ItemCount"], 1));
+                if (d == null || !Eq(d.Type, "item") || d.Count < n) return 10216;
+                var info = Tables.Find("CT_ItemInfos", "ItemlID", ToLong(d.Name));
+                SetCount(a, "item", d.Name, d.Count - n, rows);
+                if (cat == 1) AddCount(a, "character", "karma", (info == null ? 10 : Math.Max(0, info.L("SellAmount"))) * n, rows);
+                else if (info != null)
+                {
+                    for (int i = 0; i < n; i++)
+                    {
+                        if (info.L("LuckyBoxID") > 0) foreach (var e in LuckyBox(info.L("LuckyBoxID"))) Give(a, e, rows);
+                        else if (ToLong(d.Name) == 1040001) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                    }
+                }
+            }
+            return 0;
+        }
+
+        /// <summary> equipitem: slot rows (Type "slot", Name = slot index, Count = the item's Idx); Category 1 equip, 2 take off. </summary>
+        int EquipItem(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var slot = q.P("SlotIndex") ?? "0";
+            var rows = Rows(r);
+            if (q.PL("Category") == 1)
+            {
+                var item = a.Find(q.PL("Idx"));
+                if (item == null) return 10212;
+                var d = SetCount(a, "slot", slot, item.Idx, null);
+                d.Attribute = new JsonObject { ["ItemID"] = ToLong(item.Name) }.ToJsonString(Json.Options);
+                rows.Add(RowJson(d, "data", OP_SET, a.MID));
+            }
+            else
+            {
+                var d = a.Find("slot", slot);
+                if (d == null) return 10212;
+                a.Rows.Remove(d);
+                rows.Add(RowJson(d, "del", OP_DEL, a.MID));
+            }
+            return 0;
+        }
+
+        // ---------------------------------------------------------------- crafting
+        JsonObject CraftJson(DataRow d)
+        {
+            var j = RowJson(d, "data", 0);
+            var attr = Json.Obj(d.Attribute);
+            j["SLOT"] = ToLong(d.Name);
+            j["CRAFT"] = Json.Long(attr["CraftIndex"]);
+            return j;
+        }
+
+        int GetCraft(Request q, JsonObject r)
+        {
+            var rows = Rows(r);
+            var slots = q.Items.SelectMany(i => Json.Longs(i["SlotIndex"])).ToList();
+            foreach (var d in q.Account.OfType("craftslot"))
+                if (q.PL("Category") == 0 || slots.Contains(ToLong(d.Name))) rows.Add(CraftJson(d));
+            r["MID"] = q.Account.MID;
+            return 0;
+        }
+
+        /// <summary> setcraft: uses the material items and starts craft Craft in Slot, done after CT_CraftInfos time (seconds) or 60 s. </summary>
+        int SetCraft(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            long slot = q.PL("Slot");
+            long craft = q.PL("Craft");
+            if (slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
+            var busy = a.Find("craftslot", slot.ToString());
+            if (busy != null && Json.Long(Json.Obj(busy.Attribute)["CraftIndex"]) != 0) return 10215;
+            var rows = Rows(r);
+            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).ToList();
+            foreach (var m in materials)
+            {
+                var item = a.Find("item", m.ToString());
+                if (item == null || item.Count < 1) return 10216;
+            }
+            foreach (var m in materials) AddCount(a, "item", m.ToString(), -1, rows);
+            foreach (var idx in q.Items.SelectMany(i => Json.Longs(i["DataIdx"])).Where(i => i > 0))
+            {
+                var c = Card(a, idx);
+                if (c != null) { a.Rows.Remove(c); rows.Add(RowJson(c, "del", OP_DEL, a.MID)); }
+            }
+            var info = Tables.Find("CT_CraftInfos", "CraftIndex", craft) ?? Tables.Find("CT_CraftInfos", "CraftID", craft);
+            long seconds = info != null && info.L("Time", "CraftTime") > 0 ? info.L("Time", "CraftTime") : 60;
+            var d = SetCount(a, "craftslot", slot.ToString(), craft, null);
+            d.Attribute = new JsonObject { ["CraftIndex"] = craft, ["EndTime"] = Json.Time(DateTime.Now.AddSeconds(seconds)) }.ToJsonString(Json.Options);
+            rows.Add(CraftJson(d));
+            r["SLOT"] = slot;
+            r["CRAFT"] = craft;
+            return 0;
+        }
+
+        /// <summary> resultcraft: Category 0 completes a finished craft, 1 completes at once for cash; gives the craft's result (CT_CraftInfos reward or item). </summary>
+        int ResultCraft(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            long slot = q.PL("Slot");
+            var d = a.Find("craftslot", slot.ToString());
+            if (d == null) return 10212;
+            var attr = Json.Obj(d.Attribute);
+            long craft = Json.Long(attr["CraftIndex"]);
+            if (craft == 0) return 10212;
+            var rows = Rows(r);
+            DateTime end;
+            DateTime.TryParse(Json.Str(attr["EndTime"]), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out end);
+            if (q.PL("Category") == 0 && end > DateTime.Now) return 10403;
+            if (q.PL("Category") == 1 && !Pay(a, "character", "cash", 10, rows)) return 10216;
+            var info = Tables.Find("CT_CraftInfos", "CraftIndex", craft) ?? Tables.Find("CT_CraftInfos", "CraftID", craft);
+            if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
+            else if (info != null && info.L("ItemID", "ResultItemID") > 0) GiveItem(a, info.L("ItemID", "ResultItemID"), 1, rows);
+            d.Attribute = new JsonObject { ["CraftIndex"] = 0 }.ToJsonString(Json.Options);
+            d.OldCount = d.Count;
+            d.Count = 0;
+            rows.Add(CraftJson(d));
+            AddCount(a, "craftrecord", craft.ToString(), 1, rows);
+            r["SLOT"] = slot;
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,300 @@
+// Stand-in for the game's raid servers: the raid host that getraidserver/raidmatch hand back is
+// this same server on 127.0.0.1, which keeps the raid rooms (boss HP, members, damage, messages),
+// closes a room when the boss falls or time runs out, and mails the members their reward.
+// Outpost (occupation) state and results are answered empty.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServerStandIn
+{
+    public sealed partial class GameServer
+    {
+        const int RAID_OPENED = 1, RAID_CLOSED = 2, RAID_CREATED = 3, RAID_BYIDX = 4;
+
+        void RegisterRaid()
+        {
+            On("getraidserver", (q, r) => { r["Name"] = "standin"; r["Host"] = "127.0.0.1"; r["Port"] = Port; return 0; });
+            On("raidmatch", RaidMatch);
+            On("createraid", CreateRaid);
+            On("setraidroom", CreateRaid);
+            On("inraid", InRaid);
+            On("setraidroomjoin", InRaid);
+            On("getraid", GetRaid);
+            On("getraidstate", GetRaidState);
+            On("setraid", SetRaid);
+            On("getraidmemberinfo", (q, r) => RaidMembers(q, r, q.Items.Count > 0 ? Json.Long(q.Items[0]["RoomIdx"]) : q.PL("RoomIdx")));
+            On("getraidmemberstate", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
+            On("getraidroommember", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
+            On("getraidrewardinfo", GetRaidRewardInfo);
+            On("getoutpoststate", (q, r) => 0);
+            On("getoccupystate", (q, r) => 0);
+            On("getoutpostresult", (q, r) => 0);
+            On("getoccupyresult", (q, r) => 0);
+        }
+
+        /// <summary> The raid event of the default events: a social raid with a soul stone cost to call and to enter. </summary>
+        JsonObject RaidEvent(long eventIdx)
+        {
+            return Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), "raid") && (eventIdx <= 0 || Json.Long(e["Idx"]) == eventIdx));
+        }
+
+        static JsonObject RaidEventAttr(JsonObject ev) { return ev == null ? new JsonObject() : Json.Obj(ev["Attribute"]); }
+
+        /// <summary> Closes rooms whose time ran out. </summary>
+        void ExpireRaids()
+        {
+            foreach (var raid in State.Raids.Where(x => x.State == RAID_OPENED && x.EndTime <= DateTime.Now).ToList()) CloseRaid(raid, false);
+        }
+
+        JsonObject RaidJson(Raid raid)
+        {
+            var host = State.ByMID(raid.HostMID);
+            var attr = new JsonObject
+            {
+                ["EnemyID"] = raid.BossID, ["EnemyLevel"] = raid.Level, ["EnemyCurHP"] = raid.HP, ["EnemyMaxHP"] = raid.MaxHP,
+                ["OwnerName"] = host?.Name ?? raid.Name, ["OwnerCard"] = raid.Members.FirstOrDefault(m => m.MID == raid.HostMID)?.PortraitID ?? 0,
+                ["OwnerHolyID"] = raid.Members.FirstOrDefault(m => m.MID == raid.HostMID)?.HolyID ?? 0,
+                ["OwnerHouseID"] = raid.Members.FirstOrDefault(m => m.MID == raid.HostMID)?.HouseID ?? 0,
+                ["MemberMax"] = MaxMembers(raid), ["MemberCur"] = raid.Members.Count, ["MixCard"] = 0,
+                ["Message"] = raid.Messages.Count > 0 ? Json.Str(raid.Messages[raid.Messages.Count - 1]["Value"]) : string.Empty,
+            };
+            return new JsonObject
+            {
+                ["Idx"] = raid.Idx, ["InfoIdx"] = raid.EventIdx, ["MID"] = raid.HostMID, ["ServerName"] = "standin", ["Host"] = "127.0.0.1", ["Port"] = Port,
+                ["Level"] = raid.Level, ["State"] = raid.State, ["Attribute"] = attr.ToJsonString(Json.Options),
+                ["Created"] = Json.Time(raid.Created), ["Modified"] = Json.Time(DateTime.Now),
+                ["EndTime"] = Math.Max(0, (long)(raid.EndTime - DateTime.Now).TotalMilliseconds),
+            };
+        }
+
+        int MaxMembers(Raid raid)
+        {
+            var info = RaidEventAttr(RaidEvent(raid.EventIdx))["Info"] as JsonObject;
+            long n = info == null ? 0 : Json.Long(info["MaxMember"]);
+            return (int)(n > 0 ? n : 5);
+        }
+
+        /// <summary> Pays a raid cost (Cost.Call or Cost.ENTER of the raid event); false when short. </summary>
+        bool PayRaidCost(Account a, JsonObject ev, string which, JsonArray rows)
+        {
+            var cost = RaidEventAttr(ev)["Cost"] as JsonObject;
+            var c = cost?[which] as JsonObject;
+            if (c == null) return true;
+            return Pay(a, Json.Str(c["Type"]) ?? "character", (Json.Str(c["Name"]) ?? string.Empty).ToLowerInvariant(), Json.Long(c["Count"]), rows);
+        }
+
+        int RaidMatch(Request q, JsonObject r)
+        {
+            var ev = RaidEvent(q.PL("EventIdx"));
+            if (ev == null) return 10221;
+            r["ResultType"] = 1;
+            Rows(r).Add(new JsonObject { ["Idx"] = 1, ["Port"] = Port, ["Level"] = 1, ["EndTime"] = 0, ["ServerName"] = "standin", ["Host"] = "127.0.0.1" });
+            return 0;
+        }
+
+        /// <summary> createraid: a room of the raid event (boss HP from the event's Match.BossHP), the caller its first member; costs Cost.Call. </summary>
+        int CreateRaid(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var ev = RaidEvent(q.PL("EventIdx"));
+            if (ev == null) return 10222;
+            ExpireRaids();
+            if (State.Raids.Any(x => x.HostMID == a.MID && x.State == RAID_OPENED)) return 10402;
+            var rows = Rows(r);
+            if (!PayRaidCost(a, ev, "Call", rows)) return 10302;
+            var attr = RaidEventAttr(ev);
+            long hp = Json.Long((attr["Match"] as JsonObject)?["BossHP"]);
+            long seconds = Json.Long((attr["Info"] as JsonObject)?["Duration"]);
+            var boss = Tables.Get("CT_RaidBossInfos").FirstOrDefault();
+            var raid = new Raid
+            {
+                Idx = State.NewIdx(), EventIdx = Json.Long(ev["Idx"]), RaidType = Json.Str(ev["Name"]) ?? "social", Name = q.P("Name") ?? a.Name,
+                HostMID = a.MID, BossID = boss == null ? 0 : boss.L("RaidBossID"), Level = 1, MaxHP = hp > 0 ? hp : 100000,
+                State = RAID_OPENED, Policy = (int)q.PL("Policy", 2), Created = DateTime.Now,
+                EndTime = DateTime.Now.AddSeconds(seconds > 0 ? seconds : 3600), Attribute = q.P("Attribute") ?? string.Empty,
+            };
+            raid.HP = raid.MaxHP;
+            raid.Members.Add(Member(q, a));
+            State.Raids.Add(raid);
+            r["RoomIdx"] = raid.Idx;
+            return 0;
+        }
+
+        static RaidMember Member(Request q, Account a)
+        {
+            return new RaidMember
+            {
+                MID = a.MID, Name = q.P("Name") ?? a.Name, HolyID = (int)q.PL("HolyID"), HouseID = (int)q.PL("HouseID"),
+                PortraitID = (int)q.PL("PortraitID"), Joined = DateTime.Now,
+                Cards = string.Join(",", q.Items.Where(i => i["MixCardID"] != null).Select(i => Json.Long(i["MixCardID"]))),
+            };
+        }
+
+        /// <summary> inraid: joins room RoomIdx (10222 gone or closed, 10211 full); costs Cost.ENTER once. </summary>
+        int InRaid(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            ExpireRaids();
+            var raid = State.Raids.FirstOrDefault(x => x.Idx == q.PL("RoomIdx"));
+            if (raid == null || raid.State != RAID_OPENED) return 10222;
+            r["RoomIdx"] = raid.Idx;
+            if (raid.Members.Any(m => m.MID == a.MID)) return 0;
+            if (raid.Members.Count >= MaxMembers(raid)) return 10211;
+            var rows = Rows(r);
+            if (!PayRaidCost(a, RaidEvent(raid.EventIdx), "ENTER", rows)) return 10302;
+            raid.Members.Add(Member(q, a));
+            return 0;
+        }
+
+        /// <summary> Whether account a sees open room raid in the "opened" list: a member, or the room is public or a friend's. </summary>
+        bool Visible(Raid raid, Account a)
+        {
+            if (raid.Members.Any(m => m.MID == a.MID)) return true;
+            if (raid.Policy == 1) return true;
+            var host = State.ByMID(raid.HostMID);
+            return raid.Policy == 2 && host != null && host.Friends.Contains(a.MID);
+        }
+
+        /// <summary> getraid: Category 1 open rooms the caller may see, 2 closed rooms he was in, 3 open rooms he made, 4 one room (RoomIdx). </summary>
+        int GetRaid(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            ExpireRaids();
+            long cat = q.PL("Category", RAID_OPENED);
+            long ev = q.PL("EventIdx");
+            IEnumerable<Raid> found = State.Raids.Where(x => ev <= 0 || x.EventIdx == ev);
+            switch (cat)
+            {
+                case RAID_OPENED: found = found.Where(x => x.State == RAID_OPENED && x.HostMID != a.MID && Visible(x, a)); break;
+                case RAID_CLOSED: found = found.Where(x => x.State != RAID_OPENED && x.Members.Any(m => m.MID == a.MID)); break;
+                case RAID_CREATED: found = found.Where(x => x.State == RAID_OPENED && x.HostMID == a.MID); break;
+                default: found = found.Where(x => x.Idx == q.PL("RoomIdx")); break;
+            }
+            var list = found.OrderByDescending(x => x.Idx).ToList();
+            r["RaidCount"] = list.Count;
+            r["Category"] = cat;
+            int pos = (int)Math.Max(0, q.PL("Position"));
+            int limit = (int)q.PL("Limit", 10);
+            var rows = Rows(r);
+            foreach (var raid in list.Skip(pos).Take(limit <= 0 ? 10 : limit)) rows.Add(RaidJson(raid));
+            if (cat == RAID_BYIDX && list.Count == 0) return 10211;
+            return 0;
+        }
+
+        int GetRaidState(Request q, JsonObject r)
+        {
+            ExpireRaids();
+            var rows = Rows(r);
+            foreach (var item in q.Items)
+            {
+                var raid = State.Raids.FirstOrDefault(x => x.Idx == Json.Long(item["RoomIdx"]));
+                if (raid != null) rows.Add(RaidJson(raid));
+            }
+            return 0;
+        }
+
+        JsonObject MemberJson(Raid raid, RaidMember m, int rank)
+        {
+            var attr = new JsonObject
+            {
+                ["AttackCount"] = raid.Messages.Count(x => Json.Long(x["MID"]) == m.MID && Json.Long(x["Type"]) == 1),
+                ["Name"] = m.Name, ["Portrait"] = m.PortraitID, ["HolyID"] = m.HolyID, ["HouseID"] = m.HouseID,
+                ["DamageRate"] = raid.MaxHP > 0 ? (int)(100 * m.Damage / raid.MaxHP) : 0, ["GoalDmg"] = 0, ["LastTime"] = UnixMs(m.Joined),
+            };
+            return new JsonObject
+            {
+                ["Idx"] = m.MID, ["MID"] = m.MID, ["InfoIdx"] = raid.EventIdx, ["DataIdx"] = raid.Idx, ["Rank"] = rank, ["Damage"] = m.Damage,
+                ["Use"] = 1, ["State"] = m.State, ["Attribute"] = attr.ToJsonString(Json.Options), ["Created"] = Json.Time(m.Joined), ["Modified"] = Json.Time(DateTime.Now),
+            };
+        }
+
+        int RaidMembers(Request q, JsonObject r, long roomIdx)
+        {
+            var raid = State.Raids.FirstOrDefault(x => x.Idx == roomIdx);
+            if (raid == null) return 10222;
+            var rows = Rows(r);
+            int rank = 1;
+            foreach (var m in raid.Members.OrderByDescending(m => m.Damage)) rows.Add(MemberJson(raid, m, rank++));
+            return 0;
+        }
+
+        /// <summary>
+        /// setraid: Type 1 attack (Value = damage; the boss falling closes and clears the room),
+        /// 2 cheer message, 4 the member died, 8 the boss heals Value. Replies the room (RaidRow)
+        /// and the room's events since the caller's last call.
+        /// </summary>
+        int SetRaid(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            ExpireRaids();
+            var raid = State.Raids.FirstOrDefault(x => x.Idx == q.PL("RoomIdx"));
+            if (raid == null) return 10222;
+            var me = raid.Members.FirstOrDefault(m => m.MID == a.MID);
+            if (me == null) return 10212;
+            long type = q.PL("Type");
+            var value = q.P("Value") ?? string.Empty;
+            if (raid.State == RAID_OPENED)
+            {
+                switch (type)
+                {
+                    case 1:
+                        long dmg = Math.Max(0, ToLong(value));
+                        dmg = Math.Min(dmg, raid.HP);
+                        raid.HP -= dmg;
+                        me.Damage += dmg;
+                        break;
+                    case 4: me.State = 2; break;
+                    case 8: raid.HP = Math.Min(raid.MaxHP, raid.HP + Math.Max(0, ToLong(value))); break;
+                }
+                if (type != 0)
+                    raid.Messages.Add(new JsonObject { ["Idx"] = State.NewIdx(), ["MID"] = a.MID, ["Type"] = type, ["Value"] = value, ["Sum"] = me.Damage });
+                if (raid.HP <= 0) CloseRaid(raid, true);
+            }
+            r["RaidRow"] = RaidJson(raid);
+            var rows = Rows(r);
+            foreach (var m in raid.Messages.Skip(Math.Max(0, raid.Messages.Count - 20))) rows.Add(m.DeepClone());
+            return 0;
+        }
+
+        /// <summary> Ends a room; on a kill every member gets a reward mail (karma and exp by damage share, the host more). </summary>
+        void CloseRaid(Raid raid, bool cleared)
+        {
+            raid.State = RAID_CLOSED;
+            if (!cleared) return;
+            foreach (var m in raid.Members)
+            {
+                var acc = State.ByMID(m.MID);
+                if (acc == null) continue;
+                long share = raid.MaxHP > 0 ? 100 * m.Damage / raid.MaxHP : 0;
+                var items = new List<RewardEntry>
+                {
+                    new RewardEntry { Kind = "karma", Count = 100 + 10 * share + (m.MID == raid.HostMID ? 100 : 0) },
+                    new RewardEntry { Kind = "exp", Count = 50 + share },
+                };
+                AddMail(acc, "reward", raid.RaidType, raid.HostMID, "raid", items, new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
+                AddCount(acc, "integrateddata", "SocialraidClearCount", 1, null);
+            }
+        }
+
+        int GetRaidRewardInfo(Request q, JsonObject r)
+        {
+            var rows = Rows(r);
+            foreach (var item in q.Items)
+            {
+                var raid = State.Raids.FirstOrDefault(x => x.Idx == Json.Long(item["RoomIdx"]));
+                if (raid == null) return 10222;
+                var mail = q.Account.Mails.FirstOrDefault(m => m.Category == "reward" && Json.Long(Json.Obj(m.Attribute)["RoomIdx"]) == raid.Idx);
+                if (mail == null) continue;
+                foreach (var e in mail.Items)
+                    rows.Add(new JsonObject
+                    {
+                        ["InfoIdx"] = raid.EventIdx, ["DataIdx"] = raid.Idx, ["RewardType"] = 1, ["Type"] = "character", ["Name"] = e.Kind,
+                        ["Count"] = e.Count, ["Attribute"] = string.Empty, ["Created"] = Json.Time(mail.Created), ["Modified"] = Json.Time(mail.Created),
+                    });
+            }
+            return 0;
+        }
+    }
+}
