@@ -358,7 +358,7 @@ namespace GameServerStandIn
         /// <summary>
         /// The gacha catalogue: gachas.json in the data folder (a list of DB_Gacha rows), else one
         /// "primium" gacha per card lucky box of CT_LuckyBoxInfos (first three), with a one-draw
-        /// box for cash and a karma box.
+        /// box for cash and a karma box, and a free five-card "tutorial" gacha.
         /// </summary>
         List<JsonObject> Gachas()
         {
@@ -373,12 +373,16 @@ namespace GameServerStandIn
             var boxes = Tables.Get("CT_LuckyBoxInfos").Where(t => t.E("RewardType", Tables.RewardTypeNames) == 1).Select(t => t.L("LuckyBoxID")).Distinct().Take(3).ToList();
             if (boxes.Count == 0) boxes.Add(0);
             long idx = 1;
-            foreach (var box in boxes)
+            // The tutorial's gacha (layoutGacha shows only "tutorial" gachas while the tutorial
+            // plays): five cards for free, once.
+            foreach (var box in boxes.Take(1).Select(b => -b - 1).Concat(boxes))
             {
-                var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == box).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
+                bool tutorial = box < 0;
+                long luckyBox = tutorial ? -box - 1 : box;
+                var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == luckyBox).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
                 JsonObject Box(string pos, string payName, long price, long count) => new JsonObject
                 {
-                    ["BoxID"] = box, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
+                    ["BoxID"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
                     ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1, ["Desc"] = string.Empty,
                 };
                 var attr = new JsonObject
@@ -387,11 +391,11 @@ namespace GameServerStandIn
                     ["Fevereffects"] = new JsonArray(),
                     ["Banner"] = new JsonObject { ["URL"] = string.Empty, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
                     ["ProbInfo"] = new JsonObject { ["Cards"] = new JsonArray(cards.Take(5).Select(c => (JsonNode)c).ToArray()), ["CLists"] = new JsonArray(cards.Select(c => (JsonNode)c.DeepClone()).ToArray()), ["Probs"] = new JsonArray() },
-                    ["Boxs"] = new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
+                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "cash", 0, 5) } : new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
                 };
                 gachas.Add(new JsonObject
                 {
-                    ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = "primium", ["Name"] = "gacha" + idx,
+                    ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = tutorial ? "tutorial" : "primium", ["Name"] = "gacha" + idx,
                     ["Date_Start"] = "2020-01-01 00:00:00", ["Date_End"] = "2099-12-31 00:00:00", ["State"] = 1,
                     ["Attribute"] = attr.ToJsonString(Json.Options), ["FeverTime"] = 0, ["LimitBuy"] = 0,
                 });
@@ -426,6 +430,7 @@ namespace GameServerStandIn
                 foreach (var pair in boxes)
                     if (box == null && (boxID == null || Json.Str(pair.Value?["BoxID"]) == boxID || pair.Key == boxID)) box = pair.Value as JsonObject;
             if (box == null) return 21;
+            if (Eq(Json.Str(gacha["Type"]), "tutorial") && a.Logs.Any(l => l.Type == "buygacha" && l.Name == Json.Str(gacha["Idx"]))) return 26;
             var rows = Rows(r);
             if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             long draws = Math.Max(1, Json.Long(box["Count"]));

@@ -58,7 +58,7 @@ namespace GameServerStandIn
                 ["OwnerHolyID"] = raid.Members.FirstOrDefault(m => m.MID == raid.HostMID)?.HolyID ?? 0,
                 ["OwnerHouseID"] = raid.Members.FirstOrDefault(m => m.MID == raid.HostMID)?.HouseID ?? 0,
                 ["MemberMax"] = MaxMembers(raid), ["MemberCur"] = raid.Members.Count, ["MixCard"] = 0,
-                ["Message"] = raid.Messages.Count > 0 ? Json.Str(raid.Messages[raid.Messages.Count - 1]["Value"]) : string.Empty,
+                ["Message"] = Json.Str(raid.Messages.LastOrDefault(x => Json.Long(x["Type"]) == 2)?["Value"]) ?? string.Empty,
             };
             return new JsonObject
             {
@@ -273,7 +273,7 @@ namespace GameServerStandIn
                     new RewardEntry { Kind = "karma", Count = 100 + 10 * share + (m.MID == raid.HostMID ? 100 : 0) },
                     new RewardEntry { Kind = "exp", Count = 50 + share },
                 };
-                AddMail(acc, "reward", raid.RaidType, raid.HostMID, "raid", items, new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
+                AddMail(acc, "reward", raid.RaidType, ManagerMID, "raid", items, new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
                 AddCount(acc, "integrateddata", "SocialraidClearCount", 1, null);
             }
         }

@@ -12,6 +12,8 @@ namespace GameServerStandIn
     public sealed partial class GameServer
     {
         public int MaxFriends = 30;
+        /// <summary> The sender of system mail (DB_Mail.FIXED_MID.MANAGER). </summary>
+        public const long ManagerMID = 1000;
 
         void RegisterSocial()
         {
@@ -63,7 +65,7 @@ namespace GameServerStandIn
             var m = new Mail
             {
                 Idx = State.NewIdx(), Category = category, Type = name ?? string.Empty, FromMID = from, Content = content ?? string.Empty,
-                Reward = items != null && items.Count > 0 ? 1 : 0, Attribute = attribute ?? string.Empty, Created = DateTime.Now,
+                Reward = items == null ? 0 : items.Count, Attribute = attribute ?? string.Empty, Created = DateTime.Now,
                 Items = items ?? new List<RewardEntry>(),
             };
             to.Mails.Add(m);
@@ -226,7 +228,7 @@ namespace GameServerStandIn
             bool unread = q.PL("Read") == 1;
             int pos = (int)Math.Max(0, q.PL("Position"));
             int limit = (int)q.PL("Limit");
-            var mails = q.Account.Mails.Where(m => (type == null || m.Category == type) && (!unread || m.Read == 0)).OrderByDescending(m => m.Idx).ToList();
+            var mails = q.Account.Mails.Where(m => (type == null || m.Category == type) && (!unread || m.Read == 1)).OrderByDescending(m => m.Idx).ToList();
             r["Count"] = mails.Count;
             r["Limit"] = limit;
             r["Category"] = q.PL("Category", 1);
@@ -281,7 +283,7 @@ namespace GameServerStandIn
                 switch (cat)
                 {
                     case 1:
-                        m.Read = 1;
+                        m.Read = 0;
                         rows.Add(head);
                         break;
                     case 2:
@@ -302,7 +304,7 @@ namespace GameServerStandIn
                         foreach (var e in m.Items) Give(me, e, given);
                         m.Items.Clear();
                         m.Reward = 0;
-                        m.Read = 1;
+                        m.Read = 0;
                         me.Mails.Remove(m);
                         if (given.Count == 0) rows.Add(head);
                         foreach (var g in given)

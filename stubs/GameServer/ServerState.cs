@@ -30,8 +30,8 @@ namespace GameServerStandIn
         public string Name = string.Empty;
         public long FromMID;
         public string Content = string.Empty;
-        public int Read;
-        public int Reward;                    // 1 while items are still to take
+        public int Read = 1;                  // as DB_Message.READ: 1 unread, 0 read
+        public int Reward;                    // number of items still to take
         public string Attribute = string.Empty;
         public DateTime Created;
         public List<RewardEntry> Items = new List<RewardEntry>();
