@@ -181,7 +181,7 @@ namespace GameServerStandIn
             return rows.Count == 0 && cat == 3 ? 10212 : 0;
         }
 
-        /// <summary> A DB_User row: MID, Name, LastLogin and the profile attributes taken from the account's rows. </summary>
+        /// <summary> A DB_User row: MID, Name, LastLogin and the profile attributes (from the account's rows and what setuser sent). </summary>
         public JsonObject UserJson(Account a)
         {
             var attr = new JsonObject
@@ -210,6 +210,10 @@ namespace GameServerStandIn
                 if (elemental != null) attr["EID"] = ToLong(elemental.Name);
                 if (artifact != null) attr["AID"] = ToLong(artifact.Name);
             }
+            // The profile setuser sent wins, except the values the server keeps itself.
+            foreach (var pair in Json.Obj(a.UserAttribute))
+                if (pair.Key != "Level" && pair.Key != "HouseID" && pair.Key != "Friends" && pair.Key != "TitleID" && pair.Key != "Greeting")
+                    attr[pair.Key] = pair.Value?.DeepClone();
             return new JsonObject
             {
                 ["Idx"] = a.MID,
@@ -232,6 +236,7 @@ namespace GameServerStandIn
             var attr = Json.Obj(q.Params["Attribute"]);
             var greeting = Json.Str(attr["Greeting"]);
             if (greeting != null) q.Account.Greeting = greeting;
+            q.Account.UserAttribute = attr.ToJsonString(Json.Options);
             var user = UserJson(q.Account);
             r["Name"] = q.Account.Name;
             r["Attribute"] = user["Attribute"].DeepClone();

@@ -82,17 +82,13 @@ namespace GameServerStandIn
             On("setdata", SetData);
             On("setlevel", SetLevel);
             On("setholy", SetHoly);
+            // The trophy row: Count = the active trophy (0 none), Attribute = exp per trophy ID
+            // ("1", "101", "201", "301", "401"; RO_TrophyExp), which won battles raise.
             On("settrophy", (q, r) =>
             {
-                var id = q.P("TrophyID") ?? "0";
-                var t = q.Account.Find("character", "trophy") ?? NewRow(q.Account, "character", "trophy", 0);
-                var attr = Json.Obj(t.Attribute);
-                attr[id] = Json.Long(attr[id]) + 1;
-                t.Attribute = attr.ToJsonString(Json.Options);
-                t.OldCount = t.Count;
-                t.Count += 1;
-                t.Modified = DateTime.Now;
-                Rows(r).Add(RowJson(t, "data", OP_ATTR_SET, q.Account.MID));
+                long id = q.PL("TrophyID");
+                if (id < 0) return 10201;
+                SetCount(q.Account, "character", "trophy", id, Rows(r));
                 return 0;
             });
             On("setachievement", (q, r) => Complete(q, r, "clearachievement", "AchievementID", "CT_AchievementInfos", "AchievementID"));

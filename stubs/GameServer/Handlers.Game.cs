@@ -54,9 +54,9 @@ namespace GameServerStandIn
 
         // ---------------------------------------------------------------- events
         /// <summary>
-        /// The events the server runs: a season, Ki/soul stone/AP recharge rules, and the balance
-        /// rows (from CT_PlayerInfos); events.json in the data folder, a list of event rows,
-        /// replaces them.
+        /// The events the server runs: a social raid, a season, Ki/soul stone/AP recharge rules,
+        /// and the balance rows (from CT_PlayerInfos); events.json in the data folder, a list of
+        /// event rows, replaces them.
         /// </summary>
         List<JsonObject> Events()
         {
@@ -76,15 +76,14 @@ namespace GameServerStandIn
                 var e = new JsonObject
                 {
                     ["Idx"] = idx++, ["Type"] = type, ["Name"] = name, ["Content"] = string.Empty, ["ContentType"] = "text",
-                    ["Use"] = "Y", ["State"] = "1", ["Attribute"] = attr.ToJsonString(Json.Options), ["Date_Start"] = start, ["Date_End"] = end,
+                    ["Use"] = "0", ["State"] = "1", ["Attribute"] = attr.ToJsonString(Json.Options), ["Date_Start"] = start, ["Date_End"] = end,
                     ["RepeatType"] = 0, ["Reward"] = 0, ["IsResult"] = false, ["ResultType"] = 0, ["RewardID"] = 0,
                 };
                 events.Add(e);
                 return e;
             }
             long coin = Tables.Get("CT_CollectCoinInfos").Select(t => t.L("CollectCoinID")).FirstOrDefault();
-            var season = Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
-            season["SeasonID"] = 1;
+            Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
             JsonObject Charge(long seconds) => new JsonObject
             {
                 ["1"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
@@ -653,6 +652,16 @@ namespace GameServerStandIn
                     AddCount(a, "integrateddata", "arena1", 1, rows);
                 }
                 run.State = run.Step >= run.MaxStep || arena ? 3 : 1;
+                var trophy = a.Find("character", "trophy");
+                if (trophy != null && trophy.Count > 0)
+                {
+                    var exp = Json.Obj(trophy.Attribute);
+                    var key = trophy.Count.ToString();
+                    exp[key] = Json.Long(exp[key]) + 1;
+                    trophy.Attribute = exp.ToJsonString(Json.Options);
+                    trophy.Modified = DateTime.Now;
+                    rows.Add(RowJson(trophy, "data", OP_ATTR_SET, a.MID));
+                }
             }
             else
             {

@@ -83,6 +83,7 @@ namespace GameServerStandIn
         public string Password = string.Empty;
         public int AdminType;
         public string Greeting = string.Empty;
+        public string UserAttribute = string.Empty;   // the profile setuser sent (DB_User.Row.Attributes)
         public string PushID = string.Empty;
         public string DeviceType = string.Empty;
         public string DeviceAttribute = string.Empty;
