@@ -682,7 +682,24 @@ namespace GameServerStandIn
             return d != null && Eq(d.Type, "card") ? d : null;
         }
 
-        /// <summary> enchantcard: material cards (items CardIdx) are used up and give their level as exp; levels by CT_CardExpInfos or every 100 exp. </summary>
+        /// <summary> The CT_CardExpInfos row of a grade and level (null without the table). </summary>
+        TableRow CardExp(long grade, long level)
+        {
+            return Tables.Get("CT_CardExpInfos").FirstOrDefault(t => t.L("Grade") == grade && t.L("Level") == level);
+        }
+
+        long CardGrade(DataRow card)
+        {
+            var info = Tables.Find("CT_CardInfos", "CardID", ToLong(card.Name));
+            return info == null ? 1 : info.L("Grade");
+        }
+
+        /// <summary>
+        /// enchantcard: the material cards (items CardIdx) are used up; the main card gains their
+        /// exp (CT_CardExpInfos RawExp, else 50 a level) for karma (RawKarma, else 100 a card), and
+        /// its level becomes the highest whose TotalExp the card's total exp reaches (else one level
+        /// per 100 exp), up to its MaxLevel. One enchant in ten is lucky (double exp).
+        /// </summary>
         int EnchantCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -690,16 +707,30 @@ namespace GameServerStandIn
             if (main == null) return 10212;
             var materials = q.Items.SelectMany(i => Json.Longs(i["CardIdx"])).Distinct().Select(i => Card(a, i)).ToList();
             if (materials.Count == 0 || materials.Any(m => m == null || m == main)) return 10201;
-            long cost = materials.Count * 100 * Math.Max(1, main.Count);
+            if (materials.Any(m => Json.Long(Json.Obj(m.Attribute)["Lock"]) != 0)) return 10201;
+            long cost = 0, gain = 0;
+            foreach (var m in materials)
+            {
+                var row = CardExp(CardGrade(m), Math.Max(1, m.Count));
+                cost += row != null ? row.L("RawKarma") : 100;
+                gain += row != null ? row.L("RawExp") : 50 * Math.Max(1, m.Count);
+            }
             var rows = Rows(r);
             if (!Pay(a, "character", "karma", cost, rows)) return 10216;
+            bool lucky = Random.Next(10) == 0;
+            if (lucky) gain *= 2;
             var attr = Json.Obj(main.Attribute);
-            long exp = Json.Long(attr["Exp"]) + materials.Sum(m => 50 * Math.Max(1, m.Count));
+            long exp = Json.Long(attr["Exp"]) + gain;
+            long grade = CardGrade(main);
             var info = Tables.Find("CT_CardInfos", "CardID", ToLong(main.Name));
             long maxLv = info != null && info.L("MaxLevel") > 0 ? info.L("MaxLevel") : 50;
-            long before = main.Count;
-            long lv = main.Count;
-            while (lv < maxLv && exp >= 100 * lv) { exp -= 100 * lv; lv++; }
+            long before = main.Count, lv = Math.Max(1, main.Count);
+            var levels = Tables.Get("CT_CardExpInfos").Where(t => t.L("Grade") == grade).ToList();
+            if (levels.Count > 0)
+                foreach (var t in levels) { if (t.L("TotalExp") <= exp && t.L("Level") > lv) lv = t.L("Level"); }
+            else
+                lv = 1 + exp / 100;
+            lv = Math.Min(Math.Max(lv, before), maxLv);
             attr["Exp"] = exp;
             main.Attribute = attr.ToJsonString(Json.Options);
             main.OldCount = before;
@@ -707,14 +738,13 @@ namespace GameServerStandIn
             main.Modified = DateTime.Now;
             foreach (var m in materials) { a.Rows.Remove(m); rows.Add(RowJson(m, "del", OP_DEL, a.MID)); }
             rows.Add(RowJson(main, "data", OP_ATTR_SET, a.MID));
-            bool lucky = Random.Next(10) == 0;
             r["CardIdx"] = main.Idx;
             r["EnchantLuckyID"] = lucky ? 1 : 0;
-            r["EnchantLuckyValue"] = lucky ? 1 : 0;
+            r["EnchantLuckyValue"] = lucky ? 2 : 1;
             return 0;
         }
 
-        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (rank kept, level 1); 1 with a copy card, 2 with an item, 3 with materials. </summary>
+        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 karma alone. </summary>
         int EvolutionCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -739,7 +769,9 @@ namespace GameServerStandIn
                 if (item == null || !Eq(item.Type, "item") || item.Count < 1) return 10216;
                 SetCount(a, "item", item.Name, item.Count - 1, rows);
             }
-            else if (!Pay(a, "character", "karma", 1000, rows)) return 10216;
+            var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
+            long spend = evo != null ? evo.L("SpendKarma") : cat == 3 ? 1000 : 0;
+            if (!Pay(a, "character", "karma", spend, rows)) return 10216;
             main.OldCount = main.Count;
             main.Name = target.ToString();
             main.Count = 1;
@@ -749,7 +781,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> sellcard: removes the cards (items CardIdx) for karma by CT_CardSellAmountInfos or 100 a level; locked cards are refused. </summary>
+        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by grade, else 100 a level); locked cards are refused. </summary>
         int SellCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -761,8 +793,8 @@ namespace GameServerStandIn
             foreach (var c in cards)
             {
                 var info = Tables.Find("CT_CardInfos", "CardID", ToLong(c.Name));
-                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Grade", info.L("Grade"));
-                total += sell != null && sell.L("SellAmount", "Amount", "Karma") > 0 ? sell.L("SellAmount", "Amount", "Karma") : 100 * Math.Max(1, c.Count);
+                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
+                total += sell != null && sell.L("SellAmount") > 0 ? sell.L("SellAmount") : 100 * Math.Max(1, c.Count);
                 a.Rows.Remove(c);
                 rows.Add(RowJson(c, "del", OP_DEL, a.MID));
             }
@@ -822,12 +854,13 @@ namespace GameServerStandIn
         }
 
         // ---------------------------------------------------------------- crafting
-        JsonObject CraftJson(DataRow d)
+        // A craft slot is a "craftslot" row (RO_CraftSlot): Name = slot index, Count = the craft
+        // running (0 none), Modified = its start, Attribute {"Duration": seconds}.
+        JsonObject CraftJson(DataRow d, int op = 0)
         {
-            var j = RowJson(d, "data", 0);
-            var attr = Json.Obj(d.Attribute);
+            var j = RowJson(d, "data", op);
             j["SLOT"] = ToLong(d.Name);
-            j["CRAFT"] = Json.Long(attr["CraftIndex"]);
+            j["CRAFT"] = d.Count;
             return j;
         }
 
@@ -841,60 +874,70 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> setcraft: uses the material items and starts craft Craft in Slot, done after CT_CraftInfos time (seconds) or 60 s. </summary>
+        /// <summary> setcraft: uses the material items (IDs) and cards (DataIdx) and starts craft Craft (CT_CraftListInfos Index) in Slot for its Duration (seconds; 60 without the table). </summary>
         int SetCraft(Request q, JsonObject r)
         {
             var a = q.Account;
             long slot = q.PL("Slot");
             long craft = q.PL("Craft");
-            if (slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
+            if (craft <= 0 || slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
             var busy = a.Find("craftslot", slot.ToString());
-            if (busy != null && Json.Long(Json.Obj(busy.Attribute)["CraftIndex"]) != 0) return 10215;
-            var rows = Rows(r);
-            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).ToList();
+            if (busy != null && busy.Count != 0) return 10215;
+            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).GroupBy(m => m).ToList();
             foreach (var m in materials)
             {
-                var item = a.Find("item", m.ToString());
-                if (item == null || item.Count < 1) return 10216;
+                var item = a.Find("item", m.Key.ToString());
+                if (item == null || item.Count < m.Count()) return 10216;
             }
-            foreach (var m in materials) AddCount(a, "item", m.ToString(), -1, rows);
+            var rows = Rows(r);
+            foreach (var m in materials) AddCount(a, "item", m.Key.ToString(), -m.Count(), rows);
             foreach (var idx in q.Items.SelectMany(i => Json.Longs(i["DataIdx"])).Where(i => i > 0))
             {
                 var c = Card(a, idx);
                 if (c != null) { a.Rows.Remove(c); rows.Add(RowJson(c, "del", OP_DEL, a.MID)); }
             }
-            var info = Tables.Find("CT_CraftInfos", "CraftIndex", craft) ?? Tables.Find("CT_CraftInfos", "CraftID", craft);
-            long seconds = info != null && info.L("Time", "CraftTime") > 0 ? info.L("Time", "CraftTime") : 60;
-            var d = SetCount(a, "craftslot", slot.ToString(), craft, null);
-            d.Attribute = new JsonObject { ["CraftIndex"] = craft, ["EndTime"] = Json.Time(DateTime.Now.AddSeconds(seconds)) }.ToJsonString(Json.Options);
-            rows.Add(CraftJson(d));
+            var info = CraftInfo(craft);
+            long seconds = info != null && info.L("Duration") > 0 ? info.L("Duration") : 60;
+            var d = busy ?? NewRow(a, "craftslot", slot.ToString(), 0);
+            d.OldCount = d.Count;
+            d.Count = craft;
+            d.Modified = DateTime.Now;
+            d.Attribute = new JsonObject { ["Duration"] = seconds }.ToJsonString(Json.Options);
+            rows.Add(CraftJson(d, OP_SET));
             r["SLOT"] = slot;
             r["CRAFT"] = craft;
             return 0;
         }
 
-        /// <summary> resultcraft: Category 0 completes a finished craft, 1 completes at once for cash; gives the craft's result (CT_CraftInfos reward or item). </summary>
+        TableRow CraftInfo(long craft)
+        {
+            return Tables.Find("CT_CraftListInfos", "Index", craft) ?? Tables.Find("CT_CraftListInfos", "CraftID", craft);
+        }
+
+        /// <summary> resultcraft: Category 0 completes a finished craft (10403 while it runs), 1 completes it at once for 10 cash; gives the craft's result (CT_CraftListInfos RewardID, else its ObjectID card or item). </summary>
         int ResultCraft(Request q, JsonObject r)
         {
             var a = q.Account;
             long slot = q.PL("Slot");
             var d = a.Find("craftslot", slot.ToString());
-            if (d == null) return 10212;
-            var attr = Json.Obj(d.Attribute);
-            long craft = Json.Long(attr["CraftIndex"]);
-            if (craft == 0) return 10212;
+            if (d == null || d.Count == 0) return 10212;
+            long craft = d.Count;
             var rows = Rows(r);
-            DateTime end;
-            DateTime.TryParse(Json.Str(attr["EndTime"]), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out end);
-            if (q.PL("Category") == 0 && end > DateTime.Now) return 10403;
+            long duration = Json.Long(Json.Obj(d.Attribute)["Duration"]);
+            if (q.PL("Category") == 0 && d.Modified.AddSeconds(duration) > DateTime.Now) return 10213;
             if (q.PL("Category") == 1 && !Pay(a, "character", "cash", 10, rows)) return 10216;
-            var info = Tables.Find("CT_CraftInfos", "CraftIndex", craft) ?? Tables.Find("CT_CraftInfos", "CraftID", craft);
+            var info = CraftInfo(craft);
             if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
-            else if (info != null && info.L("ItemID", "ResultItemID") > 0) GiveItem(a, info.L("ItemID", "ResultItemID"), 1, rows);
-            d.Attribute = new JsonObject { ["CraftIndex"] = 0 }.ToJsonString(Json.Options);
+            else if (info != null && info.L("ObjectID") > 0)
+            {
+                if (Tables.Find("CT_CardInfos", "CardID", info.L("ObjectID")) != null) GiveCard(a, info.L("ObjectID"), 0, rows);
+                else GiveItem(a, info.L("ObjectID"), Math.Max(1, info.L("Value")), rows);
+            }
             d.OldCount = d.Count;
             d.Count = 0;
-            rows.Add(CraftJson(d));
+            d.Modified = DateTime.Now;
+            d.Attribute = new JsonObject { ["Duration"] = 0 }.ToJsonString(Json.Options);
+            rows.Add(CraftJson(d, OP_SET));
             AddCount(a, "craftrecord", craft.ToString(), 1, rows);
             r["SLOT"] = slot;
             return 0;

@@ -151,8 +151,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// sethelper: Category 1 uses friend HelperMID as helper (stores the lent elemental and
-        /// artifact on the caller's friend/helper row; the friend gets a "friendhelper" mail with
+        /// sethelper: Category 1 uses friend HelperMID as helper (the caller's friend/helper row
+        /// gets Count = the helper's MID, Modified = now, which starts the client's 30-minute
+        /// window, and the lent elemental and artifact; the friend gets a "friendhelper" mail with
         /// karma), 2 takes the helper reward (karma, once a day per friend).
         /// </summary>
         int SetHelper(Request q, JsonObject r)
@@ -173,10 +174,10 @@ namespace GameServerStandIn
             }
             var d = me.Find("friend", "helper") ?? NewRow(me, "friend", "helper", 0);
             d.OldCount = d.Count;
-            d.Count += 1;
+            d.Count = mid;
             d.Attribute = new JsonObject
             {
-                ["HelperMID"] = mid, ["ElementalID"] = q.PL("ElementalID"), ["ElementalLevel"] = q.PL("ElementalLevel"),
+                ["ElementalID"] = q.PL("ElementalID"), ["ElementalLevel"] = q.PL("ElementalLevel"),
                 ["ArtifactID"] = q.PL("ArtifactID"), ["ArtifactLevel"] = q.PL("ArtifactLevel"),
             }.ToJsonString(Json.Options);
             d.Modified = DateTime.Now;
