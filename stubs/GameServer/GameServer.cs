@@ -18,6 +18,7 @@
 //   Reply: HTTP 200 with one JSON object:
 //       {"Error": <result code, 0 = success>, "Message": "<optional text>",
 //        "Time": "yyyy-MM-dd HH:mm:ss" (server clock, local time), "UtcOffset": <ms>,
+//        "Msg": <mails come since the last mail list, sent when not 0>,
 //        <other top-level values>..., "Rows": [{row}, ...], <Name>: <value, object or list>...}
 //     Top-level values go onto the reply objects' members of the same name ([xFieldName] or C#
 //     name); each object of "Rows" (or of reply[Name]) becomes a row of the request's tables.
@@ -34,6 +35,7 @@ using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Linq;
 using System.Threading;
 
 namespace GameServerStandIn
@@ -164,7 +166,7 @@ namespace GameServerStandIn
         public JsonObject Handle(Request req)
         {
             var reply = new JsonObject();
-            int error;
+            int error, newMail = 0;
             lock (gate)
             {
                 Handler handler;
@@ -183,7 +185,11 @@ namespace GameServerStandIn
                             error = 20001;
                         }
                     }
-                    if (req.Account != null) req.Account.LastLogin = DateTime.Now;
+                    if (req.Account != null)
+                    {
+                        req.Account.LastLogin = DateTime.Now;
+                        newMail = req.Account.Mails.Count(m => m.Idx > req.Account.MailSeen && m.Category != "notice");
+                    }
                     State.Save(DataDir);
                 }
             }
@@ -192,6 +198,8 @@ namespace GameServerStandIn
             if (reply["Message"] == null) reply["Message"] = string.Empty;
             reply["Time"] = Json.Time(now);
             reply["UtcOffset"] = (long)TimeZoneInfo.Local.GetUtcOffset(now).TotalMilliseconds;
+            // Mail that came since the last mail list (DB_Result.Msg > 0 makes the client fetch it).
+            if (newMail > 0) reply["Msg"] = newMail;
             if (reply["Rows"] == null) reply["Rows"] = new JsonArray();
             return reply;
         }

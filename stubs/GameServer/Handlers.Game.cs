@@ -576,7 +576,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> outdungeon: Category 1 takes the cleared run's reward (CT_DungeonInfos RewardID), 2 leaves the run. </summary>
+        /// <summary> outdungeon: ends the run; Category 1 on a cleared run (won boss or arena fight) also gives its reward (CT_DungeonInfos RewardID) and counts the clear. </summary>
         int OutDungeon(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -586,9 +586,8 @@ namespace GameServerStandIn
             if (run == null) return cat == 2 ? 0 : 10211;
             r["Idx"] = run.Idx;
             var rows = Rows(r);
-            if (cat == 1)
+            if (cat == 1 && run.State == 3)
             {
-                if (run.State != 3) return 10216;
                 var info = DungeonInfo(run.DungeonID);
                 if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
                 AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);

@@ -236,7 +236,11 @@ namespace GameServerStandIn
             if (limit > 0)
             {
                 var rows = Rows(r);
-                foreach (var m in mails.Skip(pos).Take(limit)) rows.Add(MailJson(m));
+                foreach (var m in mails.Skip(pos).Take(limit))
+                {
+                    rows.Add(MailJson(m));
+                    q.Account.MailSeen = Math.Max(q.Account.MailSeen, m.Idx);
+                }
             }
             return 0;
         }

@@ -91,6 +91,7 @@ namespace GameServerStandIn
         public DateTime LastLogin;
         public List<DataRow> Rows = new List<DataRow>();
         public List<Mail> Mails = new List<Mail>();
+        public long MailSeen;                 // the newest mail Idx a mail list has shown
         public List<long> Friends = new List<long>();
         public List<LogRow> Logs = new List<LogRow>();
         public Dictionary<string, long> Ranks = new Dictionary<string, long>();
