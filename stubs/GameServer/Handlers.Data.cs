@@ -410,8 +410,7 @@ namespace GameServerStandIn
             var a = q.Account;
             var id = q.P(param);
             if (string.IsNullOrEmpty(id)) return 10201;
-            bool once = logType != "clearquest" || true;
-            if (once && a.Logs.Any(l => l.Type == logType && l.Name == id)) return 10215;
+            if (a.Logs.Any(l => l.Type == logType && l.Name == id)) return 10215;
             var rows = Rows(r);
             var info = Tables.Find(table, idColumn, ToLong(id));
             if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);

@@ -326,7 +326,18 @@ namespace GameServerStandIn
             var rows = Rows(r);
             if (!Pay(a, payType, payName, price, rows)) return 10216;
             GiveTyped(a, Json.Str(product["ItemType"]), Json.Str(product["ItemName"]), Json.Long(product["Count"]) + Json.Long(product["PlusCount"]), rows);
-            a.Purchases.Add(new JsonObject { ["Idx"] = State.NewIdx(), ["Code"] = code, ["Type"] = Json.Str(shop["Type"]), ["Name"] = Json.Str(shop["Name"]), ["Count"] = 1, ["Price"] = price, ["Attribute"] = pay.ToJsonString(Json.Options), ["Created"] = Json.Time(DateTime.Now) });
+            // A DB_Purchasehistory row.
+            var bought = new JsonObject
+            {
+                ["Name"] = Json.Str(product["Name"]) ?? Json.Str(shop["Name"]), ["Count"] = Json.Long(product["Count"]), ["PlusCount"] = Json.Long(product["PlusCount"]),
+                ["ItemType"] = payType, ["ItemName"] = payName, ["Price"] = price,
+            };
+            a.Purchases.Add(new JsonObject
+            {
+                ["Idx"] = State.NewIdx(), ["MID"] = a.MID, ["Code"] = code, ["Type"] = Json.Str(shop["Type"]), ["Name"] = Json.Str(shop["Name"]),
+                ["LPARAM"] = code, ["SPARAM"] = q.P("Signature") ?? string.Empty, ["Attribute"] = bought.ToJsonString(Json.Options),
+                ["Created"] = Json.Time(DateTime.Now), ["Modified"] = Json.Time(DateTime.Now),
+            });
             AddCount(a, "shoprecord", Json.Str(shop["Type"]), 1, rows);
             AddLog(a, "buygoods", code, price, payName);
             return 0;
@@ -506,9 +517,13 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// exploredungeon: spends the dungeon's Ki (10216 when short), rolls a die (System.Random),
-        /// gives karma or exp on each square passed, and ends on nothing, an item, a monster, or
-        /// the boss at the last square (the run then waits for its battle).
+        /// exploredungeon: spends the dungeon's Ki (10216 when short) and rolls a die (System.Random).
+        /// Each square passed draws a step event from the dungeon's CT_DungeonEventInfos rows (by
+        /// ProbWeight; karma, Ki, exp or fame between MinCount and MaxCount), and the square reached
+        /// draws an end event from its CT_DiceEndEventInfos rows (nothing, an item, a player met, a
+        /// fight, collection coins); the last square is the boss. A fight leaves the run waiting
+        /// for its battle (State 2). Without those tables: karma or exp steps, and nothing, an item
+        /// or a monster at the end.
         /// </summary>
         int ExploreDungeon(Request q, JsonObject r)
         {
@@ -528,40 +543,95 @@ namespace GameServerStandIn
             int dice = Random.Next(1, 7);
             int from = run.Step;
             run.Step = Math.Min(run.MaxStep, run.Step + dice);
+            var stepRows = info == null ? new List<TableRow>() : Tables.FindAll("CT_DungeonEventInfos", "DungeonEventID", info.L("DungeonEventID")).ToList();
+            string[] eventNames = { "None", "KarmaBonus", "KiRecover", "ExpBonus", "Fame" };
             for (int s = from + 1; s <= run.Step; s++)
             {
-                bool karma = Random.Next(2) == 0;
-                long value = karma ? Random.Next(10, 51) : Random.Next(5, 21);
-                rows.Add(new JsonObject { ["ResultType"] = 2, ["DiceType"] = karma ? 1 : 3, ["Count"] = value, ["LuckyID"] = 1, ["Target"] = "view" });
-                if (karma) AddCount(a, "character", "karma", value, changed);
-                else Give(a, new RewardEntry { Kind = "exp", Count = value }, changed);
+                long kind, value;
+                if (stepRows.Count > 0)
+                {
+                    var ev = Weighted(stepRows, t => Math.Max(0, t.L("ProbWeight")));
+                    kind = ev.E("EventType", eventNames);
+                    value = Roll(ev.L("MinCount"), ev.L("MaxCount"));
+                }
+                else
+                {
+                    kind = Random.Next(2) == 0 ? 1 : 3;
+                    value = kind == 1 ? Random.Next(10, 51) : Random.Next(5, 21);
+                }
+                if (kind < 1 || kind > 4 || value <= 0) continue;
+                rows.Add(new JsonObject { ["ResultType"] = 2, ["DiceType"] = kind, ["Count"] = value, ["LuckyID"] = 1, ["Target"] = "view" });
+                switch (kind)
+                {
+                    case 1: AddCount(a, "character", "karma", value, changed); break;
+                    case 2: AddCount(a, "character", "ki", value, changed); break;
+                    case 3: Give(a, new RewardEntry { Kind = "exp", Count = value }, changed); break;
+                    case 4: AddCount(a, "character", "fame", value, changed); break;
+                }
             }
-            var end = new JsonObject { ["ResultType"] = 3, ["LuckyID"] = 1, ["Lucky"] = 0, ["Count"] = 0, ["OldCount"] = 0, ["Name"] = "0", ["Target"] = "view" };
-            if (run.Step >= run.MaxStep)
-            {
-                end["DiceEndType"] = 10;
-                run.State = 2;
-            }
+            var end = new JsonObject { ["ResultType"] = 3, ["LuckyID"] = 1, ["Lucky"] = 0, ["Count"] = 0, ["OldCount"] = 0, ["Name"] = "0", ["Target"] = "view", ["DiceEndType"] = 1 };
+            if (run.Step >= run.MaxStep) { end["DiceEndType"] = 10; run.State = 2; }
             else
             {
-                int roll = Random.Next(100);
-                if (roll < 30) { end["DiceEndType"] = 3; run.State = 2; }
-                else if (roll < 50)
+                var endRows = info == null ? new List<TableRow>() : Tables.FindAll("CT_DiceEndEventInfos", "DiceEndEventID", info.L("DiceEndEventID")).ToList();
+                string[] endNames = { "None", "Default", "ItemAdd", "FriendList", "Encounter", "Anotherhouse", "Trespass", "CollectCoin" };
+                long type; long refID = 0, count = 1;
+                if (endRows.Count > 0)
                 {
-                    var items = Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0).ToList();
-                    if (items.Count > 0)
-                    {
-                        var item = items[Random.Next(items.Count)];
-                        var d = GiveItem(a, item.L("ItemlID", "ItemID"), 1, null);
-                        var data = RowJson(d, "data", OP_COUNT_ADD, a.MID);
-                        foreach (var p in data) end[p.Key] = p.Value?.DeepClone();
-                        end["ResultType"] = 3;
-                        end["DiceEndType"] = 5;
-                        end["LuckyID"] = 1;
-                    }
-                    else end["DiceEndType"] = 1;
+                    var ev = Weighted(endRows, t => Math.Max(0, t.L("ProbWeight")));
+                    type = ev.E("DiceEndType", endNames);
+                    refID = ev.L("RefID");
+                    count = Math.Max(1, Roll(ev.L("MinCount"), ev.L("MaxCount")));
                 }
-                else end["DiceEndType"] = 1;
+                else
+                {
+                    int roll = Random.Next(100);
+                    type = roll < 30 ? 4 : roll < 50 ? 2 : 1;
+                }
+                switch (type)
+                {
+                    case 2:   // an item
+                        if (refID <= 0)
+                        {
+                            var items = Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID") > 0).ToList();
+                            if (items.Count > 0) refID = items[Random.Next(items.Count)].L("ItemlID");
+                        }
+                        if (refID > 0)
+                        {
+                            var d = GiveItem(a, refID, count, null);
+                            foreach (var p in RowJson(d, "data", OP_COUNT_ADD, a.MID)) end[p.Key] = p.Value?.DeepClone();
+                            end["ResultType"] = 3;
+                            end["DiceEndType"] = 5;
+                            end["LuckyID"] = 1;
+                        }
+                        break;
+                    case 3:   // a player met on the way (offered as a friend)
+                        var met = State.Accounts.Where(x => x != a && !a.Friends.Contains(x.MID)).OrderBy(_ => Random.Next()).FirstOrDefault();
+                        if (met != null)
+                        {
+                            var user = UserJson(met);
+                            end["DiceEndType"] = 2;
+                            end["MID"] = met.MID;
+                            end["Name"] = met.Name;
+                            end["Attribute"] = user["Attribute"].DeepClone();
+                        }
+                        break;
+                    case 4:
+                    case 6: end["DiceEndType"] = 3; run.State = 2; break;
+                    case 5: end["DiceEndType"] = 6; run.State = 2; break;
+                    case 7:   // collection coins
+                        long before = Rank(a, "COIN", "FIRST");
+                        AddRank(a, "COIN", "FIRST", count);
+                        AddRank(a, "COIN", "ALL", count);
+                        end["DiceEndType"] = 4;
+                        end["Target"] = "rank";
+                        end["Type"] = "COIN";
+                        end["Name"] = "FIRST";
+                        end["Count"] = before + count;
+                        end["OldCount"] = before;
+                        end["MID"] = a.MID;
+                        break;
+                }
             }
             run.InBattle = run.State == 2;
             foreach (var c in changed)
@@ -574,6 +644,12 @@ namespace GameServerStandIn
             r["Idx"] = run.Idx; r["Type"] = run.Type; r["DungeonID"] = run.DungeonID; r["DiceCount"] = dice;
             r["Step"] = run.Step; r["MaxStep"] = run.MaxStep; r["State"] = run.State; r["Avoid"] = run.Avoid;
             return 0;
+        }
+
+        long Roll(long min, long max)
+        {
+            if (max < min) max = min;
+            return min + (long)(Random.NextDouble() * (max - min + 1));
         }
 
         /// <summary> outdungeon: ends the run; Category 1 on a cleared run (won boss or arena fight) also gives its reward (CT_DungeonInfos RewardID) and counts the clear. </summary>
