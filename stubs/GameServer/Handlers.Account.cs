@@ -163,7 +163,7 @@ namespace GameServerStandIn
         public long MaxSoulStone = 5;
         public long MaxAP = 5;
 
-        /// <summary> User profiles by MID, nickname, or account id (Category 1, 3, 2), one item each. </summary>
+        /// <summary> User profiles by MID, nickname, or account id (Category 1, 3, 2), one item each; unknown ones are left out. </summary>
         int GetUser(Request q, JsonObject r)
         {
             var rows = Rows(r);
@@ -178,7 +178,7 @@ namespace GameServerStandIn
                 if (a != null && seen.Add(a.MID)) rows.Add(UserJson(a));
             }
             if (q.Items.Count == 0 && cat == 1) rows.Add(UserJson(q.Account));
-            return rows.Count == 0 && cat == 3 ? 10212 : 0;
+            return 0;
         }
 
         /// <summary> A DB_User row: MID, Name, LastLogin and the profile attributes (from the account's rows and what setuser sent). </summary>

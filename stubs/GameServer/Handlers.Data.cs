@@ -103,7 +103,8 @@ namespace GameServerStandIn
         // ---------------------------------------------------------------- getdata
         /// <summary>
         /// Rows of account MID (0 or missing = the caller): per item Category 1 all, 2 by Type,
-        /// 3 by Type and Name, 4 by Idx; an item without Category or Type gives every row.
+        /// 3 by Type and Name (a Name given with 2 narrows it too; "deck" by Type alone leaves the
+        /// arena deck "battle" out), 4 by Idx; an item without Category or Type gives every row.
         /// </summary>
         int GetData(Request q, JsonObject r)
         {
@@ -124,7 +125,7 @@ namespace GameServerStandIn
                 if (cat == 4 && idx > 0) found = a.Rows.Where(d => d.Idx == idx);
                 else if (cat == 4) found = Enumerable.Empty<DataRow>();
                 else if (type == null || cat == 1) found = a.Rows;
-                else if (cat == 3 && name != null) found = a.Rows.Where(d => Eq(d.Type, type) && Eq(d.Name, name));
+                else if (name != null) found = a.Rows.Where(d => Eq(d.Type, type) && Eq(d.Name, name));
                 else found = a.Rows.Where(d => Eq(d.Type, type));
                 if (cat == 2 && Eq(type, "deck") && name == null) found = found.Where(d => !Eq(d.Name, "battle"));
                 foreach (var d in found.ToList())
