@@ -27,7 +27,11 @@
 //
 // Start: `dotnet run --project stubs/GameServer` (port: env GAME_SERVER_PORT, default 18080;
 // data folder: env GAME_SERVER_DATA, default ./server_data; tables: env GAME_RESOURCES or the
-// first Assets/Resources found upward). In process: GameServer.Start(port, dataDir).
+// first Assets/Resources found upward). In process: GameServer.Start(port (0 = a free one),
+// dataDir[, resourcesDir]) serves until Dispose; Handle(method, body) answers without HTTP.
+// The client points at it with GAME_SERVER=127.0.0.1:<port>. The data folder holds state.json,
+// and may hold events.json, shops.json, gachas.json (lists of reply rows that replace the
+// built-in event list and catalogues) and coupons.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
