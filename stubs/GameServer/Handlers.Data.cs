@@ -94,7 +94,7 @@ namespace GameServerStandIn
             On("setachievement", (q, r) => Complete(q, r, "clearachievement", "AchievementID", "CT_AchievementInfos", "AchievementID"));
             On("setcollection", (q, r) => Complete(q, r, "clearcollectiont", "CollectionID", "CT_CollectionInfos", "CollectionID"));
             On("setquest", (q, r) => Complete(q, r, "clearquest", "QuestID", "CT_QuestInfos", "QuestID"));
-            On("setcollectioncoin", (q, r) => Complete(q, r, "collectioncoin", "CollectionID", "CT_CollectCoinRewardInfos", "CollectCoinRewardID"));
+            On("setcollectioncoin", SetCollectionCoin);
             On("getlog", GetLog);
             On("dellog", DelLog);
             On("setlog", (q, r) => 0);
@@ -405,7 +405,7 @@ namespace GameServerStandIn
         }
 
         // ---------------------------------------------------------------- completions and logs
-        /// <summary> Records a completion once (log Type, Name = the ID) and gives the table row's reward. </summary>
+        /// <summary> Records a completion once (log Type, Name = the ID; 10215 the second time) and gives the table row's reward and title. </summary>
         int Complete(Request q, JsonObject r, string logType, string param, string table, string idColumn)
         {
             var a = q.Account;
@@ -414,8 +414,44 @@ namespace GameServerStandIn
             if (a.Logs.Any(l => l.Type == logType && l.Name == id)) return 10215;
             var rows = Rows(r);
             var info = Tables.Find(table, idColumn, ToLong(id));
-            if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
+            if (info != null && info.L("RewardID", "RewardlID") > 0) GiveReward(a, info.L("RewardID", "RewardlID"), rows);
+            if (info != null && info.L("TitleID") > 0 && a.Find("title", info.L("TitleID").ToString()) == null)
+            {
+                AddCount(a, "title", info.L("TitleID").ToString(), 1, rows);
+                AddLog(a, "cleartitle", info.L("TitleID").ToString(), 0);
+            }
             AddLog(a, logType, id, 0);
+            return 0;
+        }
+
+        /// <summary>
+        /// setcollectioncoin: gives the first collection coin reward the caller's coins reach and
+        /// has not taken, as DB_RewardCollectionCoinLog counts them: CT_CollectCoinRewardInfos rows
+        /// by IDX 1, 2, ... with thresholds round * (last row's CollectCount) + CollectCount; the
+        /// log row is Type "collectioncoin", Name = the coin, LParam = the round, SParam = the IDX.
+        /// Nothing due is still a success (the client waits on this reply).
+        /// </summary>
+        int SetCollectionCoin(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var coin = q.P("CollectionID") ?? "0";
+            var table = Tables.Get("CT_CollectCoinRewardInfos");
+            var byIdx = table.GroupBy(t => t.L("IDX")).ToDictionary(g => g.Key, g => g.First());
+            var last = table.OrderBy(t => t.L("IDX")).LastOrDefault();
+            long round = last == null ? 0 : last.L("CollectCount");
+            long coins = Rank(a, "COIN", "FIRST");
+            var rows = Rows(r);
+            for (long th = 0; round > 0 && th < 1000; th++)
+                for (long i = 1; i < table.Count; i++)
+                {
+                    TableRow row;
+                    if (!byIdx.TryGetValue(i, out row)) continue;
+                    if (coins < th * round + row.L("CollectCount")) return 0;
+                    if (a.Logs.Any(l => l.Type == "collectioncoin" && l.LParam == th && l.SParam == i.ToString())) continue;
+                    if (row.L("RewardID") > 0) GiveReward(a, row.L("RewardID"), rows);
+                    AddLog(a, "collectioncoin", coin, th, i.ToString());
+                    return 0;
+                }
             return 0;
         }
 
