@@ -773,7 +773,8 @@ namespace GameServerStandIn
         /// enchantcard: the material cards (items CardIdx) are used up; the main card gains their
         /// exp (CT_CardExpInfos RawExp, else 50 a level) for karma (RawKarma, else 100 a card), and
         /// its level becomes the highest whose TotalExp the card's total exp reaches (else one level
-        /// per 100 exp), up to its MaxLevel. One enchant in ten is lucky (double exp).
+        /// per 100 exp), up to its MaxLevel. A CT_EnchantLuckyInfos row drawn by ProbWeight
+        /// multiplies the exp (EnchantLuckyID 0 without the table).
         /// </summary>
         int EnchantCard(Request q, JsonObject r)
         {
@@ -792,8 +793,11 @@ namespace GameServerStandIn
             }
             var rows = Rows(r);
             if (!Pay(a, "character", "karma", cost, rows)) return 10216;
-            bool lucky = Random.Next(10) == 0;
-            if (lucky) gain *= 2;
+            // A lucky enchant: a CT_EnchantLuckyInfos row drawn by ProbWeight multiplies the exp by its Value.
+            var luckyRows = Tables.Get("CT_EnchantLuckyInfos");
+            var lucky = luckyRows.Count == 0 ? null : Weighted(luckyRows, t => Math.Max(0, t.L("ProbWeight")));
+            double factor = lucky == null ? 1 : Math.Max(1, Num(lucky.S("Value")));
+            gain = (long)(gain * factor);
             var attr = Json.Obj(main.Attribute);
             long exp = Json.Long(attr["Exp"]) + gain;
             long grade = CardGrade(main);
@@ -814,8 +818,8 @@ namespace GameServerStandIn
             foreach (var m in materials) { a.Rows.Remove(m); rows.Add(RowJson(m, "del", OP_DEL, a.MID)); }
             rows.Add(RowJson(main, "data", OP_ATTR_SET, a.MID));
             r["CardIdx"] = main.Idx;
-            r["EnchantLuckyID"] = lucky ? 1 : 0;
-            r["EnchantLuckyValue"] = lucky ? 2 : 1;
+            r["EnchantLuckyID"] = lucky == null ? 0 : lucky.L("EnchantLuckyID");
+            r["EnchantLuckyValue"] = factor;
             return 0;
         }
 
