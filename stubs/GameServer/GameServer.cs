@@ -215,6 +215,9 @@ namespace GameServerStandIn
 
         void On(string name, Handler h) { handlers[name] = h; }
 
+        /// <summary> The method names (wire names) this server answers. </summary>
+        public IEnumerable<string> Methods { get { return handlers.Keys; } }
+
         public void Dispose()
         {
             var l = listener;
