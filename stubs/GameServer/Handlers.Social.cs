@@ -12,6 +12,8 @@ namespace GameServerStandIn
     public sealed partial class GameServer
     {
         public int MaxFriends = 30;
+        /// <summary> The sender of system mail (DB_Mail.FIXED_MID.MANAGER). </summary>
+        public const long ManagerMID = 1000;
 
         void RegisterSocial()
         {
@@ -63,7 +65,7 @@ namespace GameServerStandIn
             var m = new Mail
             {
                 Idx = State.NewIdx(), Category = category, Type = name ?? string.Empty, FromMID = from, Content = content ?? string.Empty,
-                Reward = items != null && items.Count > 0 ? 1 : 0, Attribute = attribute ?? string.Empty, Created = DateTime.Now,
+                Reward = items == null ? 0 : items.Count, Attribute = attribute ?? string.Empty, Created = DateTime.Now,
                 Items = items ?? new List<RewardEntry>(),
             };
             to.Mails.Add(m);
@@ -149,8 +151,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// sethelper: Category 1 uses friend HelperMID as helper (stores the lent elemental and
-        /// artifact on the caller's friend/helper row; the friend gets a "friendhelper" mail with
+        /// sethelper: Category 1 uses friend HelperMID as helper (the caller's friend/helper row
+        /// gets Count = the helper's MID, Modified = now, which starts the client's 30-minute
+        /// window, and the lent elemental and artifact; the friend gets a "friendhelper" mail with
         /// karma), 2 takes the helper reward (karma, once a day per friend).
         /// </summary>
         int SetHelper(Request q, JsonObject r)
@@ -171,10 +174,10 @@ namespace GameServerStandIn
             }
             var d = me.Find("friend", "helper") ?? NewRow(me, "friend", "helper", 0);
             d.OldCount = d.Count;
-            d.Count += 1;
+            d.Count = mid;
             d.Attribute = new JsonObject
             {
-                ["HelperMID"] = mid, ["ElementalID"] = q.PL("ElementalID"), ["ElementalLevel"] = q.PL("ElementalLevel"),
+                ["ElementalID"] = q.PL("ElementalID"), ["ElementalLevel"] = q.PL("ElementalLevel"),
                 ["ArtifactID"] = q.PL("ArtifactID"), ["ArtifactLevel"] = q.PL("ArtifactLevel"),
             }.ToJsonString(Json.Options);
             d.Modified = DateTime.Now;
@@ -226,14 +229,18 @@ namespace GameServerStandIn
             bool unread = q.PL("Read") == 1;
             int pos = (int)Math.Max(0, q.PL("Position"));
             int limit = (int)q.PL("Limit");
-            var mails = q.Account.Mails.Where(m => (type == null || m.Category == type) && (!unread || m.Read == 0)).OrderByDescending(m => m.Idx).ToList();
+            var mails = q.Account.Mails.Where(m => (type == null || m.Category == type) && (!unread || m.Read == 1)).OrderByDescending(m => m.Idx).ToList();
             r["Count"] = mails.Count;
             r["Limit"] = limit;
             r["Category"] = q.PL("Category", 1);
             if (limit > 0)
             {
                 var rows = Rows(r);
-                foreach (var m in mails.Skip(pos).Take(limit)) rows.Add(MailJson(m));
+                foreach (var m in mails.Skip(pos).Take(limit))
+                {
+                    rows.Add(MailJson(m));
+                    q.Account.MailSeen = Math.Max(q.Account.MailSeen, m.Idx);
+                }
             }
             return 0;
         }
@@ -281,7 +288,7 @@ namespace GameServerStandIn
                 switch (cat)
                 {
                     case 1:
-                        m.Read = 1;
+                        m.Read = 0;
                         rows.Add(head);
                         break;
                     case 2:
@@ -302,7 +309,7 @@ namespace GameServerStandIn
                         foreach (var e in m.Items) Give(me, e, given);
                         m.Items.Clear();
                         m.Reward = 0;
-                        m.Read = 1;
+                        m.Read = 0;
                         me.Mails.Remove(m);
                         if (given.Count == 0) rows.Add(head);
                         foreach (var g in given)
