@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Mosframe;
 using Dorvaria.Japan;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using SSL;
 
 // Tutorial Table Data
@@ -65,7 +65,7 @@ public class sslTutorialManager : sslManager
         xDebug.Log();
 
         // only Outgame
-        if (sslProcess.I.Layer.GetLayoutType() == eLayOutType.InGame)
+        if (sslProcess.I.Layer.GetLayoutType() >= eLayOutInst.Main)
         {
             yield break;
         }

@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using Table;
 using Dorvaria.Japan;
+using static Table.Enumerations;
 #endregion
 
 public class ctrlCraftConfirmList_Item_Card : ctrlCraftConfirmList_Item
@@ -65,7 +66,7 @@ public class ctrlCraftConfirmList_Item_Card : ctrlCraftConfirmList_Item
       yield break;
 
     if (inventoryID == 0) {
-      if (SSL.sslMode.modeDebug != SSL.eMode.MODE_RELEASE)
+      if (SSL.sslMode.modeDebug != SSL.eDebugMode.Release)
         Debug.LogWarning(string.Format("[CraftConfirm] >> Inventory Id is zero."));
 
       yield break;

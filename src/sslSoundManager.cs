@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Table.Enumerations;
+using static Table.Enumerations;
 using Dorvaria.Japan;
 using Mosframe;
 
@@ -218,7 +218,7 @@ public class sslSoundManager : sslManager
         {
             // First choice is any channel past index 0 in the Disable state; the channel is
             // cleared and marked Ready so no other request takes it before loading ends.
-            if (soundList[i]._enable == SOUNDDATA.DataState.Disable)
+            if (soundList[i]._enable == SOUNDDATA.DataState.None)
             {
                 soundList[i].ClipRelease();
                 soundList[i]._enable = SOUNDDATA.DataState.Ready;
