@@ -22,15 +22,14 @@
 //         set; of row[SubName] inside each row when SubName is set) becomes a new row of the
 //         component's table, keyed by row[KeyName] (KeyName empty: "Idx"), or 1, 2, 3... after
 //         the table's last key when AutoKey is set; ClearList empties the table first.
+//   HTTP goes through WWW (loopback only in this build).
 //   Failures set ResultCode without a reply: 11 no connection, 12 reply not a JSON object,
 //   13 HTTP status other than 200, 14 timeout (the connection's Timeout, 30 s by default).
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Net.Http;
 using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
+using System.Diagnostics;
 using UnityEngine;
 
 namespace Mosframe
@@ -74,7 +73,6 @@ namespace Mosframe
         [NonSerialized] public string ReplyText;
 
         Action<xRemoteMethod> onRecv;
-        static readonly HttpClient http = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
         public xRemoteController Controller { get { return new xRemoteController(ControllerName, xNetworkManager.Instance); } }
 
@@ -173,22 +171,22 @@ namespace Mosframe
                 yield break;
             }
             string url = conn.GetURL(HostName, ControllerName, Name);
-            var content = new StringContent(RequestText(service), Encoding.UTF8, "application/json");
-            var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(conn.Timeout > 0 ? conn.Timeout : 30f));
-            Task<HttpResponseMessage> post = http.PostAsync(url, content, cancel.Token);
-            while (!post.IsCompleted) yield return null;
+            var headers = new Dictionary<string, string> { { "Content-Type", "application/json; charset=utf-8" } };
+            var www = new WWW(url, Encoding.UTF8.GetBytes(RequestText(service)), headers);
+            var clock = Stopwatch.StartNew();
+            float timeout = conn.Timeout > 0 ? conn.Timeout : 30f;
+            while (!www.isDone && clock.Elapsed.TotalSeconds < timeout) yield return null;
 
-            if (post.IsCanceled || (post.IsFaulted && cancel.IsCancellationRequested))
+            if (!www.isDone)
+            {
+                www.Dispose();
                 ResultCode = xErrorCode.Timeout;
-            else if (post.IsFaulted)
-                ResultCode = xErrorCode.ConnectFail;
-            else if (!post.Result.IsSuccessStatusCode)
-                ResultCode = xErrorCode.HttpFail;
+            }
+            else if (!string.IsNullOrEmpty(www.error))
+                ResultCode = www.responseHeaders != null && www.responseHeaders.ContainsKey("STATUS") ? xErrorCode.HttpFail : xErrorCode.ConnectFail;
             else
             {
-                var read = post.Result.Content.ReadAsStringAsync();
-                while (!read.IsCompleted) yield return null;
-                ReplyText = read.IsFaulted || read.IsCanceled ? null : read.Result;
+                ReplyText = www.text;
                 var reply = xJson.Decode(ReplyText);
                 if (reply == null || !reply.IsObject)
                     ResultCode = xErrorCode.InvalidResponse;
@@ -199,7 +197,6 @@ namespace Mosframe
                     MapReply(reply);
                 }
             }
-            cancel.Dispose();
             Finish(service, generation);
         }
 

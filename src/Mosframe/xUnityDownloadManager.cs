@@ -42,6 +42,7 @@ namespace Mosframe
 
         public void CancelAll()
         {
+            foreach (var d in running) d.Cancel();
             waiting.Clear();
             running.Clear();
         }
@@ -57,7 +58,7 @@ namespace Mosframe
             for (int i = running.Count - 1; i >= 0; i--)
             {
                 var d = running[i];
-                if (!d.IsDone) continue;
+                if (!d.Update()) continue;
                 running.RemoveAt(i);
                 if (d.IsSuccess) { DownloadCount++; AddDownloadBytes(d.DownloadedBytes); }
                 if (d.OnProgress != null) d.OnProgress(d, d.Param);

@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using System.Net.Http;
-using System.Threading.Tasks;
+using UnityEngine;
 
 namespace Mosframe
 {
-    /// <summary> Downloads one file over HTTP into a local file; reports progress and completion. </summary>
+    /// <summary> Downloads one file through WWW into a local file; the manager polls Update. </summary>
     public class xUnityHttpDownloader
     {
         public class Configuration
@@ -15,8 +14,6 @@ namespace Mosframe
             public long FileSize;
         }
 
-        static readonly HttpClient http = new HttpClient();
-
         public Configuration Config = new Configuration();
         public bool IsSuccess;
         public bool IsDone;
@@ -25,6 +22,7 @@ namespace Mosframe
         public object Param;
         public Action<xUnityHttpDownloader, object> OnProgress;
         public Action<xUnityHttpDownloader, object> OnCompleted;
+        WWW www;
 
         public xUnityHttpDownloader(string RemoteFileName, string LocalFileName, long FileSize = 0)
         {
@@ -33,27 +31,29 @@ namespace Mosframe
             Config.FileSize = FileSize;
         }
 
-        /// <summary> Runs the download on a worker; poll IsDone (the manager calls the callbacks on the main loop). </summary>
-        public Task Start()
+        public void Start() { www = new WWW(Config.RemoteFileName); }
+
+        public void Cancel() { if (www != null) www.Dispose(); }
+
+        /// <summary> True once the download has ended (the file is written on success). </summary>
+        public bool Update()
         {
-            return Task.Run(async () =>
+            if (IsDone || www == null || !www.isDone) return IsDone;
+            Error = www.error;
+            if (string.IsNullOrEmpty(Error))
             {
                 try
                 {
-                    var bytes = await http.GetByteArrayAsync(Config.RemoteFileName);
                     var dir = Path.GetDirectoryName(Config.LocalFileName);
                     if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-                    File.WriteAllBytes(Config.LocalFileName, bytes);
-                    DownloadedBytes = bytes.LongLength;
+                    File.WriteAllBytes(Config.LocalFileName, www.bytes);
+                    DownloadedBytes = www.bytes.LongLength;
                     IsSuccess = true;
                 }
-                catch (Exception e)
-                {
-                    Error = e.Message;
-                    IsSuccess = false;
-                }
-                IsDone = true;
-            });
+                catch (Exception e) { Error = e.Message; }
+            }
+            IsDone = true;
+            return true;
         }
     }
 }
