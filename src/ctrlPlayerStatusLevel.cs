@@ -1,12 +1,8 @@
 using UnityEngine;
-using Global = Dorvaria.Japan.Global;
-using DB = Dorvaria.Japan.DB;
-using SSL = Dorvaria.Japan.SSL;
+using DB = Dorvaria.Japan;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using VIEW = Dorvaria.Japan.VIEW;
-using TABLE = Dorvaria.Japan.TABLE;
 using RM = Dorvaria.Japan.RM;
 using Mosframe;
 using Dorvaria.Japan;
@@ -348,7 +344,7 @@ public class ctrlPlayerStatusLevel : sslControlUnit
 	public void SetTimeIcon(layoutMain.eDayNightType type)
 	{
 		// For Non, the current sprite is left as it is.
-		if (type == layoutMain.eDayNightType.Non)
+		if (type == layoutMain.eDayNightType.None)
 		{
 			return;
 		}

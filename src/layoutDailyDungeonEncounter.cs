@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
 using Table;
-using Table.Enumerations;
+using static Table.Enumerations;
 using UnityEngine;
 
 using Stats = DeckUtil.DeckStat;
@@ -423,7 +423,7 @@ public class layoutDailyDungeonEncounter : sslLayoutUnit
                         {
                             totalCost += cardInfosR.Cost;
 
-                            if(SSL.DeckSlotNum.Leader == (SSL.DeckSlotNum)i)
+                            if(SSL.DeckSlotNum.ElementalSlot == (SSL.DeckSlotNum)i)
                             {
                                 myElemHolyInfosR = CT_HolyInfos.I[(int)cardInfosR.HolyID];
                             }

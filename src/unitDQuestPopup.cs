@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Dorvaria.Japan;
-using Table.Enumerations;
+using static Table.Enumerations;
 using System;
 
 public class unitDQuestPopup : sslDialogUnit
@@ -90,7 +90,7 @@ public class unitDQuestPopup : sslDialogUnit
 
     public override void GotoTop()
     {
-        if (sslProcess.eLayout.Layout_None != sslProcess.I.Layer.GetLayoutType())
+        if (SSL.eLayOutInst.None != sslProcess.I.Layer.GetLayoutType())
         {
             base.GotoTop();
         }
