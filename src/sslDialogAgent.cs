@@ -632,7 +632,7 @@ public class sslDialogAgent : xAssetBundleBehaviour
 
     private void ForceCloseNpcSpeech() {
         // In the default menu layout, NPC voices are left playing when a dialog opens.
-        if (sslProcess.I.Layer.GetLayoutType() == SSL.eLayout.DefaultMenu) return;
+        if (sslProcess.I.Layer.GetLayoutType() == SSL.eLayOutInst.Empty) return;
 
         layoutMain _layoutMain = sslProcess.I.Layer.CurrentLayoutUnit as layoutMain;
         if (null != _layoutMain) {

@@ -162,7 +162,7 @@ public class unitDMessageSocialKey : sslDialogUnit
         RM.GetRaidServer().RequestSuccess(
         rm1 =>
         {
-            RM.CreateRaid("social", mixCardArr, (int)Dorvaria.Japan.SSL.eRaidType.Raid_Social).Request(
+            RM.CreateRaid("social", mixCardArr, RM_CreateRaid.POLISY.FRIEND).Request(
                 raid =>
                 {
                     switch (raid.Method.ResultCode)

@@ -967,7 +967,7 @@ namespace Dorvaria.Japan
         public static RM_Base GetLastClosedRaid() {
             var Instance = RM_GetRaid.I.CreateInstance();
 
-            var ri = Dorvaria.Japan.SSL.Battle.RaidStaticData.CurRaidData;
+            var ri = global::SSL.Battle.RaidStaticData.CurRaidData;
             // The error is only logged. A null CurRaidData still throws on the next line.
             if (ri == null) {
                 xDebug.LogError("마지막 종료된 레이드 찾기 실패 : DB_Raid.LastRaidIdx=" + DB_Raid.InRaidIdx);
@@ -978,7 +978,7 @@ namespace Dorvaria.Japan
         public static RM_Base GetLastClosedRaidMemberInfo() {
 
             var Instance = RM_GetRaidMemberInfo.I.CreateInstance();
-            var ri = Dorvaria.Japan.SSL.Battle.RaidStaticData.CurRaidData;
+            var ri = global::SSL.Battle.RaidStaticData.CurRaidData;
             if (ri == null) {
                 xDebug.LogError("마지막 종료된 레이드 찾기 실패 : DB_Raid.LastRaidIdx=" + DB_Raid.InRaidIdx);
             }
