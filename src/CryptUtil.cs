@@ -144,7 +144,7 @@ public class CryptUtil
     /// <param name="_key">取得キー</param>
     /// <param name="_defaultValue">取得エラー時のデフォルト値</param>
     /// <returns>取得値</returns>
-    public static int GetInt(string _key, int _defaultValue)
+    public static int GetInt(string _key, int _defaultValue = 0)
     {
         try
         {

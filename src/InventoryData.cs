@@ -16,8 +16,8 @@ public class InventoryData : NetData {
     /// <summary>
     /// Chains with Idx -1, Exp 0 and IsDeck true, so a card built here reads as a deck member.
     /// </summary>
-    public InventoryData(int CardID, int level, int rank, bool isLock,
-        [System.Runtime.InteropServices.Optional] DateTime regData)
+    public InventoryData(int CardID, int level, int rank = 1, bool isLock = false,
+        DateTime regData = default(DateTime))
         : this(CardID, level, rank, isLock, -1, 0, regData, true) {
     }
     

@@ -188,7 +188,7 @@ public class ctrlAdventure_DungeonItem : sslControlUnit
         isEnter = !isLock;
     }
 
-    public void SetLastVistFlag(bool enable)
+    public void SetLastVistFlag(bool enable = true)
     {
         if (null == lastFlagRoot) return;
         lastFlagRoot.SetActive(enable);

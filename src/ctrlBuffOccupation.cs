@@ -197,6 +197,6 @@ public class ctrlBuffOccupation : sslControlUnit
 		RM.UnequipItem(ReleaseItem.SlotNum)
 		.RequestSuccess(rm =>
 		{
-		}, isIndicator:true);
+		}, IsShowWaiting:true);
 	}
 }

@@ -89,7 +89,7 @@ public class ctrlDailyDungeonBanner : sslControlUnit
         {
             // The banner must be a daily banner aimed at the dungeon whose landmark id matches the
             // active event.
-            if (item.ViewType == "Daily" && item.Attribute.TargetType == "DailyDungeon" && (int)item.Attribute.TargetValue == Event.LandMarkID)
+            if (item.ViewType == "Daily" && item.Attribute.TargetType == "DailyDungeon" && xConvert.ToInt32(item.Attribute.TargetValue) == Event.LandMarkID)
             {
                 WeekDailyBanner = item;
                 break;

@@ -384,7 +384,7 @@ public class ctrlFriends_Item : sslControlUnit
 					RO_Deck leader = RO_Deck.GetLeader(friendGID);
 					RM.GetCard(friendGID, leader.Attribute.Elemental, leader.Attribute.Artifact, leader.Attribute.Main1, leader.Attribute.Main2, leader.Attribute.Main3, leader.Attribute.Main4, leader.Attribute.Sub1, leader.Attribute.Sub2, leader.Attribute.Sub3, leader.Attribute.Sub4).RequestSuccess(delegate
 					{
-						StartCoroutine(IEnumMsgFriendInfoResult(DB_User.I[friendGID].GetFriendDetailData(isMyData: false)));
+						StartCoroutine(IEnumMsgFriendInfoResult(DB_User.I[friendGID].GetFriendDetailData(IsArena: false)));
 					});
 				});
 			});
@@ -413,7 +413,7 @@ public class ctrlFriends_Item : sslControlUnit
 		}
 		else
 		{
-			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(Localization.Get("ctrlFriends_Item2"), Localization.Get("common0"), Localization.Get("common1"), NetSend_FriendHelper, ClickAllow, Localization.Get("common11"), SSL.eNpcPopupT.NpcPopup_Jena, isClose: false));
+			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(Localization.Get("ctrlFriends_Item2"), Localization.Get("common0"), Localization.Get("common1"), NetSend_FriendHelper, ClickAllow, Localization.Get("common11"), SSL.eNpcPopupT.NpcPopup_Jena, isTop: false));
 		}
 	}
 
@@ -421,7 +421,7 @@ public class ctrlFriends_Item : sslControlUnit
 	{
 		// The lock is released on both result branches of UseHelper. If an earlier request in the
 		// chain fails, this code never unlocks it.
-		StartCoroutine(sslProcess.I.Layer.GetDialogAgent().LockDialog(SSL.eLoadingVis.DataWait, visible: true));
+		StartCoroutine(sslProcess.I.Layer.GetDialogAgent().LockDialog(SSL.eLoadingVis.DataWait, IsShow: true));
 		RM.GetDeckList(_fData.FriendGID).RequestSuccess(delegate
 		{
 			RO_Deck leader = RO_Deck.GetLeader(_fData.FriendGID);
@@ -436,7 +436,7 @@ public class ctrlFriends_Item : sslControlUnit
 							sslProcess.I.Sound.Play_Sound(108);
 							// The list is refreshed from the helper list fetched just before, so
 							// the row shows the new hire state.
-							StartCoroutine(parentWindow.UpdateList(Initial: true));
+							StartCoroutine(parentWindow.UpdateList(first: true));
 							sslProcess.I.Layer.GetDialogAgent().UnLockDialog(SSL.eLoadingVis.DataWait);
 							ClickAllow();
 						});
@@ -455,11 +455,11 @@ public class ctrlFriends_Item : sslControlUnit
 		sslProcess.I.Sound.Play_Sound(100);
 		if (parentWindow._tab == layoutFriends.TabType.Add)
 		{
-			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item3"), _frData.FromNickName), Localization.Get("common0"), Localization.Get("common1"), NetSend_FriendAccept, ClickAllow, Localization.Get("common13"), SSL.eNpcPopupT.NpcPopup_Jena, isClose: false));
+			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item3"), _frData.FromNickName), Localization.Get("common0"), Localization.Get("common1"), NetSend_FriendAccept, ClickAllow, Localization.Get("common13"), SSL.eNpcPopupT.NpcPopup_Jena, isTop: false));
 		}
 		else if (parentWindow._tab == layoutFriends.TabType.Search)
 		{
-			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item4"), _fData.FriendNickName), Localization.Get("common0"), Localization.Get("common1"), NetSend_FriendSend, ClickAllow, Localization.Get("common10"), SSL.eNpcPopupT.NpcPopup_Jena, isClose: false));
+			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item4"), _fData.FriendNickName), Localization.Get("common0"), Localization.Get("common1"), NetSend_FriendSend, ClickAllow, Localization.Get("common10"), SSL.eNpcPopupT.NpcPopup_Jena, isTop: false));
 		}
 	}
 
@@ -479,7 +479,7 @@ public class ctrlFriends_Item : sslControlUnit
 				{
 					RM.GetHelperList().RequestSuccess(delegate
 					{
-						StartCoroutine(parentWindow.UpdateList(Initial: true));
+						StartCoroutine(parentWindow.UpdateList(first: true));
 						ClickAllow();
 					});
 				});
@@ -522,11 +522,11 @@ public class ctrlFriends_Item : sslControlUnit
 		sslProcess.I.Sound.Play_Sound(100);
 		if (parentWindow._tab == layoutFriends.TabType.List)
 		{
-			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item5"), _fData.FriendNickName), Localization.Get("ctrlFriends_Item11"), Localization.Get("common1"), NetSend_FriendDelete, ClickAllow, Localization.Get("common12"), SSL.eNpcPopupT.NpcPopup_Jena, isClose: false));
+			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item5"), _fData.FriendNickName), Localization.Get("ctrlFriends_Item11"), Localization.Get("common1"), NetSend_FriendDelete, ClickAllow, Localization.Get("common12"), SSL.eNpcPopupT.NpcPopup_Jena, isTop: false));
 		}
 		else if (parentWindow._tab == layoutFriends.TabType.Add)
 		{
-			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item6"), _frData.FromNickName), Localization.Get("ctrlFriends_Item12"), Localization.Get("common1"), NetSend_FriendDeny, ClickAllow, Localization.Get("common14"), SSL.eNpcPopupT.NpcPopup_Jena, isClose: false));
+			StartCoroutine(sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(string.Format(Localization.Get("ctrlFriends_Item6"), _frData.FromNickName), Localization.Get("ctrlFriends_Item12"), Localization.Get("common1"), NetSend_FriendDeny, ClickAllow, Localization.Get("common14"), SSL.eNpcPopupT.NpcPopup_Jena, isTop: false));
 		}
 	}
 
@@ -539,7 +539,7 @@ public class ctrlFriends_Item : sslControlUnit
 			sslProcess.I.Sound.Play_Sound(101);
 			RM.DeleteFriend(_fData.FriendGID).RequestSuccess(delegate
 			{
-				StartCoroutine(parentWindow.UpdateList(Initial: true));
+				StartCoroutine(parentWindow.UpdateList(first: true));
 				ClickAllow();
 			});
 		}
@@ -555,7 +555,7 @@ public class ctrlFriends_Item : sslControlUnit
 		DB_FriendMessage.Row messageFromMID = DB_FriendMessage.I.GetMessageFromMID(_frData.FromGID);
 		RM.CancelFriend(messageFromMID.Idx).RequestSuccess(delegate
 		{
-			StartCoroutine(parentWindow.UpdateList(Initial: true));
+			StartCoroutine(parentWindow.UpdateList(first: true));
 			ClickAllow();
 		});
 	}
@@ -565,7 +565,7 @@ public class ctrlFriends_Item : sslControlUnit
 		sslProcess.I.Sound.Play_Sound(302);
 		RM.GetHelperReward(_fData.FriendGID).RequestSuccess(delegate
 		{
-			StartCoroutine(parentWindow.UpdateList(Initial: true));
+			StartCoroutine(parentWindow.UpdateList(first: true));
 			ClickAllow();
 		});
 	}
@@ -584,6 +584,6 @@ public class ctrlFriends_Item : sslControlUnit
 	/// </summary>
 	public void ClickAllow()
 	{
-		sslProcess.I.GetInput.SetClickAllow(click: true, sslInputManager.KEY_EVENT);
+		sslProcess.I.GetInput.SetClickAllow(allowclick: true, sslInputManager.KEY_EVENT);
 	}
 }

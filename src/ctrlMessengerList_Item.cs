@@ -141,7 +141,7 @@ public class ctrlMessengerList_Item : sslControlUnit
 	//// ----------------------------------------------- <comment>
 	//// 
 	//// ----------------------------------------------- </comment>
-	public IEnumerator MessengerSetting(layoutMessengerList window, MessageData data, bool extend)
+	public IEnumerator MessengerSetting(layoutMessengerList window, MessageData data, bool extend = false)
 	{
 		if(!isValid)
 		{

@@ -85,7 +85,7 @@ public class ctrlOutpostSoulStone : sslControlUnit
 	/// <summary>  
 	/// Init  
 	/// </summary>
-	public IEnumerator SetData( Action ok, Action cancel )
+	public IEnumerator SetData( Action ok, Action cancel = null )
 	{
 		_actionOk						= ok;
 		_actionCancel					= cancel;

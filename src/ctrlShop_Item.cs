@@ -77,7 +77,7 @@ public class ctrlShop_Item : sslControlUnit
     /// Fills the entry from one shop row. Null arguments keep the values from an earlier call, so a
     /// repeat call may pass only what changed; the first call needs non-null data.
     /// </summary>
-    public IEnumerator SetShopPotionItem(GameObject caller, string func, DB_Shop.Row data, GameObject package)
+    public IEnumerator SetShopPotionItem(GameObject caller = null, string func = null, DB_Shop.Row data = null, GameObject package = null)
     {
         if (caller != null) { _caller = caller; }
         if (caller != null) { _Parent = _caller.GetComponent<layoutShop>(); }

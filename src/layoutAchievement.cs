@@ -533,7 +533,7 @@ public class layoutAchievement : sslLayoutUnit
 		}
 		
 		// Input is allowed again even when no tab name matched.
-		sslProcess.I.GetInput.SetClickAllow(true);
+		sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENT);
 	}
 	
 	private IEnumerator ProcClickRadio_Co(string btnName)
@@ -552,7 +552,7 @@ public class layoutAchievement : sslLayoutUnit
 			i++;
 		}
 		
-		sslProcess.I.GetInput.SetClickAllow(true);
+		sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENT);
 	}
 
 	private IEnumerator ProcClickItemInfo_Co(ctrlAchieveItem item)
@@ -573,7 +573,7 @@ public class layoutAchievement : sslLayoutUnit
 		
 		yield return StartCoroutine(RefreshView());
 		
-		sslProcess.I.GetInput.SetClickAllow(true);
+		sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENT);
 	}
 
 	/// <summary>

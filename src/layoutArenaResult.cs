@@ -378,9 +378,9 @@ public class layoutArenaResult : sslLayoutUnit
 
         // The "##,###0" format groups thousands and always shows at least one digit; for example,
         // 12345 becomes "12,345" and 0 becomes "0".
-        lblKarmaValue.text = RM_EndBattle.I.LastRM.GetRewardKarma().ToString("##,###0");
-        lblExpValue.text = RM_EndBattle.I.LastRM.GetRewardExp().ToString("##,###0");
-        lblFameValue.text = RM_EndBattle.I.LastRM.GetRewardFame().ToString("##,###0");
+        lblKarmaValue.text = ((RM_EndBattle)RM_EndBattle.I.LastRM).GetRewardKarma().ToString("##,###0");
+        lblExpValue.text = ((RM_EndBattle)RM_EndBattle.I.LastRM).GetRewardExp().ToString("##,###0");
+        lblFameValue.text = ((RM_EndBattle)RM_EndBattle.I.LastRM).GetRewardFame().ToString("##,###0");
 
         // Needs a matineeArenaResult on this object or one of its parents; the result timeline
         // starts only after every label is filled.
@@ -474,9 +474,9 @@ public class layoutArenaResult : sslLayoutUnit
         lblTheOtherVictories.text = string.Format(Localization.Get("layoutArenaEncounter1"),
             ((battledata.PVP_ArenaAfterWin) != 0) ? battledata.PVP_ArenaAfterWin.ToString() : "-");
 
-        lblKarmaValue.text = RM_EndBattle.I.LastRM.GetRewardKarma().ToString("##,###0");
-        lblExpValue.text = RM_EndBattle.I.LastRM.GetRewardExp().ToString("##,###0");
-        lblFameValue.text = RM_EndBattle.I.LastRM.GetRewardFame().ToString("##,###0");
+        lblKarmaValue.text = ((RM_EndBattle)RM_EndBattle.I.LastRM).GetRewardKarma().ToString("##,###0");
+        lblExpValue.text = ((RM_EndBattle)RM_EndBattle.I.LastRM).GetRewardExp().ToString("##,###0");
+        lblFameValue.text = ((RM_EndBattle)RM_EndBattle.I.LastRM).GetRewardFame().ToString("##,###0");
 
         var timeline = this.GetComponentInParent<matineeArenaResult>();
         StartCoroutine(timeline.ResultActive());

@@ -600,7 +600,7 @@ public class layoutEventDungeonList : sslLayoutUnit
 
         if(storyPopup != null)
         {
-            storyPopup.Setting((int)questStroyInfo.QuestStoryID, (int)questStroyInfo.SceneNo1, null);
+            storyPopup.Setting((int)questStroyInfo.QuestStoryID, (int)questStroyInfo.SceneNo1, (GameObject)null);
         }
 
         sslProcess.I.GetInput.SetClickAllowAll();

@@ -296,7 +296,7 @@ public class layoutMessengerList : sslLayoutUnit
         yield return null;
     }
 
-    public IEnumerator ItemCollapse(bool isTabChange)
+    public IEnumerator ItemCollapse(bool isTabChange = false)
     {
         panelMessengerEach.SetActive(false);
         uiDraggablePanel.gameObject.SetActive(true);

@@ -302,7 +302,7 @@ public class layoutVersion : sslLayoutUnit
     {
       scriptVersionTouch.TouchBtnActive(true);
     }
-    DmmSdkManager.I.ShowDmmNavi(result: true);
+    DmmSdkManager.I.ShowDmmNavi(isShow: true);
     btnDataSuccesion.gameObject.SetActive(value: false);
   }
 
@@ -514,7 +514,7 @@ public class layoutVersion : sslLayoutUnit
           // Music is muted during the movie, and MoviePopupEnd sets it back to full volume.
           soundBG._channel.volume = 0f;
         }
-        dialogMovie.PlayMovie(movieData, MoviePopupEnd, lockDialog: true);
+        dialogMovie.PlayMovie(movieData, MoviePopupEnd, bClickFlag: true);
         dialogMovie = null;
       }
     }
@@ -583,7 +583,7 @@ public class layoutVersion : sslLayoutUnit
     {
       sslProcess.I.Sound.Play_Sound(104);
     }
-    DmmSdkManager.I.ShowDmmNavi(result: false);
+    DmmSdkManager.I.ShowDmmNavi(isShow: false);
     btnNext.gameObject.SetActive(value: false);
     btnDataSuccesion.gameObject.SetActive(value: false);
     if (scriptVersionTouch != null)

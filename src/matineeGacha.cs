@@ -298,7 +298,7 @@ public class matineeGacha : sslControlUnit
 
         if (0 != summonVoiceInfosR.Sound)
         {
-            sslProcess.I.Sound.Play_Sound((long)summonVoiceInfosR.Sound, MsgSoundLoadedComplete, MsgCompleteVoiceClip);
+            sslProcess.I.Sound.Play_Sound((int)summonVoiceInfosR.Sound, MsgSoundLoadedComplete, MsgCompleteVoiceClip);
         }
     }
 

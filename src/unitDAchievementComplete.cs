@@ -480,7 +480,7 @@ public class unitDAchievementComplete : sslDialogUnit
 
 	#region[Public Methods]
 
-	public void SetAchieveDialog(AchievementManager.Data Data, GameObject OnCloseObject, string OnCloseMethod)
+	public void SetAchieveDialog(AchievementManager.Data Data = null, GameObject OnCloseObject = null, string OnCloseMethod = null)
 	{	
 		// 데일리 퀘스트가 아닌 경우에만 완료창을 활성화하고
 		// 데일리 퀘스트만 축적시키는 형태

@@ -50,7 +50,7 @@ public class unitDImagePopup : sslDialogUnit
     /// stays disabled until the end, so a path type with no case, or no pictures at all, ends the
     /// coroutine with the dialog still disabled.
     /// </summary>
-    public IEnumerator SetLossyImage(SSL.ePathT pathT, List<string> imageNames, System.Action ClickEvent)
+    public IEnumerator SetLossyImage(SSL.ePathT pathT, List<string> imageNames, System.Action ClickEvent = null)
     {
         // Paused here and released only in OnCloseClick.
         sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(true);

@@ -280,7 +280,7 @@ public class unitDMainMenu : sslDialogUnit
         }
     }
 
-    public void OnSlide_In(float duration)
+    public void OnSlide_In(float duration = 0)
     {
         foreach (var omg in dialogRoot)
         {
@@ -300,7 +300,7 @@ public class unitDMainMenu : sslDialogUnit
         }
     }
 
-    public void OnSlide_Out(float duration)
+    public void OnSlide_Out(float duration = 0)
     {
         foreach (var omg in dialogRoot)
         {

@@ -45,7 +45,7 @@ public class unitDMessageSoulKey : sslDialogUnit
     /// The callbacks are stored before any loading, so OK and Cancel use them even if the bundles
     /// are still loading.
     /// </summary>
-    public IEnumerator SetData(Action actionOK, Action actionCancel)
+    public IEnumerator SetData(Action actionOK = null, Action actionCancel = null)
     {
         _actionOK = actionOK;
         _actionCancel = actionCancel;

@@ -381,8 +381,8 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		}
 		// The flag effect is optional. If the bundle asset or its component is missing, flagEffect
 		// stays null and SetFlagUI does nothing.
-		yield return StartCoroutine(LoadBundle(SSL.ePathT.Matinee, flagEffectName, bReset: true));
-		GameObject effect = GetBundleAsset<GameObject>(SSL.ePathT.Matinee, flagEffectName, bReset: true);
+		yield return StartCoroutine(LoadBundle(SSL.ePathT.Matinee, flagEffectName, isGame: true));
+		GameObject effect = GetBundleAsset<GameObject>(SSL.ePathT.Matinee, flagEffectName, isGame: true);
 		if (effect != null)
 		{
 			instFlagEffect = NGUITools.AddChild(flagEffectRoot, effect);
@@ -686,8 +686,8 @@ public class unitDSoulRaidInfo : sslDialogUnit
 
 	private IEnumerator ShowResult()
 	{
-		yield return StartCoroutine(LoadBundle(SSL.ePathT.Tex2DBack, "bg_soul_raid_noti", bReset: true));
-		Material matBackground = GetBundleAsset<Material>(SSL.ePathT.Tex2DBack, "bg_soul_raid_noti", bReset: true);
+		yield return StartCoroutine(LoadBundle(SSL.ePathT.Tex2DBack, "bg_soul_raid_noti", isGame: true));
+		Material matBackground = GetBundleAsset<Material>(SSL.ePathT.Tex2DBack, "bg_soul_raid_noti", isGame: true);
 		if (matBackground != null)
 		{
 			texResultBg.material = matBackground;
@@ -839,8 +839,8 @@ public class unitDSoulRaidInfo : sslDialogUnit
 			cardTexture.mainTexture = null;
 			yield break;
 		}
-		yield return StartCoroutine(LoadBundle(SSL.ePathT.CardPng, cardInfo.IconThumbnail, bReset: true));
-		Material mat = GetBundleAsset<Material>(SSL.ePathT.CardPng, cardInfo.IconThumbnail, bReset: true);
+		yield return StartCoroutine(LoadBundle(SSL.ePathT.CardPng, cardInfo.IconThumbnail, isGame: true));
+		Material mat = GetBundleAsset<Material>(SSL.ePathT.CardPng, cardInfo.IconThumbnail, isGame: true);
 		if (mat != null)
 		{
 			cardTexture.material = mat;
@@ -870,7 +870,7 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		layoutEventDungeonList layoutEventDungeonList2 = sslProcess.I.Layer.CurrentLayoutUnit as layoutEventDungeonList;
 		if (null != layoutEventDungeonList2)
 		{
-			layoutEventDungeonList2.SetBackgroundHFlip();
+			layoutEventDungeonList2.SetBackgroundHFlip(false);
 		}
 		// Re-enables input on every close path, including closes started by the notice dialogs.
 		sslProcess.I.GetInput.SetClickAllowAll();
