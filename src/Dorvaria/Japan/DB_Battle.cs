@@ -111,6 +111,13 @@ namespace Dorvaria.Japan
                 return first;
             }
 
+            /// <summary>The enemy id of the leading member (the battle's ID when it has no members).</summary>
+            public long GetMemberLeaderID()
+            {
+                var leader = GetLeader();
+                return leader != null ? (long)leader.ID : (long)ID;
+            }
+
             /// <summary>
             /// AnotherPlayer for a player opponent; otherwise the type the enemy table gives the
             /// leading enemy (General when it has no row).
@@ -119,9 +126,7 @@ namespace Dorvaria.Japan
             {
                 if (IsPlayer())
                     return Enumerations.MonsterType.AnotherPlayer;
-                var leader = GetLeader();
-                long enemyID = leader != null ? (long)leader.ID : (long)ID;
-                var info = CT_EnemyInfos.I[enemyID];
+                var info = CT_EnemyInfos.I[GetMemberLeaderID()];
                 if (info != null && (int)info.EnemyType > 0)
                     return (Enumerations.MonsterType)(int)info.EnemyType;
                 return Type == TYPE.PVEBOSS ? Enumerations.MonsterType.Boss : Enumerations.MonsterType.General;

@@ -7,7 +7,7 @@ namespace Dorvaria.Japan
 
 	using Mosframe;
 
-	using LM = Localization;
+	using LM = LocalizedManager;
 
 	/// <summary>
 	/// 리모트 메소드 : 새로운 계정을 생성합니다

@@ -8,7 +8,7 @@ namespace Dorvaria.Japan
 
 	using Mosframe;
 
-	using LM = Localization;
+	using LM = LocalizedManager;
 
 	/// <summary>
 	/// 리모트 메소드 : 레이드를 생성합니다.
