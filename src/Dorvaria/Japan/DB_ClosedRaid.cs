@@ -47,22 +47,22 @@ namespace Dorvaria.Japan
                     // When two rewards share a type, the one enumerated last wins.
                     switch (kReward.RewardType.Value)
                     {
-                        case enRaidReward.COMPLETE_FIRST:
+                        case RO_RaidReward.REWARD_TYPE.No1:
                             kResult.FirstReward = DB_Data.GetDataID(kReward.Type, kReward.Name);
                             kResult.FirstRewardType = DB_Data.GetRewardType(kReward.Type, kReward.Name);
                             kResult.FirstRewardCount = kReward.Count;
                             break;
-                        case enRaidReward.COMPLETE_SECOND:
+                        case RO_RaidReward.REWARD_TYPE.No2:
                             kResult.SecondReward = DB_Data.GetDataID(kReward.Type, kReward.Name);
                             kResult.SecondRewardType = DB_Data.GetRewardType(kReward.Type, kReward.Name);
                             kResult.SecondRewardCount = kReward.Count;
                             break;
-                        case enRaidReward.COMPLETE_THIRD:
+                        case RO_RaidReward.REWARD_TYPE.No3:
                             kResult.ThirdReward = DB_Data.GetDataID(kReward.Type, kReward.Name);
                             kResult.ThirdRewardType = DB_Data.GetRewardType(kReward.Type, kReward.Name);
                             kResult.ThirdRewardCount = kReward.Count;
                             break;
-                        case enRaidReward.OPEN:
+                        case RO_RaidReward.REWARD_TYPE.Opener:
                             kResult.OpenReward = DB_Data.GetDataID(kReward.Type, kReward.Name);
                             kResult.OpenRewardType = DB_Data.GetRewardType(kReward.Type, kReward.Name);
                             kResult.OpenRewardCount = kReward.Count;
@@ -70,14 +70,14 @@ namespace Dorvaria.Japan
                             // who received that reward.
                             kResult.OwnerGID = kReward.MID;
                             break;
-                        case enRaidReward.KILL:
+                        case RO_RaidReward.REWARD_TYPE.Closer:
                             kResult.FinishReward = DB_Data.GetDataID(kReward.Type, kReward.Name);
                             kResult.FinishRewardType = DB_Data.GetRewardType(kReward.Type, kReward.Name);
                             kResult.FinishRewardCount = kReward.Count;
                             // FinisherGID stays 0 unless a KILL reward is present.
                             kResult.FinisherGID = kReward.MID;
                             break;
-                        case enRaidReward.CLEAR_FIRST:
+                        case RO_RaidReward.REWARD_TYPE.Partner:
                             // CLEAR_FIRST is per member and is read in GetRaidResultPlayerData,
                             // not here.
                             break;
@@ -118,14 +118,14 @@ namespace Dorvaria.Japan
 
                         // Only clear rewards whose MID matches this member are copied, so members
                         // without one keep the default values.
-                        if(kReward.RewardType.Value == enRaidReward.CLEAR_FIRST && kReward.MID == kPlayerData.GID)
+                        if(kReward.RewardType.Value == RO_RaidReward.REWARD_TYPE.Partner && kReward.MID == kPlayerData.GID)
                         {
                             kPlayerData.ClearReward = DB_Data.GetDataID(kReward.Type, kReward.Name);
                             kPlayerData.ClearRewardType = DB_Data.GetRewardType(kReward.Type, kReward.Name);
                             kPlayerData.ClearRewardCount = kReward.Count;
                         }
 
-                        if(kReward.RewardType.Value == enRaidReward.CLEAR_SECOND && kReward.MID == kPlayerData.GID)
+                        if(kReward.RewardType.Value == RO_RaidReward.REWARD_TYPE.Partner2 && kReward.MID == kPlayerData.GID)
                         {
                             kPlayerData.ClearReward2 = DB_Data.GetDataID(kReward.Type, kReward.Name);
                             kPlayerData.ClearRewardType2 = DB_Data.GetRewardType(kReward.Type, kReward.Name);

@@ -516,47 +516,47 @@ namespace Dorvaria.Japan {
                         // World quests read the clear count of the matching world kind; kinds not
                         // listed leave Count unchanged.
                         switch (Data.Info.ID01.Value) {
-                            case WorldKind.Dungeon:
+                            case CT_WorldInfos.WORLD_ID.Main:
                                 var dungeoninfo1 = GetRow("DungeonClearCount");
                                 if (dungeoninfo1 != null)
                                     Data.Count = (long)dungeoninfo1.Count;
                                 break;
-                            case WorldKind.Normal:
+                            case CT_WorldInfos.WORLD_ID.General:
                                 var dungeoninfo2 = GetRow("NormalClearCount");
                                 if (dungeoninfo2 != null)
                                     Data.Count = (long)dungeoninfo2.Count;
                                 break;
-                            case WorldKind.ElementDungeon:
+                            case CT_WorldInfos.WORLD_ID.WeekDaily:
                                 var dungeoninfo3 = GetRow("DayClearCount");
                                 if (dungeoninfo3 != null)
                                     Data.Count = (long)dungeoninfo3.Count;
                                 break;
-                            case WorldKind.ArrivalGate:
+                            case CT_WorldInfos.WORLD_ID.EdenFell:
                                 var dungeoninfo7 = GetRow("ArrvialClearCount");
                                 if (dungeoninfo7 != null)
                                     Data.Count = (long)dungeoninfo7.Count;
                                 break;
-                            case WorldKind.Event:
+                            case CT_WorldInfos.WORLD_ID.Event:
                                 var dungeoninfo4 = GetRow("EventClearCount");
                                 if (dungeoninfo4 != null)
                                     Data.Count = (long)dungeoninfo4.Count;
                                 break;
-                            case WorldKind.Guillria:
+                            case CT_WorldInfos.WORLD_ID.Guerrilla:
                                 var dungeoninfo5 = GetRow("GuillriaClearCount");
                                 if (dungeoninfo5 != null)
                                     Data.Count = (long)dungeoninfo5.Count;
                                 break;
-                            case WorldKind.Arena:
+                            case CT_WorldInfos.WORLD_ID.Arena:
                                 var dungeoninfo2_2 = GetRow("ArenaClearCount");
                                 if (dungeoninfo2_2 != null)
                                     Data.Count = (long)dungeoninfo2_2.Count;
                                 break;
-                            case WorldKind.Raid:
+                            case CT_WorldInfos.WORLD_ID.SocialRaid:
                                 var dungeoninfo8 = GetRow("SocialraidClearCount");
                                 if (dungeoninfo8 != null)
                                     Data.Count = (long)dungeoninfo8.Count;
                                 break;
-                            case WorldKind.OuttownElement:
+                            case CT_WorldInfos.WORLD_ID.Outpost:
                                 var dungeoninfo6 = GetRow("OutpostClearCount");
                                 if (dungeoninfo6 != null)
                                     Data.Count = (long)dungeoninfo6.Count;

@@ -69,6 +69,13 @@ namespace Dorvaria.Japan
             }
         }
 
+        /// <summary>Season types (Row.Attribute.Type): the first and second collection-coin rankings.</summary>
+        public class Type
+        {
+            public const int JAPAN_COINRANK_FIRST = 1;
+            public const int JAPAN_COINRANK_SECOND = 2;
+        }
+
         public class DESC_TYPE
         {
             public const string TEXT = "text";
