@@ -108,7 +108,7 @@ public class ctrlAdventure_LandmarkItem : sslControlUnit
 
         // The level gate here must stay the same as the one in MsgClicked and SetHighDungeonIcon,
         // or the visible lock and the click result will disagree.
-        if (data.DungeonType != Table.Enumerations.DungeonType.Arena && Dorvaria.Japan.DB_Character.O.Level < data.LimitLevel && uiBtn != null)
+        if (data.DungeonType != Table.Enumerations.DungeonType.Arena && Dorvaria.Japan.DB_Character.O.Level.Value < data.LimitLevel && uiBtn != null)
         {
             background.color = new Color(100f / 255f, 100f / 255f, 100f / 255f);
             uiBtn.defaultColor = background.color;
@@ -182,7 +182,7 @@ public class ctrlAdventure_LandmarkItem : sslControlUnit
     /// </summary>
     public void MsgClicked()
     {
-        if (_landMarkInfo.DungeonType == Table.Enumerations.DungeonType.Arena || _landMarkInfo.LimitLevel <= Dorvaria.Japan.DB_Character.O.Level)
+        if (_landMarkInfo.DungeonType == Table.Enumerations.DungeonType.Arena || _landMarkInfo.LimitLevel <= Dorvaria.Japan.DB_Character.O.Level.Value)
         {
             if (_caller != null && !string.IsNullOrEmpty(_func))
             {
@@ -231,7 +231,7 @@ public class ctrlAdventure_LandmarkItem : sslControlUnit
         {
             case SSL.OutpostStatus.None:
             case SSL.OutpostStatus.Lock:
-                if (_landMarkInfo.DungeonType != Table.Enumerations.DungeonType.Arena && Dorvaria.Japan.DB_Character.O.Level < _landMarkInfo.LimitLevel)
+                if (_landMarkInfo.DungeonType != Table.Enumerations.DungeonType.Arena && Dorvaria.Japan.DB_Character.O.Level.Value < _landMarkInfo.LimitLevel)
                 {
                     sprLock.SetActive(true);
                 }
@@ -263,7 +263,7 @@ public class ctrlAdventure_LandmarkItem : sslControlUnit
                 break;
 
             default:
-                if (_landMarkInfo.DungeonType != Table.Enumerations.DungeonType.Arena && Dorvaria.Japan.DB_Character.O.Level < _landMarkInfo.LimitLevel)
+                if (_landMarkInfo.DungeonType != Table.Enumerations.DungeonType.Arena && Dorvaria.Japan.DB_Character.O.Level.Value < _landMarkInfo.LimitLevel)
                 {
                     sprLock.SetActive(true);
                 }

@@ -384,7 +384,7 @@ public class ctrlFriends_Item : sslControlUnit
 					RO_Deck leader = RO_Deck.GetLeader(friendGID);
 					RM.GetCard(friendGID, leader.Attribute.Elemental, leader.Attribute.Artifact, leader.Attribute.Main1, leader.Attribute.Main2, leader.Attribute.Main3, leader.Attribute.Main4, leader.Attribute.Sub1, leader.Attribute.Sub2, leader.Attribute.Sub3, leader.Attribute.Sub4).RequestSuccess(delegate
 					{
-						StartCoroutine(IEnumMsgFriendInfoResult(DB_User.I[friendGID].GetFriendDetailData(isMyData: false)));
+						StartCoroutine(IEnumMsgFriendInfoResult(DB_User.I[friendGID].GetFriendDetailData(IsArena: false)));
 					});
 				});
 			});

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_BuyGachaLog : DB_Log
 	{
+		public const string LogType = TYPE.BUY_GACHA;
 		public static DB_BuyGachaLog I = null;
 
 		[Serializable]

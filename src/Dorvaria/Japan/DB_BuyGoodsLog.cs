@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_BuyGoodsLog : DB_Log
 	{
+		public const string LogType = TYPE.BUY_GOODS;
 		public static DB_BuyGoodsLog I = null;
 
 		[Serializable]

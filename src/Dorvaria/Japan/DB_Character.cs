@@ -65,6 +65,12 @@ namespace Dorvaria.Japan
                 this.Idx = MID;
             }
 
+            /// <summary>The character value with this data name ("ki", "soultime", ...), or null.</summary>
+            public new RO_Data this[string Name]
+            {
+                get { return base[Name] as RO_Data; }
+            }
+
             public CharacterRefMainData GetCharacterRefMainData()
             {
                 var data = new CharacterRefMainData();

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_ClearAchievementLog : DB_Log
 	{
+		public const string LogType = TYPE.CLEAR_ACHIEVEMENT;
 		public static DB_ClearAchievementLog I = null;
 
 		public new class Row : DB_Log.Row

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_ClearCollectionLog : DB_Log
 	{
+		public const string LogType = TYPE.CLEAR_COLLECTION;
 		public static DB_ClearCollectionLog I = null;
 
 		[Serializable]

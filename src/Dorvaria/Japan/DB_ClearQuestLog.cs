@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_ClearQuestLog : DB_Log
 	{
+		public const string LogType = TYPE.CLEAR_QUEST;
 		public static DB_ClearQuestLog I = null;
 
 		[Serializable]

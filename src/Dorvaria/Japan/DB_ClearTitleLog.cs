@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_ClearTitleLog : DB_Log
 	{
+		public const string LogType = TYPE.CLEAR_TITLE;
 		public static DB_ClearTitleLog I = null;
 
 		[Serializable]

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_JoinEventLog : DB_Log
 	{
+		public const string LogType = TYPE.JOIN_EVENT;
 		public static DB_JoinEventLog I = null;
 
 		[Serializable]

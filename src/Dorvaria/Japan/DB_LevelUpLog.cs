@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_LevelUpLog : DB_Log
 	{
+		public const string LogType = TYPE.LEVELUP;
 		public static DB_LevelUpLog I = null;
 
 		[Serializable]

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_ModifiedItemLog : DB_Log
 	{
+		public const string LogType = TYPE.MODIFIED_ITEM;
 		public static DB_ModifiedItemLog I = null;
 
 		[Serializable]

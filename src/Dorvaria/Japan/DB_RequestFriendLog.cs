@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_RequestFriendLog : DB_Log
 	{
+		public const string LogType = TYPE.REQUEST_FRIEND;
 		public static DB_RequestFriendLog I = null;
 
 		[Serializable]

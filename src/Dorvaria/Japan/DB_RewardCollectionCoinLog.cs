@@ -9,6 +9,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_RewardCollectionCoinLog : DB_Log
 	{
+		public const string LogType = TYPE.REWARD_COLLECTION_COIN;
 		public static DB_RewardCollectionCoinLog I = null;
 
 		[Serializable]

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_RewardEventLog : DB_Log
 	{
+		public const string LogType = TYPE.REWARD_EVENT;
 		public static DB_RewardEventLog I = null;
 
 		[Serializable]

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_RewardHelperLog : DB_Log
 	{
+		public const string LogType = TYPE.REWARD_HELPER;
 		public static DB_RewardHelperLog I = null;
 
 		[Serializable]

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_RewardRankLog : DB_Log
 	{
+		public const string LogType = TYPE.REWARD_RANK;
 		public static DB_RewardRankLog I = null;
 
 		[Serializable]

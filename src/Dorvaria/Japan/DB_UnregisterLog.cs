@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_UnregisterLog : DB_Log
 	{
+		public const string LogType = TYPE.UNREGISTER;
 		public static DB_UnregisterLog I = null;
 
 		[Serializable]

@@ -7,6 +7,7 @@ namespace Dorvaria.Japan
 	[xUnityObjectTableRow(typeof(Row))]
 	public class DB_UseHelperLog : DB_Log
 	{
+		public const string LogType = TYPE.USE_HELPER;
 		public static DB_UseHelperLog I = null;
 
 		[Serializable]
