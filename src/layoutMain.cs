@@ -302,7 +302,7 @@ public class layoutMain : sslLayoutUnit
 	{
 		BannerParty party = new BannerParty(this.bannerLeftList, "RefreshLeftBanner", true);
 
-		List<DB_RaidInfo.Row> RaidList = DB_RaidInfo.I.GetActiveEvents();
+		List<DB_RaidInfo.Row> RaidList = DB_RaidInfo.I.GetActiveEvents<DB_RaidInfo.Row>();
 		foreach (DB_RaidInfo.Row RaidInfo in RaidList)
 		{
 			if (RaidInfo != null)
@@ -528,7 +528,7 @@ public class layoutMain : sslLayoutUnit
 
 	private IEnumerator SetLobyBannerFromBannerInfo()
 	{
-		List<DB_LobbyBanner.Row> UsedList = DB_LobbyBanner.I.GetActiveEvents();
+		List<DB_LobbyBanner.Row> UsedList = DB_LobbyBanner.I.GetActiveEvents<DB_LobbyBanner.Row>();
 		if (UsedList == null)
 		{
 			xDebug.LogError("로비베너 이벤트 없음");
@@ -571,7 +571,7 @@ public class layoutMain : sslLayoutUnit
 	{
 		BannerParty party = new BannerParty(this.bannerLeftList, "ctrlBannerItem.localFunc", true);
 
-		List<DB_GuerillaDungeon.Row> GuerillaList = DB_GuerillaDungeon.I.GetActiveEvents();
+		List<DB_GuerillaDungeon.Row> GuerillaList = DB_GuerillaDungeon.I.GetActiveEvents<DB_GuerillaDungeon.Row>();
 		foreach (DB_GuerillaDungeon.Row GuerillaInfo in GuerillaList)
 		{
 			// The dungeon row is looked up before the active check and is read for Value02 on

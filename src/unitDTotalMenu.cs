@@ -449,7 +449,7 @@ public class unitDTotalMenu : sslDialogUnit
         FeverList.Clear();
 
         DateTime st_1_1 = new DateTime(1970, 1, 1, 0, 0, 0);
-        foreach (DB_Gacha.Row tRow in DB_Gacha.I)
+        foreach (DB_Gacha.Row tRow in DB_Gacha.I.Values)
         {
             // Rows with zero or a negative FeverTime have no fever event and add no entry.
             if (tRow.FeverTime <= 0)

@@ -255,6 +255,38 @@ namespace Dorvaria.Japan
             return LastUpdatedTime;
         }
 
+        /// <summary>
+        /// Keeps the event tables current while the player moves between screens: once per
+        /// server hour (and on the first check after a login) the events are requested again,
+        /// in full when none is held yet, otherwise only those changed since the newest update
+        /// time. Waits for the reply. Does nothing before login.
+        /// </summary>
+        public static System.Collections.IEnumerator CheckEvents()
+        {
+            if (DB_Result.I == null || DB_Account.I == null || DB_Account.I.MID == 0)
+                yield break;
+
+            float hour = (float)Math.Floor((DB_Result.I.ServerTime - new DateTime(2000, 1, 1)).TotalHours);
+            bool request = !IsLoadData;
+            foreach (DB_Event table in Events)
+            {
+                if (table.LastRequestHour != hour)
+                    request = true;
+            }
+            if (!request)
+                yield break;
+
+            bool done = false;
+            RM_Base rm = GetLastUpdateTime() == DateTime.MinValue ? RM.GetAllEventList() : RM.GetNewEventList();
+            rm.Request(delegate (RM_Base result) { done = true; }, false);
+            while (!done)
+                yield return null;
+
+            IsLoadData = true;
+            foreach (DB_Event table in Events)
+                table.LastRequestHour = hour;
+        }
+
         #region Inline Methods
 
         /// <summary>

@@ -635,7 +635,7 @@ namespace Dorvaria.Japan
             return RM_GetEvent.I.CreateInstance().SetParams(2, Type);
         }
 
-        public static RM_Base GetEventLists(object[] Types) {
+        public static RM_Base GetEventLists(params object[] Types) {
             var Instance = RM_GetEvent.I.CreateInstance();
             foreach (object Type in Types) {
                 Instance.SetParams(2, Type);
