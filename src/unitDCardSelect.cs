@@ -63,6 +63,7 @@ public class unitDCardSelect : sslDialogUnit
 
 	private List<long>				_selectedIdx	= new List<long>();
 	private List<ctrlCardThumbnail>	_cells			= new List<ctrlCardThumbnail>();
+	private Coroutine				_refresh		= null;
 	#endregion
 
 	#region Override Func
@@ -155,7 +156,7 @@ public class unitDCardSelect : sslDialogUnit
 		_cardSort	= CardSort.Max;
 
 		DialogEnable();
-		StartCoroutine(RefreshList());
+		StartRefresh();
 	}
 
 	public List<long> GetSelectedIndex()
@@ -176,6 +177,18 @@ public class unitDCardSelect : sslDialogUnit
 		if (slotName.StartsWith("Elemental"))	return ItemType.Elemental;
 		if (slotName.StartsWith("Artefact"))	return ItemType.Artifact;
 		return ItemType.Max;
+	}
+
+	/// <summary>
+	/// A new filter or caller replaces a list still being built.
+	/// </summary>
+	private void StartRefresh()
+	{
+		if (null != _refresh)
+		{
+			StopCoroutine(_refresh);
+		}
+		_refresh = StartCoroutine(RefreshList());
 	}
 
 	private void ClearCells()
@@ -201,6 +214,7 @@ public class unitDCardSelect : sslDialogUnit
 		}
 
 		ClearCells();
+		UpdateCount();
 
 		for (int i = 0; i < SortCards.SortItems.Count; ++i)
 		{
@@ -258,6 +272,7 @@ public class unitDCardSelect : sslDialogUnit
 		}
 
 		UpdateCount();
+		_refresh = null;
 	}
 
 	private void UpdateCount()
@@ -391,7 +406,7 @@ public class unitDCardSelect : sslDialogUnit
 		_holyType	= sortPopup.holyType;
 		_cardSort	= sortPopup.cardSort;
 
-		StartCoroutine(RefreshList());
+		StartRefresh();
 	}
 	#endregion
 }
