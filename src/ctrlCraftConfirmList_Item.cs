@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Table;
 using Dorvaria.Japan;
+using static Table.Enumerations;
 using Debug = UnityEngine.Debug;
 #endregion
 
@@ -109,7 +110,7 @@ public abstract class ctrlCraftConfirmList_Item : sslControlUnit
       return retCnt;
     }
     else if (materialInfo.MaterialType == NeedCraftType.Karma) {
-      CharacterRef characterRefMainData = DB_Character.O.GetCharacterRefMainData();
+      CharacterRefMainData characterRefMainData = DB_Character.O.GetCharacterRefMainData();
       return characterRefMainData.Karma;
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PRIRORA;
+using SSL;
 
 namespace PRIRORA
 {
@@ -227,14 +228,14 @@ namespace PRIRORA
 			
 			return type == ePathT.Streaming
 				? string.Format( "{0}{1}/{2}{3}{4}", 
-				                PRIRORAConvert.platformPathForDLC(string.Empty),
+				                SSL.SSLConvert.platformPathForDLC(string.Empty),
 				                priroraDLC.PACK_DLC_INTRO, 
 				                GetPath(type), 
 				                filename, 
 				                priroraDLC.WORD_DLC_EXT)
 					: string.Format( "{0}{1}{2}/{3}{4}{5}", 
 				                priroraDLC.WORD_PREFIX,
-				                PRIRORAConvert.platformPathForDLC(string.Empty),
+				                SSL.SSLConvert.platformPathForDLC(string.Empty),
 				                priroraDLC.PACK_DLC_INTRO, 
 				                GetPath(type), 
 				                filename, 
@@ -251,14 +252,14 @@ namespace PRIRORA
 			
 			return type == ePathT.Streaming
 				? string.Format( "{0}{1}/{2}{3}{4}", 
-				                PRIRORAConvert.platformPathForDLC(string.Empty), 
+				                SSL.SSLConvert.platformPathForDLC(string.Empty), 
 				                priroraDLC.PACK_DLC_GAME, 
 				                GetPath(type), 
 				                filename, 
 				                priroraDLC.WORD_DLC_EXT)
 					: string.Format( "{0}{1}{2}/{3}{4}{5}", 
 				                priroraDLC.WORD_PREFIX,
-				                PRIRORAConvert.platformPathForDLC(string.Empty), 
+				                SSL.SSLConvert.platformPathForDLC(string.Empty), 
 				                priroraDLC.PACK_DLC_GAME, 
 				                GetPath(type), 
 				                filename, 
