@@ -54,7 +54,7 @@ public class ctrlBattle_AnimCard : sslControlUnit
 		}
 	}
 
-	public void AnimationStart(eCardAni ani, GameObject sender, string function)
+	public void AnimationStart(eCardAni ani, GameObject sender = null, string function = null)
 	{
 		if (isValid == false) return;
 
@@ -70,14 +70,14 @@ public class ctrlBattle_AnimCard : sslControlUnit
 		anims.Play("" + ani.ToString(), PlayMode.StopAll);
 	}
 
-	public void AnimationStartEvent(eCardAni ani, GameObject sender, string function, string funcSignal)
+	public void AnimationStartEvent(eCardAni ani, GameObject sender, string function, string funcSignal = null)
 	{
 		targetFuncSignal = funcSignal;
 		AnimationStart(ani, sender, function);
 	}
 
 	// 스킬정보의 애니메이션 슬롯에 정의되어 있는 스트링으로 에니메이션 실행
-	public void AnimationStart(string anistring, GameObject sender, string function)
+	public void AnimationStart(string anistring, GameObject sender = null, string function = null)
 	{
 		if (isValid == false) return;
 
@@ -100,7 +100,7 @@ public class ctrlBattle_AnimCard : sslControlUnit
 		}
 	}
 
-	public void AnimationStartEvent(string anistring, GameObject sender, string function, string funcSignal)
+	public void AnimationStartEvent(string anistring, GameObject sender, string function, string funcSignal = null)
 	{
 		targetFuncSignal = funcSignal;
 		AnimationStart(anistring, sender, function);

@@ -67,14 +67,6 @@ public class ctrlBattle_EnemyStatus : ctrlBattle_PlayerStatus
 	}
 
 	/// <summary>
-	/// Older pipeline: refreshes the bars from the enemy's figure.
-	/// </summary>
-	public void SetStatus(sysBattlePlayer user)
-	{
-		SetStatus(user, null);
-	}
-
-	/// <summary>
 	/// Shows the boss's line for bossMessageTime seconds, then tells sender through function.
 	/// </summary>
 	public IEnumerator SetBossMsg(GameObject sender, string function, string msg)

@@ -941,7 +941,7 @@ public class ctrlBattle_PlayerStatus : sslControlUnit
 
 
 
-	public void SetStatus( sysBattlePlayer user, BattleHistory data )
+	public void SetStatus( sysBattlePlayer user, BattleHistory data = null )
 	{
 		if( isValid == false )
 		{

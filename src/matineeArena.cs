@@ -84,7 +84,7 @@ public class matineeArena : MonoBehaviour
   /// </summary>
   public IEnumerator ArenaActive()
   {
-    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(isOn: true);
+    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(true);
     effect[2].SetActive(value: true);
     int[] array = objNum;
     foreach (int num in array)
@@ -150,7 +150,7 @@ public class matineeArena : MonoBehaviour
         component.SetWidget(base.gameObject.GetComponent<layoutArenaEncounter>().texBackground);
       }
     }
-    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(isOn: false);
+    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(false);
   }
 
   /// <summary>
@@ -159,7 +159,7 @@ public class matineeArena : MonoBehaviour
   /// </summary>
   public IEnumerator ArenaPasive(Action nextAction = null)
   {
-    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(isOn: true);
+    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(true);
     instAnimObj.Play("pasive");
     sslProcess.I.Sound.Play_Sound(222);
     yield return new WaitForSeconds(delayTime[1]);
@@ -189,7 +189,7 @@ public class matineeArena : MonoBehaviour
       Destroy(obj);
     }
     nextAction?.Invoke();
-    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(isOn: false);
+    sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(false);
   }
 
   private void OnDestroy()

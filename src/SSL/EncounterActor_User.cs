@@ -403,12 +403,12 @@ namespace SSL
             {
                 Dictionary<BuffType, float> dicResult = GetNewBuffDic();
 
-                AddBuffToDic(BuffType.ADD_HP_RATE, data.PVP_AddTitleHPFloat, ref dicResult);
-                AddBuffToDic(BuffType.ADD_ATK_RATE, data.PVP_AddTitleATKFloat, ref dicResult);
+                AddBuffToDic(BuffType.ADD_HP_RATE, (float)data.PVP_AddTitleHPFloat, ref dicResult);
+                AddBuffToDic(BuffType.ADD_ATK_RATE, (float)data.PVP_AddTitleATKFloat, ref dicResult);
                 AddBuffToDic(BuffType.ADD_HP, data.PVP_AddTitleHP, ref dicResult);
                 AddBuffToDic(BuffType.ADD_ATK, data.PVP_AddTitleATK, ref dicResult);
                 AddBuffToDic(BuffType.ADD_DP, data.PVP_AddTitleDEF, ref dicResult);
-                AddBuffToDic(BuffType.ADD_CP, data.PVP_AddTitleCPFloat, ref dicResult);
+                AddBuffToDic(BuffType.ADD_CP, (float)data.PVP_AddTitleCPFloat, ref dicResult);
                 AddBuffToDic(BuffType.ADD_EVA_RATE, data.PVP_AddTitleEvaFloat, ref dicResult);
 
                 return dicResult;
@@ -460,10 +460,10 @@ namespace SSL
                         continue;
                     }
 
-                    AddBuffToDic(BuffType.ADD_HP_RATE, outpost.AddHPFloat * 0.01f, ref dicResult);
-                    AddBuffToDic(BuffType.ADD_ATK_RATE, outpost.AddATKFloat * 0.01f, ref dicResult);
+                    AddBuffToDic(BuffType.ADD_HP_RATE, (float)(outpost.AddHPFloat * 0.01f), ref dicResult);
+                    AddBuffToDic(BuffType.ADD_ATK_RATE, (float)(outpost.AddATKFloat * 0.01f), ref dicResult);
                     AddBuffToDic(BuffType.ADD_DP, outpost.AddDEF, ref dicResult);
-                    AddBuffToDic(BuffType.ADD_CP, outpost.AddCPFloat * 0.01f, ref dicResult);
+                    AddBuffToDic(BuffType.ADD_CP, (float)(outpost.AddCPFloat * 0.01f), ref dicResult);
                     AddBuffToDic(BuffType.ADD_EVA_RATE, outpost.AddEvaFloat * 0.01f, ref dicResult);
                 }
 

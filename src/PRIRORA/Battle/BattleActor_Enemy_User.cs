@@ -726,10 +726,10 @@ namespace PRIRORA.Battle
                 if (outpost.BuffEndDate < sslProcess.I.CurrTime) continue;
 
                 // 요새에 올라가있는 거점 버프는 15인 것 * 0.01로 나눠야 함
-                this.AddBuffToDic(BuffType.ADD_HP_RATE, outpost.AddHPFloat * 0.01f, ref buffDic);
-                this.AddBuffToDic(BuffType.ADD_ATK_RATE, outpost.AddATKFloat * 0.01f, ref buffDic);
+                this.AddBuffToDic(BuffType.ADD_HP_RATE, (float)(outpost.AddHPFloat * 0.01f), ref buffDic);
+                this.AddBuffToDic(BuffType.ADD_ATK_RATE, (float)(outpost.AddATKFloat * 0.01f), ref buffDic);
                 this.AddBuffToDic(BuffType.ADD_DP, outpost.AddDEF, ref buffDic);
-                this.AddBuffToDic(BuffType.ADD_CP, outpost.AddCPFloat * 0.01f, ref buffDic);
+                this.AddBuffToDic(BuffType.ADD_CP, (float)(outpost.AddCPFloat * 0.01f), ref buffDic);
                 this.AddBuffToDic(BuffType.ADD_EVA, outpost.AddEvaFloat * 0.01f, ref buffDic);
             }
 

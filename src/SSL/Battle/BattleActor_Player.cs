@@ -457,7 +457,7 @@ namespace SSL.Battle
                         this.ActorHolyID = (HolyID) RO_Deck.GetLeader(0L).GetHolyID();
                     }
                 }
-                this.ActorHouseID = (HouseID) o.House.Value;
+                this.ActorHouseID = (HouseID)(long)o.House.Value;
                 // If the balance row or its attributes are missing, hard-coded defaults are used
                 // instead. Buff correction runs on both paths.
                 DB_Balance.Row row2 = ((xUnityObjectTable) DB_Balance.I).Find<DB_Balance.Row>("BalanceID", 100);

@@ -17,7 +17,7 @@ namespace SSL.Battle
         ///<summary>
         ///コンストラクタ
         ///</summary>
-        public BattleActor_Player_Raid(BattleManager manager, Dictionary<DeckSlotNum, InventoryData> deck) : base(manager, deck)
+        public BattleActor_Player_Raid(BattleManager manager, Dictionary<DeckSlotNum, InventoryData> deck) : base(manager, deck, null)
         {
             raidManager = manager as BattleManager_SocialRaid;
             SeasonStrikeCondition = CheckCondSeasonStrike();

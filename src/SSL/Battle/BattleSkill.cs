@@ -162,7 +162,7 @@ namespace SSL.Battle
 
             // The target decides how much damage actually lands. The returned amount can therefore
             // differ from val.
-            int applyDmg = target.Attacked(val, (HolyID)SkillInfo.BattleTarget);
+            int applyDmg = target.Attacked(val, (HolyID)(int)SkillInfo.BattleTarget);
 
             // MMT is only added when some damage was actually applied. It is scaled against the
             // target's max HP.

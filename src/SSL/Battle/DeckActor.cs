@@ -424,7 +424,7 @@ namespace SSL.Battle
 
 
             ActorHolyID = (HolyID)RO_Deck.GetLeader().GetHolyID();
-            ActorHouseID = (HouseID)DB_Character.O.House.Value;
+            ActorHouseID = (HouseID)(long)DB_Character.O.House.Value;
 
             // Base stats come from the balance row whose BalanceID is 100. If that row or its
             // attributes are missing, the built-in defaults are used instead.
