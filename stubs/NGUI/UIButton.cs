@@ -1,6 +1,7 @@
 // NGUI stand-in: the things a player presses. UIWidgetContainer, UIButtonColor (state colours),
-// UIButton (state sprites, onClick list), UIButtonMessage (click -> SendMessage) and
-// UIPlayTween (click -> play tweens). Clicks arrive through UICamera's click handler.
+// UIButton (state sprites, onClick list), UIButtonMessage (click -> SendMessage), UIPlayTween
+// (click -> play tweens) and UIEventListener (click -> delegate). Clicks arrive through UICamera's
+// click handler.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +14,8 @@ public class UIButtonColor : UIWidgetContainer
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
 
-	GameObject mTweenTarget;
+	/// The object whose widget changes colour (this object unless set).
+	public GameObject tweenTarget;
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
 	public Color disabledColor = Color.grey;
@@ -23,9 +25,6 @@ public class UIButtonColor : UIWidgetContainer
 	[System.NonSerialized] protected Color mDefaultColor;
 	[System.NonSerialized] protected bool mInitDone = false;
 	[System.NonSerialized] protected UIWidget mWidget;
-
-	/// The object whose widget changes colour (this object unless set).
-	public GameObject tweenTarget { get { return mTweenTarget; } set { mTweenTarget = value; } }
 
 	public State state { get { return mState; } set { SetState(value, false); } }
 
@@ -49,8 +48,8 @@ public class UIButtonColor : UIWidgetContainer
 	protected virtual void OnInit ()
 	{
 		mInitDone = true;
-		if (mTweenTarget == null) mTweenTarget = gameObject;
-		mWidget = mTweenTarget.GetComponent<UIWidget>();
+		if (tweenTarget == null) tweenTarget = gameObject;
+		mWidget = tweenTarget.GetComponent<UIWidget>();
 		mDefaultColor = mWidget != null ? mWidget.color : Color.white;
 	}
 
@@ -228,16 +227,14 @@ public class UIButtonMessage : MonoBehaviour
 
 public class UIPlayTween : MonoBehaviour
 {
-	GameObject mTweenTarget;
+	/// The object whose tweens play (this object unless set).
+	public GameObject tweenTarget;
 	public int tweenGroup = 0;
 	public bool includeChildren = false;
 	public bool resetOnPlay = false;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int mActive = 0;
-
-	/// The object whose tweens play (this object unless set).
-	public GameObject tweenTarget { get { return mTweenTarget; } set { mTweenTarget = value; } }
 
 	void OnClick ()
 	{
@@ -248,7 +245,7 @@ public class UIPlayTween : MonoBehaviour
 	/// last of them ends.
 	public void Play (bool forward)
 	{
-		GameObject go = mTweenTarget != null ? mTweenTarget : gameObject;
+		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
 		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
 		mActive = 0;
 		foreach (UITweener tw in tweens)
@@ -266,5 +263,22 @@ public class UIPlayTween : MonoBehaviour
 	void OnTweenFinished ()
 	{
 		if (--mActive == 0) EventDelegate.Execute(onFinished);
+	}
+}
+
+public class UIEventListener : MonoBehaviour
+{
+	public delegate void VoidDelegate (GameObject go);
+
+	public VoidDelegate onClick;
+
+	void OnClick () { if (onClick != null) onClick(gameObject); }
+
+	/// The listener on the object, added if missing.
+	static public UIEventListener Get (GameObject go)
+	{
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (listener == null) listener = go.AddComponent<UIEventListener>();
+		return listener;
 	}
 }

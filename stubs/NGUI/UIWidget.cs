@@ -9,6 +9,8 @@ public abstract class UIRect : MonoBehaviour
 {
 	static UIRect () { UICamera.RegisterHooks(); }
 
+	protected virtual void Awake () { UICamera.RegisterHooks(); }
+
 	public GameObject cachedGameObject { get { return gameObject; } }
 	public Transform cachedTransform { get { return transform; } }
 
@@ -38,6 +40,24 @@ public class UIWidget : UIRect
 	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
 
 	public Vector2 localSize { get { return new Vector2(width, height); } }
+
+	/// Alpha as drawn: the widget's own times that of every panel above it.
+	public float finalAlpha
+	{
+		get
+		{
+			float a = mColor.a;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				UIPanel p = t.GetComponent<UIPanel>();
+				if (p != null) a *= p.alpha;
+			}
+			return a;
+		}
+	}
+
+	/// Seen on screen: not fully transparent.
+	protected bool isVisible { get { return finalAlpha > 0.001f; } }
 
 	/// Where the pivot sits in the widget: (0,0) bottom-left, (1,1) top-right.
 	public Vector2 pivotOffset
@@ -163,7 +183,7 @@ public class UILabel : UIWidget, IScreenInfo
 
 	public string ScreenInfo ()
 	{
-		return enabled ? "label \"" + NGUIText.StripSymbols(mText).Replace("\n", "\\n") + "\"" : null;
+		return isVisible && !string.IsNullOrEmpty(mText) ? "label \"" + NGUIText.StripSymbols(mText).Replace("\n", "\\n") + "\"" : null;
 	}
 }
 
@@ -203,7 +223,7 @@ public class UISprite : UIBasicSprite, IScreenInfo
 
 	public string ScreenInfo ()
 	{
-		return enabled && mSpriteName.Length > 0 ? "sprite " + mSpriteName : null;
+		return isVisible && !string.IsNullOrEmpty(mSpriteName) ? "sprite " + mSpriteName : null;
 	}
 }
 
@@ -237,7 +257,7 @@ public class UITexture : UIBasicSprite, IScreenInfo
 	public string ScreenInfo ()
 	{
 		Texture tex = mainTexture;
-		return enabled && tex != null && !string.IsNullOrEmpty(tex.name) ? "texture " + tex.name : null;
+		return isVisible && tex != null && !string.IsNullOrEmpty(tex.name) ? "texture " + tex.name : null;
 	}
 }
 
