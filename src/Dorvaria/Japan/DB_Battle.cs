@@ -132,13 +132,6 @@ namespace Dorvaria.Japan
                 return Type == TYPE.PVEBOSS ? Enumerations.MonsterType.Boss : Enumerations.MonsterType.General;
             }
 
-            /// <summary>The enemy id of the leading enemy (the battle's ID when it has no members).</summary>
-            public long GetMemberLeaderID()
-            {
-                var leader = GetLeader();
-                return leader != null ? (long)leader.ID : (long)ID;
-            }
-
             public int GetMembersMaxHP()
             {
                 int sum = 0;
