@@ -171,11 +171,10 @@ public class unitDCardSelect : sslDialogUnit
 	/// </summary>
 	private ItemType GetSlotItemType(DeckSlotNum slotNum)
 	{
-		string slotName = slotNum.ToString();
-		if (slotName.StartsWith("Main"))		return ItemType.Main;
-		if (slotName.StartsWith("Support"))		return ItemType.Support;
-		if (slotName.StartsWith("Elemental"))	return ItemType.Elemental;
-		if (slotName.StartsWith("Artefact"))	return ItemType.Artifact;
+		if (DeckSlotNum.ElementalSlot == slotNum)	return ItemType.Elemental;
+		if (DeckSlotNum.ArtefactSlot == slotNum)	return ItemType.Artifact;
+		if (DeckSlotNum.MainSlot1 <= slotNum && slotNum <= DeckSlotNum.MainSlot4)			return ItemType.Main;
+		if (DeckSlotNum.SupportSlot1 <= slotNum && slotNum <= DeckSlotNum.SupportSlot4)	return ItemType.Support;
 		return ItemType.Max;
 	}
 
