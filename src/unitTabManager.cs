@@ -20,6 +20,12 @@ public class unitTabManager : MonoBehaviour
 
 	void Start()
 	{
+		// Without a receiver the tabs keep whatever click handling they already have.
+		if (null == eventReceiver || string.IsNullOrEmpty(functionName))
+		{
+			return;
+		}
+
 		foreach (string tabName in TabObjectName)
 		{
 			Transform tab = FindTab(tabName);
