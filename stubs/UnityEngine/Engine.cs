@@ -131,13 +131,24 @@ namespace UnityEngine
             return any;
         }
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
-        static bool referencesLoaded;
-        /// <summary>Loads every assembly the loaded ones reference (a stand-in library may not be loaded before its first type is named).</summary>
+        static int assembliesSeen;
+        static readonly HashSet<string> misses = new HashSet<string>();
+        /// <summary>Loads the assemblies the loaded ones reference and those beside the program that use the engine
+        /// (a stand-in library may not be loaded yet when a prefab names its first type).</summary>
         static void LoadReferences()
         {
-            referencesLoaded = true;
             var seen = new HashSet<string>();
             var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+            try
+            {
+                foreach (var f in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                {
+                    var n = System.IO.Path.GetFileNameWithoutExtension(f);
+                    if (n.StartsWith("System") || n.StartsWith("Microsoft") || n.StartsWith("xunit") || n.StartsWith("testhost") || n.StartsWith("NuGet")) continue;
+                    try { queue.Enqueue(Assembly.Load(AssemblyName.GetAssemblyName(f))); } catch (Exception) { }
+                }
+            }
+            catch (Exception) { }
             while (queue.Count > 0)
             {
                 var a = queue.Dequeue();
@@ -152,9 +163,11 @@ namespace UnityEngine
         internal static Type FindType(string name)
         {
             if (typeCache.TryGetValue(name, out var t)) return t;
+            int count = AppDomain.CurrentDomain.GetAssemblies().Length;
+            if (count != assembliesSeen) { misses.Clear(); LoadReferences(); assembliesSeen = AppDomain.CurrentDomain.GetAssemblies().Length; }
+            if (misses.Contains(name)) return null;
             t = SearchType(name);
-            if (t == null && !referencesLoaded) { LoadReferences(); t = SearchType(name); }
-            if (t != null) typeCache[name] = t;
+            if (t != null) typeCache[name] = t; else misses.Add(name);
             return t;
         }
         static Type SearchType(string name)
