@@ -113,6 +113,7 @@ namespace UnityEngine
             var m = FindMethod(target.GetType(), name, value);
             if (m == null) return false;
             var ps = m.GetParameters();
+            if (!withValue && ps.Length > 0) return false;   // engine messages (Awake, Update, Invoke...) take no arguments
             object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
             try
             {
@@ -353,7 +354,7 @@ namespace UnityEngine
         {
             foreach (var r in roots.ToArray()) if (!r.keepOnLoad) DestroyNow(r);
             Time.levelLoadTime = Time.time;
-            foreach (var b in behaviours.ToArray()) if (!b.destroyed && b.go.activeInHierarchy) CallMessage(b, "OnLevelWasLoaded", 0);
+            foreach (var b in behaviours.ToArray()) if (!b.destroyed && b.go.activeInHierarchy) CallMessage(b, "OnLevelWasLoaded", 0, true);
         }
 
         // ---------- cloning ----------
