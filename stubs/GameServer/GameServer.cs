@@ -18,6 +18,7 @@
 //   Reply: HTTP 200 with one JSON object:
 //       {"Error": <result code, 0 = success>, "Message": "<optional text>",
 //        "Time": "yyyy-MM-dd HH:mm:ss" (server clock, local time), "UtcOffset": <ms>,
+//        "Msg": <mails come since the last mail list, sent when not 0>,
 //        <other top-level values>..., "Rows": [{row}, ...], <Name>: <value, object or list>...}
 //     Top-level values go onto the reply objects' members of the same name ([xFieldName] or C#
 //     name); each object of "Rows" (or of reply[Name]) becomes a row of the request's tables.
@@ -26,7 +27,11 @@
 //
 // Start: `dotnet run --project stubs/GameServer` (port: env GAME_SERVER_PORT, default 18080;
 // data folder: env GAME_SERVER_DATA, default ./server_data; tables: env GAME_RESOURCES or the
-// first Assets/Resources found upward). In process: GameServer.Start(port, dataDir).
+// first Assets/Resources found upward). In process: GameServer.Start(port (0 = a free one),
+// dataDir[, resourcesDir]) serves until Dispose; Handle(method, body) answers without HTTP.
+// The client points at it with GAME_SERVER=127.0.0.1:<port>. The data folder holds state.json,
+// and may hold events.json, shops.json, gachas.json (lists of reply rows that replace the
+// built-in event list and catalogues) and coupons.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +39,7 @@ using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Linq;
 using System.Threading;
 
 namespace GameServerStandIn
@@ -164,7 +170,7 @@ namespace GameServerStandIn
         public JsonObject Handle(Request req)
         {
             var reply = new JsonObject();
-            int error;
+            int error, newMail = 0;
             lock (gate)
             {
                 Handler handler;
@@ -183,7 +189,11 @@ namespace GameServerStandIn
                             error = 20001;
                         }
                     }
-                    if (req.Account != null) req.Account.LastLogin = DateTime.Now;
+                    if (req.Account != null)
+                    {
+                        req.Account.LastLogin = DateTime.Now;
+                        newMail = req.Account.Mails.Count(m => m.Idx > req.Account.MailSeen && m.Category != "notice");
+                    }
                     State.Save(DataDir);
                 }
             }
@@ -192,6 +202,8 @@ namespace GameServerStandIn
             if (reply["Message"] == null) reply["Message"] = string.Empty;
             reply["Time"] = Json.Time(now);
             reply["UtcOffset"] = (long)TimeZoneInfo.Local.GetUtcOffset(now).TotalMilliseconds;
+            // Mail that came since the last mail list (DB_Result.Msg > 0 makes the client fetch it).
+            if (newMail > 0) reply["Msg"] = newMail;
             if (reply["Rows"] == null) reply["Rows"] = new JsonArray();
             return reply;
         }
@@ -202,6 +214,9 @@ namespace GameServerStandIn
         };
 
         void On(string name, Handler h) { handlers[name] = h; }
+
+        /// <summary> The method names (wire names) this server answers. </summary>
+        public IEnumerable<string> Methods { get { return handlers.Keys; } }
 
         public void Dispose()
         {
