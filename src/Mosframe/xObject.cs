@@ -207,14 +207,14 @@ namespace Mosframe
             if (json == null && value is string)
             {
                 if (typeof(xRemoteAttributes).IsAssignableFrom(type))
-                    return Activator.CreateInstance(type, (string)value);
+                    return NewAttributes(type, xJson.Decode((string)value));
                 json = xJson.Decode((string)value);
                 if (json == null) return current;
             }
             if (typeof(xRemoteAttributes).IsAssignableFrom(type))
             {
                 if (json == null) json = ToJsonData(value);
-                return Activator.CreateInstance(type, json ?? new xJsonData());
+                return NewAttributes(type, json);
             }
             if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
             {
@@ -246,6 +246,17 @@ namespace Mosframe
             return target;
         }
         #endregion
+
+        /// <summary> A new attributes object of Type read from Json, through whichever constructor it has. </summary>
+        static object NewAttributes(Type type, xJsonData json)
+        {
+            if (json == null) json = new xJsonData();
+            if (type.GetConstructor(new[] { typeof(xJsonData) }) != null) return Activator.CreateInstance(type, json);
+            if (type.GetConstructor(new[] { typeof(string) }) != null) return Activator.CreateInstance(type, json.ToJson());
+            var obj = Activator.CreateInstance(type);
+            Mapping(json, obj);
+            return obj;
+        }
 
         #region Mapping
         /// <summary>
