@@ -176,6 +176,8 @@ namespace Mosframe
                 {
                     if (table == null || !link.TableType.IsInstanceOfType(table)) continue;
                     anyTable = true;
+                    var keyed = table[xConvert.ToInt64(value, long.MinValue)];   // most links name the key column
+                    if (keyed != null && xObject.IsMatch(keyed, new[] { link.FieldName }, new[] { value })) return true;
                     if (table.Table.Find(link.FieldName, value) != null) return true;
                 }
             }
