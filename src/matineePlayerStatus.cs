@@ -28,7 +28,7 @@ public class matineePlayerStatus : MonoBehaviour
 
     IEnumerator Start()
     {           
-        if (sslProcess.I.Layer.GetLayoutType() != LAYOUT_TYPE.POPUP)
+        if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.Empty)
             yield break;        
 
         while(!sslProcess.I.isDataReadyEnable)
