@@ -163,7 +163,7 @@ namespace GameServerStandIn
         public long MaxSoulStone = 5;
         public long MaxAP = 5;
 
-        /// <summary> User profiles by MID, nickname, or account id (Category 1, 3, 2), one item each. </summary>
+        /// <summary> User profiles by MID, nickname, or account id (Category 1, 3, 2), one item each; unknown ones are left out. </summary>
         int GetUser(Request q, JsonObject r)
         {
             var rows = Rows(r);
@@ -178,10 +178,10 @@ namespace GameServerStandIn
                 if (a != null && seen.Add(a.MID)) rows.Add(UserJson(a));
             }
             if (q.Items.Count == 0 && cat == 1) rows.Add(UserJson(q.Account));
-            return rows.Count == 0 && cat == 3 ? 10212 : 0;
+            return 0;
         }
 
-        /// <summary> A DB_User row: MID, Name, LastLogin and the profile attributes taken from the account's rows. </summary>
+        /// <summary> A DB_User row: MID, Name, LastLogin and the profile attributes (from the account's rows and what setuser sent). </summary>
         public JsonObject UserJson(Account a)
         {
             var attr = new JsonObject
@@ -210,6 +210,10 @@ namespace GameServerStandIn
                 if (elemental != null) attr["EID"] = ToLong(elemental.Name);
                 if (artifact != null) attr["AID"] = ToLong(artifact.Name);
             }
+            // The profile setuser sent wins, except the values the server keeps itself.
+            foreach (var pair in Json.Obj(a.UserAttribute))
+                if (pair.Key != "Level" && pair.Key != "HouseID" && pair.Key != "Friends" && pair.Key != "TitleID" && pair.Key != "Greeting")
+                    attr[pair.Key] = pair.Value?.DeepClone();
             return new JsonObject
             {
                 ["Idx"] = a.MID,
@@ -232,6 +236,7 @@ namespace GameServerStandIn
             var attr = Json.Obj(q.Params["Attribute"]);
             var greeting = Json.Str(attr["Greeting"]);
             if (greeting != null) q.Account.Greeting = greeting;
+            q.Account.UserAttribute = attr.ToJsonString(Json.Options);
             var user = UserJson(q.Account);
             r["Name"] = q.Account.Name;
             r["Attribute"] = user["Attribute"].DeepClone();

@@ -82,23 +82,19 @@ namespace GameServerStandIn
             On("setdata", SetData);
             On("setlevel", SetLevel);
             On("setholy", SetHoly);
+            // The trophy row: Count = the active trophy (0 none), Attribute = exp per trophy ID
+            // ("1", "101", "201", "301", "401"; RO_TrophyExp), which won battles raise.
             On("settrophy", (q, r) =>
             {
-                var id = q.P("TrophyID") ?? "0";
-                var t = q.Account.Find("character", "trophy") ?? NewRow(q.Account, "character", "trophy", 0);
-                var attr = Json.Obj(t.Attribute);
-                attr[id] = Json.Long(attr[id]) + 1;
-                t.Attribute = attr.ToJsonString(Json.Options);
-                t.OldCount = t.Count;
-                t.Count += 1;
-                t.Modified = DateTime.Now;
-                Rows(r).Add(RowJson(t, "data", OP_ATTR_SET, q.Account.MID));
+                long id = q.PL("TrophyID");
+                if (id < 0) return 10201;
+                SetCount(q.Account, "character", "trophy", id, Rows(r));
                 return 0;
             });
             On("setachievement", (q, r) => Complete(q, r, "clearachievement", "AchievementID", "CT_AchievementInfos", "AchievementID"));
             On("setcollection", (q, r) => Complete(q, r, "clearcollectiont", "CollectionID", "CT_CollectionInfos", "CollectionID"));
             On("setquest", (q, r) => Complete(q, r, "clearquest", "QuestID", "CT_QuestInfos", "QuestID"));
-            On("setcollectioncoin", (q, r) => Complete(q, r, "collectioncoin", "CollectionID", "CT_CollectCoinRewardInfos", "CollectCoinRewardID"));
+            On("setcollectioncoin", SetCollectionCoin);
             On("getlog", GetLog);
             On("dellog", DelLog);
             On("setlog", (q, r) => 0);
@@ -107,7 +103,8 @@ namespace GameServerStandIn
         // ---------------------------------------------------------------- getdata
         /// <summary>
         /// Rows of account MID (0 or missing = the caller): per item Category 1 all, 2 by Type,
-        /// 3 by Type and Name, 4 by Idx; an item without Category or Type gives every row.
+        /// 3 by Type and Name (a Name given with 2 narrows it too; "deck" by Type alone leaves the
+        /// arena deck "battle" out), 4 by Idx; an item without Category or Type gives every row.
         /// </summary>
         int GetData(Request q, JsonObject r)
         {
@@ -128,7 +125,7 @@ namespace GameServerStandIn
                 if (cat == 4 && idx > 0) found = a.Rows.Where(d => d.Idx == idx);
                 else if (cat == 4) found = Enumerable.Empty<DataRow>();
                 else if (type == null || cat == 1) found = a.Rows;
-                else if (cat == 3 && name != null) found = a.Rows.Where(d => Eq(d.Type, type) && Eq(d.Name, name));
+                else if (name != null) found = a.Rows.Where(d => Eq(d.Type, type) && Eq(d.Name, name));
                 else found = a.Rows.Where(d => Eq(d.Type, type));
                 if (cat == 2 && Eq(type, "deck") && name == null) found = found.Where(d => !Eq(d.Name, "battle"));
                 foreach (var d in found.ToList())
@@ -408,18 +405,53 @@ namespace GameServerStandIn
         }
 
         // ---------------------------------------------------------------- completions and logs
-        /// <summary> Records a completion once (log Type, Name = the ID) and gives the table row's reward. </summary>
+        /// <summary> Records a completion once (log Type, Name = the ID; 10215 the second time) and gives the table row's reward and title. </summary>
         int Complete(Request q, JsonObject r, string logType, string param, string table, string idColumn)
         {
             var a = q.Account;
             var id = q.P(param);
             if (string.IsNullOrEmpty(id)) return 10201;
-            bool once = logType != "clearquest" || true;
-            if (once && a.Logs.Any(l => l.Type == logType && l.Name == id)) return 10215;
+            if (a.Logs.Any(l => l.Type == logType && l.Name == id)) return 10215;
             var rows = Rows(r);
             var info = Tables.Find(table, idColumn, ToLong(id));
-            if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
+            if (info != null && info.L("RewardID", "RewardlID") > 0) GiveReward(a, info.L("RewardID", "RewardlID"), rows);
+            if (info != null && info.L("TitleID") > 0 && a.Find("title", info.L("TitleID").ToString()) == null)
+            {
+                AddCount(a, "title", info.L("TitleID").ToString(), 1, rows);
+                AddLog(a, "cleartitle", info.L("TitleID").ToString(), 0);
+            }
             AddLog(a, logType, id, 0);
+            return 0;
+        }
+
+        /// <summary>
+        /// setcollectioncoin: gives the first collection coin reward the caller's coins reach and
+        /// has not taken, as DB_RewardCollectionCoinLog counts them: CT_CollectCoinRewardInfos rows
+        /// by IDX 1, 2, ... with thresholds round * (last row's CollectCount) + CollectCount; the
+        /// log row is Type "collectioncoin", Name = the coin, LParam = the round, SParam = the IDX.
+        /// Nothing due is still a success (the client waits on this reply).
+        /// </summary>
+        int SetCollectionCoin(Request q, JsonObject r)
+        {
+            var a = q.Account;
+            var coin = q.P("CollectionID") ?? "0";
+            var table = Tables.Get("CT_CollectCoinRewardInfos");
+            var byIdx = table.GroupBy(t => t.L("IDX")).ToDictionary(g => g.Key, g => g.First());
+            var last = table.OrderBy(t => t.L("IDX")).LastOrDefault();
+            long round = last == null ? 0 : last.L("CollectCount");
+            long coins = Rank(a, "COIN", "FIRST");
+            var rows = Rows(r);
+            for (long th = 0; round > 0 && th < 1000; th++)
+                for (long i = 1; i < table.Count; i++)
+                {
+                    TableRow row;
+                    if (!byIdx.TryGetValue(i, out row)) continue;
+                    if (coins < th * round + row.L("CollectCount")) return 0;
+                    if (a.Logs.Any(l => l.Type == "collectioncoin" && l.LParam == th && l.SParam == i.ToString())) continue;
+                    if (row.L("RewardID") > 0) GiveReward(a, row.L("RewardID"), rows);
+                    AddLog(a, "collectioncoin", coin, th, i.ToString());
+                    return 0;
+                }
             return 0;
         }
 
