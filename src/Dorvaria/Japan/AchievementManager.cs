@@ -50,6 +50,7 @@ namespace Dorvaria.Japan
             ReqReward = 8,
             Processing = Wait | Ing | CanReward | ReqReward,    // every state short of Complete (the Progressing view)
             Complete = 16,
+            Processing = Wait | Ing | CanReward | ReqReward,
             All = 255
         }
 
