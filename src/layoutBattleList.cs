@@ -132,7 +132,7 @@ public class layoutBattleList : sslLayoutUnit
     {
         yield return StartCoroutine(base.Initialize());
 
-        foreach (DB_Dungeon.Row r in DB_Dungeon.I.Rows)
+        foreach (DB_Dungeon.Row r in DB_Dungeon.I.Values)
         {            
             var dungeonData = r.GetDungeonData();
             if (dungeonData != null)
@@ -637,7 +637,7 @@ public class layoutBattleList : sslLayoutUnit
         {
             Dictionary<long, RaidRoomData> receiveData = new Dictionary<long, RaidRoomData>();
 
-            foreach (var r in DB_OpenedSocialRaid.I.Rows)
+            foreach (DB_Raid.Row r in DB_OpenedSocialRaid.I.Values)
             {
                 // A room is listed only while it has not expired by server time and its enemy
                 // still has HP above 0. Finished or expired rooms are left out.
@@ -683,7 +683,7 @@ public class layoutBattleList : sslLayoutUnit
         switch(_RaidTab)
         {
             case RaidTabType.MyRaid:
-                foreach (var r in DB_CreatedSocialRaid.I.Rows)
+                foreach (DB_Raid.Row r in DB_CreatedSocialRaid.I.Values)
                 {
                     if (r._EndTime > DB_Result.I.ServerTime && r.Attribute.EnemyCurHP > 0)
                     {
@@ -717,7 +717,7 @@ public class layoutBattleList : sslLayoutUnit
 
                 break;
             case RaidTabType.InProgress:
-                foreach (var r in DB_OpenedSocialRaid.I.Rows)
+                foreach (DB_Raid.Row r in DB_OpenedSocialRaid.I.Values)
                 {
                     if (r._EndTime > DB_Result.I.ServerTime && r.Attribute.EnemyCurHP > 0)
                     {
@@ -781,7 +781,7 @@ public class layoutBattleList : sslLayoutUnit
         switch (_RaidTab)
         {
             case RaidTabType.MyRaid:
-                foreach (var r in DB_CreatedOutpostRaid.I.Rows)
+                foreach (DB_Raid.Row r in DB_CreatedOutpostRaid.I.Values)
                 {
                     if (r._EndTime > DB_Result.I.ServerTime && r.Attribute.EnemyCurHP > 0)
                     {
@@ -812,7 +812,7 @@ public class layoutBattleList : sslLayoutUnit
 
                 break;
             case RaidTabType.InProgress:
-                foreach (var r in DB_OpenedOutpostRaid.I.Rows)
+                foreach (DB_Raid.Row r in DB_OpenedOutpostRaid.I.Values)
                 {
                     if (r._EndTime > DB_Result.I.ServerTime && r.Attribute.EnemyCurHP > 0)
                     {

@@ -787,7 +787,7 @@ public class unitDRandReward : sslDialogUnit
   {
     if (null != data)
     {
-      if (data.LimitLevel > DB_Character.O.Level) return false;
+      if (data.LimitLevel > DB_Character.O.Level.Value) return false;
     }
     return true;
   }
