@@ -54,9 +54,9 @@ namespace GameServerStandIn
 
         // ---------------------------------------------------------------- events
         /// <summary>
-        /// The events the server runs: a season, Ki/soul stone/AP recharge rules, and the balance
-        /// rows (from CT_PlayerInfos); events.json in the data folder, a list of event rows,
-        /// replaces them.
+        /// The events the server runs: a social raid, a season, Ki/soul stone/AP recharge rules,
+        /// and the balance rows (from CT_PlayerInfos); events.json in the data folder, a list of
+        /// event rows, replaces them.
         /// </summary>
         List<JsonObject> Events()
         {
@@ -76,15 +76,14 @@ namespace GameServerStandIn
                 var e = new JsonObject
                 {
                     ["Idx"] = idx++, ["Type"] = type, ["Name"] = name, ["Content"] = string.Empty, ["ContentType"] = "text",
-                    ["Use"] = "Y", ["State"] = "1", ["Attribute"] = attr.ToJsonString(Json.Options), ["Date_Start"] = start, ["Date_End"] = end,
+                    ["Use"] = "0", ["State"] = "1", ["Attribute"] = attr.ToJsonString(Json.Options), ["Date_Start"] = start, ["Date_End"] = end,
                     ["RepeatType"] = 0, ["Reward"] = 0, ["IsResult"] = false, ["ResultType"] = 0, ["RewardID"] = 0,
                 };
                 events.Add(e);
                 return e;
             }
             long coin = Tables.Get("CT_CollectCoinInfos").Select(t => t.L("CollectCoinID")).FirstOrDefault();
-            var season = Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
-            season["SeasonID"] = 1;
+            Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
             JsonObject Charge(long seconds) => new JsonObject
             {
                 ["1"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
@@ -327,7 +326,18 @@ namespace GameServerStandIn
             var rows = Rows(r);
             if (!Pay(a, payType, payName, price, rows)) return 10216;
             GiveTyped(a, Json.Str(product["ItemType"]), Json.Str(product["ItemName"]), Json.Long(product["Count"]) + Json.Long(product["PlusCount"]), rows);
-            a.Purchases.Add(new JsonObject { ["Idx"] = State.NewIdx(), ["Code"] = code, ["Type"] = Json.Str(shop["Type"]), ["Name"] = Json.Str(shop["Name"]), ["Count"] = 1, ["Price"] = price, ["Attribute"] = pay.ToJsonString(Json.Options), ["Created"] = Json.Time(DateTime.Now) });
+            // A DB_Purchasehistory row.
+            var bought = new JsonObject
+            {
+                ["Name"] = Json.Str(product["Name"]) ?? Json.Str(shop["Name"]), ["Count"] = Json.Long(product["Count"]), ["PlusCount"] = Json.Long(product["PlusCount"]),
+                ["ItemType"] = payType, ["ItemName"] = payName, ["Price"] = price,
+            };
+            a.Purchases.Add(new JsonObject
+            {
+                ["Idx"] = State.NewIdx(), ["MID"] = a.MID, ["Code"] = code, ["Type"] = Json.Str(shop["Type"]), ["Name"] = Json.Str(shop["Name"]),
+                ["LPARAM"] = code, ["SPARAM"] = q.P("Signature") ?? string.Empty, ["Attribute"] = bought.ToJsonString(Json.Options),
+                ["Created"] = Json.Time(DateTime.Now), ["Modified"] = Json.Time(DateTime.Now),
+            });
             AddCount(a, "shoprecord", Json.Str(shop["Type"]), 1, rows);
             AddLog(a, "buygoods", code, price, payName);
             return 0;
@@ -358,7 +368,7 @@ namespace GameServerStandIn
         /// <summary>
         /// The gacha catalogue: gachas.json in the data folder (a list of DB_Gacha rows), else one
         /// "primium" gacha per card lucky box of CT_LuckyBoxInfos (first three), with a one-draw
-        /// box for cash and a karma box.
+        /// box for cash and a karma box, and a free five-card "tutorial" gacha.
         /// </summary>
         List<JsonObject> Gachas()
         {
@@ -373,12 +383,16 @@ namespace GameServerStandIn
             var boxes = Tables.Get("CT_LuckyBoxInfos").Where(t => t.E("RewardType", Tables.RewardTypeNames) == 1).Select(t => t.L("LuckyBoxID")).Distinct().Take(3).ToList();
             if (boxes.Count == 0) boxes.Add(0);
             long idx = 1;
-            foreach (var box in boxes)
+            // The tutorial's gacha (layoutGacha shows only "tutorial" gachas while the tutorial
+            // plays): five cards for free, once.
+            foreach (var box in boxes.Take(1).Select(b => -b - 1).Concat(boxes))
             {
-                var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == box).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
+                bool tutorial = box < 0;
+                long luckyBox = tutorial ? -box - 1 : box;
+                var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == luckyBox).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
                 JsonObject Box(string pos, string payName, long price, long count) => new JsonObject
                 {
-                    ["BoxID"] = box, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
+                    ["BoxID"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
                     ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1, ["Desc"] = string.Empty,
                 };
                 var attr = new JsonObject
@@ -387,11 +401,11 @@ namespace GameServerStandIn
                     ["Fevereffects"] = new JsonArray(),
                     ["Banner"] = new JsonObject { ["URL"] = string.Empty, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
                     ["ProbInfo"] = new JsonObject { ["Cards"] = new JsonArray(cards.Take(5).Select(c => (JsonNode)c).ToArray()), ["CLists"] = new JsonArray(cards.Select(c => (JsonNode)c.DeepClone()).ToArray()), ["Probs"] = new JsonArray() },
-                    ["Boxs"] = new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
+                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "cash", 0, 5) } : new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
                 };
                 gachas.Add(new JsonObject
                 {
-                    ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = "primium", ["Name"] = "gacha" + idx,
+                    ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = tutorial ? "tutorial" : "primium", ["Name"] = "gacha" + idx,
                     ["Date_Start"] = "2020-01-01 00:00:00", ["Date_End"] = "2099-12-31 00:00:00", ["State"] = 1,
                     ["Attribute"] = attr.ToJsonString(Json.Options), ["FeverTime"] = 0, ["LimitBuy"] = 0,
                 });
@@ -426,6 +440,7 @@ namespace GameServerStandIn
                 foreach (var pair in boxes)
                     if (box == null && (boxID == null || Json.Str(pair.Value?["BoxID"]) == boxID || pair.Key == boxID)) box = pair.Value as JsonObject;
             if (box == null) return 21;
+            if (Eq(Json.Str(gacha["Type"]), "tutorial") && a.Logs.Any(l => l.Type == "buygacha" && l.Name == Json.Str(gacha["Idx"]))) return 26;
             var rows = Rows(r);
             if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             long draws = Math.Max(1, Json.Long(box["Count"]));
@@ -502,9 +517,13 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// exploredungeon: spends the dungeon's Ki (10216 when short), rolls a die (System.Random),
-        /// gives karma or exp on each square passed, and ends on nothing, an item, a monster, or
-        /// the boss at the last square (the run then waits for its battle).
+        /// exploredungeon: spends the dungeon's Ki (10216 when short) and rolls a die (System.Random).
+        /// Each square passed draws a step event from the dungeon's CT_DungeonEventInfos rows (by
+        /// ProbWeight; karma, Ki, exp or fame between MinCount and MaxCount), and the square reached
+        /// draws an end event from its CT_DiceEndEventInfos rows (nothing, an item, a player met, a
+        /// fight, collection coins); the last square is the boss. A fight leaves the run waiting
+        /// for its battle (State 2). Without those tables: karma or exp steps, and nothing, an item
+        /// or a monster at the end.
         /// </summary>
         int ExploreDungeon(Request q, JsonObject r)
         {
@@ -524,40 +543,95 @@ namespace GameServerStandIn
             int dice = Random.Next(1, 7);
             int from = run.Step;
             run.Step = Math.Min(run.MaxStep, run.Step + dice);
+            var stepRows = info == null ? new List<TableRow>() : Tables.FindAll("CT_DungeonEventInfos", "DungeonEventID", info.L("DungeonEventID")).ToList();
+            string[] eventNames = { "None", "KarmaBonus", "KiRecover", "ExpBonus", "Fame" };
             for (int s = from + 1; s <= run.Step; s++)
             {
-                bool karma = Random.Next(2) == 0;
-                long value = karma ? Random.Next(10, 51) : Random.Next(5, 21);
-                rows.Add(new JsonObject { ["ResultType"] = 2, ["DiceType"] = karma ? 1 : 3, ["Count"] = value, ["LuckyID"] = 1, ["Target"] = "view" });
-                if (karma) AddCount(a, "character", "karma", value, changed);
-                else Give(a, new RewardEntry { Kind = "exp", Count = value }, changed);
+                long kind, value;
+                if (stepRows.Count > 0)
+                {
+                    var ev = Weighted(stepRows, t => Math.Max(0, t.L("ProbWeight")));
+                    kind = ev.E("EventType", eventNames);
+                    value = Roll(ev.L("MinCount"), ev.L("MaxCount"));
+                }
+                else
+                {
+                    kind = Random.Next(2) == 0 ? 1 : 3;
+                    value = kind == 1 ? Random.Next(10, 51) : Random.Next(5, 21);
+                }
+                if (kind < 1 || kind > 4 || value <= 0) continue;
+                rows.Add(new JsonObject { ["ResultType"] = 2, ["DiceType"] = kind, ["Count"] = value, ["LuckyID"] = 1, ["Target"] = "view" });
+                switch (kind)
+                {
+                    case 1: AddCount(a, "character", "karma", value, changed); break;
+                    case 2: AddCount(a, "character", "ki", value, changed); break;
+                    case 3: Give(a, new RewardEntry { Kind = "exp", Count = value }, changed); break;
+                    case 4: AddCount(a, "character", "fame", value, changed); break;
+                }
             }
-            var end = new JsonObject { ["ResultType"] = 3, ["LuckyID"] = 1, ["Lucky"] = 0, ["Count"] = 0, ["OldCount"] = 0, ["Name"] = "0", ["Target"] = "view" };
-            if (run.Step >= run.MaxStep)
-            {
-                end["DiceEndType"] = 10;
-                run.State = 2;
-            }
+            var end = new JsonObject { ["ResultType"] = 3, ["LuckyID"] = 1, ["Lucky"] = 0, ["Count"] = 0, ["OldCount"] = 0, ["Name"] = "0", ["Target"] = "view", ["DiceEndType"] = 1 };
+            if (run.Step >= run.MaxStep) { end["DiceEndType"] = 10; run.State = 2; }
             else
             {
-                int roll = Random.Next(100);
-                if (roll < 30) { end["DiceEndType"] = 3; run.State = 2; }
-                else if (roll < 50)
+                var endRows = info == null ? new List<TableRow>() : Tables.FindAll("CT_DiceEndEventInfos", "DiceEndEventID", info.L("DiceEndEventID")).ToList();
+                string[] endNames = { "None", "Default", "ItemAdd", "FriendList", "Encounter", "Anotherhouse", "Trespass", "CollectCoin" };
+                long type; long refID = 0, count = 1;
+                if (endRows.Count > 0)
                 {
-                    var items = Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0).ToList();
-                    if (items.Count > 0)
-                    {
-                        var item = items[Random.Next(items.Count)];
-                        var d = GiveItem(a, item.L("ItemlID", "ItemID"), 1, null);
-                        var data = RowJson(d, "data", OP_COUNT_ADD, a.MID);
-                        foreach (var p in data) end[p.Key] = p.Value?.DeepClone();
-                        end["ResultType"] = 3;
-                        end["DiceEndType"] = 5;
-                        end["LuckyID"] = 1;
-                    }
-                    else end["DiceEndType"] = 1;
+                    var ev = Weighted(endRows, t => Math.Max(0, t.L("ProbWeight")));
+                    type = ev.E("DiceEndType", endNames);
+                    refID = ev.L("RefID");
+                    count = Math.Max(1, Roll(ev.L("MinCount"), ev.L("MaxCount")));
                 }
-                else end["DiceEndType"] = 1;
+                else
+                {
+                    int roll = Random.Next(100);
+                    type = roll < 30 ? 4 : roll < 50 ? 2 : 1;
+                }
+                switch (type)
+                {
+                    case 2:   // an item
+                        if (refID <= 0)
+                        {
+                            var items = Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID") > 0).ToList();
+                            if (items.Count > 0) refID = items[Random.Next(items.Count)].L("ItemlID");
+                        }
+                        if (refID > 0)
+                        {
+                            var d = GiveItem(a, refID, count, null);
+                            foreach (var p in RowJson(d, "data", OP_COUNT_ADD, a.MID)) end[p.Key] = p.Value?.DeepClone();
+                            end["ResultType"] = 3;
+                            end["DiceEndType"] = 5;
+                            end["LuckyID"] = 1;
+                        }
+                        break;
+                    case 3:   // a player met on the way (offered as a friend)
+                        var met = State.Accounts.Where(x => x != a && !a.Friends.Contains(x.MID)).OrderBy(_ => Random.Next()).FirstOrDefault();
+                        if (met != null)
+                        {
+                            var user = UserJson(met);
+                            end["DiceEndType"] = 2;
+                            end["MID"] = met.MID;
+                            end["Name"] = met.Name;
+                            end["Attribute"] = user["Attribute"].DeepClone();
+                        }
+                        break;
+                    case 4:
+                    case 6: end["DiceEndType"] = 3; run.State = 2; break;
+                    case 5: end["DiceEndType"] = 6; run.State = 2; break;
+                    case 7:   // collection coins
+                        long before = Rank(a, "COIN", "FIRST");
+                        AddRank(a, "COIN", "FIRST", count);
+                        AddRank(a, "COIN", "ALL", count);
+                        end["DiceEndType"] = 4;
+                        end["Target"] = "rank";
+                        end["Type"] = "COIN";
+                        end["Name"] = "FIRST";
+                        end["Count"] = before + count;
+                        end["OldCount"] = before;
+                        end["MID"] = a.MID;
+                        break;
+                }
             }
             run.InBattle = run.State == 2;
             foreach (var c in changed)
@@ -572,7 +646,13 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> outdungeon: Category 1 takes the cleared run's reward (CT_DungeonInfos RewardID), 2 leaves the run. </summary>
+        long Roll(long min, long max)
+        {
+            if (max < min) max = min;
+            return min + (long)(Random.NextDouble() * (max - min + 1));
+        }
+
+        /// <summary> outdungeon: ends the run; Category 1 on a cleared run (won boss or arena fight) also gives its reward (CT_DungeonInfos RewardID) and counts the clear. </summary>
         int OutDungeon(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -582,9 +662,8 @@ namespace GameServerStandIn
             if (run == null) return cat == 2 ? 0 : 10211;
             r["Idx"] = run.Idx;
             var rows = Rows(r);
-            if (cat == 1)
+            if (cat == 1 && run.State == 3)
             {
-                if (run.State != 3) return 10216;
                 var info = DungeonInfo(run.DungeonID);
                 if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
                 AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
@@ -648,6 +727,16 @@ namespace GameServerStandIn
                     AddCount(a, "integrateddata", "arena1", 1, rows);
                 }
                 run.State = run.Step >= run.MaxStep || arena ? 3 : 1;
+                var trophy = a.Find("character", "trophy");
+                if (trophy != null && trophy.Count > 0)
+                {
+                    var exp = Json.Obj(trophy.Attribute);
+                    var key = trophy.Count.ToString();
+                    exp[key] = Json.Long(exp[key]) + 1;
+                    trophy.Attribute = exp.ToJsonString(Json.Options);
+                    trophy.Modified = DateTime.Now;
+                    rows.Add(RowJson(trophy, "data", OP_ATTR_SET, a.MID));
+                }
             }
             else
             {
@@ -668,7 +757,25 @@ namespace GameServerStandIn
             return d != null && Eq(d.Type, "card") ? d : null;
         }
 
-        /// <summary> enchantcard: material cards (items CardIdx) are used up and give their level as exp; levels by CT_CardExpInfos or every 100 exp. </summary>
+        /// <summary> The CT_CardExpInfos row of a grade and level (null without the table). </summary>
+        TableRow CardExp(long grade, long level)
+        {
+            return Tables.Get("CT_CardExpInfos").FirstOrDefault(t => t.L("Grade") == grade && t.L("Level") == level);
+        }
+
+        long CardGrade(DataRow card)
+        {
+            var info = Tables.Find("CT_CardInfos", "CardID", ToLong(card.Name));
+            return info == null ? 1 : info.L("Grade");
+        }
+
+        /// <summary>
+        /// enchantcard: the material cards (items CardIdx) are used up; the main card gains their
+        /// exp (CT_CardExpInfos RawExp, else 50 a level) for karma (RawKarma, else 100 a card), and
+        /// its level becomes the highest whose TotalExp the card's total exp reaches (else one level
+        /// per 100 exp), up to its MaxLevel. A CT_EnchantLuckyInfos row drawn by ProbWeight
+        /// multiplies the exp (EnchantLuckyID 0 without the table).
+        /// </summary>
         int EnchantCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -676,16 +783,33 @@ namespace GameServerStandIn
             if (main == null) return 10212;
             var materials = q.Items.SelectMany(i => Json.Longs(i["CardIdx"])).Distinct().Select(i => Card(a, i)).ToList();
             if (materials.Count == 0 || materials.Any(m => m == null || m == main)) return 10201;
-            long cost = materials.Count * 100 * Math.Max(1, main.Count);
+            if (materials.Any(m => Json.Long(Json.Obj(m.Attribute)["Lock"]) != 0)) return 10201;
+            long cost = 0, gain = 0;
+            foreach (var m in materials)
+            {
+                var row = CardExp(CardGrade(m), Math.Max(1, m.Count));
+                cost += row != null ? row.L("RawKarma") : 100;
+                gain += row != null ? row.L("RawExp") : 50 * Math.Max(1, m.Count);
+            }
             var rows = Rows(r);
             if (!Pay(a, "character", "karma", cost, rows)) return 10216;
+            // A lucky enchant: a CT_EnchantLuckyInfos row drawn by ProbWeight multiplies the exp by its Value.
+            var luckyRows = Tables.Get("CT_EnchantLuckyInfos");
+            var lucky = luckyRows.Count == 0 ? null : Weighted(luckyRows, t => Math.Max(0, t.L("ProbWeight")));
+            double factor = lucky == null ? 1 : Math.Max(1, Num(lucky.S("Value")));
+            gain = (long)(gain * factor);
             var attr = Json.Obj(main.Attribute);
-            long exp = Json.Long(attr["Exp"]) + materials.Sum(m => 50 * Math.Max(1, m.Count));
+            long exp = Json.Long(attr["Exp"]) + gain;
+            long grade = CardGrade(main);
             var info = Tables.Find("CT_CardInfos", "CardID", ToLong(main.Name));
             long maxLv = info != null && info.L("MaxLevel") > 0 ? info.L("MaxLevel") : 50;
-            long before = main.Count;
-            long lv = main.Count;
-            while (lv < maxLv && exp >= 100 * lv) { exp -= 100 * lv; lv++; }
+            long before = main.Count, lv = Math.Max(1, main.Count);
+            var levels = Tables.Get("CT_CardExpInfos").Where(t => t.L("Grade") == grade).ToList();
+            if (levels.Count > 0)
+                foreach (var t in levels) { if (t.L("TotalExp") <= exp && t.L("Level") > lv) lv = t.L("Level"); }
+            else
+                lv = 1 + exp / 100;
+            lv = Math.Min(Math.Max(lv, before), maxLv);
             attr["Exp"] = exp;
             main.Attribute = attr.ToJsonString(Json.Options);
             main.OldCount = before;
@@ -693,14 +817,13 @@ namespace GameServerStandIn
             main.Modified = DateTime.Now;
             foreach (var m in materials) { a.Rows.Remove(m); rows.Add(RowJson(m, "del", OP_DEL, a.MID)); }
             rows.Add(RowJson(main, "data", OP_ATTR_SET, a.MID));
-            bool lucky = Random.Next(10) == 0;
             r["CardIdx"] = main.Idx;
-            r["EnchantLuckyID"] = lucky ? 1 : 0;
-            r["EnchantLuckyValue"] = lucky ? 1 : 0;
+            r["EnchantLuckyID"] = lucky == null ? 0 : lucky.L("EnchantLuckyID");
+            r["EnchantLuckyValue"] = factor;
             return 0;
         }
 
-        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (rank kept, level 1); 1 with a copy card, 2 with an item, 3 with materials. </summary>
+        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 karma alone. </summary>
         int EvolutionCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -725,7 +848,9 @@ namespace GameServerStandIn
                 if (item == null || !Eq(item.Type, "item") || item.Count < 1) return 10216;
                 SetCount(a, "item", item.Name, item.Count - 1, rows);
             }
-            else if (!Pay(a, "character", "karma", 1000, rows)) return 10216;
+            var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
+            long spend = evo != null ? evo.L("SpendKarma") : cat == 3 ? 1000 : 0;
+            if (!Pay(a, "character", "karma", spend, rows)) return 10216;
             main.OldCount = main.Count;
             main.Name = target.ToString();
             main.Count = 1;
@@ -735,7 +860,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> sellcard: removes the cards (items CardIdx) for karma by CT_CardSellAmountInfos or 100 a level; locked cards are refused. </summary>
+        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by grade, else 100 a level); locked cards are refused. </summary>
         int SellCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -747,8 +872,8 @@ namespace GameServerStandIn
             foreach (var c in cards)
             {
                 var info = Tables.Find("CT_CardInfos", "CardID", ToLong(c.Name));
-                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Grade", info.L("Grade"));
-                total += sell != null && sell.L("SellAmount", "Amount", "Karma") > 0 ? sell.L("SellAmount", "Amount", "Karma") : 100 * Math.Max(1, c.Count);
+                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
+                total += sell != null && sell.L("SellAmount") > 0 ? sell.L("SellAmount") : 100 * Math.Max(1, c.Count);
                 a.Rows.Remove(c);
                 rows.Add(RowJson(c, "del", OP_DEL, a.MID));
             }
@@ -808,12 +933,13 @@ namespace GameServerStandIn
         }
 
         // ---------------------------------------------------------------- crafting
-        JsonObject CraftJson(DataRow d)
+        // A craft slot is a "craftslot" row (RO_CraftSlot): Name = slot index, Count = the craft
+        // running (0 none), Modified = its start, Attribute {"Duration": seconds}.
+        JsonObject CraftJson(DataRow d, int op = 0)
         {
-            var j = RowJson(d, "data", 0);
-            var attr = Json.Obj(d.Attribute);
+            var j = RowJson(d, "data", op);
             j["SLOT"] = ToLong(d.Name);
-            j["CRAFT"] = Json.Long(attr["CraftIndex"]);
+            j["CRAFT"] = d.Count;
             return j;
         }
 
@@ -827,60 +953,70 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> setcraft: uses the material items and starts craft Craft in Slot, done after CT_CraftInfos time (seconds) or 60 s. </summary>
+        /// <summary> setcraft: uses the material items (IDs) and cards (DataIdx) and starts craft Craft (CT_CraftListInfos Index) in Slot for its Duration (seconds; 60 without the table). </summary>
         int SetCraft(Request q, JsonObject r)
         {
             var a = q.Account;
             long slot = q.PL("Slot");
             long craft = q.PL("Craft");
-            if (slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
+            if (craft <= 0 || slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
             var busy = a.Find("craftslot", slot.ToString());
-            if (busy != null && Json.Long(Json.Obj(busy.Attribute)["CraftIndex"]) != 0) return 10215;
-            var rows = Rows(r);
-            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).ToList();
+            if (busy != null && busy.Count != 0) return 10215;
+            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).GroupBy(m => m).ToList();
             foreach (var m in materials)
             {
-                var item = a.Find("item", m.ToString());
-                if (item == null || item.Count < 1) return 10216;
+                var item = a.Find("item", m.Key.ToString());
+                if (item == null || item.Count < m.Count()) return 10216;
             }
-            foreach (var m in materials) AddCount(a, "item", m.ToString(), -1, rows);
+            var rows = Rows(r);
+            foreach (var m in materials) AddCount(a, "item", m.Key.ToString(), -m.Count(), rows);
             foreach (var idx in q.Items.SelectMany(i => Json.Longs(i["DataIdx"])).Where(i => i > 0))
             {
                 var c = Card(a, idx);
                 if (c != null) { a.Rows.Remove(c); rows.Add(RowJson(c, "del", OP_DEL, a.MID)); }
             }
-            var info = Tables.Find("CT_CraftInfos", "CraftIndex", craft) ?? Tables.Find("CT_CraftInfos", "CraftID", craft);
-            long seconds = info != null && info.L("Time", "CraftTime") > 0 ? info.L("Time", "CraftTime") : 60;
-            var d = SetCount(a, "craftslot", slot.ToString(), craft, null);
-            d.Attribute = new JsonObject { ["CraftIndex"] = craft, ["EndTime"] = Json.Time(DateTime.Now.AddSeconds(seconds)) }.ToJsonString(Json.Options);
-            rows.Add(CraftJson(d));
+            var info = CraftInfo(craft);
+            long seconds = info != null && info.L("Duration") > 0 ? info.L("Duration") : 60;
+            var d = busy ?? NewRow(a, "craftslot", slot.ToString(), 0);
+            d.OldCount = d.Count;
+            d.Count = craft;
+            d.Modified = DateTime.Now;
+            d.Attribute = new JsonObject { ["Duration"] = seconds }.ToJsonString(Json.Options);
+            rows.Add(CraftJson(d, OP_SET));
             r["SLOT"] = slot;
             r["CRAFT"] = craft;
             return 0;
         }
 
-        /// <summary> resultcraft: Category 0 completes a finished craft, 1 completes at once for cash; gives the craft's result (CT_CraftInfos reward or item). </summary>
+        TableRow CraftInfo(long craft)
+        {
+            return Tables.Find("CT_CraftListInfos", "Index", craft) ?? Tables.Find("CT_CraftListInfos", "CraftID", craft);
+        }
+
+        /// <summary> resultcraft: Category 0 completes a finished craft (10403 while it runs), 1 completes it at once for 10 cash; gives the craft's result (CT_CraftListInfos RewardID, else its ObjectID card or item). </summary>
         int ResultCraft(Request q, JsonObject r)
         {
             var a = q.Account;
             long slot = q.PL("Slot");
             var d = a.Find("craftslot", slot.ToString());
-            if (d == null) return 10212;
-            var attr = Json.Obj(d.Attribute);
-            long craft = Json.Long(attr["CraftIndex"]);
-            if (craft == 0) return 10212;
+            if (d == null || d.Count == 0) return 10212;
+            long craft = d.Count;
             var rows = Rows(r);
-            DateTime end;
-            DateTime.TryParse(Json.Str(attr["EndTime"]), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out end);
-            if (q.PL("Category") == 0 && end > DateTime.Now) return 10403;
+            long duration = Json.Long(Json.Obj(d.Attribute)["Duration"]);
+            if (q.PL("Category") == 0 && d.Modified.AddSeconds(duration) > DateTime.Now) return 10213;
             if (q.PL("Category") == 1 && !Pay(a, "character", "cash", 10, rows)) return 10216;
-            var info = Tables.Find("CT_CraftInfos", "CraftIndex", craft) ?? Tables.Find("CT_CraftInfos", "CraftID", craft);
+            var info = CraftInfo(craft);
             if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
-            else if (info != null && info.L("ItemID", "ResultItemID") > 0) GiveItem(a, info.L("ItemID", "ResultItemID"), 1, rows);
-            d.Attribute = new JsonObject { ["CraftIndex"] = 0 }.ToJsonString(Json.Options);
+            else if (info != null && info.L("ObjectID") > 0)
+            {
+                if (Tables.Find("CT_CardInfos", "CardID", info.L("ObjectID")) != null) GiveCard(a, info.L("ObjectID"), 0, rows);
+                else GiveItem(a, info.L("ObjectID"), Math.Max(1, info.L("Value")), rows);
+            }
             d.OldCount = d.Count;
             d.Count = 0;
-            rows.Add(CraftJson(d));
+            d.Modified = DateTime.Now;
+            d.Attribute = new JsonObject { ["Duration"] = 0 }.ToJsonString(Json.Options);
+            rows.Add(CraftJson(d, OP_SET));
             AddCount(a, "craftrecord", craft.ToString(), 1, rows);
             r["SLOT"] = slot;
             return 0;

@@ -30,8 +30,8 @@ namespace GameServerStandIn
         public string Name = string.Empty;
         public long FromMID;
         public string Content = string.Empty;
-        public int Read;
-        public int Reward;                    // 1 while items are still to take
+        public int Read = 1;                  // as DB_Message.READ: 1 unread, 0 read
+        public int Reward;                    // number of items still to take
         public string Attribute = string.Empty;
         public DateTime Created;
         public List<RewardEntry> Items = new List<RewardEntry>();
@@ -83,6 +83,7 @@ namespace GameServerStandIn
         public string Password = string.Empty;
         public int AdminType;
         public string Greeting = string.Empty;
+        public string UserAttribute = string.Empty;   // the profile setuser sent (DB_User.Row.Attributes)
         public string PushID = string.Empty;
         public string DeviceType = string.Empty;
         public string DeviceAttribute = string.Empty;
@@ -90,6 +91,7 @@ namespace GameServerStandIn
         public DateTime LastLogin;
         public List<DataRow> Rows = new List<DataRow>();
         public List<Mail> Mails = new List<Mail>();
+        public long MailSeen;                 // the newest mail Idx a mail list has shown
         public List<long> Friends = new List<long>();
         public List<LogRow> Logs = new List<LogRow>();
         public Dictionary<string, long> Ranks = new Dictionary<string, long>();

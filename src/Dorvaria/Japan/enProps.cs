@@ -1,15 +1,15 @@
 namespace Dorvaria.Japan
 {
     /// <summary>
-    /// Numbered properties of a data row's Attribute text (DB_Data.Row.Attributes names its
-    /// columns by these numbers).
+    /// Numbered field names of the experience values in a data row's attributes
+    /// (the same 1, 101, 201, 301 and 401 that RM_ExploreDungeon and RO_TrophyExp read).
     /// </summary>
     public enum enProps
     {
-        Exp = 1,
-        MaxExp = 2,
-        DMaxExp = 3,
-        KAvatar = 4,
-        CarFriend = 5,
+        Exp       = 1,
+        MaxExp    = 101,
+        DMaxExp   = 201,
+        KAvatar   = 301,
+        CarFriend = 401,
     }
 }
