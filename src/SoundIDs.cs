@@ -1,7 +1,7 @@
 // Sound indexes (rows of CT_SoundInfos, played through sslSoundManager.Play_Sound and
 // Play_SoundBG) under the names single screens give them. The numbers are the ones the other
 // screens pass for the same sounds: BGM 3 lobby, 4 card screens, 9 player encounter, 21 event
-// dungeon lobby, 106 selection, SE 100 button, 101 cancel.
+// dungeon lobby; SE 100 button, 101 cancel, 106 selection, 111 battle start.
 
 /// <summary>Main menu sounds.</summary>
 public static class SOUND
