@@ -24,6 +24,10 @@ namespace Mosframe
         public void Log(xDebug.eLogLevel level, params object[] args) { xDebug.Log(level, Prefix + xDebug.ToText(args)); }
         public void Warning(params object[] args) { xDebug.LogWarning(Prefix + xDebug.ToText(args)); }
         public void Error(params object[] args) { xDebug.LogError(Prefix + xDebug.ToText(args)); }
+        /// <summary> Logs args as an error when Value is null (a check, not a stop). </summary>
+        public void Assert(object Value, params object[] args) { if (Value == null) Error(args); }
+        /// <summary> The name of the constant of T whose value equals Value (xObject.ConstName). </summary>
+        public static string ConstName<T>(object Value) { return xObject.ConstName<T>(Value); }
 
         /// <summary>
         /// The value of the constant (or enum member) named Name in T, e.g.

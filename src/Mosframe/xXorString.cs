@@ -27,6 +27,7 @@ namespace Mosframe
         public int CompareTo(object obj) { return string.CompareOrdinal(Value, obj == null ? string.Empty : obj.ToString()); }
         public bool Equals(xXorString other) { return Value == other.Value; }
         public bool Equals(string other) { return Value == (other ?? string.Empty); }
+        public bool Equals(string other, StringComparison comparisonType) { return string.Equals(Value, other ?? string.Empty, comparisonType); }
         public override bool Equals(object obj)
         {
             if (obj is xXorString) return Value == ((xXorString)obj).Value;

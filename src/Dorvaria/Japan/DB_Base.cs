@@ -72,7 +72,7 @@ namespace Dorvaria.Japan
         /// Copies AddRow onto the found or created row. Nothing is copied when the row is missing
         /// and IsCreate is false.
         /// </summary>
-        public T SetRow<T>(long Key, Row AddRow, bool IsCreate)
+        public T SetRow<T>(long Key, Row AddRow, bool IsCreate = true)
         {
             var row = GetRow<T>(Key, IsCreate);
             if (row != null)

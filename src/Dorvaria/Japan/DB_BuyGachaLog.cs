@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_BuyGachaLog : DB_Log
 	{
 		public static DB_BuyGachaLog I = null;
+		public const string LogType = TYPE.BUY_GACHA;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

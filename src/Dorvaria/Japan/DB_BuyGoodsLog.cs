@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_BuyGoodsLog : DB_Log
 	{
 		public static DB_BuyGoodsLog I = null;
+		public const string LogType = TYPE.BUY_GOODS;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

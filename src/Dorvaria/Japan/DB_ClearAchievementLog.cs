@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_ClearAchievementLog : DB_Log
 	{
 		public static DB_ClearAchievementLog I = null;
+		public const string LogType = TYPE.CLEAR_ACHIEVEMENT;
 
 		public new class Row : DB_Log.Row
 		{

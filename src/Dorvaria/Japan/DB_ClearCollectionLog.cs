@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_ClearCollectionLog : DB_Log
 	{
 		public static DB_ClearCollectionLog I = null;
+		public const string LogType = TYPE.CLEAR_COLLECTION;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -81,7 +81,7 @@ namespace Dorvaria.Japan
                 DB_ClearDungeonArchive.Row tRow = DB_ClearDungeonArchive.I.Find<DB_ClearDungeonArchive.Row>("DungeonID", tCtRow.DungeonID);
                 if (tRow == null)
                     continue;
-                nTotalCount += tRow.Count.Value;
+                nTotalCount += (int)tRow.Count.Value;
             }
             return nTotalCount;
         }

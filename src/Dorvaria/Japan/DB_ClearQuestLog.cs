@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_ClearQuestLog : DB_Log
 	{
 		public static DB_ClearQuestLog I = null;
+		public const string LogType = TYPE.CLEAR_QUEST;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

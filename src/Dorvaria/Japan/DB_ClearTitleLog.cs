@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_ClearTitleLog : DB_Log
 	{
 		public static DB_ClearTitleLog I = null;
+		public const string LogType = TYPE.CLEAR_TITLE;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

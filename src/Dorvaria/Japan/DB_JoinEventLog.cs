@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_JoinEventLog : DB_Log
 	{
 		public static DB_JoinEventLog I = null;
+		public const string LogType = TYPE.JOIN_EVENT;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_LevelUpLog : DB_Log
 	{
 		public static DB_LevelUpLog I = null;
+		public const string LogType = TYPE.LEVELUP;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_ModifiedItemLog : DB_Log
 	{
 		public static DB_ModifiedItemLog I = null;
+		public const string LogType = TYPE.MODIFIED_ITEM;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

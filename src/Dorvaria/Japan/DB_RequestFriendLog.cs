@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_RequestFriendLog : DB_Log
 	{
 		public static DB_RequestFriendLog I = null;
+		public const string LogType = TYPE.REQUEST_FRIEND;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

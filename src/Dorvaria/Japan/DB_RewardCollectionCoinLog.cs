@@ -10,6 +10,7 @@ namespace Dorvaria.Japan
 	public class DB_RewardCollectionCoinLog : DB_Log
 	{
 		public static DB_RewardCollectionCoinLog I = null;
+		public const string LogType = TYPE.REWARD_COLLECTION_COIN;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

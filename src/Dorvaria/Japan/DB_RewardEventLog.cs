@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_RewardEventLog : DB_Log
 	{
 		public static DB_RewardEventLog I = null;
+		public const string LogType = TYPE.REWARD_EVENT;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_RewardHelperLog : DB_Log
 	{
 		public static DB_RewardHelperLog I = null;
+		public const string LogType = TYPE.REWARD_HELPER;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_RewardRankLog : DB_Log
 	{
 		public static DB_RewardRankLog I = null;
+		public const string LogType = TYPE.REWARD_RANK;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

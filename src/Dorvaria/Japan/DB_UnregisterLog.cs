@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_UnregisterLog : DB_Log
 	{
 		public static DB_UnregisterLog I = null;
+		public const string LogType = TYPE.UNREGISTER;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -8,6 +8,7 @@ namespace Dorvaria.Japan
 	public class DB_UseHelperLog : DB_Log
 	{
 		public static DB_UseHelperLog I = null;
+		public const string LogType = TYPE.USE_HELPER;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -473,7 +473,7 @@ namespace Dorvaria.Japan
 		/// <summary>
 		/// 이 송수신 인스턴스의 전송 파라매터 값을 설정합니다
 		/// </summary>
-		public RM_GetRaid SetParams(int Category, string RaidType, int PageIndex, int PageSize, long RaidIdx = 0)
+		public RM_GetRaid SetParams(int Category, string RaidType, int PageIndex = 0, int PageSize = 10, long RaidIdx = 0)
 		{
 			this.Category	= Category;
 			this.RaidType	= RaidType;

@@ -534,7 +534,7 @@ namespace Dorvaria.Japan
         // 우편획득 API
         //***************************************************
         public static RM_Base GetMessageCount() {
-            return RM_GetMessage.I.CreateInstance().SetParams();
+            return RM_GetMessage.I.CreateInstance().SetParams(null, 0, 0);
         }
         /// <summary>
         /// Sending 0 for both page index and page size returns only the count.

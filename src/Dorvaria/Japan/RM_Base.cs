@@ -78,7 +78,7 @@ namespace Dorvaria.Japan
         }
         //===========================================================================
         /// <summary> 입력할 항목을 다음 인덱스에 할당 </summary>
-        public RM_Base SetInItems(object Type, object Name, object Idx, string ValueKey, object Value, DB_Base.Row.Attributes Attrib)
+        public RM_Base SetInItems(object Type, object Name, object Idx, string ValueKey = null, object Value = null, DB_Base.Row.Attributes Attrib = null)
         {
             // Idx is sent only when it converts to a positive number. Zero, negative or
             // unconvertible values, which default to 0, are left out.

@@ -47,7 +47,7 @@ namespace Dorvaria.Japan
             return _RM_;
         }
 
-        public RM_GetData SetParams(long MID, object Category, object Type, object Name, object Idx, object Value, DB_Base.Row.Attributes Attrib)
+        public RM_GetData SetParams(long MID, object Category, object Type, object Name, object Idx, object Value = null, DB_Base.Row.Attributes Attrib = null)
         {
             // Zero means the caller's own account, so the request falls back to the logged-in MID.
             if(MID == 0L) 

@@ -39,7 +39,7 @@ namespace Dorvaria.Japan
         public RM_GetDevice SetParams()
         {
             // The MID is always the logged-in account's, sent as a string.
-            Method.SetInParam("MID", (string)DB_Account.I.MID);
+            Method.SetInParam("MID", DB_Account.I.MID.ToString());
             return this;
         }
 

@@ -108,7 +108,7 @@ namespace Dorvaria.Japan
                     // today is kept.
                     if(dungeonDay < serverDay)
                     {
-                        RM rm = RM.DeleteDungeon(data.Idx);
+                        RM_Base rm = RM.DeleteDungeon(data.Idx);
                         // The delete request is sent and the row is skipped, so it never enters
                         // the local table.
                         rm.RequestSuccess();
@@ -129,7 +129,7 @@ namespace Dorvaria.Japan
                     }
                     if(isRemove)
                     {
-                        RM rm = RM.DeleteDungeon(data.Idx);
+                        RM_Base rm = RM.DeleteDungeon(data.Idx);
                         rm.RequestSuccess();
 
                         continue;
@@ -147,7 +147,7 @@ namespace Dorvaria.Japan
                     }
                     if(isRemove)
                     {
-                        RM rm = RM.DeleteDungeon(data.Idx);
+                        RM_Base rm = RM.DeleteDungeon(data.Idx);
                         rm.RequestSuccess();
 
                         continue;
@@ -168,7 +168,7 @@ namespace Dorvaria.Japan
 
 	            	if(isRemove == true)
 	            	{
-	            		RM rm = RM.DeleteDungeon(data.Idx);
+	            		RM_Base rm = RM.DeleteDungeon(data.Idx);
 	            		rm.RequestSuccess();
 	            		continue;
 	            	}

@@ -78,7 +78,7 @@ namespace Dorvaria.Japan
 		// ==============================================================
 		// Set Method
 		// ==============================================================
-		public RM_GetEvent SetParams(object Category, object Type, object Name, object RequestTime, bool ClearList)
+		public RM_GetEvent SetParams(object Category, object Type = null, object Name = null, object RequestTime = null, bool ClearList = false)
 		{
 			// Stored here because the response handler runs later and needs to know whether to
 			// empty the per-type caches first.

@@ -69,7 +69,7 @@ namespace Dorvaria.Japan
 		// ==============================================================
 		// Set Method
 		// ==============================================================
-		public RM_GetEventState SetParams(object Category, object Idx, object Type, object Name)
+		public RM_GetEventState SetParams(object Category, object Idx, object Type = null, object Name = null)
 		{
 			Method.SetInItem(InItemIndex, "Category", Category);
 			Method.SetInItem(InItemIndex, "Idx", Idx);

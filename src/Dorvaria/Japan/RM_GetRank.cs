@@ -66,7 +66,7 @@ namespace Dorvaria.Japan
             return xInstance;
         }
 
-        public RM_GetRank SetParams(object Category, object Type, object Name, object Position, object Limit, object MID)
+        public RM_GetRank SetParams(object Category, object Type, object Name, object Position, object Limit, object MID = null)
         {
             // Stored only when Type is a string; any other object leaves this null.
             this.GetOutpostType = Type as string;

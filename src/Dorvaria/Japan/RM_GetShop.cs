@@ -160,7 +160,7 @@ namespace Dorvaria.Japan
         /// Must be called on the instance returned by CreateInstance so that LastUpdateTime has
         /// already been copied in.
         /// </summary>
-        public RM_GetShop SetParams(object Category, object Type, object Name, object Code)
+        public RM_GetShop SetParams(object Category, object Type, object Name = null, object Code = null)
         {
             var assetdatetime = xTime.TimeToStringM(LastUpdateTime); // 다운로드 받은 시간을 자른다.
 

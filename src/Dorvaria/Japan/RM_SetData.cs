@@ -56,7 +56,7 @@ namespace Dorvaria.Japan
             return _RM_;
         }
 
-        public RM_SetData SetParams(object Operation, object Type, object Name, object Idx, object Value, DB_Base.Row.Attributes Attrib)
+        public RM_SetData SetParams(object Operation, object Type, object Name, object Idx, object Value, DB_Base.Row.Attributes Attrib = null)
         {
             // The parameter name is spelled "Operration" and is sent as written, so the server
             // must expect that spelling.
@@ -86,12 +86,12 @@ namespace Dorvaria.Japan
                 {
                     // Green-yellow marks a successful sub result and red a failed one; both are
                     // only logged.
-                    this.Log("[RESULT.SUB : " + xUnityTag.FontColor(RM_Base.GetResultMessage(_SubRow.SubError), "#ffff00ff") + "]");
+                    this.Log("[RESULT.SUB : " + xUnityTag.FontColor(this.GetResultMessage(_SubRow.SubError), "#ffff00ff") + "]");
                 }
                 else
                 {
                     // 결과가 나온다.
-                    this.Log("[RESULT.SUB : " + xUnityTag.FontColor(RM_Base.GetResultMessage(_SubRow.SubError), "#ff0000ff") + "]");
+                    this.Log("[RESULT.SUB : " + xUnityTag.FontColor(this.GetResultMessage(_SubRow.SubError), "#ff0000ff") + "]");
                 }
                 // The listed error codes stop nothing; they only skip mapping for that row.
                 switch(_SubRow.SubError)

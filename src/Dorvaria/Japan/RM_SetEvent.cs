@@ -81,7 +81,7 @@ namespace Dorvaria.Japan
 		// ==============================================================
 		// Set Method
 		// ==============================================================
-		public RM_SetEvent SetParams(int Category, long Idx, string Type, string Name, int AddCount, bool AcceptReward)
+		public RM_SetEvent SetParams(int Category, long Idx, string Type, string Name, int AddCount, bool AcceptReward = true)
 		{
 			Method.SetInParam("Category", Category);
 			Method.SetInParam("Idx", Idx);

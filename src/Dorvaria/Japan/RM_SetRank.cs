@@ -47,7 +47,7 @@ namespace Dorvaria.Japan
             return xInstance;
         }
 
-        public RM_SetRank SetParams(object Operation, object Type, object Name, object Count, object attr)
+        public RM_SetRank SetParams(object Operation, object Type, object Name, object Count, object attr = null)
         {
             // Each call appends one rank change as an in-item, so several changes can be batched
             // in one request.

@@ -67,7 +67,7 @@ namespace Dorvaria.Japan
         private void GetRaid()
         {
             // Fetches the first page only, with page 0 and end 10.
-            RM_GetRaid.I.CreateInstance().SetParams(Raid.RaidState, Raid.RaidType, page: 0, end: 10)
+            RM_GetRaid.I.CreateInstance().SetParams(Raid.RaidState, Raid.RaidType, PageIndex: 0, PageSize: 10)
                 .RequestSuccess(rm =>
                 {
                     if(OnAction != null)

@@ -84,5 +84,6 @@ namespace Mosframe.Linq
         public static TResult Max<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector) => System.Linq.Enumerable.Max(source, selector);
         public static TResult Min<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector) => System.Linq.Enumerable.Min(source, selector);
         public static IQueryable<TSource> AsQueryable<TSource>(this IEnumerable<TSource> source) => System.Linq.Queryable.AsQueryable(source);
+        public static IOrderedQueryable<TSource> OrderBy<TSource, TKey>(this IQueryable<TSource> source, System.Linq.Expressions.Expression<Func<TSource, TKey>> keySelector) => System.Linq.Queryable.OrderBy(source, keySelector);
     }
 }
