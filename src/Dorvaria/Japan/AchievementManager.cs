@@ -49,6 +49,7 @@ namespace Dorvaria.Japan
             CanReward = 4,
             ReqReward = 8,
             Complete = 16,
+            Processing = Wait | Ing | CanReward | ReqReward,   // every state short of Complete
             All = 255
         }
 

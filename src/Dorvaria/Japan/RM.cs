@@ -138,7 +138,7 @@ namespace Dorvaria.Japan
         // 유저데이터 API
         //***************************************************
 
-        public static RM_Base GetUser(long MID, string NickName) {
+        public static RM_Base GetUser(long MID, string NickName = null) {
             return RM_GetUser.I.CreateInstance().SetParams(MID, NickName);
         }
 
@@ -635,7 +635,7 @@ namespace Dorvaria.Japan
             return RM_GetEvent.I.CreateInstance().SetParams(2, Type);
         }
 
-        public static RM_Base GetEventLists(object[] Types) {
+        public static RM_Base GetEventLists(params object[] Types) {
             var Instance = RM_GetEvent.I.CreateInstance();
             foreach (object Type in Types) {
                 Instance.SetParams(2, Type);
@@ -703,7 +703,7 @@ namespace Dorvaria.Japan
             return RM_GetFriend.I.CreateInstance().SetParams();
         }
 
-        public static RM_Base AskFriend(long MID, string Nickname, string Message) {
+        public static RM_Base AskFriend(long MID, string Nickname = null, string Message = null) {
             return RM_AskFriend.I.CreateInstance().SetParams(MID, Nickname, Message);
         }
 
@@ -721,7 +721,7 @@ namespace Dorvaria.Japan
             return Instance;
         }
 
-        public static RM_Base DeleteFriend(long MID, string Message) {
+        public static RM_Base DeleteFriend(long MID, string Message = null) {
             return RM_DelFriend.I.CreateInstance().SetParams(MID, Message);
         }
 
