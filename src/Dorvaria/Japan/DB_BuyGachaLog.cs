@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.BUY_GACHA;
 		public static DB_BuyGachaLog I = null;
-		public const string LogType = TYPE.BUY_GACHA;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.BUY_GOODS;
 		public static DB_BuyGoodsLog I = null;
-		public const string LogType = TYPE.BUY_GOODS;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

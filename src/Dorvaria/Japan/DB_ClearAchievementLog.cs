@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.CLEAR_ACHIEVEMENT;
 		public static DB_ClearAchievementLog I = null;
-		public const string LogType = TYPE.CLEAR_ACHIEVEMENT;
 
 		public new class Row : DB_Log.Row
 		{

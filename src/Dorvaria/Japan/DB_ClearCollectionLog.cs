@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.CLEAR_COLLECTION;
 		public static DB_ClearCollectionLog I = null;
-		public const string LogType = TYPE.CLEAR_COLLECTION;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.CLEAR_QUEST;
 		public static DB_ClearQuestLog I = null;
-		public const string LogType = TYPE.CLEAR_QUEST;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.CLEAR_TITLE;
 		public static DB_ClearTitleLog I = null;
-		public const string LogType = TYPE.CLEAR_TITLE;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

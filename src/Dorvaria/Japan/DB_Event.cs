@@ -109,29 +109,6 @@ namespace Dorvaria.Japan
         }
 
         /// <summary>
-        /// Coroutine run after a layout opens: the event tables not yet requested in the current
-        /// server hour (LastRequestHour) are asked for again in one request, and the routine
-        /// waits for the reply, so events that started or ended since are seen.
-        /// </summary>
-        public static System.Collections.IEnumerator CheckEvents()
-        {
-            float Hour = DB_Result.I.ServerTime.Hour;
-            List<object> Types = new List<object>();
-            foreach (DB_Event Event in Events)
-            {
-                string Type = GetEventType(Event);
-                if (Type == null || Event.LastRequestHour == Hour) continue;
-                Event.LastRequestHour = Hour;
-                if (!Types.Contains(Type)) Types.Add(Type);
-            }
-            if (Types.Count == 0) yield break;
-
-            RM_Base Instance = RM.GetEventLists(Types.ToArray());
-            Instance.Request(null, false);
-            while (Instance != null && Instance.Requesing) yield return null;
-        }
-
-        /// <summary>
         /// With no Type, tables are searched in this fixed order and the first hit wins. If the
         /// same Idx exists in two tables, the earlier one shadows the later. This search also
         /// covers DB_OutpostReward and DB_WebNotification, which GetTable has no code for.

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.JOIN_EVENT;
 		public static DB_JoinEventLog I = null;
-		public const string LogType = TYPE.JOIN_EVENT;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.LEVELUP;
 		public static DB_LevelUpLog I = null;
-		public const string LogType = TYPE.LEVELUP;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

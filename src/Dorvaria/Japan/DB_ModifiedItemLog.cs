@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.MODIFIED_ITEM;
 		public static DB_ModifiedItemLog I = null;
-		public const string LogType = TYPE.MODIFIED_ITEM;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.REQUEST_FRIEND;
 		public static DB_RequestFriendLog I = null;
-		public const string LogType = TYPE.REQUEST_FRIEND;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -11,7 +11,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.REWARD_COLLECTION_COIN;
 		public static DB_RewardCollectionCoinLog I = null;
-		public const string LogType = TYPE.REWARD_COLLECTION_COIN;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

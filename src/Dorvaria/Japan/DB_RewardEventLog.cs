@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.REWARD_EVENT;
 		public static DB_RewardEventLog I = null;
-		public const string LogType = TYPE.REWARD_EVENT;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

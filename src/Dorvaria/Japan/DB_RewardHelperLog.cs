@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.REWARD_HELPER;
 		public static DB_RewardHelperLog I = null;
-		public const string LogType = TYPE.REWARD_HELPER;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

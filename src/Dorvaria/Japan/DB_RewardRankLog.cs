@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.REWARD_RANK;
 		public static DB_RewardRankLog I = null;
-		public const string LogType = TYPE.REWARD_RANK;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

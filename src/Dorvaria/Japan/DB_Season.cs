@@ -81,13 +81,6 @@ namespace Dorvaria.Japan
             public const string TEXT = "text";
         }
 
-        /// <summary> Season kinds held in Attribute.Type: the first and the second coin rank. </summary>
-        public class Type
-        {
-            public const int JAPAN_COINRANK_FIRST  = 1;
-            public const int JAPAN_COINRANK_SECOND = 2;
-        }
-
         /// <summary>
         /// The first DB_Season instance to wake keeps this slot.
         /// </summary>

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.UNREGISTER;
 		public static DB_UnregisterLog I = null;
-		public const string LogType = TYPE.UNREGISTER;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -9,7 +9,6 @@ namespace Dorvaria.Japan
 	{
 		public const string LogType = TYPE.USE_HELPER;
 		public static DB_UseHelperLog I = null;
-		public const string LogType = TYPE.USE_HELPER;
 
 		[Serializable]
 		public new class Row : DB_Log.Row

@@ -62,9 +62,9 @@ namespace Dorvaria.Japan {
 		/// </summary>
 		private void SetData(string name) {
 			switch(name) {
-				case "ki"				: _Data = (RO_Data)DB_Character.O["ki"]; _Time = (RO_Data)DB_Character.O["kitime"]; break;
-				case "soulstone"		: _Data = (RO_Data)DB_Character.O["soulstone"]; _Time = (RO_Data)DB_Character.O["soultime"]; break;
-				case "ap"				: _Data = (RO_Data)DB_Character.O["ap"]; _Time = (RO_Data)DB_Character.O["aptime"]; break;
+				case "ki"				: _Data = DB_Character.O["ki"]; _Time = DB_Character.O["kitime"]; break;
+				case "soulstone"		: _Data = DB_Character.O["soulstone"]; _Time = DB_Character.O["soultime"]; break;
+				case "ap"				: _Data = DB_Character.O["ap"]; _Time = DB_Character.O["aptime"]; break;
 			}
 		}
 		private void InitData(string name) {
@@ -72,8 +72,8 @@ namespace Dorvaria.Japan {
 			var time = new RO_Data();
 			NewData(name, ref data, ref time);
 			RM.InitCharge(data, time).RequestSuccess((RM_Base rm) => {
-				_Data = (RO_Data)DB_Character.O[data.Name];
-				_Time = (RO_Data)DB_Character.O[time.Name];
+				_Data = DB_Character.O[data.Name];
+				_Time = DB_Character.O[time.Name];
 			}, true, 0f);
 		}
 		/// <summary>
