@@ -152,7 +152,7 @@ namespace SSL
             /// Ignores null, so the previous raid data stays in place. Otherwise it replaces all
             /// the shared raid state together, including the info row looked up by EventIdx.
             /// </summary>
-            public static void SetRaidDate(DB_Raid.Row data, bool isFristContect)
+            public static void SetRaidDate(DB_Raid.Row data, bool isFristContect = false)
             {
                 if (data == null)
                 {

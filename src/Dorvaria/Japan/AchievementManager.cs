@@ -48,8 +48,8 @@ namespace Dorvaria.Japan
             Ing = 2,
             CanReward = 4,
             ReqReward = 8,
+            Processing = Wait | Ing | CanReward | ReqReward,    // every state short of Complete (the Progressing view)
             Complete = 16,
-            Processing = Wait | Ing | CanReward | ReqReward,   // every state short of Complete
             All = 255
         }
 
