@@ -450,7 +450,7 @@ namespace Dorvaria.Japan {
           return rm;
         }
         /// 진화 요청
-        public RM_EvolutionCard SetParams(int Category, long CardIdx, long MtrlItemIdx) {
+        public RM_EvolutionCard SetParams(int Category, long CardIdx, long MtrlItemIdx = 0) {
           Method.SetInParam("Category", Category);
           Method.SetInParam("MainCardIdx", CardIdx);
           Method.SetInParam("SubItemIdx", MtrlItemIdx);
