@@ -50,7 +50,6 @@ namespace Dorvaria.Japan
             ReqReward = 8,
             Processing = Wait | Ing | CanReward | ReqReward,    // every state short of Complete (the Progressing view)
             Complete = 16,
-            Processing = Wait | Ing | CanReward | ReqReward,
             All = 255
         }
 
