@@ -35,6 +35,7 @@ namespace GameServerStandIn
             On("outdungeon", OutDungeon);
             On("getbattle", GetBattle);
             On("startbattle", StartBattle);
+            On("joinbattle", StartBattle);
             On("endbattle", EndBattle);
             On("resultgame", (q, r) =>
             {
