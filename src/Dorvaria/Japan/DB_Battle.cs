@@ -119,16 +119,16 @@ namespace Dorvaria.Japan
             }
 
             /// <summary>
-            /// AnotherPlayer for a player opponent; otherwise the type the enemy table gives the
-            /// leading enemy (General when it has no row).
+            /// AnotherPlayer for a player opponent; RaidBoss when the leading enemy's table type is 4;
+            /// otherwise Boss for a boss battle, else General.
             /// </summary>
             public Enumerations.MonsterType GetMonsterType()
             {
                 if (IsPlayer())
                     return Enumerations.MonsterType.AnotherPlayer;
                 var info = CT_EnemyInfos.I[GetMemberLeaderID()];
-                if (info != null && (int)info.EnemyType > 0)
-                    return (Enumerations.MonsterType)(int)info.EnemyType;
+                if (info != null && (int)info.EnemyType == 4)   // the table's 4 is a raid boss (CT_EnemyStatInfos.GetData)
+                    return Enumerations.MonsterType.RaidBoss;
                 return Type == TYPE.PVEBOSS ? Enumerations.MonsterType.Boss : Enumerations.MonsterType.General;
             }
 
