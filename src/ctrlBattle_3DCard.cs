@@ -45,7 +45,9 @@ public class ctrlBattle_3DCard : sslControlUnit
 	}
 
 	/// <summary>
-	/// Loads the card art of a battle card and keeps the card hidden until it is spawned.
+	/// Loads the card art of a battle card and keeps the card transparent until it fades in (the
+	/// layout fades a monster leader in with CardFade alone and then looks for its status below it,
+	/// so the card stays active).
 	/// </summary>
 	public IEnumerator ReadyBattleCard(BattleActor actor, BattleCard card, int idx, int tot)
 	{
@@ -53,7 +55,7 @@ public class ctrlBattle_3DCard : sslControlUnit
 			yield return StartCoroutine(LoadCardArt(card.CardInfo));
 
 		SetPosition(idx, tot);
-		gameObject.SetActive(false);
+		SetAlpha(0f);
 	}
 
 	/// <summary>
