@@ -39,7 +39,7 @@ public class BattleTests
             var p = CT_PlayerInfos.I[id];
             var b = new DB_Balance.Row { Idx = id, BalanceID = id };
             b.Attribute.HP = p.HP; b.Attribute.Attack = p.ATK; b.Attribute.Defence = p.DEF; b.Attribute.Critical = p.CP;
-            b.Attribute.CriticalDamage = p.CIA; b.Attribute.Resistance = p.RES; b.Attribute.SkillRate = p.SR; b.Attribute.Momentum = p.MMT;
+            b.Attribute.CriticalDamage = p.CIA; b.Attribute.Resistance = p.RES; b.Attribute.SkillRate = p.SR; b.Attribute.Momentum = p.MMT; b.Attribute.MaxLevelLimit = p.MLL;
             DB_Balance.I.SetValue(id, b);
         }
 
