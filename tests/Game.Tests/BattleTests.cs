@@ -51,9 +51,18 @@ public class BattleTests
         battle.CreateMembers();
         DB_Battle.I.SetValue(31, battle);
 
-        for (int i = 0; i < 30 * 600 && (sslProcess.I.dataLocal == null || sslProcess.I.dataLocal.BattleCount == 0); i++) UnityPlayer.Step();
+        // the battle opens; as its intro ends and the fight begins, the player taps "skip"
+        BattleManager manager = null;
+        for (int i = 0; i < 30 * 60 && (manager == null || manager.State != BattleManager.BattleState.PLAY); i++)
+        {
+            UnityPlayer.Step();
+            manager = Object.FindObjectOfType<BattleManager>();
+        }
+        Assert.Equal(BattleManager.BattleState.PLAY, manager.State);
+        UnityPlayer.Execute("click btnSkip");
+        for (int i = 0; i < 30 * 600 && manager.State != BattleManager.BattleState.FINISH; i++) UnityPlayer.Step();
         var lay = Object.FindObjectOfType<layoutNewBattle>();
-        var bm = lay == null ? null : lay.GetComponent<BattleManager>();
+        var bm = manager;
         log.WriteLine("layout " + (lay != null) + " bm " + (bm != null) + " state " + (bm == null ? "" : bm.State + " turn " + bm.Turn + " P " + bm.Player.CurHp + "/" + bm.Player.MaxHp + " E " + bm.Enemy.CurHp + "/" + bm.Enemy.MaxHp));
         var lc = bm.Enemy.GetElementalCard(); log.WriteLine("leader " + (lc != null) + " 3d " + (lc?.Card3D != null) + " active " + lc?.Card3D?.gameObject.activeInHierarchy);
         if (lay != null) { var ws = (System.Collections.IList)typeof(layoutNewBattle).GetField("waitStack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lay); foreach (GameObject g in ws) log.WriteLine("wait " + g.name); }
