@@ -61,7 +61,7 @@ namespace Dorvaria.Japan
             // The parameter name is spelled "Operration" and is sent as written, so the server
             // must expect that spelling.
             Method.SetInItem(InItemIndex, "Operration", Operation); 
-            SetParams(Type, Name, Idx, Value, Attrib);
+            base.SetParams(Type, Name, Idx, Value, Attrib);
             return this;
         }
 
