@@ -19,8 +19,7 @@ public sealed class GameSession : IDisposable
     /// <summary> Starts the game for the DMM user dmmId (a new id is a new account). </summary>
     public GameSession(string dmmId)
     {
-        if (server == null) server = GameServer.Start(0, Path.Combine(Root, "server"));
-        Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + server.Port);
+        Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + Server.Port);
         Environment.SetEnvironmentVariable("GAME_DMM_USER_ID", dmmId);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Root, "player-" + dmmId));
         UnityPlayer.LogWriter = Log;
@@ -29,7 +28,8 @@ public sealed class GameSession : IDisposable
         UnityPlayer.LoadFirstScene();
     }
 
-    public static GameServer Server { get { return server; } }
+    /// <summary> The server stand-in, one for all tests. </summary>
+    public static GameServer Server { get { return server ?? (server = GameServer.Start(0, Path.Combine(Root, "server"))); } }
 
     /// <summary> One typed command (click, type, key, wait, screen); returns what it printed. </summary>
     public string Do(string command) { return UnityPlayer.Execute(command); }

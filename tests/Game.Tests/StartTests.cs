@@ -1,16 +1,91 @@
+using System;
 using Dorvaria.Japan;
 using Xunit;
 
+/// <summary> The start and a new player reaching the lobby (issue: the start and the server). </summary>
 public class StartTests
 {
+    static string NewId() { return "t" + Guid.NewGuid().ToString("N").Substring(0, 10); }
+
+    /// <summary>
+    /// An account that an earlier session made: registered, its guardian chosen (the starter
+    /// cards) and its tutorial done.
+    /// </summary>
+    static void Register(string dmmId, string nickname)
+    {
+        var server = GameSession.Server;
+        Assert.Equal(0, (int)server.Handle("register", "{\"Params\":{\"AccountID\":\"" + dmmId + "\",\"Name\":\"" + nickname + "\"}}")["Error"]);
+        var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + dmmId + "\"}}")["AuthKey"];
+        Assert.Equal(0, (int)server.Handle("setholy", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"HolyID\":1}}")["Error"]);
+        Assert.Equal(0, (int)server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"tutorial\",\"Name\":\"save\",\"Count\":10}]}")["Error"]);
+    }
+
     [Fact]
     public void BootShowsTheVersionScreenAndChecksTheAppVersion()
     {
-        using (var game = new GameSession("boot-1"))
+        using (var game = new GameSession(NewId()))
         {
             var screen = game.WaitFor("btnNext");
             Assert.Contains("prefLayoutVersion", screen);
             Assert.Equal(ProjectManager.I.AppVer, (int)DB_App.I.AppVer);
         }
     }
+
+    [Fact]
+    public void ANewIdAcceptsTheTermsAndRegistersANickname()
+    {
+        var id = NewId();
+        using (var game = new GameSession(id))
+        {
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            game.WaitFor("btnConfirm");          // login answered 10212: the welcome dialog
+            game.Do("click btnConfirm");
+            game.WaitFor("btnAccept");           // the terms
+            game.Do("click btnAccept");
+            game.WaitFor("InputAvataName");
+            game.Do("click prefLayoutCreateAvata(Clone)/btnNext");   // an empty nickname is refused
+            Assert.Contains(Localization.Get("layoutCreateAvata1"), game.Screen());
+            Assert.Null(GameGameServerAccount(id));
+
+            game.Do("click OK");
+            game.Do("type InputAvataName Hero" + id.Substring(1, 4));
+            game.Do("click prefLayoutCreateAvata(Clone)/btnNext");
+            game.WaitFor("\"OK\"");
+            game.Do("click OK");
+            game.WaitFor("prefLayoutMain");
+            Assert.Equal("Hero" + id.Substring(1, 4), GameGameServerAccount(id).Name);
+        }
+    }
+
+    [Fact]
+    public void AnExistingAccountLogsInAndLoadsItsData()
+    {
+        var id = NewId();
+        Register(id, "Old" + id.Substring(1, 4));
+        using (var game = new GameSession(id))
+        {
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            game.WaitFor("prefLayoutMain");
+            Assert.Equal(GameGameServerAccount(id).MID, (long)DB_Account.I.MID);
+        }
+    }
+
+    [Fact]
+    public void TheLobbyShowsNameLevelAndCurrenciesFromTheServer()
+    {
+        var id = NewId();
+        Register(id, "Lob" + id.Substring(1, 4));
+        using (var game = new GameSession(id))
+        {
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            var screen = game.WaitFor("Lob" + id.Substring(1, 4));
+            Assert.Contains("prefLayoutMain", screen);
+            Assert.Contains("\"" + (long)DB_Character.O.Karma.Value + "\"", screen);
+        }
+    }
+
+    static GameServerStandIn.Account GameGameServerAccount(string dmmId) { return GameSession.Server.State.ByAccount(dmmId); }
 }
