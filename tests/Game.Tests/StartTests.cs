@@ -8,8 +8,8 @@ public class StartTests
     static string NewId() { return "t" + Guid.NewGuid().ToString("N").Substring(0, 10); }
 
     /// <summary>
-    /// An account that an earlier session made: registered, its guardian chosen (the starter
-    /// cards) and its tutorial done.
+    /// An account that an earlier session made: registered, its guardian (the starter cards)
+    /// and family chosen, its tutorial done.
     /// </summary>
     static void Register(string dmmId, string nickname)
     {
@@ -17,7 +17,7 @@ public class StartTests
         Assert.Equal(0, (int)server.Handle("register", "{\"Params\":{\"AccountID\":\"" + dmmId + "\",\"Name\":\"" + nickname + "\"}}")["Error"]);
         var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + dmmId + "\"}}")["AuthKey"];
         Assert.Equal(0, (int)server.Handle("setholy", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"HolyID\":1}}")["Error"]);
-        Assert.Equal(0, (int)server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"tutorial\",\"Name\":\"save\",\"Count\":10}]}")["Error"]);
+        Assert.Equal(0, (int)server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"tutorial\",\"Name\":\"save\",\"Count\":10},{\"Operration\":11,\"Type\":\"character\",\"Name\":\"houseid\",\"Count\":1}]}")["Error"]);
     }
 
     [Fact]
@@ -83,7 +83,9 @@ public class StartTests
             game.Do("click btnNext");
             var screen = game.WaitFor("Lob" + id.Substring(1, 4));
             Assert.Contains("prefLayoutMain", screen);
-            Assert.Contains("\"" + (long)DB_Character.O.Karma.Value + "\"", screen);
+            var account = GameGameServerAccount(id);
+            Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", account.Value("character", "karma")) + "\"", screen);
+            Assert.Contains("numberLevel/parentUI/Digits(1) sprite num_" + account.Value("character", "level"), screen);
         }
     }
 
