@@ -32,6 +32,32 @@ public sealed class GameSession : IDisposable
     public static GameServer Server { get { return server ?? (server = GameServer.Start(0, Path.Combine(Root, "server"))); } }
 
     /// <summary> One typed command (click, type, key, wait, screen); returns what it printed. </summary>
+    public static string NewId() { return "t" + Guid.NewGuid().ToString("N").Substring(0, 10); }
+
+    /// <summary>
+    /// An account that an earlier session made: registered, its guardian (the starter cards)
+    /// and family chosen, its tutorial done.
+    /// </summary>
+    public static void Register(string dmmId, string nickname)
+    {
+        Assert.Equal(0, (int)Server.Handle("register", "{\"Params\":{\"AccountID\":\"" + dmmId + "\",\"Name\":\"" + nickname + "\"}}")["Error"]);
+        var key = (string)Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + dmmId + "\"}}")["AuthKey"];
+        Assert.Equal(0, (int)Server.Handle("setholy", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"HolyID\":1}}")["Error"]);
+        Assert.Equal(0, (int)Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"tutorial\",\"Name\":\"save\",\"Count\":10},{\"Operration\":11,\"Type\":\"character\",\"Name\":\"houseid\",\"Count\":1}]}")["Error"]);
+    }
+
+    /// <summary> A registered player (Register) started and logged in, in the lobby. </summary>
+    public static GameSession InLobby(string nickname = null)
+    {
+        var id = NewId();
+        Register(id, nickname ?? "P" + id.Substring(1, 6));
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
     public string Do(string command) { return UnityPlayer.Execute(command); }
 
     public string Screen() { return Do("screen"); }

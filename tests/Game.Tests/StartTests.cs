@@ -5,25 +5,10 @@ using Xunit;
 /// <summary> The start and a new player reaching the lobby (issue: the start and the server). </summary>
 public class StartTests
 {
-    static string NewId() { return "t" + Guid.NewGuid().ToString("N").Substring(0, 10); }
-
-    /// <summary>
-    /// An account that an earlier session made: registered, its guardian (the starter cards)
-    /// and family chosen, its tutorial done.
-    /// </summary>
-    static void Register(string dmmId, string nickname)
-    {
-        var server = GameSession.Server;
-        Assert.Equal(0, (int)server.Handle("register", "{\"Params\":{\"AccountID\":\"" + dmmId + "\",\"Name\":\"" + nickname + "\"}}")["Error"]);
-        var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + dmmId + "\"}}")["AuthKey"];
-        Assert.Equal(0, (int)server.Handle("setholy", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"HolyID\":1}}")["Error"]);
-        Assert.Equal(0, (int)server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"tutorial\",\"Name\":\"save\",\"Count\":10},{\"Operration\":11,\"Type\":\"character\",\"Name\":\"houseid\",\"Count\":1}]}")["Error"]);
-    }
-
     [Fact]
     public void BootShowsTheVersionScreenAndChecksTheAppVersion()
     {
-        using (var game = new GameSession(NewId()))
+        using (var game = new GameSession(GameSession.NewId()))
         {
             var screen = game.WaitFor("btnNext");
             Assert.Contains("prefLayoutVersion", screen);
@@ -34,7 +19,7 @@ public class StartTests
     [Fact]
     public void ANewIdAcceptsTheTermsAndRegistersANickname()
     {
-        var id = NewId();
+        var id = GameSession.NewId();
         using (var game = new GameSession(id))
         {
             game.WaitFor("btnNext");
@@ -46,7 +31,7 @@ public class StartTests
             game.WaitFor("InputAvataName");
             game.Do("click prefLayoutCreateAvata(Clone)/btnNext");   // an empty nickname is refused
             Assert.Contains(Localization.Get("layoutCreateAvata1"), game.Screen());
-            Assert.Null(GameGameServerAccount(id));
+            Assert.Null(GameSession.Server.State.ByAccount(id));
 
             game.Do("click OK");
             game.Do("type InputAvataName Hero" + id.Substring(1, 4));
@@ -54,36 +39,36 @@ public class StartTests
             game.WaitFor("\"OK\"");
             game.Do("click OK");
             game.WaitFor("prefLayoutMain");
-            Assert.Equal("Hero" + id.Substring(1, 4), GameGameServerAccount(id).Name);
+            Assert.Equal("Hero" + id.Substring(1, 4), GameSession.Server.State.ByAccount(id).Name);
         }
     }
 
     [Fact]
     public void AnExistingAccountLogsInAndLoadsItsData()
     {
-        var id = NewId();
-        Register(id, "Old" + id.Substring(1, 4));
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Old" + id.Substring(1, 4));
         using (var game = new GameSession(id))
         {
             game.WaitFor("btnNext");
             game.Do("click btnNext");
             game.WaitFor("prefLayoutMain");
-            Assert.Equal(GameGameServerAccount(id).MID, (long)DB_Account.I.MID);
+            Assert.Equal(GameSession.Server.State.ByAccount(id).MID, (long)DB_Account.I.MID);
         }
     }
 
     [Fact]
     public void TheLobbyShowsNameLevelAndCurrenciesFromTheServer()
     {
-        var id = NewId();
-        Register(id, "Lob" + id.Substring(1, 4));
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Lob" + id.Substring(1, 4));
         using (var game = new GameSession(id))
         {
             game.WaitFor("btnNext");
             game.Do("click btnNext");
             var screen = game.WaitFor("Lob" + id.Substring(1, 4));
             Assert.Contains("prefLayoutMain", screen);
-            var account = GameGameServerAccount(id);
+            var account = GameSession.Server.State.ByAccount(id);
             Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", account.Value("character", "karma")) + "\"", screen);
             Assert.Contains("numberLevel/parentUI/Digits(1) sprite num_" + account.Value("character", "level"), screen);
         }
