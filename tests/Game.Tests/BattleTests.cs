@@ -48,7 +48,7 @@ public class BattleTests
         battle.CreateMembers();
         DB_Battle.I.SetValue(31, battle);
 
-        // the screen opens, the intro plays; as the fight begins the player taps "skip"
+        // the screen opens and its intro plays (camera and card clips report back through their events)
         BattleManager manager = null;
         for (int i = 0; i < 30 * 60 && (manager == null || manager.State != BattleManager.BattleState.PLAY); i++)
         {
@@ -56,9 +56,8 @@ public class BattleTests
             manager = Object.FindObjectOfType<BattleManager>();
         }
         Assert.Equal(BattleManager.BattleState.PLAY, manager.State);
-        UnityPlayer.Execute("click btnSkip");
 
-        // turns run until one side falls; the screen then plays the end and reports the result
+        // the turns play out, animated, until one side falls; the screen then plays the end and reports the result
         Dictionary<string, object> sent = null;
         for (int i = 0; i < 30 * 600 && sent == null; i++)
         {
@@ -68,6 +67,7 @@ public class BattleTests
         }
         Assert.Equal(BattleManager.BattleState.FINISH, manager.State);
         Assert.False(manager.Enemy.isAlive);
+        Assert.True(manager.Turn > 2);
         Assert.True(manager.Player.CurHp > 0);
         Assert.True(sslProcess.I.dataLocal.IsWinLose);
         Assert.NotNull(sent);
