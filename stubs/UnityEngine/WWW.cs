@@ -133,11 +133,9 @@ namespace UnityEngine
                     }
                 }
                 catch (Exception e) { error = e.GetBaseException().Message; }
-                UnityPlayer.Post(() =>
-                {
-                    data = body; err = error; headersIn = hs; done = true;
-                    Interlocked.Decrement(ref inFlight);
-                });
+                // The result waits in the player's queue (Busy while it does); a Reset drops it with the world.
+                UnityPlayer.Post(() => { data = body; err = error; headersIn = hs; done = true; });
+                Interlocked.Decrement(ref inFlight);
             });
         }
 

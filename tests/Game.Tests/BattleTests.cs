@@ -16,6 +16,7 @@ public class BattleTests
     public void DeckBeatsTheEnemyGroupAndTheScreenSendsTheWin()
     {
         UnityPlayer.Reset();
+        System.Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + GameSession.Server.Port);   // the end request is answered
         GameBoot.LoadScene();
         sslMode.modeDev = eDevMode.Dev;   // the developer start: straight on the battle screen
         typeof(sslLayoutManager).GetField("startLayer", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
