@@ -105,6 +105,9 @@ namespace GameServerStandIn
                 },
                 ["Match"] = new JsonObject { ["BossHP"] = 100000 },
             });
+            // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
+            var arena = Ev("ArenaDungeon", Tables.Get("CT_LandmarkInfos").Select(t => t.L("LandMarkID")).FirstOrDefault().ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
+            arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = raidDungeon.ToString();
             foreach (long id in new long[] { 100, 200, 300 })
             {
                 var p = Tables.Find("CT_PlayerInfos", "PlayerID", id);
