@@ -106,8 +106,9 @@ namespace GameServerStandIn
                 ["Match"] = new JsonObject { ["BossHP"] = 100000 },
             });
             // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
-            var arena = Ev("ArenaDungeon", Tables.Get("CT_LandmarkInfos").Select(t => t.L("LandMarkID")).FirstOrDefault().ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
-            arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = raidDungeon.ToString();
+            var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
+            var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
+            arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = (arenaDungeon == null ? 0 : arenaDungeon.L("DungeonID")).ToString();
             foreach (long id in new long[] { 100, 200, 300 })
             {
                 var p = Tables.Find("CT_PlayerInfos", "PlayerID", id);

@@ -456,7 +456,7 @@ namespace GameServerStandIn
             long mine = Rank(me, "RANK", "ARENA");
             var rows = Rows(r);
             r["Main"] = new JsonObject { ["Type"] = "RANK", ["Name"] = "ARENA", ["AllCount"] = ranked.Count };
-            foreach (var a in State.Accounts.Where(x => x != me && x.Find("deck", "battle") != null)
+            foreach (var a in State.Accounts.Where(x => x != me && x.OfType("deck").Any())   // the client fights the first deck (RO_Deck.GetArena)
                          .OrderBy(x => Math.Abs(Rank(x, "RANK", "ARENA") - mine)).ThenBy(_ => Random.Next()).Take(n))
                 rows.Add(RankJson(ranked, a, "RANK", "ARENA"));
             return 0;

@@ -149,7 +149,7 @@ namespace Dorvaria.Japan
             {
                 if (IsPlayer())
                 {
-                    var deck = RO_Deck.GetArena(ID);
+                    var deck = DB_Character.I.ContainsKey(ID) ? RO_Deck.GetArena(ID) : null;   // the opponent is loaded after GetBattle
                     if (deck == null)
                         return;
                     MaxHP = deck.GetHP(ID) + DB_Balance.GetPlayerInfo().HP;
