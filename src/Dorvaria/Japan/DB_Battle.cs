@@ -172,6 +172,7 @@ namespace Dorvaria.Japan
             public BattleData GetBattleData(BattleStatus Status)
             {
                 var data = new BattleData();
+                if (MaxHP == 0 && IsPlayer()) CreateMembers();   // the opponent's deck is loaded by now
                 var dungeon = DB_Dungeon.I != null ? DB_Dungeon.I[DungeonIdx] : null;
                 if (dungeon != null)
                 {
@@ -196,6 +197,7 @@ namespace Dorvaria.Japan
                 if (IsPlayer())
                 {
                     data.PVP_GID = ID;
+                    if (Type == TYPE.ARENA) data.ArenaIdx = DungeonIdx;   // the battle screens tell an arena fight by it
                     DB_User.Row user = DB_User.I != null ? DB_User.I[ID] : null;
                     if (user == null)
                         return data;
