@@ -203,7 +203,8 @@ namespace Mosframe
             if (type == typeof(object)) return json != null ? json.Value : value;
             if (value == null || (json != null && json.IsNull)) return type.IsValueType ? Activator.CreateInstance(type) : null;
 
-            // Objects given as JSON text.
+            // Objects given as JSON text (also a JSON string value holding that text).
+            if (json != null && json.IsString) { value = json.Value; json = null; }
             if (json == null && value is string)
             {
                 if (typeof(xRemoteAttributes).IsAssignableFrom(type))

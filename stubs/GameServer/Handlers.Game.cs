@@ -348,6 +348,16 @@ namespace GameServerStandIn
         bool Pay(Account a, string type, string name, long price, JsonArray rows)
         {
             if (price <= 0) return true;
+            if (Eq(type, "character") && Eq(name, "dina"))
+            {
+                // dina is the free (cash) and the bought (dina) amount together, the free spent first.
+                long free = a.Find("character", "cash")?.Count ?? 0, bought = a.Find("character", "dina")?.Count ?? 0;
+                if (free + bought < price) return false;
+                long fromFree = Math.Min(free, price);
+                if (fromFree > 0) SetCount(a, "character", "cash", free - fromFree, rows);
+                if (price > fromFree) SetCount(a, "character", "dina", bought - (price - fromFree), rows);
+                return true;
+            }
             var key = Eq(type, "item") ? "item" : "character";
             var d = a.Find(key, name);
             if (d == null || d.Count < price) return false;
@@ -391,18 +401,21 @@ namespace GameServerStandIn
                 bool tutorial = box < 0;
                 long luckyBox = tutorial ? -box - 1 : box;
                 var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == luckyBox).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
-                JsonObject Box(string pos, string payName, long price, long count) => new JsonObject
+                // BoxID is the box's key in Boxs (the client sends it back); Position left/right
+                // places it on the banner (single/second summon).
+                JsonObject Box(string key, string pos, string payName, long price, long count) => new JsonObject
                 {
-                    ["BoxID"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
-                    ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1, ["Desc"] = string.Empty,
+                    ["BoxID"] = long.Parse(key), ["LuckyBox"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
+                    ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1,
+                    ["Desc"] = "Summon " + count + " card(s) for " + price + " " + payName + "?",
                 };
                 var attr = new JsonObject
                 {
                     ["Attr"] = new JsonObject { ["Title"] = "gacha " + idx, ["Npc"] = string.Empty },
                     ["Fevereffects"] = new JsonArray(),
-                    ["Banner"] = new JsonObject { ["URL"] = string.Empty, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
+                    ["Banner"] = new JsonObject { ["URL"] = "banner" + idx, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
                     ["ProbInfo"] = new JsonObject { ["Cards"] = new JsonArray(cards.Take(5).Select(c => (JsonNode)c).ToArray()), ["CLists"] = new JsonArray(cards.Select(c => (JsonNode)c.DeepClone()).ToArray()), ["Probs"] = new JsonArray() },
-                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "cash", 0, 5) } : new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
+                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "left", "dina", 0, 5) } : new JsonObject { ["1"] = Box("1", "left", "dina", 30, 1), ["2"] = Box("2", "right", "karma", 300, 1) },
                 };
                 gachas.Add(new JsonObject
                 {
@@ -443,12 +456,12 @@ namespace GameServerStandIn
             if (box == null) return 21;
             if (Eq(Json.Str(gacha["Type"]), "tutorial") && a.Logs.Any(l => l.Type == "buygacha" && l.Name == Json.Str(gacha["Idx"]))) return 26;
             var rows = Rows(r);
-            if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             long draws = Math.Max(1, Json.Long(box["Count"]));
             if (a.OfType("card").Count() + draws > Math.Max(1, Char(a, "cardbox"))) { return 10216; }
+            if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             for (int i = 0; i < draws; i++)
             {
-                var got = LuckyBox(Json.Long(box["BoxID"]));
+                var got = LuckyBox(Json.Long(box["LuckyBox"], Json.Long(box["BoxID"])));
                 if (got.Count == 0)
                 {
                     var pool = Tables.Get("CT_CardInfos").Where(c => { var k = c.E("ItemType", Tables.ItemTypeNames); return (k == 1 || k == 2) && c.L("CardID") > 0; }).ToList();
