@@ -255,15 +255,17 @@ namespace GameServerStandIn
                 });
                 idx++;
             }
-            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0).Take(12))
+            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0 && t.L("ItemlID", "ItemID") != 1040001 && !Eq(t.S("MaterialType"), "Karma") && !Eq(t.S("MaterialType"), "Dina")).Take(12))
             {
                 long price = Math.Max(10, item.L("SellAmount") * 2);
                 Add("ItemShop", item.S("Name"), "item", item.L("ItemlID", "ItemID").ToString(), 1, "character", "karma", price);
             }
-            Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "cash", 10);
-            Add("ApShop", "ap", "character", "ap", 1, "character", "cash", 10);
-            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "cash", 20);
-            Add("PlusOperShop", "karma", "character", "karma", 1000, "character", "cash", 10);
+            Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
+            Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
+            Add("ApShop", "ap", "character", "ap", 1, "character", "dina", 10);
+            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
+            Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
+            Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
             Add("CashShop", "cash 100", "character", "cash", 100, "JPY", "JPY", 120);
             Add("CashShop", "cash 500", "character", "cash", 500, "JPY", "JPY", 600);
             return shops;
