@@ -244,7 +244,7 @@ namespace GameServerStandIn
             long idx = 1;
             void Add(string shop, string name, string itemType, string itemName, long count, string payType, string payName, double price)
             {
-                var product = new JsonObject { ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["Name"] = name, ["Description"] = string.Empty, ["ItemType"] = itemType, ["ItemName"] = itemName, ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = string.Empty, ["Count"] = count, ["PlusCount"] = 0, ["Detail"] = string.Empty, ["ImageUrl"] = string.Empty };
+                var product = new JsonObject { ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["Name"] = name, ["Description"] = string.Empty, ["ItemType"] = itemType, ["ItemName"] = itemName, ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = "0", ["Count"] = count, ["PlusCount"] = 0, ["Detail"] = string.Empty, ["ImageUrl"] = string.Empty };
                 var pay = new JsonObject { ["Price"] = price, ["SaleCount"] = 0, ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["ItemType"] = payType, ["ItemName"] = payName };
                 var attr = new JsonObject { ["Attr"] = new JsonObject { ["OrderNum"] = idx }, ["Product"] = new JsonArray(product), ["Pays"] = new JsonArray(pay) };
                 shops.Add(new JsonObject
@@ -266,8 +266,8 @@ namespace GameServerStandIn
             Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
             Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
             Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
-            Add("CashShop", "cash 100", "character", "cash", 100, "JPY", "JPY", 120);
-            Add("CashShop", "cash 500", "character", "cash", 500, "JPY", "JPY", 600);
+            Add("CashShop", "100 dina", "character", "dina", 100, "cash", "JPY", 120);
+            Add("CashShop", "500 dina", "character", "dina", 500, "cash", "JPY", 600);
             return shops;
         }
 
