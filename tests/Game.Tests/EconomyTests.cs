@@ -1,0 +1,102 @@
+using System.Linq;
+using Dorvaria.Japan;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary> Gacha, shop and economy (issue 17), driven from the lobby's menu. </summary>
+public class EconomyTests
+{
+    static Account Me() { return GameSession.Server.State.Accounts.First(a => a.MID == DB_Account.I.MID); }
+
+    static GameSession InLobbyWith(string currency, long amount)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "P" + id.Substring(1, 6));
+        GameSession.Server.State.ByAccount(id).Find("character", currency).Count = amount;
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    static void OpenSingleSummon(GameSession game)
+    {
+        game.Do("click btnGacha");
+        game.Do("click btnGacha_Gacha");
+        game.WaitFor("banner2");
+        game.Do("click banner2");
+        game.WaitFor("Special summon");
+        game.Do("click codeButton0");          // the single summon, for 30 dina
+        game.WaitFor("Summon 1 card(s) for 30 dina?");
+        game.Do("click OK");
+    }
+
+    [Fact]
+    public void AGachaDrawPaysDinaAndPutsTheDrawnCardInTheBox()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            int cards = Me().OfType("card").Count();
+            OpenSingleSummon(game);
+            var screen = game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
+            Assert.Equal(70, Me().Value("character", "cash"));
+            var drawn = Me().OfType("card").Skip(cards).Single();
+            Assert.Contains(drawn.Name, new[] { "1006", "1007" });
+            Assert.Contains("label \"Card " + drawn.Name + "\"", screen);
+            Assert.Contains("lblCash label \"70\"", screen);
+        }
+    }
+
+    [Fact]
+    public void AGachaDrawIsRefusedWhenTheDinaIsShort()
+    {
+        using (var game = InLobbyWith("cash", 10))
+        {
+            int cards = Me().OfType("card").Count();
+            OpenSingleSummon(game);
+            game.WaitFor("Not enough dina.");
+            Assert.Equal(10, Me().Value("character", "cash"));
+            Assert.Equal(cards, Me().OfType("card").Count());
+        }
+    }
+
+    [Fact]
+    public void TheShopSellsAKiPotionForMedals()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("label \"Ki Potion\"");
+            game.Do("click btnBuy");                // the first line: Ki Potion, 10 medals
+            game.WaitFor("Buy for 10 Medal?");
+            game.Do("click btnConfirm");
+            var screen = game.WaitFor("Thank you for your purchase.");
+            Assert.Equal(990, Me().Value("character", "karma"));
+            Assert.Equal(1, Me().Value("item", "5001"));
+            Assert.Contains("lblKarma label \"990\"", screen);
+        }
+    }
+
+    [Fact]
+    public void ADinaPackPaidThroughDmmIsNeverPaid()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("btnCharge");
+            game.Do("click btnCharge");
+            game.WaitFor("100 dina");
+            game.Do("click prefCtrlShopPopup_Item(Clone)");
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.Do("wait 3");
+            Assert.Contains("resultPayment.kind : Failed", game.Log.ToString());
+            Assert.Equal(0, Me().Value("character", "dina"));
+            Assert.Empty(Me().Purchases);
+            Assert.Contains("_lblDina label \"0\"", game.Screen());
+        }
+    }
+}
