@@ -917,12 +917,17 @@ namespace GameServerStandIn
                     for (int i = 0; i < n; i++)
                     {
                         if (info.L("LuckyBoxID") > 0) foreach (var e in LuckyBox(info.L("LuckyBoxID"))) Give(a, e, rows);
-                        else if (ToLong(d.Name) == 1040001) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                        else if (ToLong(d.Name) == 1040001 || Eq(info.S("MaterialType"), "Expansion")) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                        // a Ki potion: IntValue Ki, or IntValue percent of the level's total Ki (IntValueType Per)
+                        else if (Eq(info.S("MaterialType"), "Potion"))
+                            AddCount(a, "character", "ki", Eq(info.S("IntValueType"), "Per") || info.S("IntValueType") == "2" ? Math.Max(1, TotalKi(a) * info.L("IntValue") / 100) : info.L("IntValue"), rows);
                     }
                 }
             }
             return 0;
         }
+
+        long TotalKi(Account a) { var info = LevelRow((int)Math.Max(1, Char(a, "level"))); return info != null && info.L("TotalKi") > 0 ? info.L("TotalKi") : 10; }
 
         /// <summary> equipitem: slot rows (Type "slot", Name = slot index, Count = the item's Idx); Category 1 equip, 2 take off. </summary>
         int EquipItem(Request q, JsonObject r)

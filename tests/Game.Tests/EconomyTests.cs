@@ -8,11 +8,12 @@ public class EconomyTests
 {
     static Account Me() { return GameSession.Server.State.Accounts.First(a => a.MID == DB_Account.I.MID); }
 
-    static GameSession InLobbyWith(string currency, long amount)
+    /// <summary> A registered player whose server state setup changed, logged in, in the lobby. </summary>
+    static GameSession InLobbyWith(System.Action<Account> setup)
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "P" + id.Substring(1, 6));
-        GameSession.Server.State.ByAccount(id).Find("character", currency).Count = amount;
+        setup(GameSession.Server.State.ByAccount(id));
         var game = new GameSession(id);
         game.WaitFor("btnNext");
         game.Do("click btnNext");
@@ -51,7 +52,7 @@ public class EconomyTests
     [Fact]
     public void AGachaDrawIsRefusedWhenTheDinaIsShort()
     {
-        using (var game = InLobbyWith("cash", 10))
+        using (var game = InLobbyWith(a => a.Find("character", "cash").Count = 10))
         {
             int cards = Me().OfType("card").Count();
             OpenSingleSummon(game);
@@ -97,6 +98,27 @@ public class EconomyTests
             Assert.Equal(0, Me().Value("character", "dina"));
             Assert.Empty(Me().Purchases);
             Assert.Contains("_lblDina label \"0\"", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void AKiPotionRechargesKi()
+    {
+        using (var game = InLobbyWith(a =>
+        {
+            a.Find("character", "ki").Count = 3;
+            a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5001", Count = 1 });
+        }))
+        {
+            long ki = Me().Value("character", "ki");
+            game.Do("click btnKiBall");
+            game.WaitFor("label \"Restores 10 Ki\"");
+            game.Do("click btnConfirm");
+            game.Do("wait 2");
+            // 3 + 10 Ki, kept at the player's total (11 at level 1)
+            Assert.Equal(System.Math.Min(ki + 10, DB_Character.O.GetTotalKi()), Me().Value("character", "ki"));
+            Assert.Equal(0, Me().Value("item", "5001"));
+            Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
         }
     }
 }
