@@ -121,4 +121,25 @@ public class EconomyTests
             Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
         }
     }
+
+    [Fact]
+    public void TheInventoryUsesACardBoxExpansion()
+    {
+        using (var game = InLobbyWith(a => a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5002", Count = 1 })))
+        {
+            long slots = Me().Value("character", "cardbox");
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Inventory");
+            game.WaitFor("prefCtrlInventoryItem(Clone)");
+            game.Do("click prefCtrlInventoryItem(Clone)");
+            game.WaitFor("label \"Adds 5 card slots\"");
+            game.Do("click btnUse");
+            game.WaitFor("Use Card Box Expansion?");
+            game.Do("click OK");
+            game.Do("wait 2");
+            Assert.Equal(slots + 5, Me().Value("character", "cardbox"));
+            Assert.Equal(0, Me().Value("item", "5002"));
+            Assert.Equal(slots + 5, (long)DB_Character.O.MaxCard.Value);
+        }
+    }
 }
