@@ -142,4 +142,68 @@ public class EconomyTests
             Assert.Equal(slots + 5, (long)DB_Character.O.MaxCard.Value);
         }
     }
+
+    // The next two open the options through the total menu (prefDialogTotalMenu, prefDialogOptionPopup: the settings job's prefabs).
+    static void OpenCoupon(GameSession game)
+    {
+        game.Do("click btnTotalMenu");
+        game.WaitFor("btnMenuOptions");
+        game.Do("click btnMenuOptions");
+        game.WaitFor("btn_Coupon");
+        game.Do("click btn_Coupon");
+        game.WaitFor("inputCoupon");
+    }
+
+    [Fact]
+    public void ACouponCodeGivesItsRewardOnce()
+    {
+        System.IO.File.WriteAllText(System.IO.Path.Combine(GameSession.Server.DataDir, "coupons.json"), "{\"HELLO17\": [{\"Type\": \"character\", \"Name\": \"karma\", \"Count\": 500}]}");
+        using (var game = GameSession.InLobby())
+        {
+            OpenCoupon(game);
+            game.Do("type inputCoupon HELLO17");
+            game.Do("click btnOK");
+            game.WaitFor("The coupon's reward was sent to your gift box.");
+            Assert.Equal(1500, Me().Value("character", "karma"));
+            Assert.Contains("HELLO17", Me().UsedCoupons);
+        }
+    }
+
+    [Fact]
+    public void AnUnknownCouponCodeIsRefused()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            OpenCoupon(game);
+            game.Do("type inputCoupon NOPE17");
+            game.Do("click btnOK");
+            game.WaitFor("The data was not found.");
+            Assert.Equal(1000, Me().Value("character", "karma"));
+            Assert.Empty(Me().UsedCoupons);
+        }
+    }
+
+    [Fact]
+    public void ThePurchaseHistoryListsAShopBuy()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("label \"Ki Potion\"");
+            game.Do("click btnBuy");
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.WaitFor("Thank you for your purchase.");
+            game.Do("click OK");
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuOptions");
+            game.Do("click btnMenuOptions");
+            game.WaitFor("btn_Purchase");
+            game.Do("click btn_Purchase");
+            var screen = game.WaitFor("Purchase/Name label \"Ki Potion\"");
+            Assert.Contains("Purchase/Count label \"x1\"", screen);
+            Assert.Contains("Purchase/Price label \"Karma10\"", screen);
+        }
+    }
 }
