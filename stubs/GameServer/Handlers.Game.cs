@@ -266,6 +266,18 @@ namespace GameServerStandIn
             Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
             Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
             Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
+            // CraftShop: one row whose Product/Pays list the craft slots 1-5 in order (layoutCraft shows
+            // entry n-1 on slot n); buying takes the tier of the next slot (BuyStart/BuyEnd = the buy count).
+            Add("CraftShop", "craft slot", "character", "craftslot", 1, "character", "karma", 100);
+            var craftAttr = Json.Obj(shops[shops.Count - 1]["Attribute"]);
+            var products = new JsonArray(); var pays = new JsonArray();
+            for (int n = 1; n <= 5; n++)
+            {
+                products.Add(new JsonObject { ["BuyStart"] = n - 2, ["BuyEnd"] = n - 2, ["Name"] = "Craft slot " + n, ["Description"] = "Craft slot " + n, ["ItemType"] = "character", ["ItemName"] = "craftslot", ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = "0", ["Count"] = 1, ["PlusCount"] = 0, ["Detail"] = "One more craft at a time", ["ImageUrl"] = string.Empty });
+                pays.Add(new JsonObject { ["Price"] = 100 * n, ["SaleCount"] = 0, ["BuyStart"] = n - 2, ["BuyEnd"] = n - 2, ["ItemType"] = "character", ["ItemName"] = "karma" });
+            }
+            craftAttr["Product"] = products; craftAttr["Pays"] = pays;
+            shops[shops.Count - 1]["Attribute"] = craftAttr.ToJsonString(Json.Options);
             Add("CashShop", "100 dina", "character", "dina", 100, "cash", "JPY", 120);
             Add("CashShop", "500 dina", "character", "dina", 500, "cash", "JPY", 600);
             return shops;
@@ -980,21 +992,33 @@ namespace GameServerStandIn
             var a = q.Account;
             long slot = q.PL("Slot");
             long craft = q.PL("Craft");
-            if (craft <= 0 || slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
+            // Slots count from 1 (layoutCraft's slot index) up to the character's craftslot.
+            if (craft <= 0 || slot < 1 || slot > Math.Max(1, Char(a, "craftslot"))) return 10201;
             var busy = a.Find("craftslot", slot.ToString());
             if (busy != null && busy.Count != 0) return 10215;
-            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).GroupBy(m => m).ToList();
-            foreach (var m in materials)
+            var recipe = CraftInfo(craft);
+            // Items i: Material = the CT_CraftInfos row (Index), DataIdx = the item's or card's Idx.
+            var uses = new List<(TableRow mat, DataRow row)>();
+            foreach (var it in q.Items)
             {
-                var item = a.Find("item", m.Key.ToString());
-                if (item == null || item.Count < m.Count()) return 10216;
+                var mat = Tables.Find("CT_CraftInfos", "Index", Json.Long(it["Material"]));
+                var row = a.Find(Json.Long(it["DataIdx"]));
+                if (mat == null || row == null) return 10212;
+                if (Eq(mat.S("MaterialType"), "Item") && (!Eq(row.Type, "item") || row.Name != mat.L("MaterialID").ToString() || row.Count < Math.Max(1, mat.L("Value")))) return 10216;
+                uses.Add((mat, row));
             }
+            if (recipe != null && uses.Count < Tables.Get("CT_CraftInfos").Count(m => m.L("CraftID") == recipe.L("CraftID"))) return 10216;
             var rows = Rows(r);
-            foreach (var m in materials) AddCount(a, "item", m.Key.ToString(), -m.Count(), rows);
-            foreach (var idx in q.Items.SelectMany(i => Json.Longs(i["DataIdx"])).Where(i => i > 0))
+            if (recipe != null && recipe.L("Amount") > 0)
             {
-                var c = Card(a, idx);
-                if (c != null) { a.Rows.Remove(c); rows.Add(RowJson(c, "del", OP_DEL, a.MID)); }
+                var buy = (recipe.S("BuyType") ?? string.Empty).ToLowerInvariant();
+                var payName = buy == "cash" || buy == "1" ? "dina" : buy == "fame" || buy == "3" ? "fame" : "karma";
+                if (!Pay(a, "character", payName, recipe.L("Amount"), rows)) return 10216;
+            }
+            foreach (var (mat, row) in uses)
+            {
+                if (Eq(row.Type, "item")) AddCount(a, "item", row.Name, -Math.Max(1, mat.L("Value")), rows);
+                else { a.Rows.Remove(row); rows.Add(RowJson(row, "del", OP_DEL, a.MID)); }
             }
             var info = CraftInfo(craft);
             long seconds = info != null && info.L("Duration") > 0 ? info.L("Duration") : 60;
@@ -1025,7 +1049,7 @@ namespace GameServerStandIn
             var rows = Rows(r);
             long duration = Json.Long(Json.Obj(d.Attribute)["Duration"]);
             if (q.PL("Category") == 0 && d.Modified.AddSeconds(duration) > DateTime.Now) return 10213;
-            if (q.PL("Category") == 1 && !Pay(a, "character", "cash", 10, rows)) return 10216;
+            if (q.PL("Category") == 1 && !Pay(a, "character", "dina", 10, rows)) return 10216;
             var info = CraftInfo(craft);
             if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
             else if (info != null && info.L("ObjectID") > 0)
