@@ -81,6 +81,23 @@ public class EconomyTests
     }
 
     [Fact]
+    public void TheShopRefusesABuyWhenTheMedalsAreShort()
+    {
+        using (var game = InLobbyWith(a => a.Find("character", "karma").Count = 5))
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("label \"Ki Potion\"");
+            game.Do("click btnBuy");
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.WaitFor("Not enough to do this.");
+            Assert.Equal(5, Me().Value("character", "karma"));
+            Assert.Equal(0, Me().Value("item", "5001"));
+        }
+    }
+
+    [Fact]
     public void ADinaPackPaidThroughDmmIsNeverPaid()
     {
         using (var game = GameSession.InLobby())
