@@ -602,6 +602,9 @@ public class layoutAchievement : sslLayoutUnit
 	/// <param name="item">Achieve item.</param>
 	public void MsgClickReceiveItemReward(ctrlAchieveItem item)
 	{
+		List<AchievementManager.Data> list = new List<AchievementManager.Data>();
+		if(null != item && null != item.AchieveData) list.Add(item.AchieveData);
+		StartCoroutine(ProcReceiveReward_Co(list));
 	}
 	
 	/// <summary>
@@ -609,6 +612,50 @@ public class layoutAchievement : sslLayoutUnit
 	/// </summary>
 	public void MsgClickReceiveAll()
 	{
+		List<AchievementManager.Data> list = new List<AchievementManager.Data>();
+		if(null != _currList && currTabType != AchieveTabType.Quest) list.AddRange(_currList);
+		StartCoroutine(ProcReceiveReward_Co(list));
+	}
+
+	/// <summary>
+	/// Brings each entry up to date and claims those whose reward is due, one after another:
+	/// ordinary ones through RM_SetAchievement and the clear log, daily and season ones through
+	/// RM_SetEvent. With nothing due the player is told so.
+	/// </summary>
+	private IEnumerator ProcReceiveReward_Co(List<AchievementManager.Data> list)
+	{
+		int received = 0;
+		foreach(AchievementManager.Data data in list)
+		{
+			AchievementManager.I.UpdateData(data.IDx);
+			if(!data.IsCanReward) continue;
+
+			data.State = AchievementManager.STATE.ReqReward;
+			bool requesting = true;
+			if(data.Info.AchievementCategory == Enumerations.AchievementCategory.Ordinary)
+			{
+				RM.SetAchievement((int)data.IDx).Request(rm => {
+					if(rm.Method.ResultCode != 0) { requesting = false; return; }
+					RM.GetClearAchievementLog(data.IDx.ToString()).Request(log => requesting = false);
+				});
+			}
+			else
+			{
+				RM.SetEvent(data.IDx - 100000000L, 0).Request(rm => requesting = false);
+			}
+			while(requesting) yield return null;
+
+			if(data.State == AchievementManager.STATE.ReqReward) data.State = AchievementManager.STATE.Ing;
+			AchievementManager.I.OnChangeData(data.IDx);
+			if(data.IsComplete) received++;
+		}
+
+		if(received == 0)
+		{
+			yield return StartCoroutine(sslProcess.I.Layer.GetDialogAgent().NoticeDialog(Localization.Get("layoutAchievement_NoReward"), Localization.Get("common0"), null));
+		}
+		yield return StartCoroutine(RefreshView());
+		sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENT);
 	}
 	
 	/// <summary>

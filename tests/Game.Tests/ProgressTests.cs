@@ -1,0 +1,31 @@
+using System.Linq;
+using Xunit;
+
+/// <summary> Issue 18: quests, achievements, collection and profile, driven from the lobby. </summary>
+public class ProgressTests
+{
+    [Fact]
+    public void ReceiveAllClaimsTheAchievementsThatAreDue()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuAchievement");
+            game.Do("click btnMenuAchievement");
+            game.WaitFor("tabOrdinary");
+            game.Do("click tabOrdinary");
+            game.WaitFor("Veteran");
+            long karma = account.Value("character", "karma");
+            Assert.DoesNotContain(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
+
+            game.Do("click btnReceiveAll");          // "Newcomer" (claimed at login) opened "Veteran": its reward is due
+            game.WaitFor("lblAchieveCount label \"2\"");
+            Assert.Contains(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
+            Assert.Equal(karma + 100, account.Value("character", "karma"));
+
+            game.Do("click btnReceiveAll");          // nothing left: the code's own notice
+            game.WaitFor(Localization.Get("layoutAchievement_NoReward"));
+        }
+    }
+}
