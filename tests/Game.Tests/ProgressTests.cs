@@ -28,4 +28,34 @@ public class ProgressTests
             game.WaitFor(Localization.Get("layoutAchievement_NoReward"));
         }
     }
+
+    [Fact]
+    public void TheProfileSavesTheGreetingAndWearsAnEarnedTitle()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnMyInfo");
+            game.WaitFor("btnIntroduce");
+            game.Do("click btnIntroduce");
+            game.WaitFor("InputIntroduce");
+            game.Do("type InputIntroduce " + new string('x', 33));   // too long: refused
+            game.Do("click btnIntroduceOK");
+            game.WaitFor(Localization.Get("unitDIntroducePopup0"));
+            game.Do("click OK");
+            game.Do("type InputIntroduce Hello from the stand-in");
+            game.Do("click btnIntroduceOK");
+            game.WaitFor("input_Introduce label \"Hello from the stand-in\"");
+            Assert.Equal("Hello from the stand-in", account.Greeting);
+
+            game.Do("click btnTitle");                  // "Newcomer", claimed at login, gave the title "Rookie"
+            game.WaitFor("Rookie");
+            game.Do("click prefCtrlTitle_Item(Clone)");
+            game.Do("click btnEquip");
+            game.WaitFor("\u25b6Rookie");
+            game.Do("click btnTitleClose");
+            game.WaitFor("input_Title label \"Rookie\"");
+            Assert.Equal(1, account.Value("character", "title"));
+        }
+    }
 }
