@@ -1,0 +1,50 @@
+using Xunit;
+
+/// <summary> Issue 20: options, story replay and the developer tools, driven from the lobby. </summary>
+public class SettingsTests
+{
+    static GameSession Start(string id)
+    {
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    static void OpenOptions(GameSession game)
+    {
+        game.Do("click btnTotalMenu");
+        game.WaitFor("btnMenuOptions");
+        game.Do("click btnMenuOptions");
+        game.WaitFor("bg_BGSound sprite");
+    }
+
+    [Fact]
+    public void SoundAndSleepSettingsOutliveARestartAndPushGoesToTheServer()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Opt" + id.Substring(1, 5));
+        using (var game = Start(id))
+        {
+            OpenOptions(game);
+            Assert.Contains("bg_BGSound sprite Icon_BGM_ON", game.Screen());
+            game.Do("click btn_BGSound");
+            game.Do("click btn_DPLock");
+            game.Do("click btn_MsgAlarm");
+            game.Do("wait 1");
+            var screen = game.Screen();
+            Assert.Contains("bg_BGSound sprite Icon_BGM_OFF", screen);
+            Assert.Contains("bg_DPLock sprite Icon_Screen_Sleep", screen);
+            Assert.Contains("\"pushadmin\":\"0\"", GameSession.Server.State.ByAccount(id).DeviceAttribute);
+        }
+        using (var game = Start(id))
+        {
+            OpenOptions(game);
+            var screen = game.Screen();
+            Assert.Contains("bg_BGSound sprite Icon_BGM_OFF", screen);
+            Assert.Contains("bg_DPLock sprite Icon_Screen_Sleep", screen);
+            Assert.Contains("bg_MsgAlarm sprite Icon_Alarm_Message_Off", screen);
+        }
+    }
+}
