@@ -58,4 +58,25 @@ public class ProgressTests
             Assert.Equal(1, account.Value("character", "title"));
         }
     }
+
+    [Fact]
+    public void AQuestWhoseConditionIsMetCompletesAndRewards()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.WaitFor("lbl_Title label \"Newcomer\"");    // reached at login
+            game.Do("click btnAchieveClose");
+            game.WaitFor("A new adventurer arrives in town.");   // the quest starts with its story
+            long karma = account.Value("character", "karma");
+            game.Do("click btnStoryNext");
+            game.WaitFor("I will do my best!");
+            game.Do("wait 1");
+            game.Do("click btnStoryNext");                       // the story's end: "Newcomer" achieved, the quest is done
+            game.WaitFor("lbl_Desc_Tina label \"" + Localization.Get("quest_desc_101") + "\"");
+            Assert.Contains(account.Logs, l => l.Type == "clearquest" && l.Name == "101");
+            Assert.Equal(karma + 100, account.Value("character", "karma"));
+            game.Do("click btnConfirm_Tina");
+        }
+    }
 }
