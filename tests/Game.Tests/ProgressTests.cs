@@ -4,12 +4,26 @@ using Xunit;
 /// <summary> Issue 18: quests, achievements, collection and profile, driven from the lobby. </summary>
 public class ProgressTests
 {
+    /// <summary> A registered player at level 2 (which "Newcomer" and Tina's first quest ask for), logged in, in the lobby. </summary>
+    static GameSession AtLevel2(out GameServerStandIn.Account account)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Q" + id.Substring(1, 6));
+        account = GameSession.Server.State.ByAccount(id);
+        account.Find("character", "level").Count = 2;
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
     [Fact]
     public void ReceiveAllClaimsTheAchievementsThatAreDue()
     {
-        using (var game = GameSession.InLobby())
+        GameServerStandIn.Account account;
+        using (var game = AtLevel2(out account))
         {
-            var account = GameSession.Server.State.Accounts.Last();
             game.Do("click btnTotalMenu");
             game.WaitFor("btnMenuAchievement");
             game.Do("click btnMenuAchievement");
@@ -19,7 +33,7 @@ public class ProgressTests
             long karma = account.Value("character", "karma");
             Assert.DoesNotContain(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
 
-            game.Do("click btnReceiveAll");          // "Newcomer" (claimed at login) opened "Veteran": its reward is due
+            game.Do("click btnReceiveAll");          // "Newcomer" (claimed at login, level 2) opened "Veteran": its reward is due
             game.WaitFor("lblAchieveCount label \"2\"");
             Assert.Contains(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
             Assert.Equal(karma + 100, account.Value("character", "karma"));
@@ -32,9 +46,9 @@ public class ProgressTests
     [Fact]
     public void TheProfileSavesTheGreetingAndWearsAnEarnedTitle()
     {
-        using (var game = GameSession.InLobby())
+        GameServerStandIn.Account account;
+        using (var game = AtLevel2(out account))
         {
-            var account = GameSession.Server.State.Accounts.Last();
             game.Do("click btnMyInfo");
             game.WaitFor("btnIntroduce");
             game.Do("click btnIntroduce");
@@ -62,9 +76,9 @@ public class ProgressTests
     [Fact]
     public void AQuestWhoseConditionIsMetCompletesAndRewards()
     {
-        using (var game = GameSession.InLobby())
+        GameServerStandIn.Account account;
+        using (var game = AtLevel2(out account))
         {
-            var account = GameSession.Server.State.Accounts.Last();
             game.WaitFor("lbl_Title label \"Newcomer\"");    // reached at login
             game.Do("click btnAchieveClose");
             game.WaitFor("A new adventurer arrives in town.");   // the quest starts with its story
