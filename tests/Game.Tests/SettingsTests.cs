@@ -47,4 +47,18 @@ public class SettingsTests
             Assert.Contains("bg_MsgAlarm sprite Icon_Alarm_Message_Off", screen);
         }
     }
+
+    [Fact]
+    public void TheOptionsReplayTheOpeningAndTheStoryMovies()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            OpenOptions(game);
+            var output = game.Do("click btn_Opening") + game.Do("wait 2");     // the movie stand-in names what it plays
+            Assert.Matches("movie \\S*movie_start", output);
+            output = game.Do("click btn_Story") + game.Do("wait 2");
+            Assert.Matches("movie \\S*movie_story", output);
+            Assert.Contains("bg_BGSound sprite", game.Screen());    // back on the options once the movies end
+        }
+    }
 }
