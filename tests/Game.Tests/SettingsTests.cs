@@ -61,4 +61,18 @@ public class SettingsTests
             Assert.Contains("bg_BGSound sprite", game.Screen());    // back on the options once the movies end
         }
     }
+
+    [Fact]
+    public void AnAdminAccountGetsTheAdminToolFlagAndTheLanguageSwitch()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Adm" + id.Substring(1, 5));
+        GameSession.Server.State.ByAccount(id).AdminType = 1;
+        using (var game = Start(id))
+        {
+            Assert.Equal(1, Dorvaria.Japan.LocalDataManager.I.GetOpenAdminTool());   // RM_GetAdmin after login
+            OpenOptions(game);
+            Assert.Contains("LanguageLabel label \"" + Dorvaria.Japan.ProjectManager.I.Language + "\"", game.Screen());
+        }
+    }
 }
