@@ -5,12 +5,14 @@ using Xunit;
 public class ProgressTests
 {
     /// <summary> A registered player at level 2 (which "Newcomer" and Tina's first quest ask for), logged in, in the lobby. </summary>
-    static GameSession AtLevel2(out GameServerStandIn.Account account)
+    static GameSession AtLevel2(out GameServerStandIn.Account account) { return AtLevel(2, out account); }
+
+    static GameSession AtLevel(int level, out GameServerStandIn.Account account)
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "Q" + id.Substring(1, 6));
         account = GameSession.Server.State.ByAccount(id);
-        account.Find("character", "level").Count = 2;
+        account.Find("character", "level").Count = level;
         var game = new GameSession(id);
         game.WaitFor("btnNext");
         game.Do("click btnNext");
@@ -91,6 +93,30 @@ public class ProgressTests
             Assert.Contains(account.Logs, l => l.Type == "clearquest" && l.Name == "101");
             Assert.Equal(karma + 100, account.Value("character", "karma"));
             game.Do("click btnConfirm_Tina");
+        }
+    }
+
+    [Fact]
+    public void TrophyTrainingStartsAtTheHighestLevelOnly()
+    {
+        GameServerStandIn.Account account;
+        using (var game = AtLevel(2, out account))
+        {
+            game.Do("click btnMyInfo");
+            game.WaitFor("prefCtrlTrophy_Item(Clone)");
+            game.Do("click btnTrainingStart");                   // level 2 of 20: refused
+            game.WaitFor(Localization.Get("layoutInformation2"));
+        }
+        using (var game = AtLevel(20, out account))
+        {
+            game.Do("click btnMyInfo");
+            game.WaitFor("prefCtrlTrophy_Item(Clone)");
+            game.Do("click LayoutManager/Show/prefLayoutInformation(Clone)/PosItem/pos1/prefCtrlTrophy_Item(Clone)");     // the sword (101)
+            game.Do("click btnTrainingStart");
+            game.WaitFor("\"" + Localization.Get("PE0451") + "\"");    // the notice's button
+            game.Do("click " + Localization.Get("PE0451"));
+            game.Do("wait 2");
+            Assert.Equal(101, account.Value("character", "trophy"));
         }
     }
 }
