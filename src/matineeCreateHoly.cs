@@ -101,11 +101,11 @@ public class matineeCreateHoly : sslControlUnit
 		// These lookups assume InstObjs[0..4] line up with HolyID order, which holds only when all
 		// five elementalName entries are set and every prefab loads. A skipped or failed load
 		// shifts every later index.
-		scriptFreisis = InstObjs[ (int) Table.Enumerations.HolyID.Feisis	].GetComponent<matineeElemental>();
-		scriptOdius = InstObjs[ (int) Table.Enumerations.HolyID.Odius		].GetComponent<matineeElemental>();
-		scriptTirsha = InstObjs[ (int) Table.Enumerations.HolyID.Tirsha		].GetComponent<matineeElemental>();
-		scriptSetinel = InstObjs[ (int) Table.Enumerations.HolyID.Setinel	].GetComponent<matineeElemental>();
-		scriptToninure = InstObjs[ (int) Table.Enumerations.HolyID.Toninure	].GetComponent<matineeElemental>();
+		scriptFreisis = InstObjs[ (int) Table.Enumerations.HolyID.Feisis	- 1 ].GetComponent<matineeElemental>();
+		scriptOdius = InstObjs[ (int) Table.Enumerations.HolyID.Odius		- 1 ].GetComponent<matineeElemental>();
+		scriptTirsha = InstObjs[ (int) Table.Enumerations.HolyID.Tirsha		- 1 ].GetComponent<matineeElemental>();
+		scriptSetinel = InstObjs[ (int) Table.Enumerations.HolyID.Setinel	- 1 ].GetComponent<matineeElemental>();
+		scriptToninure = InstObjs[ (int) Table.Enumerations.HolyID.Toninure	- 1 ].GetComponent<matineeElemental>();
 
 		GameObject InstEffectText = NGUITools.AddChild(Sq1, EffectText);
 		InstObjs.Add( InstEffectText );
