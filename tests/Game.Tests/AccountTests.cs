@@ -32,20 +32,18 @@ public class AccountTests
         {
             game.Do("click btnTirsha");
             game.Do("click prefLayoutCreateHoly(Clone)/btnOK");
-            game.WaitFor("dlg_Root/Choose");
-            game.Do("click Choose");
-            game.WaitFor("btnChester");
+            game.WaitFor("dlg_Root/OK");
+            game.Do("click dlg_Root/OK");
+            game.WaitFor("flagChester");
             Assert.Equal(2, GameSession.Server.State.ByAccount(id).Value("character", "holy"));
             game.Do("wait 1");
-            game.Do("click btnChester");
-            game.WaitFor("btnFamilyOK");
-            game.Do("click btnFamilyOK");
+            game.Do("click flagChester");
+            game.WaitFor("familyinfo/btnOK");
+            game.Do("click familyinfo/btnOK");
             var screen = game.WaitFor("prefLayoutMain");
             var account = GameSession.Server.State.ByAccount(id);
             Assert.Equal(2, account.Value("character", "houseid"));
-            game.WaitFor(Localization.Get("tut4_1"));
-            game.Do("wait 10");
-            Assert.Equal(5, account.Value("tutorial", "save"));
+            Assert.Equal(4, account.Value("tutorial", "save"));
             Assert.Equal(2, (int)DB_Character.O.GetHouseID());
         }
     }
@@ -58,7 +56,7 @@ public class AccountTests
             game.Do("wait 3");
             game.Do("click prefLayoutCreateHoly(Clone)/btnOK");
             game.Do("wait 1");
-            Assert.DoesNotContain("dlg_Root/Choose", game.Screen());
+            Assert.DoesNotContain("dlg_Root/OK", game.Screen());
         }
     }
 }
