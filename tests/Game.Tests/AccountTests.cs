@@ -59,4 +59,75 @@ public class AccountTests
             Assert.DoesNotContain("dlg_Root/OK", game.Screen());
         }
     }
+    [Fact]
+    public void APlayerSetsASuccessionPasswordFromTheOptions()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuOptions");
+            game.Do("click btnMenuOptions");
+            game.WaitFor("btnCodeIssued");
+            game.Do("click btnCodeIssued");
+            game.WaitFor("btnSuccessionCode");
+            game.Do("click btnSuccessionCode");
+            var screen = game.WaitFor("btnCodeOK");
+            Assert.Contains("lbl_Nickname label \"" + DB_User.O.NickName + "\"", screen);
+            game.Do("type Passward/Input abc1");             // too short: refused
+            game.Do("type ReEnter/Input abc1");
+            game.Do("click btnCodeOK");
+            game.WaitFor(Localization.Get("PE0843"));
+            game.Do("click OK");
+            game.Do("type Passward/Input secret7");
+            game.Do("type ReEnter/Input secret7");
+            game.Do("click btnCodeOK");
+            game.WaitFor(Localization.Get("PE0844"));
+            Assert.Equal("secret7", GameSession.Server.State.ByName(DB_User.O.NickName).Password);
+        }
+    }
+    [Fact]
+    public void ResettingTheDataGoesBackToTheTitleAndTheNextLoginStartsANewAccount()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var mid = (long)DB_Account.I.MID;
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuOptions");
+            game.Do("click btnMenuOptions");
+            game.WaitFor("btnCodeIssued");
+            game.Do("click btnCodeIssued");
+            game.WaitFor("btnSuccessionCode");
+            game.Do("click btnSuccessionCode");
+            game.WaitFor("btnCodeReset");
+            game.Do("click btnCodeReset");
+            game.WaitFor(Localization.Get("PE0851"));
+            game.Do("click dlg_Root/OK");
+            var screen = game.WaitFor("prefLayoutVersion");
+            Assert.DoesNotContain("prefLayoutMain", screen);
+            Assert.Null(GameSession.Server.State.Accounts.Find(a => a.MID == mid));
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            game.WaitFor("btnConfirm");                       // the welcome of a new account
+        }
+    }
+    [Fact]
+    public void OnAndroidTheBackKeyAsksAndQuits()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            Environment.SetEnvironmentVariable("GAME_PLATFORM", "Android");
+            try
+            {
+                game.Do("key escape");
+                game.WaitFor("dlg_Root/Cancel");
+                game.Do("click dlg_Root/Cancel");               // cancel: the game goes on
+                Assert.False(UnityEngine.Application.isQuitting);
+                game.Do("key escape");
+                game.WaitFor("dlg_Root/OK");
+                game.Do("click dlg_Root/OK");
+                Assert.True(UnityEngine.Application.isQuitting);
+            }
+            finally { Environment.SetEnvironmentVariable("GAME_PLATFORM", null); }
+        }
+    }
 }
