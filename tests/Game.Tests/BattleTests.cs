@@ -48,7 +48,7 @@ public class BattleTests
         battle.CreateMembers();
         DB_Battle.I.SetValue(31, battle);
 
-        // the screen opens, the intro plays; as the fight begins the player taps "skip"
+        // the screen opens and its intro plays (camera and card clips report back through their events)
         BattleManager manager = null;
         for (int i = 0; i < 30 * 60 && (manager == null || manager.State != BattleManager.BattleState.PLAY); i++)
         {
@@ -56,9 +56,8 @@ public class BattleTests
             manager = Object.FindObjectOfType<BattleManager>();
         }
         Assert.Equal(BattleManager.BattleState.PLAY, manager.State);
-        UnityPlayer.Execute("click btnSkip");
 
-        // turns run until one side falls; the screen then plays the end and reports the result
+        // the turns play out, animated, until one side falls; the screen then plays the end and reports the result
         Dictionary<string, object> sent = null;
         for (int i = 0; i < 30 * 600 && sent == null; i++)
         {
@@ -68,10 +67,25 @@ public class BattleTests
         }
         Assert.Equal(BattleManager.BattleState.FINISH, manager.State);
         Assert.False(manager.Enemy.isAlive);
+        Assert.True(manager.Turn > 2);
         Assert.True(manager.Player.CurHp > 0);
         Assert.True(sslProcess.I.dataLocal.IsWinLose);
         Assert.NotNull(sent);
         Assert.Equal(RM_EndBattle.CATEGORY.WIN, System.Convert.ToInt32(sent["Category"]));
         Assert.Equal(51L, System.Convert.ToInt64(sent["Idx"]));
+    }
+
+    /// <summary> The holy matchup of CT_HolyInfos scales a hit as BattleCalculator computes it. </summary>
+    [Fact]
+    public void HolyMatchupFromTheTableScalesTheDamage()
+    {
+        UnityPlayer.Reset();
+        new GameObject("CT_HolyInfos").AddComponent<CT_HolyInfos>();
+        var odius = CT_HolyInfos.I[(int)Table.Enumerations.HolyID.Odius];
+
+        Assert.Equal(100 * odius.AAValue, BattleCalculator.GetDamage(100, odius.HolyID, odius.AddAtkAtom), 3);
+        Assert.Equal(100 * odius.SAValue, BattleCalculator.GetDamage(100, odius.HolyID, odius.SubAtkAtom), 3);
+        Assert.Equal(100f, BattleCalculator.GetDamage(100, odius.HolyID, Table.Enumerations.HolyID.Toninure), 3);
+        Assert.True(odius.AAValue > 1f && odius.SAValue < 1f);
     }
 }
