@@ -46,6 +46,13 @@ public class AccountTests
             Assert.Equal(4, account.Value("tutorial", "save"));
             Assert.Equal(2, (int)DB_Character.O.GetHouseID());
         }
+        using (var again = new GameSession(id))                 // the next login finishes the tutorial (step 10)
+        {
+            again.WaitFor("btnNext");
+            again.Do("click btnNext");
+            again.WaitFor("prefLayoutMain");
+            Assert.Equal(10, GameSession.Server.State.ByAccount(id).Value("tutorial", "save"));
+        }
     }
 
     [Fact]
