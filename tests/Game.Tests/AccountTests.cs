@@ -137,4 +137,32 @@ public class AccountTests
             finally { Environment.SetEnvironmentVariable("GAME_PLATFORM", null); }
         }
     }
+    [Fact]
+    public void RefusingTheTermsAndNotQuittingReloadsToTheTitle()
+    {
+        using (var game = new GameSession(GameSession.NewId()))
+        {
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.WaitFor("btnRefuse");
+            game.Do("click btnRefuse");
+            game.WaitFor("dlg_Root/Cancel");
+            var loaded = new System.Collections.Generic.List<int>();
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> seen = (s, m) => loaded.Add(s.buildIndex);
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += seen;
+            try
+            {
+                game.Do("click dlg_Root/Cancel");              // NetworkManager.GotoLogin: "ReloadScene", then scene 0
+                game.Do("wait 3");
+            }
+            finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= seen; }
+            Assert.Equal(0, loaded[loaded.Count - 1]);
+            Assert.Equal(2, loaded.Count);
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            game.WaitFor("btnConfirm");                       // logged in again: still a new account
+        }
+    }
 }
