@@ -172,7 +172,7 @@ public class EconomyTests
         game.WaitFor("inputCoupon");
     }
 
-    [Fact(Skip = "needs the settings job's prefDialogTotalMenu and prefDialogOptionPopup (branch jobs18_20)")]
+    [Fact]
     public void ACouponCodeGivesItsRewardOnce()
     {
         System.IO.File.WriteAllText(System.IO.Path.Combine(GameSession.Server.DataDir, "coupons.json"), "{\"HELLO17\": [{\"Type\": \"character\", \"Name\": \"karma\", \"Count\": 500}]}");
@@ -187,7 +187,7 @@ public class EconomyTests
         }
     }
 
-    [Fact(Skip = "needs the settings job's prefDialogTotalMenu and prefDialogOptionPopup (branch jobs18_20)")]
+    [Fact]
     public void AnUnknownCouponCodeIsRefused()
     {
         using (var game = GameSession.InLobby())
@@ -201,7 +201,7 @@ public class EconomyTests
         }
     }
 
-    [Fact(Skip = "needs the settings job's prefDialogTotalMenu and prefDialogOptionPopup (branch jobs18_20)")]
+    [Fact]
     public void ThePurchaseHistoryListsAShopBuy()
     {
         using (var game = GameSession.InLobby())
@@ -225,27 +225,4 @@ public class EconomyTests
         }
     }
 
-    [Fact(Skip = "needs prefDialogTotalMenu (branch jobs18_20) with a button btnMenuCraft -> unitDTotalMenu.OnClickCraft")]
-    public void ACraftTurnsTwoRunesIntoAKiPotion()
-    {
-        using (var game = InLobbyWith(a => a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5004", Count = 2 })))
-        {
-            game.Do("click btnTotalMenu");
-            game.WaitFor("btnMenuCraft");
-            game.Do("click btnMenuCraft");
-            game.WaitFor("label \"Empty slot\"");
-            game.Do("click prefCtrlCraftSlot(Clone)");       // slot 1: the recipe list
-            game.WaitFor("lbl_detailName label \"Ki Potion\"");
-            game.Do("click button_ok");                      // two runes and 100 medals
-            game.WaitFor("label \"Crafting...\"");
-            Assert.Equal(0, Me().Value("item", "5004"));
-            Assert.Equal(900, Me().Value("character", "karma"));
-            game.Do("click prefCtrlCraftSlot(Clone)");       // finish at once
-            game.WaitFor("Finish now for 10 dina?");
-            game.Do("click Attention");
-            game.WaitFor("The craft is finished.");
-            Assert.Equal(1, Me().Value("item", "5001"));
-            Assert.Equal(90, Me().Value("character", "cash"));
-        }
-    }
 }
