@@ -127,6 +127,20 @@ namespace UnityEngine
         public float frameRate = 30f;
         public WrapMode wrapMode;
         public bool legacy = true;
+        [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
+        /// <summary>The clip's events, in time order; each calls its function on the playing object (SendMessage).</summary>
+        public AnimationEvent[] events { get => m_Events.ToArray(); set { m_Events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); } }
+        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
+    }
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+        public float floatParameter;
+        public int intParameter;
+        public Object objectReferenceParameter;
+        public SendMessageOptions messageOptions = SendMessageOptions.DontRequireReceiver;
     }
     public sealed class AnimationState
     {
@@ -137,6 +151,7 @@ namespace UnityEngine
         public bool enabled;
         public WrapMode wrapMode;
         internal float startTime;
+        internal float fired = -1f;   // clip time up to which its events have fired
         public float length => clip != null ? clip.length : 0f;
         public float time { get => enabled ? (Time.time - startTime) * speed : 0f; set => startTime = Time.time - (speed != 0 ? value / speed : value); }
         public float normalizedTime { get => length > 0 ? time / length : 1f; set => time = value * length; }
@@ -181,8 +196,48 @@ namespace UnityEngine
         {
             if (animation == null) return false;
             Stop(); queued.Clear();
-            var s = State(animation); s.enabled = true; s.startTime = Time.time;
+            var s = State(animation); s.enabled = true; s.startTime = Time.time; s.fired = -1f;
+            if (!playing.Contains(this)) playing.Add(this);
             return true;
+        }
+
+        // Animation events: each frame (after Update, before LateUpdate, as the engine samples
+        // animations) a playing clip fires the events its time has passed, up to the clip's end.
+        static readonly List<Animation> playing = new List<Animation>();
+        internal static void Reset() => playing.Clear();
+        internal static void Tick()
+        {
+            foreach (var a in playing.ToArray())
+            {
+                if (!Object.Alive(a)) { playing.Remove(a); continue; }
+                if (a.isActiveAndEnabled) a.FireEvents();
+                if (!a.isPlaying) playing.Remove(a);
+            }
+        }
+        void FireEvents()
+        {
+            foreach (var s in new List<AnimationState>(states.Values))
+            {
+                if (!s.enabled || s.clip == null) continue;
+                var wm = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+                bool loop = wm == WrapMode.Loop || wm == WrapMode.PingPong;
+                float t = s.time, len = s.length;
+                if (!loop) t = Math.Min(t, len);
+                else if (len > 0 && t - s.fired > len) s.fired = t - len;   // at most one round a frame
+                float start = s.startTime;
+                foreach (var e in s.clip.events)
+                {
+                    float et = e.time;
+                    if (loop && len > 0) { et += (float)Math.Floor(Math.Max(0f, s.fired) / len) * len; if (et <= s.fired) et += len; }
+                    if (et <= s.fired || et > t) continue;
+                    s.fired = et;
+                    object arg = e.objectReferenceParameter != null ? e.objectReferenceParameter : e.stringParameter != null ? e.stringParameter : null;
+                    if (arg != null) gameObject.SendMessage(e.functionName, arg, e.messageOptions);
+                    else gameObject.SendMessage(e.functionName, null, e.messageOptions);
+                    if (!s.enabled || s.startTime != start || !isActiveAndEnabled) break;   // the event played another clip
+                }
+                if (s.enabled && s.startTime == start) s.fired = Math.Max(s.fired, t);
+            }
         }
         public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers);
         public AnimationState PlayQueued(string animation, QueueMode queue)
@@ -195,8 +250,8 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength) => Play(animation);
         public void Stop() { foreach (var s in states.Values) s.enabled = false; queued.Clear(); }
         public void Stop(string name) { if (states.TryGetValue(name, out var s)) s.enabled = false; }
-        public void Rewind() { foreach (var s in states.Values) s.startTime = Time.time; }
-        public void Rewind(string name) { if (states.TryGetValue(name, out var s)) s.startTime = Time.time; }
+        public void Rewind() { foreach (var s in states.Values) { s.startTime = Time.time; s.fired = -1f; } }
+        public void Rewind(string name) { if (states.TryGetValue(name, out var s)) { s.startTime = Time.time; s.fired = -1f; } }
         public void Sample() { }
         public AnimationClip GetClip(string name)
         {

@@ -87,6 +87,7 @@ namespace UnityEngine
             Engine.RunPhase("Update");
             Invoker.Run();
             Coroutines.RunUpdate();
+            Animation.Tick();
             Engine.RunTimedDestroys();
             Engine.RunPhase("LateUpdate");
             Coroutines.RunEndOfFrame();
@@ -137,6 +138,7 @@ namespace UnityEngine
         {
             Engine.Reset();
             Coroutines.Reset();
+            Animation.Reset();
             Invoker.Reset();
             while (posted.TryDequeue(out _)) { }
             Time.Reset();
