@@ -503,7 +503,7 @@ namespace GameServerStandIn
             if (info == null && Tables.Get("CT_DungeonInfos").Count > 0) return 10222;
             if (info != null && info.L("LimitLevel") > Char(a, "level")) return 10212;
             var run = a.Dungeons.FirstOrDefault(d => Eq(d.Type, type));
-            if (run == null || run.DungeonID != id || run.State == 0)
+            if (run == null || run.DungeonID != id || run.State == 0 || run.State == 4)
             {
                 if (run != null) a.Dungeons.Remove(run);
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
@@ -663,6 +663,22 @@ namespace GameServerStandIn
             if (run == null) return cat == 2 ? 0 : 10211;
             r["Idx"] = run.Idx;
             var rows = Rows(r);
+            var dungeon = DungeonInfo(run.DungeonID);
+            var reward = dungeon == null ? null : Tables.FindAll("CT_RewardInfos", "RewardlID", dungeon.L("RewardID")).FirstOrDefault();
+            if (cat == 1 && (run.State == 3 || run.State == 4) && q.PL("OrderNum") > 0 && reward != null && reward.E("RewardType", Tables.RewardTypeNames) == 7)
+            {
+                // SelectDungeonReward: the box the client's die chose (OrderNum) of the dungeon's lucky box;
+                // the first pick is the clear (free), each further one (Number) costs its CT_LuckyRewardInfos price
+                var box = Tables.Get("CT_LuckyBoxInfos").FirstOrDefault(t => t.L("LuckyBoxID") == reward.L("RefID") && t.L("OderNum") == q.PL("OrderNum"));
+                if (box == null) return 10201;
+                var land = Tables.Find("CT_LandmarkInfos", "LandMarkID", dungeon.L("LandMarkID"));
+                var price = Tables.Get("CT_LuckyRewardInfos").FirstOrDefault(t => land != null && t.L("WorldID") == land.L("WorldID") && t.L("Amount") == q.PL("Number"));
+                if (price != null && price.L("Price") > 0 && !Pay(a, "character", price.E("BuyType", Tables.RewardTypeNames) == 2 ? "cash" : "karma", price.L("Price"), rows)) return 10216;
+                Give(a, new RewardEntry { Kind = RewardKind(box.E("RewardType", Tables.RewardTypeNames)) ?? "item", ID = box.L("RewardItemID"), Count = Math.Max(1, box.L("Value")) }, rows);
+                if (run.State == 3) AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                run.State = 4;
+                return 0;
+            }
             if (cat == 1 && run.State == 3)
             {
                 var info = DungeonInfo(run.DungeonID);

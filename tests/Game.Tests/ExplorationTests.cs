@@ -53,4 +53,32 @@ public class ExplorationTests
             Assert.Equal(1, account.Value("character", "ki"));
         }
     }
+
+    [Fact]
+    public void AClearedDungeonRollsForItsRewardAndTheNextPickCostsKarma()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            var run = new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 400101, Step = 6, MaxStep = 6, State = 3 };
+            account.Dungeons.Add(run);               // its boss beaten: the run waits for its reward
+            long karma = account.Value("character", "karma"), items = account.Rows.Where(r => r.Type == "item").Sum(r => r.Count);
+            EnterForestPath(game);
+            game.WaitFor("btnRewardRoll");
+            game.Do("click btnRewardRoll");              // RM_OutDungeon SelectDungeonReward: the die picks one of the four boxes
+            game.WaitFor("btnRewardMore");
+            Assert.Equal(4, run.State);
+            Assert.Equal(1, account.Value("dungeonrecord", "400101"));
+            Assert.True(account.Rows.Where(r => r.Type == "item").Sum(r => r.Count) > items || account.Value("character", "karma") > karma);
+
+            account.Rows.First(r => r.Type == "character" && r.Name == "karma").Count = 100;
+            items = account.Rows.Where(r => r.Type == "item").Sum(r => r.Count);
+            game.Do("click btnRewardMore");              // one more pick for 500 karma: confirm
+            game.WaitFor(Localization.Get("unitDRandReward3"));
+            game.Do("click codeButton1");
+            game.Do("wait 5");                           // the server refuses it: 100 karma is not enough
+            Assert.Equal(100, account.Value("character", "karma"));
+            Assert.Equal(items, account.Rows.Where(r => r.Type == "item").Sum(r => r.Count));
+        }
+    }
 }
