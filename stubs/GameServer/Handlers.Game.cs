@@ -699,6 +699,20 @@ namespace GameServerStandIn
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
+            if (!Eq(run.Type, "Arena"))
+            {
+                // the monster met: the dungeon's enemy group (BMGroupID for the boss, else GMGroupID) -> its
+                // CT_EnemyListInfos list, else the first enemy; the client builds its HP (MaxHP 0)
+                var info = DungeonInfo(run.DungeonID);
+                var group = info == null ? null : Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", info.L(run.Step >= run.MaxStep ? "BMGroupID" : "GMGroupID"));
+                var list = group == null ? new List<TableRow>() : Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
+                long enemy = list.Count > 0 ? list[Random.Next(list.Count)].L("EnemyID") : Tables.Get("CT_EnemyInfos").Select(t => t.L("EnemyID")).FirstOrDefault();
+                if (enemy > 0)
+                {
+                    ((JsonObject)r["Battle"])["ID"] = enemy;
+                    Rows(r).Add(new JsonObject { ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = 0, ["ID"] = enemy, ["Level"] = Math.Max(1, group == null ? 1 : group.L("StartLevel")), ["HP"] = 0, ["MaxHP"] = 0 });
+                }
+            }
             return 0;
         }
 

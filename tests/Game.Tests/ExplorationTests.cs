@@ -81,4 +81,24 @@ public class ExplorationTests
             Assert.Equal(items, account.Rows.Where(r => r.Type == "item").Sum(r => r.Count));
         }
     }
+
+    [Fact]
+    public void ALandingOnAMonsterStartsTheEncounter()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4003");
+            game.Do("click 4003");                      // Bandit Camp: every landing on Bandit Road is a fight
+            game.WaitFor("input_DungeonName label \"Bandit Road\"");
+            game.Do("click btnOK");
+            game.WaitFor("dice/btnDice");
+            game.Do("wait 5");
+            game.Do("click btnDice");
+            game.WaitFor("encounterText label \"Encounter!\"");   // RM_GetBattle: the bandit; next, the battle screens
+            Assert.Equal(2, account.Dungeons.Single().State);
+        }
+    }
 }
