@@ -933,6 +933,14 @@ namespace GameServerStandIn
                     {
                         if (info.L("LuckyBoxID") > 0) foreach (var e in LuckyBox(info.L("LuckyBoxID"))) Give(a, e, rows);
                         else if (ToLong(d.Name) == 1040001) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                        else if (Eq(info.S("MaterialType"), "Potion"))
+                        {
+                            // a Ki potion: IntValue Ki (IntValueType Ab), or IntValue percent of the level's TotalKi (Per)
+                            var lv = LevelRow((int)Char(a, "level"));
+                            long total = lv != null && lv.L("TotalKi") > 0 ? lv.L("TotalKi") : 10;
+                            long ki = info.E("IntValueType", "None", "Ab", "Per") == 2 ? total * info.L("IntValue") / 100 : info.L("IntValue");
+                            AddCount(a, "character", "ki", Math.Max(0, ki), rows);
+                        }
                     }
                 }
             }

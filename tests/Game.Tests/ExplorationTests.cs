@@ -33,18 +33,26 @@ public class ExplorationTests
         }
     }
 
+    /// <summary> A registered player with the given Ki and Ki potions (item 5001), started and in the lobby. </summary>
+    static GameSession PlayerWith(string id, long ki, long potions)
+    {
+        GameSession.Register(id, "Ex" + id.Substring(1, 4));
+        var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
+        GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"character\",\"Name\":\"ki\",\"Count\":" + ki + "}"
+            + (potions > 0 ? ",{\"Operration\":11,\"Type\":\"item\",\"Name\":\"5001\",\"Count\":" + potions + "}" : "") + "]}");
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
     [Fact]
     public void WithoutEnoughKiTheDieIsNotRolled()
     {
         var id = GameSession.NewId();
-        GameSession.Register(id, "Ki" + id.Substring(1, 4));
-        var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
-        GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"character\",\"Name\":\"ki\",\"Count\":1}]}");
-        using (var game = new GameSession(id))
+        using (var game = PlayerWith(id, 1, 0))
         {
-            game.WaitFor("btnNext");
-            game.Do("click btnNext");
-            game.WaitFor("prefLayoutMain");
             EnterForestPath(game);
             game.Do("click btnDice");                   // 1 Ki < the dungeon's 2: refused before any request
             game.Do("wait 5");
@@ -99,6 +107,29 @@ public class ExplorationTests
             game.Do("click btnDice");
             game.WaitFor("encounterText label \"Encounter!\"");   // RM_GetBattle: the bandit; next, the battle screens
             Assert.Equal(2, account.Dungeons.Single().State);
+        }
+    }
+
+    [Fact]
+    public void AutoExplorationRollsByItselfAndDrinksAKiPotionWhenKiRunsOut()
+    {
+        var id = GameSession.NewId();
+        using (var game = PlayerWith(id, 2, 1))
+        {
+            var account = GameSession.Server.State.ByAccount(id);
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4004");
+            game.Do("click 4004");                      // Old Road: a long road without Ki on the way
+            game.WaitFor("input_DungeonName label \"Long Road\"");
+            game.Do("click btnOK");
+            game.WaitFor("dice/btnDice");
+            game.Do("wait 5");
+            game.Do("click btnAuto");                   // rolls by itself; with 0 Ki left it uses the potion (RM_UseItem)
+            game.Do("wait 40");
+            Assert.Equal(0, account.Value("item", "5001"));
+            Assert.Equal(0, account.Value("character", "ki"));   // 2 + the potion's 10 Ki: six rolls
+            Assert.InRange(account.Dungeons.Single().Step, 6, 36);
         }
     }
 }
