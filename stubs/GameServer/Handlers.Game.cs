@@ -91,6 +91,8 @@ namespace GameServerStandIn
                 ["2"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
                 ["3"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
             };
+            // the exploration events: the event dungeon of landmark 4201 (Name = LandMarkID, Use = its stage count)
+            Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));

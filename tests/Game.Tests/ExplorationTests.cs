@@ -132,4 +132,27 @@ public class ExplorationTests
             Assert.InRange(account.Dungeons.Single().Step, 6, 36);
         }
     }
+
+    [Fact]
+    public void TheEventDungeonIsEnteredFromItsListAndALockedStageIsRefused()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4201");
+            game.Do("click 4201");                      // the event's landmark opens the event dungeon list
+            game.WaitFor("listView/0/inputName label \"Festival stage 1\"");
+            game.Do("click listView/1");                // stage 2 waits for stage 1's clear
+            game.WaitFor(Localization.Get("ctrlEventDungeonListItem0"));
+            Assert.Empty(account.Dungeons);
+            game.Do("click OK");
+            game.Do("click listView/0");                // RM_InDungeon (InEventDungeon)
+            game.WaitFor("dice/btnDice");
+            var run = account.Dungeons.Single();
+            Assert.Equal(420101, run.DungeonID);
+            Assert.Equal("Event", run.Type);
+        }
+    }
 }
