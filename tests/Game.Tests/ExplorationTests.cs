@@ -126,7 +126,7 @@ public class ExplorationTests
             game.WaitFor("dice/btnDice");
             game.Do("wait 5");
             game.Do("click btnAuto");                   // rolls by itself; with 0 Ki left it uses the potion (RM_UseItem)
-            game.Do("wait 40");
+            for (int t = 0; t < 180 && (account.Value("character", "ki") > 0 || account.Value("item", "5001") > 0); t++) game.Do("wait 1");
             Assert.Equal(0, account.Value("item", "5001"));
             Assert.Equal(0, account.Value("character", "ki"));   // 2 + the potion's 10 Ki: six rolls
             Assert.InRange(account.Dungeons.Single().Step, 6, 36);
