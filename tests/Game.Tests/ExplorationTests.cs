@@ -120,7 +120,7 @@ public class ExplorationTests
             game.Do("click btnAdventure");
             game.Do("click btnAdventure_Adventure");
             game.WaitFor("posLandMarkList/4004");
-            game.Do("click 4004");                      // Old Road: a long road without Ki on the way
+            game.Do("click 4004");                      // Old Road: a long road of karma squares and empty landings
             game.WaitFor("input_DungeonName label \"Long Road\"");
             game.Do("click btnOK");
             game.WaitFor("dice/btnDice");
