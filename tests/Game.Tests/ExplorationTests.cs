@@ -155,4 +155,18 @@ public class ExplorationTests
             Assert.Equal("Event", run.Type);
         }
     }
+
+    [Fact]
+    public void ALandmarkAboveThePlayersLevelStaysClosed()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4002");
+            game.Do("click 4002");                      // Dragon Peak opens at level 30
+            game.WaitFor(string.Format(Localization.Get("ctrlAdventure_LandmarkItem0"), 30));
+            Assert.DoesNotContain("layerDungeon/btnOK", game.Screen());
+        }
+    }
 }
