@@ -93,6 +93,8 @@ namespace GameServerStandIn
             };
             // the exploration events: the event dungeon of landmark 4201 (Name = LandMarkID, Use = its stage count)
             Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
+            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
+            rift["Use"] = "3"; rift["State"] = "0";
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));

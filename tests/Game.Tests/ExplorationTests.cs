@@ -169,4 +169,21 @@ public class ExplorationTests
             Assert.DoesNotContain("layerDungeon/btnOK", game.Screen());
         }
     }
+
+    [Fact]
+    public void TheGuerrillaDungeonIsEnteredFromItsLobby()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4301");
+            game.Do("click 4301");                      // the rift: RM_GetEvent GuerillaDungeon, then its lobby
+            game.WaitFor("listView/0/inputName label \"Rift hall\"");
+            game.Do("click listView/0");                // RM_InDungeon (Guerrilla)
+            game.WaitFor("dice/btnDice");
+            Assert.Equal(430101, account.Dungeons.Single().DungeonID);
+        }
+    }
 }
