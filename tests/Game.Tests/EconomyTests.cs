@@ -1,0 +1,251 @@
+using System.Linq;
+using Dorvaria.Japan;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary> Gacha, shop and economy (issue 17), driven from the lobby's menu. </summary>
+public class EconomyTests
+{
+    static Account Me() { return GameSession.Server.State.Accounts.First(a => a.MID == DB_Account.I.MID); }
+
+    /// <summary> A registered player whose server state setup changed, logged in, in the lobby. </summary>
+    static GameSession InLobbyWith(System.Action<Account> setup)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "P" + id.Substring(1, 6));
+        setup(GameSession.Server.State.ByAccount(id));
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    static void OpenSingleSummon(GameSession game)
+    {
+        game.Do("click btnGacha");
+        game.Do("click btnGacha_Gacha");
+        game.WaitFor("banner2");
+        game.Do("click banner2");
+        game.WaitFor("Special summon");
+        game.Do("click codeButton0");          // the single summon, for 30 dina
+        game.WaitFor("Summon 1 card(s) for 30 dina?");
+        game.Do("click OK");
+    }
+
+    [Fact]
+    public void AGachaDrawPaysDinaAndPutsTheDrawnCardInTheBox()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            int cards = Me().OfType("card").Count();
+            OpenSingleSummon(game);
+            var screen = game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
+            Assert.Equal(70, Me().Value("character", "cash"));
+            var drawn = Me().OfType("card").Skip(cards).Single();
+            Assert.Contains(drawn.Name, new[] { "1006", "1007" });
+            Assert.Contains("label \"Card " + drawn.Name + "\"", screen);
+            Assert.Contains("lblCash label \"70\"", screen);
+        }
+    }
+
+    [Fact]
+    public void AGachaDrawIsRefusedWhenTheDinaIsShort()
+    {
+        using (var game = InLobbyWith(a => a.Find("character", "cash").Count = 10))
+        {
+            int cards = Me().OfType("card").Count();
+            OpenSingleSummon(game);
+            game.WaitFor("Not enough dina.");
+            Assert.Equal(10, Me().Value("character", "cash"));
+            Assert.Equal(cards, Me().OfType("card").Count());
+        }
+    }
+
+    [Fact]
+    public void TheShopSellsAKiPotionForMedals()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("label \"Ki Potion\"");
+            game.Do("click btnBuy");                // the first line: Ki Potion, 10 medals
+            game.WaitFor("Buy for 10 Medal?");
+            game.Do("click btnConfirm");
+            var screen = game.WaitFor("Thank you for your purchase.");
+            Assert.Equal(990, Me().Value("character", "karma"));
+            Assert.Equal(1, Me().Value("item", "5001"));
+            Assert.Contains("lblKarma label \"990\"", screen);
+        }
+    }
+
+    [Fact]
+    public void TheShopRefusesABuyWhenTheMedalsAreShort()
+    {
+        using (var game = InLobbyWith(a => a.Find("character", "karma").Count = 5))
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("label \"Ki Potion\"");
+            game.Do("click btnBuy");
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.WaitFor("Not enough to do this.");
+            Assert.Equal(5, Me().Value("character", "karma"));
+            Assert.Equal(0, Me().Value("item", "5001"));
+        }
+    }
+
+    [Fact]
+    public void ADinaPackPaidThroughDmmIsNeverPaid()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("btnCharge");
+            game.Do("click btnCharge");
+            game.WaitFor("100 dina");
+            game.Do("click prefCtrlShopPopup_Item(Clone)");
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.Do("wait 3");
+            Assert.Contains("resultPayment.kind : Failed", game.Log.ToString());
+            Assert.Equal(0, Me().Value("character", "dina"));
+            Assert.Empty(Me().Purchases);
+            Assert.Contains("_lblDina label \"0\"", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void AKiPotionRechargesKi()
+    {
+        using (var game = InLobbyWith(a =>
+        {
+            a.Find("character", "ki").Count = 3;
+            a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5001", Count = 1 });
+        }))
+        {
+            long ki = Me().Value("character", "ki");
+            game.Do("click btnKiBall");
+            game.WaitFor("label \"Restores 10 Ki\"");
+            game.Do("click btnConfirm");
+            game.Do("wait 2");
+            // 3 + 10 Ki, kept at the player's total (11 at level 1)
+            Assert.Equal(System.Math.Min(ki + 10, DB_Character.O.GetTotalKi()), Me().Value("character", "ki"));
+            Assert.Equal(0, Me().Value("item", "5001"));
+            Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void TheInventoryUsesACardBoxExpansion()
+    {
+        using (var game = InLobbyWith(a => a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5002", Count = 1 })))
+        {
+            long slots = Me().Value("character", "cardbox");
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Inventory");
+            game.WaitFor("prefCtrlInventoryItem(Clone)");
+            game.Do("click prefCtrlInventoryItem(Clone)");
+            game.WaitFor("label \"Adds 5 card slots\"");
+            game.Do("click btnUse");
+            game.WaitFor("Use Card Box Expansion?");
+            game.Do("click OK");
+            game.Do("wait 2");
+            Assert.Equal(slots + 5, Me().Value("character", "cardbox"));
+            Assert.Equal(0, Me().Value("item", "5002"));
+            Assert.Equal(slots + 5, (long)DB_Character.O.MaxCard.Value);
+        }
+    }
+
+    // The coupon, history and craft tests open the total menu (prefDialogTotalMenu) and the options (prefDialogOptionPopup):
+    // the settings job's prefabs, not on main yet; skipped until they land (craft also needs its button btnMenuCraft).
+    static void OpenCoupon(GameSession game)
+    {
+        game.Do("click btnTotalMenu");
+        game.WaitFor("btnMenuOptions");
+        game.Do("click btnMenuOptions");
+        game.WaitFor("btn_Coupon");
+        game.Do("click btn_Coupon");
+        game.WaitFor("inputCoupon");
+    }
+
+    [Fact(Skip = "needs the settings job's prefDialogTotalMenu and prefDialogOptionPopup (branch jobs18_20)")]
+    public void ACouponCodeGivesItsRewardOnce()
+    {
+        System.IO.File.WriteAllText(System.IO.Path.Combine(GameSession.Server.DataDir, "coupons.json"), "{\"HELLO17\": [{\"Type\": \"character\", \"Name\": \"karma\", \"Count\": 500}]}");
+        using (var game = GameSession.InLobby())
+        {
+            OpenCoupon(game);
+            game.Do("type inputCoupon HELLO17");
+            game.Do("click btnOK");
+            game.WaitFor("The coupon's reward was sent to your gift box.");
+            Assert.Equal(1500, Me().Value("character", "karma"));
+            Assert.Contains("HELLO17", Me().UsedCoupons);
+        }
+    }
+
+    [Fact(Skip = "needs the settings job's prefDialogTotalMenu and prefDialogOptionPopup (branch jobs18_20)")]
+    public void AnUnknownCouponCodeIsRefused()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            OpenCoupon(game);
+            game.Do("type inputCoupon NOPE17");
+            game.Do("click btnOK");
+            game.WaitFor("The data was not found.");
+            Assert.Equal(1000, Me().Value("character", "karma"));
+            Assert.Empty(Me().UsedCoupons);
+        }
+    }
+
+    [Fact(Skip = "needs the settings job's prefDialogTotalMenu and prefDialogOptionPopup (branch jobs18_20)")]
+    public void ThePurchaseHistoryListsAShopBuy()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("label \"Ki Potion\"");
+            game.Do("click btnBuy");
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.WaitFor("Thank you for your purchase.");
+            game.Do("click OK");
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuOptions");
+            game.Do("click btnMenuOptions");
+            game.WaitFor("btn_Purchase");
+            game.Do("click btn_Purchase");
+            var screen = game.WaitFor("Purchase/Name label \"Ki Potion\"");
+            Assert.Contains("Purchase/Count label \"x1\"", screen);
+            Assert.Contains("Purchase/Price label \"Karma10\"", screen);
+        }
+    }
+
+    [Fact(Skip = "needs prefDialogTotalMenu (branch jobs18_20) with a button btnMenuCraft -> unitDTotalMenu.OnClickCraft")]
+    public void ACraftTurnsTwoRunesIntoAKiPotion()
+    {
+        using (var game = InLobbyWith(a => a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5004", Count = 2 })))
+        {
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuCraft");
+            game.Do("click btnMenuCraft");
+            game.WaitFor("label \"Empty slot\"");
+            game.Do("click prefCtrlCraftSlot(Clone)");       // slot 1: the recipe list
+            game.WaitFor("lbl_detailName label \"Ki Potion\"");
+            game.Do("click button_ok");                      // two runes and 100 medals
+            game.WaitFor("label \"Crafting...\"");
+            Assert.Equal(0, Me().Value("item", "5004"));
+            Assert.Equal(900, Me().Value("character", "karma"));
+            game.Do("click prefCtrlCraftSlot(Clone)");       // finish at once
+            game.WaitFor("Finish now for 10 dina?");
+            game.Do("click Attention");
+            game.WaitFor("The craft is finished.");
+            Assert.Equal(1, Me().Value("item", "5001"));
+            Assert.Equal(90, Me().Value("character", "cash"));
+        }
+    }
+}
