@@ -91,6 +91,10 @@ namespace GameServerStandIn
                 ["2"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
                 ["3"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
             };
+            // the exploration events: the event dungeon of landmark 4201 (Name = LandMarkID, Use = its stage count)
+            Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
+            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
+            rift["Use"] = "3"; rift["State"] = "0";
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));
@@ -530,7 +534,7 @@ namespace GameServerStandIn
             if (info == null && Tables.Get("CT_DungeonInfos").Count > 0) return 10222;
             if (info != null && info.L("LimitLevel") > Char(a, "level")) return 10212;
             var run = a.Dungeons.FirstOrDefault(d => Eq(d.Type, type));
-            if (run == null || run.DungeonID != id || run.State == 0)
+            if (run == null || run.DungeonID != id || run.State == 0 || run.State == 4)
             {
                 if (run != null) a.Dungeons.Remove(run);
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
@@ -690,6 +694,22 @@ namespace GameServerStandIn
             if (run == null) return cat == 2 ? 0 : 10211;
             r["Idx"] = run.Idx;
             var rows = Rows(r);
+            var dungeon = DungeonInfo(run.DungeonID);
+            var reward = dungeon == null ? null : Tables.FindAll("CT_RewardInfos", "RewardlID", dungeon.L("RewardID")).FirstOrDefault();
+            if (cat == 1 && (run.State == 3 || run.State == 4) && q.PL("OrderNum") > 0 && reward != null && reward.E("RewardType", Tables.RewardTypeNames) == 7)
+            {
+                // SelectDungeonReward: the box the client's die chose (OrderNum) of the dungeon's lucky box;
+                // the first pick is the clear (free), each further one (Number) costs its CT_LuckyRewardInfos price
+                var box = Tables.Get("CT_LuckyBoxInfos").FirstOrDefault(t => t.L("LuckyBoxID") == reward.L("RefID") && t.L("OderNum") == q.PL("OrderNum"));
+                if (box == null) return 10201;
+                var land = Tables.Find("CT_LandmarkInfos", "LandMarkID", dungeon.L("LandMarkID"));
+                var price = Tables.Get("CT_LuckyRewardInfos").FirstOrDefault(t => land != null && t.L("WorldID") == land.L("WorldID") && t.L("Amount") == q.PL("Number"));
+                if (price != null && price.L("Price") > 0 && !Pay(a, "character", price.E("BuyType", Tables.RewardTypeNames) == 2 ? "cash" : "karma", price.L("Price"), rows)) return 10216;
+                Give(a, new RewardEntry { Kind = RewardKind(box.E("RewardType", Tables.RewardTypeNames)) ?? "item", ID = box.L("RewardItemID"), Count = Math.Max(1, box.L("Value")) }, rows);
+                if (run.State == 3) AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                run.State = 4;
+                return 0;
+            }
             if (cat == 1 && run.State == 3)
             {
                 var info = DungeonInfo(run.DungeonID);
@@ -710,6 +730,20 @@ namespace GameServerStandIn
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
+            if (!Eq(run.Type, "Arena"))
+            {
+                // the monster met: the dungeon's enemy group (BMGroupID for the boss, else GMGroupID) -> its
+                // CT_EnemyListInfos list, else the first enemy; the client builds its HP (MaxHP 0)
+                var info = DungeonInfo(run.DungeonID);
+                var group = info == null ? null : Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", info.L(run.Step >= run.MaxStep ? "BMGroupID" : "GMGroupID"));
+                var list = group == null ? new List<TableRow>() : Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
+                long enemy = list.Count > 0 ? list[Random.Next(list.Count)].L("EnemyID") : Tables.Get("CT_EnemyInfos").Select(t => t.L("EnemyID")).FirstOrDefault();
+                if (enemy > 0)
+                {
+                    ((JsonObject)r["Battle"])["ID"] = enemy;
+                    Rows(r).Add(new JsonObject { ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = 0, ["ID"] = enemy, ["Level"] = Math.Max(1, group == null ? 1 : group.L("StartLevel")), ["HP"] = 0, ["MaxHP"] = 0 });
+                }
+            }
             return 0;
         }
 
