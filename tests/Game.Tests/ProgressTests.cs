@@ -119,4 +119,24 @@ public class ProgressTests
             Assert.Equal(101, account.Value("character", "trophy"));
         }
     }
+
+    [Fact]
+    public void ACompletedCollectionGivesItsReward()
+    {
+        using (var game = GameSession.InLobby())             // holy 1 gave the guardian 1001: "The first companion" is complete
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuCollection");
+            game.Do("click btnMenuCollection");
+            game.WaitFor("The first companion");
+            game.Do("click CollectionItem 0");
+            game.WaitFor("Item Extend/Extend/layerReward/RewardBtn");
+            long karma = account.Value("character", "karma");
+            game.Do("click RewardBtn");
+            game.Do("wait 2");
+            Assert.Contains(account.Logs, l => l.Type == "clearcollectiont" && l.Name == "1");
+            Assert.Equal(karma + 100, account.Value("character", "karma"));
+        }
+    }
 }
