@@ -75,4 +75,18 @@ public class SettingsTests
             Assert.Contains("LanguageLabel label \"" + Dorvaria.Japan.ProjectManager.I.Language + "\"", game.Screen());
         }
     }
+
+    [Fact]
+    public void TheOptionsOpenTheTermsThePurchaseHistoryAndTheCodeScreen()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            OpenOptions(game);
+            Assert.Contains("OpenURL http", game.Do("click btn_TermsOfUse"));
+            game.Do("click btn_Purchase");
+            game.WaitFor("HistoryLsit");
+            game.Do("click btnCodeIssued");
+            game.WaitFor("btnSuccessionCode");
+        }
+    }
 }
