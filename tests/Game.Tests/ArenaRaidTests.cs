@@ -34,16 +34,33 @@ public class ArenaRaidTests
             game.Do("click btnBattle");
             game.WaitFor("prefLayoutArenaEncounter");
             var result = game.WaitFor("lblKarmaValue label", 600);   // the battle plays out on layoutNewBattle
-            Assert.Contains("lblTheOtherName label \"Rival", result);
+            var other = System.Text.RegularExpressions.Regex.Match(result, "lblTheOtherName label \"([^\"]+)\"").Groups[1].Value;
+            Assert.NotNull(GameSession.Server.State.ByName(other));   // another player the server keeps
             // the server booked the fight: a win adds 10 points, a loss counts (points never fall below 0)
             long points = me.Ranks["RANK/ARENA"];
             Assert.Contains(points == 10 ? "\"wincnt\":1" : "\"losecnt\":1", me.RankAttributes["RANK/ARENA"]);
             game.Do("click btnConfirm");
             game.WaitFor("lblScore label \"" + points + "\"");
-            // the ranking lists the rivals and the player with the points
+            // the ranking lists the player (among the others) with the points
             game.Do("click btnRanking");
-            var ranking = game.WaitFor("prefCtrlRanking_Item(Clone)/inputNick label \"Rival");
+            var ranking = game.WaitFor("prefCtrlRanking_Item(Clone)/inputNick label \"" + me.Name + "\"");
             Assert.Contains("inputScroe label \"" + points + "\"", ranking);
+        }
+    }
+
+    /// <summary> Below level 10 the arena's battle button only tells so: no fight is started on the server. </summary>
+    [Fact]
+    public void ArenaBattleBelowLevel10IsRefused()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnAdventure"); game.Do("wait 1");
+            game.Do("click btnAdventure_Arena");
+            game.WaitFor("lblRanking label");
+            game.Do("click btnBattle");
+            game.WaitFor("The arena opens at level 10.");
+            var me = GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID);
+            Assert.DoesNotContain(me.Dungeons, d => d.Type == "Arena");
         }
     }
 }
