@@ -613,7 +613,9 @@ namespace SSL.Battle
 
             if (cardInfoRow == null) return buffDic;
 
-            CT_ElementalSkillInfos.Row elementalSkillRow = CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardInfoRow.GeneralSkillID).SkillID);
+            CT_SkillListInfos.Row skillListRow = CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardInfoRow.GeneralSkillID);
+            if (skillListRow == null) return buffDic;
+            CT_ElementalSkillInfos.Row elementalSkillRow = CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", skillListRow.SkillID);
 
             if (elementalSkillRow == null) return buffDic;
 
@@ -1111,7 +1113,9 @@ namespace SSL.Battle
 
             if (cardInfoRow == null) return buffDic;
 
-            CT_ElementalSkillInfos.Row elementalSkillRow = CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardInfoRow.GeneralSkillID).SkillID);
+            CT_SkillListInfos.Row skillListRow = CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardInfoRow.GeneralSkillID);
+            if (skillListRow == null) return buffDic;
+            CT_ElementalSkillInfos.Row elementalSkillRow = CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", skillListRow.SkillID);
 
             if (elementalSkillRow == null) return buffDic;
 
