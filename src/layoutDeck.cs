@@ -735,7 +735,8 @@ public class layoutDeck : sslLayoutUnit
 				// ----- 숙련 버프 타입 (현재 1번째)
 				if (DeckSlotNum.ElementalSlot == loop)
 				{
-					CT_ElementalSkillInfos.Row elemSkillInfosR = CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardInfosR.GeneralSkillID).SkillID);
+					CT_SkillListInfos.Row skillListR = CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardInfosR.GeneralSkillID);
+					CT_ElementalSkillInfos.Row elemSkillInfosR = (null == skillListR) ? null : CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", skillListR.SkillID);
 					if (null == elemSkillInfosR)
 					{
 						continue;
