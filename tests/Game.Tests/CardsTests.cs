@@ -32,6 +32,13 @@ public class CardsTests
 
     static long IdxOf(Account a, long cardId) { return a.OfType("card").First(c => c.Name == cardId.ToString()).Idx; }
 
+    /// <summary> The CardIDs of the player's cards that the deck does not hold (free to enchant, sell, evolve). </summary>
+    public static long[] Free(Account a)
+    {
+        var deck = Deck(a);
+        return a.OfType("card").Where(c => !deck.Contains(":" + c.Idx + ",") && !deck.Contains(":" + c.Idx + "}")).Select(c => long.Parse(c.Name)).ToArray();
+    }
+
     static string Deck(Account a) { return a.OfType("deck").First(d => d.Name == "0").Attribute; }
 
     const string DeckSlot = "prefLayoutDeck(Clone)/slotMain4/prefCtrlCard(Clone)/card";
@@ -80,6 +87,64 @@ public class CardsTests
             game.Do("wait 5");
             Assert.Contains("\"Main4\":" + IdxOf(a, 1101), Deck(a));
             Assert.DoesNotContain("prefLayoutDeck", game.Screen());
+        }
+    }
+
+    static DataRow Card(Account a, long cardId) { return a.OfType("card").FirstOrDefault(c => c.Name == cardId.ToString()); }
+
+    /// <summary> Opens a screen of the lobby menu's card group (Deck, Enchant, Evolution, Sale). </summary>
+    static void Open(GameSession game, string screen)
+    {
+        game.Do("click btnCard");
+        game.Do("click btnCard_" + screen);
+        game.WaitFor("prefLayout" + screen);
+        game.Do("wait 2");
+    }
+
+    [Fact]
+    public void EnchantRaisesTheCardWithMaterialsThatAreUsedUp()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007))   // 1101, 1005, 1007 stay out of the deck
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Enchant");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1101));
+            game.Do("wait 2");
+            game.Do("click btnRightBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1005));
+            game.Do("click " + Cell(1007));
+            game.Do("click btnOK");
+            game.Do("wait 2");
+            Assert.Contains("input_Card label \"2/30\"", game.Screen());
+            game.Do("click btnDecision");
+            var screen = game.WaitFor("input_LvGrowth label");          // the result dialog after the enchant popup
+            Assert.Contains("input_CardLv label \"Lv 2/20\"", screen);
+            Assert.Equal(2, Card(a, 1101).Count);                        // level 2, exp from the two materials
+            Assert.Contains("\"Exp\":15", Card(a, 1101).Attribute);
+            Assert.Null(Card(a, 1005));
+            Assert.Null(Card(a, 1007));
+            Assert.True(a.Value("character", "karma") < karma);
+        }
+    }
+
+    [Fact]
+    public void EnchantWithoutMaterialsIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007))
+        {
+            Open(game, "Enchant");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1101));
+            game.Do("wait 2");
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutEnchant5"));
+            Assert.Equal(1, Card(a, 1101).Count);
         }
     }
 }
