@@ -861,7 +861,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by grade, else 100 a level); locked cards are refused. </summary>
+        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by the client's type/grade/level row, else by grade, else 100 a level); locked cards are refused. </summary>
         int SellCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -873,7 +873,9 @@ namespace GameServerStandIn
             foreach (var c in cards)
             {
                 var info = Tables.Find("CT_CardInfos", "CardID", ToLong(c.Name));
-                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
+                // The client prices a card by the row ItemType*100000 + Grade*1000 + Level (InventoryData.GetCardSellAmountInfo), else by grade.
+                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.E("ItemType", Tables.ItemTypeNames) * 100000 + info.L("Grade") * 1000 + Math.Max(1, c.Count))
+                    ?? Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
                 total += sell != null && sell.L("SellAmount") > 0 ? sell.L("SellAmount") : 100 * Math.Max(1, c.Count);
                 a.Rows.Remove(c);
                 rows.Add(RowJson(c, "del", OP_DEL, a.MID));

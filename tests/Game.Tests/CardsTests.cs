@@ -147,4 +147,42 @@ public class CardsTests
             Assert.Equal(1, Card(a, 1101).Count);
         }
     }
+
+    [Fact]
+    public void SellingCardsRemovesThemForTheirTablePrice()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007))
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Sale");
+            game.Do("click btnSelect");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1005));                               // grade 1, level 1: 50
+            game.Do("click " + Cell(1007));                               // grade 2, level 1: 100
+            game.Do("click btnOK");
+            game.Do("wait 2");
+            Assert.Contains("input_Karma label \"150\"", game.Screen());
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutSale1"));
+            Assert.Null(Card(a, 1005));
+            Assert.Null(Card(a, 1007));
+            Assert.Equal(karma + 150, a.Value("character", "karma"));
+            Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", karma + 150) + "\"", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void SellingWithNoCardChosenIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a))
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Sale");
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutSale0"));
+            Assert.Equal(karma, a.Value("character", "karma"));
+        }
+    }
 }
