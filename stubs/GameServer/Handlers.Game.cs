@@ -824,7 +824,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 karma alone. </summary>
+        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 the row's material items. </summary>
         int EvolutionCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -850,6 +850,16 @@ namespace GameServerStandIn
                 SetCount(a, "item", item.Name, item.Count - 1, rows);
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
+            if (cat == 3 && evo != null)
+                // By material: the row's Material01-03 items, Amount01-03 of each, are used up.
+                foreach (var n in new[] { "01", "02", "03" })
+                {
+                    long id = evo.L("Material" + n), need = evo.L("Amount" + n);
+                    if (id <= 0 || need <= 0) continue;
+                    var item = a.Find("item", id.ToString());
+                    if (item == null || item.Count < need) return 10216;
+                    SetCount(a, "item", item.Name, item.Count - need, rows);
+                }
             long spend = evo != null ? evo.L("SpendKarma") : cat == 3 ? 1000 : 0;
             if (!Pay(a, "character", "karma", spend, rows)) return 10216;
             main.OldCount = main.Count;

@@ -7,13 +7,16 @@ using Xunit;
 public class CardsTests
 {
     /// <summary> A registered player given these extra cards (CardIDs) through the server, in the lobby. </summary>
-    public static GameSession Player(out Account account, params long[] cards)
+    public static GameSession Player(out Account account, params long[] cards) { return Player(out account, new long[0], cards); }
+
+    /// <summary> The same, also given one of each of these items (ItemIDs). </summary>
+    public static GameSession Player(out Account account, long[] items, params long[] cards)
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "C" + id.Substring(1, 6));
         var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
-        var items = string.Join(",", cards.Select(c => "{\"Operration\":2,\"Type\":\"card\",\"Name\":\"" + c + "\",\"Count\":1,\"Attribute\":\"{\\\"Rank\\\":0,\\\"Lock\\\":0,\\\"Exp\\\":0}\"}"));
-        Assert.Equal(0, (int)GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[" + items + "]}")["Error"]);
+        var rows = string.Join(",", items.Select(i => "{\"Operration\":12,\"Type\":\"item\",\"Name\":\"" + i + "\",\"Count\":1}").Concat(cards.Select(c => "{\"Operration\":2,\"Type\":\"card\",\"Name\":\"" + c + "\",\"Count\":1,\"Attribute\":\"{\\\"Rank\\\":0,\\\"Lock\\\":0,\\\"Exp\\\":0}\"}")));
+        Assert.Equal(0, (int)GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[" + rows + "]}")["Error"]);
         account = GameSession.Server.State.ByAccount(id);
         var game = new GameSession(id);
         game.WaitFor("btnNext");
@@ -182,6 +185,46 @@ public class CardsTests
             Open(game, "Sale");
             game.Do("click btnDecision");
             game.WaitFor(Localization.Get("layoutSale0"));
+            Assert.Equal(karma, a.Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void EvolvingACardByMaterialTurnsItIntoItsTarget()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 1600001 }, 1201))   // 1201 evolves into 1202 with an evolution stone and 100 karma
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Evolution");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1201));
+            game.WaitFor("input_Name label \"Evolution Stone\"");
+            game.Do("click btnDecision");
+            game.WaitFor("aniCard/prefCtrlCard(Clone)/card");                // the presentation; a tap ends it
+            game.Do("wait 2");
+            game.Do("click aniCard/prefCtrlCard(Clone)/card");
+            var screen = game.WaitFor("input_CardName label \"Card 1202\"");
+            Assert.Contains("layerEvolution", screen);                       // the result dialog
+            Assert.Null(Card(a, 1201));
+            Assert.NotNull(Card(a, 1202));
+            Assert.Equal(0, a.Value("item", "1600001"));
+            Assert.Equal(karma - 100, a.Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void EvolvingWithNoCardChosenIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 1600001 }, 1201))
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Evolution");
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutEvolution2"));
+            Assert.NotNull(Card(a, 1201));
             Assert.Equal(karma, a.Value("character", "karma"));
         }
     }
