@@ -914,7 +914,7 @@ namespace GameServerStandIn
                     for (int i = 0; i < n; i++)
                     {
                         if (info.L("LuckyBoxID") > 0) foreach (var e in LuckyBox(info.L("LuckyBoxID"))) Give(a, e, rows);
-                        else if (ToLong(d.Name) == 1040001) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                        else if (ToLong(d.Name) == 1040001 || Eq(info.S("MaterialType"), "Expansion")) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
                     }
                 }
             }

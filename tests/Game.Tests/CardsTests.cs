@@ -99,6 +99,7 @@ public class CardsTests
     static void Open(GameSession game, string screen)
     {
         game.Do("click btnCard");
+        game.Do("wait 1");
         game.Do("click btnCard_" + screen);
         game.WaitFor("prefLayout" + screen);
         game.Do("wait 2");
@@ -226,6 +227,28 @@ public class CardsTests
             game.WaitFor(Localization.Get("layoutEvolution2"));
             Assert.NotNull(Card(a, 1201));
             Assert.Equal(karma, a.Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void ACardBoxExtensionItemExpandsTheCardBox()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 5002 }, 1005))       // one card box expansion (+5)
+        {
+            long box = a.Value("character", "cardbox");
+            Open(game, "Deck");
+            game.Do("click btnCardAdd");
+            game.WaitFor("lblItemName label \"Card Box Expansion\"");
+            game.Do("click btnOK");
+            game.Do("wait 3");
+            Assert.Equal(box + 5, a.Value("character", "cardbox"));
+            Assert.Equal(0, a.Value("item", "5002"));
+            game.Do("click btnReturn");
+            game.WaitFor("prefLayoutMain");
+            game.Do("wait 3");
+            Open(game, "Deck");
+            Assert.Contains("info/maxCardCount label \"" + (box + 5) + "\"", game.Screen());
         }
     }
 }
