@@ -91,6 +91,10 @@ namespace GameServerStandIn
                 ["2"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
                 ["3"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
             };
+            // the exploration events: the event dungeon of landmark 4201 (Name = LandMarkID, Use = its stage count)
+            Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
+            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
+            rift["Use"] = "3"; rift["State"] = "0";
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));
@@ -244,7 +248,7 @@ namespace GameServerStandIn
             long idx = 1;
             void Add(string shop, string name, string itemType, string itemName, long count, string payType, string payName, double price)
             {
-                var product = new JsonObject { ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["Name"] = name, ["Description"] = string.Empty, ["ItemType"] = itemType, ["ItemName"] = itemName, ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = string.Empty, ["Count"] = count, ["PlusCount"] = 0, ["Detail"] = string.Empty, ["ImageUrl"] = string.Empty };
+                var product = new JsonObject { ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["Name"] = name, ["Description"] = string.Empty, ["ItemType"] = itemType, ["ItemName"] = itemName, ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = "0", ["Count"] = count, ["PlusCount"] = 0, ["Detail"] = string.Empty, ["ImageUrl"] = string.Empty };
                 var pay = new JsonObject { ["Price"] = price, ["SaleCount"] = 0, ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["ItemType"] = payType, ["ItemName"] = payName };
                 var attr = new JsonObject { ["Attr"] = new JsonObject { ["OrderNum"] = idx }, ["Product"] = new JsonArray(product), ["Pays"] = new JsonArray(pay) };
                 shops.Add(new JsonObject
@@ -255,17 +259,31 @@ namespace GameServerStandIn
                 });
                 idx++;
             }
-            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0).Take(12))
+            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0 && t.L("ItemlID", "ItemID") != 1040001 && !Eq(t.S("MaterialType"), "Karma") && !Eq(t.S("MaterialType"), "Dina")).Take(12))
             {
                 long price = Math.Max(10, item.L("SellAmount") * 2);
                 Add("ItemShop", item.S("Name"), "item", item.L("ItemlID", "ItemID").ToString(), 1, "character", "karma", price);
             }
-            Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "cash", 10);
-            Add("ApShop", "ap", "character", "ap", 1, "character", "cash", 10);
-            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "cash", 20);
-            Add("PlusOperShop", "karma", "character", "karma", 1000, "character", "cash", 10);
-            Add("CashShop", "cash 100", "character", "cash", 100, "JPY", "JPY", 120);
-            Add("CashShop", "cash 500", "character", "cash", 500, "JPY", "JPY", 600);
+            Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
+            Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
+            Add("ApShop", "ap", "character", "ap", 1, "character", "dina", 10);
+            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
+            Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
+            Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
+            // CraftShop: one row whose Product/Pays list the craft slots 1-5 in order (layoutCraft shows
+            // entry n-1 on slot n); buying takes the tier of the next slot (BuyStart/BuyEnd = the buy count).
+            Add("CraftShop", "craft slot", "character", "craftslot", 1, "character", "karma", 100);
+            var craftAttr = Json.Obj(shops[shops.Count - 1]["Attribute"]);
+            var products = new JsonArray(); var pays = new JsonArray();
+            for (int n = 1; n <= 5; n++)
+            {
+                products.Add(new JsonObject { ["BuyStart"] = n - 2, ["BuyEnd"] = n - 2, ["Name"] = "Craft slot " + n, ["Description"] = "Craft slot " + n, ["ItemType"] = "character", ["ItemName"] = "craftslot", ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = "0", ["Count"] = 1, ["PlusCount"] = 0, ["Detail"] = "One more craft at a time", ["ImageUrl"] = string.Empty });
+                pays.Add(new JsonObject { ["Price"] = 100 * n, ["SaleCount"] = 0, ["BuyStart"] = n - 2, ["BuyEnd"] = n - 2, ["ItemType"] = "character", ["ItemName"] = "karma" });
+            }
+            craftAttr["Product"] = products; craftAttr["Pays"] = pays;
+            shops[shops.Count - 1]["Attribute"] = craftAttr.ToJsonString(Json.Options);
+            Add("CashShop", "100 dina", "character", "dina", 100, "cash", "JPY", 120);
+            Add("CashShop", "500 dina", "character", "dina", 500, "cash", "JPY", 600);
             return shops;
         }
 
@@ -348,6 +366,16 @@ namespace GameServerStandIn
         bool Pay(Account a, string type, string name, long price, JsonArray rows)
         {
             if (price <= 0) return true;
+            if (Eq(type, "character") && Eq(name, "dina"))
+            {
+                // dina is the free (cash) and the bought (dina) amount together, the free spent first.
+                long free = a.Find("character", "cash")?.Count ?? 0, bought = a.Find("character", "dina")?.Count ?? 0;
+                if (free + bought < price) return false;
+                long fromFree = Math.Min(free, price);
+                if (fromFree > 0) SetCount(a, "character", "cash", free - fromFree, rows);
+                if (price > fromFree) SetCount(a, "character", "dina", bought - (price - fromFree), rows);
+                return true;
+            }
             var key = Eq(type, "item") ? "item" : "character";
             var d = a.Find(key, name);
             if (d == null || d.Count < price) return false;
@@ -391,18 +419,21 @@ namespace GameServerStandIn
                 bool tutorial = box < 0;
                 long luckyBox = tutorial ? -box - 1 : box;
                 var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == luckyBox).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
-                JsonObject Box(string pos, string payName, long price, long count) => new JsonObject
+                // BoxID is the box's key in Boxs (the client sends it back); Position left/right
+                // places it on the banner (single/second summon).
+                JsonObject Box(string key, string pos, string payName, long price, long count) => new JsonObject
                 {
-                    ["BoxID"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
-                    ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1, ["Desc"] = string.Empty,
+                    ["BoxID"] = long.Parse(key), ["LuckyBox"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
+                    ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1,
+                    ["Desc"] = "Summon " + count + " card(s) for " + price + " " + payName + "?",
                 };
                 var attr = new JsonObject
                 {
                     ["Attr"] = new JsonObject { ["Title"] = "gacha " + idx, ["Npc"] = string.Empty },
                     ["Fevereffects"] = new JsonArray(),
-                    ["Banner"] = new JsonObject { ["URL"] = string.Empty, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
+                    ["Banner"] = new JsonObject { ["URL"] = "banner" + idx, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
                     ["ProbInfo"] = new JsonObject { ["Cards"] = new JsonArray(cards.Take(5).Select(c => (JsonNode)c).ToArray()), ["CLists"] = new JsonArray(cards.Select(c => (JsonNode)c.DeepClone()).ToArray()), ["Probs"] = new JsonArray() },
-                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "cash", 0, 5) } : new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
+                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "left", "dina", 0, 5) } : new JsonObject { ["1"] = Box("1", "left", "dina", 30, 1), ["2"] = Box("2", "right", "karma", 300, 1) },
                 };
                 gachas.Add(new JsonObject
                 {
@@ -443,12 +474,12 @@ namespace GameServerStandIn
             if (box == null) return 21;
             if (Eq(Json.Str(gacha["Type"]), "tutorial") && a.Logs.Any(l => l.Type == "buygacha" && l.Name == Json.Str(gacha["Idx"]))) return 26;
             var rows = Rows(r);
-            if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             long draws = Math.Max(1, Json.Long(box["Count"]));
             if (a.OfType("card").Count() + draws > Math.Max(1, Char(a, "cardbox"))) { return 10216; }
+            if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             for (int i = 0; i < draws; i++)
             {
-                var got = LuckyBox(Json.Long(box["BoxID"]));
+                var got = LuckyBox(Json.Long(box["LuckyBox"], Json.Long(box["BoxID"])));
                 if (got.Count == 0)
                 {
                     var pool = Tables.Get("CT_CardInfos").Where(c => { var k = c.E("ItemType", Tables.ItemTypeNames); return (k == 1 || k == 2) && c.L("CardID") > 0; }).ToList();
@@ -503,7 +534,7 @@ namespace GameServerStandIn
             if (info == null && Tables.Get("CT_DungeonInfos").Count > 0) return 10222;
             if (info != null && info.L("LimitLevel") > Char(a, "level")) return 10212;
             var run = a.Dungeons.FirstOrDefault(d => Eq(d.Type, type));
-            if (run == null || run.DungeonID != id || run.State == 0)
+            if (run == null || run.DungeonID != id || run.State == 0 || run.State == 4)
             {
                 if (run != null) a.Dungeons.Remove(run);
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
@@ -663,6 +694,22 @@ namespace GameServerStandIn
             if (run == null) return cat == 2 ? 0 : 10211;
             r["Idx"] = run.Idx;
             var rows = Rows(r);
+            var dungeon = DungeonInfo(run.DungeonID);
+            var reward = dungeon == null ? null : Tables.FindAll("CT_RewardInfos", "RewardlID", dungeon.L("RewardID")).FirstOrDefault();
+            if (cat == 1 && (run.State == 3 || run.State == 4) && q.PL("OrderNum") > 0 && reward != null && reward.E("RewardType", Tables.RewardTypeNames) == 7)
+            {
+                // SelectDungeonReward: the box the client's die chose (OrderNum) of the dungeon's lucky box;
+                // the first pick is the clear (free), each further one (Number) costs its CT_LuckyRewardInfos price
+                var box = Tables.Get("CT_LuckyBoxInfos").FirstOrDefault(t => t.L("LuckyBoxID") == reward.L("RefID") && t.L("OderNum") == q.PL("OrderNum"));
+                if (box == null) return 10201;
+                var land = Tables.Find("CT_LandmarkInfos", "LandMarkID", dungeon.L("LandMarkID"));
+                var price = Tables.Get("CT_LuckyRewardInfos").FirstOrDefault(t => land != null && t.L("WorldID") == land.L("WorldID") && t.L("Amount") == q.PL("Number"));
+                if (price != null && price.L("Price") > 0 && !Pay(a, "character", price.E("BuyType", Tables.RewardTypeNames) == 2 ? "cash" : "karma", price.L("Price"), rows)) return 10216;
+                Give(a, new RewardEntry { Kind = RewardKind(box.E("RewardType", Tables.RewardTypeNames)) ?? "item", ID = box.L("RewardItemID"), Count = Math.Max(1, box.L("Value")) }, rows);
+                if (run.State == 3) AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                run.State = 4;
+                return 0;
+            }
             if (cat == 1 && run.State == 3)
             {
                 var info = DungeonInfo(run.DungeonID);
@@ -683,6 +730,20 @@ namespace GameServerStandIn
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
+            if (!Eq(run.Type, "Arena"))
+            {
+                // the monster met: the dungeon's enemy group (BMGroupID for the boss, else GMGroupID) -> its
+                // CT_EnemyListInfos list, else the first enemy; the client builds its HP (MaxHP 0)
+                var info = DungeonInfo(run.DungeonID);
+                var group = info == null ? null : Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", info.L(run.Step >= run.MaxStep ? "BMGroupID" : "GMGroupID"));
+                var list = group == null ? new List<TableRow>() : Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
+                long enemy = list.Count > 0 ? list[Random.Next(list.Count)].L("EnemyID") : Tables.Get("CT_EnemyInfos").Select(t => t.L("EnemyID")).FirstOrDefault();
+                if (enemy > 0)
+                {
+                    ((JsonObject)r["Battle"])["ID"] = enemy;
+                    Rows(r).Add(new JsonObject { ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = 0, ["ID"] = enemy, ["Level"] = Math.Max(1, group == null ? 1 : group.L("StartLevel")), ["HP"] = 0, ["MaxHP"] = 0 });
+                }
+            }
             return 0;
         }
 
@@ -915,11 +976,16 @@ namespace GameServerStandIn
                     {
                         if (info.L("LuckyBoxID") > 0) foreach (var e in LuckyBox(info.L("LuckyBoxID"))) Give(a, e, rows);
                         else if (ToLong(d.Name) == 1040001 || Eq(info.S("MaterialType"), "Expansion")) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                        // a Ki potion: IntValue Ki, or IntValue percent of the level's total Ki (IntValueType Per)
+                        else if (Eq(info.S("MaterialType"), "Potion"))
+                            AddCount(a, "character", "ki", Eq(info.S("IntValueType"), "Per") || info.S("IntValueType") == "2" ? Math.Max(1, TotalKi(a) * info.L("IntValue") / 100) : info.L("IntValue"), rows);
                     }
                 }
             }
             return 0;
         }
+
+        long TotalKi(Account a) { var info = LevelRow((int)Math.Max(1, Char(a, "level"))); return info != null && info.L("TotalKi") > 0 ? info.L("TotalKi") : 10; }
 
         /// <summary> equipitem: slot rows (Type "slot", Name = slot index, Count = the item's Idx); Category 1 equip, 2 take off. </summary>
         int EquipItem(Request q, JsonObject r)
@@ -972,21 +1038,33 @@ namespace GameServerStandIn
             var a = q.Account;
             long slot = q.PL("Slot");
             long craft = q.PL("Craft");
-            if (craft <= 0 || slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
+            // Slots count from 1 (layoutCraft's slot index) up to the character's craftslot.
+            if (craft <= 0 || slot < 1 || slot > Math.Max(1, Char(a, "craftslot"))) return 10201;
             var busy = a.Find("craftslot", slot.ToString());
             if (busy != null && busy.Count != 0) return 10215;
-            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).GroupBy(m => m).ToList();
-            foreach (var m in materials)
+            var recipe = CraftInfo(craft);
+            // Items i: Material = the CT_CraftInfos row (Index), DataIdx = the item's or card's Idx.
+            var uses = new List<(TableRow mat, DataRow row)>();
+            foreach (var it in q.Items)
             {
-                var item = a.Find("item", m.Key.ToString());
-                if (item == null || item.Count < m.Count()) return 10216;
+                var mat = Tables.Find("CT_CraftInfos", "Index", Json.Long(it["Material"]));
+                var row = a.Find(Json.Long(it["DataIdx"]));
+                if (mat == null || row == null) return 10212;
+                if (Eq(mat.S("MaterialType"), "Item") && (!Eq(row.Type, "item") || row.Name != mat.L("MaterialID").ToString() || row.Count < Math.Max(1, mat.L("Value")))) return 10216;
+                uses.Add((mat, row));
             }
+            if (recipe != null && uses.Count < Tables.Get("CT_CraftInfos").Count(m => m.L("CraftID") == recipe.L("CraftID"))) return 10216;
             var rows = Rows(r);
-            foreach (var m in materials) AddCount(a, "item", m.Key.ToString(), -m.Count(), rows);
-            foreach (var idx in q.Items.SelectMany(i => Json.Longs(i["DataIdx"])).Where(i => i > 0))
+            if (recipe != null && recipe.L("Amount") > 0)
             {
-                var c = Card(a, idx);
-                if (c != null) { a.Rows.Remove(c); rows.Add(RowJson(c, "del", OP_DEL, a.MID)); }
+                var buy = (recipe.S("BuyType") ?? string.Empty).ToLowerInvariant();
+                var payName = buy == "cash" || buy == "1" ? "dina" : buy == "fame" || buy == "3" ? "fame" : "karma";
+                if (!Pay(a, "character", payName, recipe.L("Amount"), rows)) return 10216;
+            }
+            foreach (var (mat, row) in uses)
+            {
+                if (Eq(row.Type, "item")) AddCount(a, "item", row.Name, -Math.Max(1, mat.L("Value")), rows);
+                else { a.Rows.Remove(row); rows.Add(RowJson(row, "del", OP_DEL, a.MID)); }
             }
             var info = CraftInfo(craft);
             long seconds = info != null && info.L("Duration") > 0 ? info.L("Duration") : 60;
@@ -1017,7 +1095,7 @@ namespace GameServerStandIn
             var rows = Rows(r);
             long duration = Json.Long(Json.Obj(d.Attribute)["Duration"]);
             if (q.PL("Category") == 0 && d.Modified.AddSeconds(duration) > DateTime.Now) return 10213;
-            if (q.PL("Category") == 1 && !Pay(a, "character", "cash", 10, rows)) return 10216;
+            if (q.PL("Category") == 1 && !Pay(a, "character", "dina", 10, rows)) return 10216;
             var info = CraftInfo(craft);
             if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
             else if (info != null && info.L("ObjectID") > 0)
