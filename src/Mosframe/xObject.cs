@@ -193,6 +193,7 @@ namespace Mosframe
         public static object ConvertTo(object value, Type type, object current = null)
         {
             var json = value as xJsonData;
+            if (json != null && json.Value is string && typeof(xRemoteAttributes).IsAssignableFrom(type)) { value = json.Value; json = null; } // attributes as JSON text
             if (IsPlainValue(type))
             {
                 if (json != null) value = json.IsObject || json.IsArray ? json.ToJson() : json.Value;

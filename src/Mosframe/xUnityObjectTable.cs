@@ -118,7 +118,7 @@ namespace Mosframe
             {
                 var row = Activator.CreateInstance(rowType);
                 for (int i = 0; i < columns.Length && i < line.Length; i++)
-                    if (line[i].Length > 0) xObject.SetMember(row, columns[i], line[i]);
+                    if (line[i].Length > 0 || xObject.GetMembers(rowType).Get(columns[i])?.Type == typeof(string)) xObject.SetMember(row, columns[i], line[i]); // an empty text cell is "", as Unity's data gives it
 
                 long key;
                 var first = line.Length > 0 ? line[0].Trim() : string.Empty;
