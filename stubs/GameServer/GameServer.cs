@@ -203,7 +203,8 @@ namespace GameServerStandIn
             reply["Time"] = Json.Time(now);
             reply["UtcOffset"] = (long)TimeZoneInfo.Local.GetUtcOffset(now).TotalMilliseconds;
             // Mail that came since the last mail list (DB_Result.Msg > 0 makes the client fetch it).
-            if (newMail > 0) reply["Msg"] = newMail;
+            // Not on the login reply: the client would fetch with the key that this reply only now gives.
+            if (newMail > 0 && !string.Equals(req.Method, "login", StringComparison.OrdinalIgnoreCase)) reply["Msg"] = newMail;
             if (reply["Rows"] == null) reply["Rows"] = new JsonArray();
             return reply;
         }

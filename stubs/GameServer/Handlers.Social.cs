@@ -72,7 +72,7 @@ namespace GameServerStandIn
             return m;
         }
 
-        /// <summary> askfriend: a friend request mail to each account named (MID or nickname); per item SubError. </summary>
+        /// <summary> askfriend: a friend request mail (Name "request", DB_FriendMessage.FRIEND_MSG_TYPE) to each account named (MID or nickname); per item SubError. </summary>
         int AskFriend(Request q, JsonObject r)
         {
             var me = q.Account;
@@ -89,7 +89,7 @@ namespace GameServerStandIn
                 else if (to.Mails.Any(m => m.Category == "friend" && m.FromMID == me.MID)) sub = 10215;
                 if (sub == 0)
                 {
-                    AddMail(to, "friend", "ask", me.MID, Json.Str(item["Content"]) ?? string.Empty);
+                    AddMail(to, "friend", "request", me.MID, Json.Str(item["Content"]) ?? string.Empty);
                     AddLog(me, "requestfriend", to.MID.ToString(), to.MID);
                 }
                 rows.Add(new JsonObject { ["SubError"] = sub, ["MID"] = to == null ? 0 : to.MID });
