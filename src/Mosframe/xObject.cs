@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -84,7 +85,8 @@ namespace Mosframe
                     m.FieldName = attr != null && !string.IsNullOrEmpty(attr.Name) ? attr.Name : m.Name;
                 }
                 // Outside names win over C# names that happen to be equal.
-                foreach (var m in members.List) { members.ByName[m.FieldName] = m; members.ByNameIgnoreCase[m.FieldName] = m; }
+                // A name given by [xFieldName] wins over a member whose own name is that (RM_GetMessage "Count").
+                foreach (var m in members.List.OrderBy(x => x.FieldName != x.Name)) { members.ByName[m.FieldName] = m; members.ByNameIgnoreCase[m.FieldName] = m; }
                 foreach (var m in members.List)
                 {
                     if (!members.ByName.ContainsKey(m.Name)) members.ByName[m.Name] = m;

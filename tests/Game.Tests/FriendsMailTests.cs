@@ -31,7 +31,7 @@ public class FriendsMailTests
             game.Do("click btnSearch");
             game.WaitFor("input_Name label \"" + Account(bob).Name + "\"");
             game.Do("click gridItem/FriendItem 0/btn_confirm");
-            game.WaitFor("ctrlFriends_Item4");
+            game.WaitFor(string.Format(Localization.Get("ctrlFriends_Item4"), Account(bob).Name));
             game.Do("click OK");
             game.Do("wait 3");
         }
@@ -45,7 +45,7 @@ public class FriendsMailTests
             game.Do("click category_add");
             game.WaitFor("input_Name label \"" + ann.Name + "\"");
             game.Do("click gridItem/FriendItem 0/btn_confirm");
-            game.WaitFor("ctrlFriends_Item3");
+            game.WaitFor(string.Format(Localization.Get("ctrlFriends_Item3"), ann.Name));
             game.Do("click OK");
             game.Do("wait 3");
             game.Do("click category_list");
@@ -54,5 +54,118 @@ public class FriendsMailTests
         }
         Assert.Contains(ann.MID, Account(bob).Friends);
         Assert.Contains(Account(bob).MID, ann.Friends);
+    }
+
+    static void MakeFriends(GameServerStandIn.Account a, GameServerStandIn.Account b) { a.Friends.Add(b.MID); b.Friends.Add(a.MID); }
+
+    static void Gift(GameServerStandIn.Account to, long karma)
+    {
+        to.Mails.Add(new GameServerStandIn.Mail
+        {
+            Idx = GameSession.Server.State.NewIdx(), Category = "reward", Type = "system", FromMID = 1000, Content = "Gift", Reward = 1,
+            Created = DateTime.Now, Items = { new GameServerStandIn.RewardEntry { Kind = "karma", Count = karma } },
+        });
+    }
+
+    static GameSession LogIn(string id)
+    {
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    [Fact]
+    public void AMailSentToAFriendIsReadAndDeletedByThem()
+    {
+        var bob = Account(Played("Bob"));
+        using (var game = GameSession.InLobby())
+        {
+            var ann = GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID);
+            MakeFriends(ann, bob);
+            game.Do("click btnMessenger");
+            game.WaitFor("btnSend");
+            game.Do("click btnSend");
+            game.WaitFor("inputDesc");
+            game.Do("type inputName " + bob.Name);
+            game.Do("type inputDesc Hello_Bob!");
+            game.Do("click btnSendMail");
+            game.WaitFor(Localization.Get("layoutMessenger5"));
+        }
+        Assert.Equal("Hello_Bob!", Assert.Single(bob.Mails).Content);
+        using (var game = LogIn(bob.AccountID))
+        {
+            game.Do("click btnMessenger");
+            game.WaitFor("btnSend");
+            game.Do("click friend");
+            game.WaitFor("list/0/Summary/lblSummary label \"Hello_Bob!\"");
+            game.Do("click list/0/Summary/btnOpen");
+            game.WaitFor("Extend/lblExtend label \"Hello_Bob!\"");
+            Assert.Equal(0, bob.Mails[0].Read);
+            game.Do("click panelMessengerEach/prefCtrlMessengerList_Item(Clone)/btn_delete");
+            game.WaitFor(Localization.Get("ctrlMessengerList_Item10"));
+            game.Do("click OK");
+            game.WaitFor(Localization.Get("ctrlMessengerList_Item11"));
+        }
+        Assert.Empty(bob.Mails);
+    }
+
+    [Fact]
+    public void AGiftMailIsReceivedIntoTheAccount()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Gif" + id.Substring(1, 4));
+        var me = Account(id);
+        Gift(me, 300);
+        long before = me.Value("character", "karma");
+        using (var game = LogIn(id))
+        {
+            game.Do("click btnMessenger");
+            game.WaitFor("list/0/Summary/lblSummary label \"Gift\"");
+            game.Do("click list/0/btnReward");
+            game.WaitFor(Localization.Get("ctrlMessengerList_Item9"));
+            Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", before + 300) + "\"", game.Screen());
+        }
+        Assert.Equal(before + 300, me.Value("character", "karma"));
+        Assert.Empty(me.Mails);
+    }
+
+    [Fact]
+    public void ReceiveAllTakesEveryGift()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "All" + id.Substring(1, 4));
+        var me = Account(id);
+        Gift(me, 100);
+        Gift(me, 200);
+        long before = me.Value("character", "karma");
+        using (var game = LogIn(id))
+        {
+            game.Do("click btnMessenger");
+            game.WaitFor("list/1/Summary/lblSummary");
+            game.Do("click btnRecvAll");
+            game.WaitFor(Localization.Get("layoutMessenger0"));
+        }
+        Assert.Equal(before + 300, me.Value("character", "karma"));
+        Assert.Empty(me.Mails);
+    }
+
+    [Fact]
+    public void AMailWithoutTextIsNotSent()
+    {
+        var bob = Account(Played("Bob"));
+        using (var game = GameSession.InLobby())
+        {
+            MakeFriends(GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID), bob);
+            game.Do("click btnMessenger");
+            game.WaitFor("btnSend");
+            game.Do("click btnSend");
+            game.WaitFor("inputDesc");
+            game.Do("type inputName " + bob.Name);
+            game.Do("click btnSendMail");
+            game.WaitFor(Localization.Get("layoutMessenger3"));
+        }
+        Assert.Empty(bob.Mails);
     }
 }
