@@ -244,7 +244,7 @@ namespace GameServerStandIn
             long idx = 1;
             void Add(string shop, string name, string itemType, string itemName, long count, string payType, string payName, double price)
             {
-                var product = new JsonObject { ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["Name"] = name, ["Description"] = string.Empty, ["ItemType"] = itemType, ["ItemName"] = itemName, ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = string.Empty, ["Count"] = count, ["PlusCount"] = 0, ["Detail"] = string.Empty, ["ImageUrl"] = string.Empty };
+                var product = new JsonObject { ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["Name"] = name, ["Description"] = string.Empty, ["ItemType"] = itemType, ["ItemName"] = itemName, ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = "0", ["Count"] = count, ["PlusCount"] = 0, ["Detail"] = string.Empty, ["ImageUrl"] = string.Empty };
                 var pay = new JsonObject { ["Price"] = price, ["SaleCount"] = 0, ["BuyStart"] = 0, ["BuyEnd"] = 999999, ["ItemType"] = payType, ["ItemName"] = payName };
                 var attr = new JsonObject { ["Attr"] = new JsonObject { ["OrderNum"] = idx }, ["Product"] = new JsonArray(product), ["Pays"] = new JsonArray(pay) };
                 shops.Add(new JsonObject
@@ -255,17 +255,31 @@ namespace GameServerStandIn
                 });
                 idx++;
             }
-            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0).Take(12))
+            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0 && t.L("ItemlID", "ItemID") != 1040001 && !Eq(t.S("MaterialType"), "Karma") && !Eq(t.S("MaterialType"), "Dina")).Take(12))
             {
                 long price = Math.Max(10, item.L("SellAmount") * 2);
                 Add("ItemShop", item.S("Name"), "item", item.L("ItemlID", "ItemID").ToString(), 1, "character", "karma", price);
             }
-            Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "cash", 10);
-            Add("ApShop", "ap", "character", "ap", 1, "character", "cash", 10);
-            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "cash", 20);
-            Add("PlusOperShop", "karma", "character", "karma", 1000, "character", "cash", 10);
-            Add("CashShop", "cash 100", "character", "cash", 100, "JPY", "JPY", 120);
-            Add("CashShop", "cash 500", "character", "cash", 500, "JPY", "JPY", 600);
+            Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
+            Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
+            Add("ApShop", "ap", "character", "ap", 1, "character", "dina", 10);
+            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
+            Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
+            Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
+            // CraftShop: one row whose Product/Pays list the craft slots 1-5 in order (layoutCraft shows
+            // entry n-1 on slot n); buying takes the tier of the next slot (BuyStart/BuyEnd = the buy count).
+            Add("CraftShop", "craft slot", "character", "craftslot", 1, "character", "karma", 100);
+            var craftAttr = Json.Obj(shops[shops.Count - 1]["Attribute"]);
+            var products = new JsonArray(); var pays = new JsonArray();
+            for (int n = 1; n <= 5; n++)
+            {
+                products.Add(new JsonObject { ["BuyStart"] = n - 2, ["BuyEnd"] = n - 2, ["Name"] = "Craft slot " + n, ["Description"] = "Craft slot " + n, ["ItemType"] = "character", ["ItemName"] = "craftslot", ["FlagType"] = 0, ["flagnum"] = 0, ["FlagMessage"] = "0", ["Count"] = 1, ["PlusCount"] = 0, ["Detail"] = "One more craft at a time", ["ImageUrl"] = string.Empty });
+                pays.Add(new JsonObject { ["Price"] = 100 * n, ["SaleCount"] = 0, ["BuyStart"] = n - 2, ["BuyEnd"] = n - 2, ["ItemType"] = "character", ["ItemName"] = "karma" });
+            }
+            craftAttr["Product"] = products; craftAttr["Pays"] = pays;
+            shops[shops.Count - 1]["Attribute"] = craftAttr.ToJsonString(Json.Options);
+            Add("CashShop", "100 dina", "character", "dina", 100, "cash", "JPY", 120);
+            Add("CashShop", "500 dina", "character", "dina", 500, "cash", "JPY", 600);
             return shops;
         }
 
@@ -348,6 +362,16 @@ namespace GameServerStandIn
         bool Pay(Account a, string type, string name, long price, JsonArray rows)
         {
             if (price <= 0) return true;
+            if (Eq(type, "character") && Eq(name, "dina"))
+            {
+                // dina is the free (cash) and the bought (dina) amount together, the free spent first.
+                long free = a.Find("character", "cash")?.Count ?? 0, bought = a.Find("character", "dina")?.Count ?? 0;
+                if (free + bought < price) return false;
+                long fromFree = Math.Min(free, price);
+                if (fromFree > 0) SetCount(a, "character", "cash", free - fromFree, rows);
+                if (price > fromFree) SetCount(a, "character", "dina", bought - (price - fromFree), rows);
+                return true;
+            }
             var key = Eq(type, "item") ? "item" : "character";
             var d = a.Find(key, name);
             if (d == null || d.Count < price) return false;
@@ -391,18 +415,21 @@ namespace GameServerStandIn
                 bool tutorial = box < 0;
                 long luckyBox = tutorial ? -box - 1 : box;
                 var cards = Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == luckyBox).Select(t => new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") });
-                JsonObject Box(string pos, string payName, long price, long count) => new JsonObject
+                // BoxID is the box's key in Boxs (the client sends it back); Position left/right
+                // places it on the banner (single/second summon).
+                JsonObject Box(string key, string pos, string payName, long price, long count) => new JsonObject
                 {
-                    ["BoxID"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
-                    ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1, ["Desc"] = string.Empty,
+                    ["BoxID"] = long.Parse(key), ["LuckyBox"] = luckyBox, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = string.Empty, ["LimitBox"] = string.Empty,
+                    ["ItemType"] = "character", ["ItemName"] = payName, ["Price"] = price, ["Count"] = count, ["SCount"] = 0, ["Use"] = 1,
+                    ["Desc"] = "Summon " + count + " card(s) for " + price + " " + payName + "?",
                 };
                 var attr = new JsonObject
                 {
                     ["Attr"] = new JsonObject { ["Title"] = "gacha " + idx, ["Npc"] = string.Empty },
                     ["Fevereffects"] = new JsonArray(),
-                    ["Banner"] = new JsonObject { ["URL"] = string.Empty, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
+                    ["Banner"] = new JsonObject { ["URL"] = "banner" + idx, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
                     ["ProbInfo"] = new JsonObject { ["Cards"] = new JsonArray(cards.Take(5).Select(c => (JsonNode)c).ToArray()), ["CLists"] = new JsonArray(cards.Select(c => (JsonNode)c.DeepClone()).ToArray()), ["Probs"] = new JsonArray() },
-                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "cash", 0, 5) } : new JsonObject { ["1"] = Box("1", "cash", 30, 1), ["2"] = Box("2", "karma", 300, 1) },
+                    ["Boxs"] = tutorial ? new JsonObject { ["1"] = Box("1", "left", "dina", 0, 5) } : new JsonObject { ["1"] = Box("1", "left", "dina", 30, 1), ["2"] = Box("2", "right", "karma", 300, 1) },
                 };
                 gachas.Add(new JsonObject
                 {
@@ -443,12 +470,12 @@ namespace GameServerStandIn
             if (box == null) return 21;
             if (Eq(Json.Str(gacha["Type"]), "tutorial") && a.Logs.Any(l => l.Type == "buygacha" && l.Name == Json.Str(gacha["Idx"]))) return 26;
             var rows = Rows(r);
-            if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             long draws = Math.Max(1, Json.Long(box["Count"]));
             if (a.OfType("card").Count() + draws > Math.Max(1, Char(a, "cardbox"))) { return 10216; }
+            if (!Pay(a, Json.Str(box["ItemType"]) ?? "character", (Json.Str(box["ItemName"]) ?? "cash").ToLowerInvariant(), Json.Long(box["Price"]), rows)) return 23;
             for (int i = 0; i < draws; i++)
             {
-                var got = LuckyBox(Json.Long(box["BoxID"]));
+                var got = LuckyBox(Json.Long(box["LuckyBox"], Json.Long(box["BoxID"])));
                 if (got.Count == 0)
                 {
                     var pool = Tables.Get("CT_CardInfos").Where(c => { var k = c.E("ItemType", Tables.ItemTypeNames); return (k == 1 || k == 2) && c.L("CardID") > 0; }).ToList();
@@ -902,12 +929,17 @@ namespace GameServerStandIn
                     for (int i = 0; i < n; i++)
                     {
                         if (info.L("LuckyBoxID") > 0) foreach (var e in LuckyBox(info.L("LuckyBoxID"))) Give(a, e, rows);
-                        else if (ToLong(d.Name) == 1040001) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                        else if (ToLong(d.Name) == 1040001 || Eq(info.S("MaterialType"), "Expansion")) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
+                        // a Ki potion: IntValue Ki, or IntValue percent of the level's total Ki (IntValueType Per)
+                        else if (Eq(info.S("MaterialType"), "Potion"))
+                            AddCount(a, "character", "ki", Eq(info.S("IntValueType"), "Per") || info.S("IntValueType") == "2" ? Math.Max(1, TotalKi(a) * info.L("IntValue") / 100) : info.L("IntValue"), rows);
                     }
                 }
             }
             return 0;
         }
+
+        long TotalKi(Account a) { var info = LevelRow((int)Math.Max(1, Char(a, "level"))); return info != null && info.L("TotalKi") > 0 ? info.L("TotalKi") : 10; }
 
         /// <summary> equipitem: slot rows (Type "slot", Name = slot index, Count = the item's Idx); Category 1 equip, 2 take off. </summary>
         int EquipItem(Request q, JsonObject r)
@@ -960,21 +992,33 @@ namespace GameServerStandIn
             var a = q.Account;
             long slot = q.PL("Slot");
             long craft = q.PL("Craft");
-            if (craft <= 0 || slot < 0 || slot >= Math.Max(1, Char(a, "craftslot"))) return 10201;
+            // Slots count from 1 (layoutCraft's slot index) up to the character's craftslot.
+            if (craft <= 0 || slot < 1 || slot > Math.Max(1, Char(a, "craftslot"))) return 10201;
             var busy = a.Find("craftslot", slot.ToString());
             if (busy != null && busy.Count != 0) return 10215;
-            var materials = q.Items.SelectMany(i => Json.Longs(i["Material"])).Where(m => m > 0).GroupBy(m => m).ToList();
-            foreach (var m in materials)
+            var recipe = CraftInfo(craft);
+            // Items i: Material = the CT_CraftInfos row (Index), DataIdx = the item's or card's Idx.
+            var uses = new List<(TableRow mat, DataRow row)>();
+            foreach (var it in q.Items)
             {
-                var item = a.Find("item", m.Key.ToString());
-                if (item == null || item.Count < m.Count()) return 10216;
+                var mat = Tables.Find("CT_CraftInfos", "Index", Json.Long(it["Material"]));
+                var row = a.Find(Json.Long(it["DataIdx"]));
+                if (mat == null || row == null) return 10212;
+                if (Eq(mat.S("MaterialType"), "Item") && (!Eq(row.Type, "item") || row.Name != mat.L("MaterialID").ToString() || row.Count < Math.Max(1, mat.L("Value")))) return 10216;
+                uses.Add((mat, row));
             }
+            if (recipe != null && uses.Count < Tables.Get("CT_CraftInfos").Count(m => m.L("CraftID") == recipe.L("CraftID"))) return 10216;
             var rows = Rows(r);
-            foreach (var m in materials) AddCount(a, "item", m.Key.ToString(), -m.Count(), rows);
-            foreach (var idx in q.Items.SelectMany(i => Json.Longs(i["DataIdx"])).Where(i => i > 0))
+            if (recipe != null && recipe.L("Amount") > 0)
             {
-                var c = Card(a, idx);
-                if (c != null) { a.Rows.Remove(c); rows.Add(RowJson(c, "del", OP_DEL, a.MID)); }
+                var buy = (recipe.S("BuyType") ?? string.Empty).ToLowerInvariant();
+                var payName = buy == "cash" || buy == "1" ? "dina" : buy == "fame" || buy == "3" ? "fame" : "karma";
+                if (!Pay(a, "character", payName, recipe.L("Amount"), rows)) return 10216;
+            }
+            foreach (var (mat, row) in uses)
+            {
+                if (Eq(row.Type, "item")) AddCount(a, "item", row.Name, -Math.Max(1, mat.L("Value")), rows);
+                else { a.Rows.Remove(row); rows.Add(RowJson(row, "del", OP_DEL, a.MID)); }
             }
             var info = CraftInfo(craft);
             long seconds = info != null && info.L("Duration") > 0 ? info.L("Duration") : 60;
@@ -1005,7 +1049,7 @@ namespace GameServerStandIn
             var rows = Rows(r);
             long duration = Json.Long(Json.Obj(d.Attribute)["Duration"]);
             if (q.PL("Category") == 0 && d.Modified.AddSeconds(duration) > DateTime.Now) return 10213;
-            if (q.PL("Category") == 1 && !Pay(a, "character", "cash", 10, rows)) return 10216;
+            if (q.PL("Category") == 1 && !Pay(a, "character", "dina", 10, rows)) return 10216;
             var info = CraftInfo(craft);
             if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
             else if (info != null && info.L("ObjectID") > 0)

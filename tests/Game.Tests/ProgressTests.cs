@@ -1,0 +1,122 @@
+using System.Linq;
+using Xunit;
+
+/// <summary> Issue 18: quests, achievements, collection and profile, driven from the lobby. </summary>
+public class ProgressTests
+{
+    /// <summary> A registered player at level 2 (which "Newcomer" and Tina's first quest ask for), logged in, in the lobby. </summary>
+    static GameSession AtLevel2(out GameServerStandIn.Account account) { return AtLevel(2, out account); }
+
+    static GameSession AtLevel(int level, out GameServerStandIn.Account account)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Q" + id.Substring(1, 6));
+        account = GameSession.Server.State.ByAccount(id);
+        account.Find("character", "level").Count = level;
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    [Fact]
+    public void ReceiveAllClaimsTheAchievementsThatAreDue()
+    {
+        GameServerStandIn.Account account;
+        using (var game = AtLevel2(out account))
+        {
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuAchievement");
+            game.Do("click btnMenuAchievement");
+            game.WaitFor("tabOrdinary");
+            game.Do("click tabOrdinary");
+            game.WaitFor("Veteran");
+            long karma = account.Value("character", "karma");
+            Assert.DoesNotContain(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
+
+            game.Do("click btnReceiveAll");          // "Newcomer" (claimed at login, level 2) opened "Veteran": its reward is due
+            game.WaitFor("lblAchieveCount label \"2\"");
+            Assert.Contains(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
+            Assert.Equal(karma + 100, account.Value("character", "karma"));
+
+            game.Do("click btnReceiveAll");          // nothing left: the code's own notice
+            game.WaitFor(Localization.Get("layoutAchievement_NoReward"));
+        }
+    }
+
+    [Fact]
+    public void TheProfileSavesTheGreetingAndWearsAnEarnedTitle()
+    {
+        GameServerStandIn.Account account;
+        using (var game = AtLevel2(out account))
+        {
+            game.Do("click btnMyInfo");
+            game.WaitFor("btnIntroduce");
+            game.Do("click btnIntroduce");
+            game.WaitFor("InputIntroduce");
+            game.Do("type InputIntroduce " + new string('x', 33));   // too long: refused
+            game.Do("click btnIntroduceOK");
+            game.WaitFor(Localization.Get("unitDIntroducePopup0"));
+            game.Do("click OK");
+            game.Do("type InputIntroduce Hello from the stand-in");
+            game.Do("click btnIntroduceOK");
+            game.WaitFor("input_Introduce label \"Hello from the stand-in\"");
+            Assert.Equal("Hello from the stand-in", account.Greeting);
+
+            game.Do("click btnTitle");                  // "Newcomer", claimed at login, gave the title "Rookie"
+            game.WaitFor("Rookie");
+            game.Do("click prefCtrlTitle_Item(Clone)");
+            game.Do("click btnEquip");
+            game.WaitFor("\u25b6Rookie");
+            game.Do("click btnTitleClose");
+            game.WaitFor("input_Title label \"Rookie\"");
+            Assert.Equal(1, account.Value("character", "title"));
+        }
+    }
+
+    [Fact]
+    public void AQuestWhoseConditionIsMetCompletesAndRewards()
+    {
+        GameServerStandIn.Account account;
+        using (var game = AtLevel2(out account))
+        {
+            game.WaitFor("lbl_Title label \"Newcomer\"");    // reached at login
+            game.Do("click btnAchieveClose");
+            game.WaitFor("A new adventurer arrives in town.");   // the quest starts with its story
+            long karma = account.Value("character", "karma");
+            game.Do("click btnStoryNext");
+            game.WaitFor("I will do my best!");
+            game.Do("wait 1");
+            game.Do("click btnStoryNext");                       // the story's end: "Newcomer" achieved, the quest is done
+            game.WaitFor("lbl_Desc_Tina label \"" + Localization.Get("quest_desc_101") + "\"");
+            Assert.Contains(account.Logs, l => l.Type == "clearquest" && l.Name == "101");
+            Assert.Equal(karma + 100, account.Value("character", "karma"));
+            game.Do("click btnConfirm_Tina");
+        }
+    }
+
+    [Fact]
+    public void TrophyTrainingStartsAtTheHighestLevelOnly()
+    {
+        GameServerStandIn.Account account;
+        using (var game = AtLevel(2, out account))
+        {
+            game.Do("click btnMyInfo");
+            game.WaitFor("prefCtrlTrophy_Item(Clone)");
+            game.Do("click btnTrainingStart");                   // level 2 of 20: refused
+            game.WaitFor(Localization.Get("layoutInformation2"));
+        }
+        using (var game = AtLevel(20, out account))
+        {
+            game.Do("click btnMyInfo");
+            game.WaitFor("prefCtrlTrophy_Item(Clone)");
+            game.Do("click LayoutManager/Show/prefLayoutInformation(Clone)/PosItem/pos1/prefCtrlTrophy_Item(Clone)");     // the sword (101)
+            game.Do("click btnTrainingStart");
+            game.WaitFor("\"" + Localization.Get("PE0451") + "\"");    // the notice's button
+            game.Do("click " + Localization.Get("PE0451"));
+            game.Do("wait 2");
+            Assert.Equal(101, account.Value("character", "trophy"));
+        }
+    }
+}
