@@ -1,0 +1,33 @@
+using System;
+using Dorvaria.Japan;
+using Xunit;
+
+/// <summary> Lobby menus, status bars, automatic popups and guide pages (issue 12). </summary>
+public class LobbyGuideTests
+{
+    [Fact]
+    public void TheFirstVisitOfAScreenShowsItsGuidePagesOnce()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            LocalDataManager.I.SetGuide();   // what making the avatar on this device does (layoutCreateAvata)
+            game.Do("click btnFriend");
+            game.WaitFor("btnGuideOpen");
+            game.Do("click btnGuideOpen");
+            game.WaitFor("texImage texture guide_friends_1");
+            game.Do("click btnImageNext");
+            game.WaitFor("texImage texture guide_friends_2");
+            game.Do("click btnImageClose");
+            game.Do("wait 2");
+            Assert.DoesNotContain("btnImageClose", game.Screen());
+            game.Do("click btnReturn");
+            game.WaitFor("prefLayoutMain");
+            game.Do("click btnFriend");
+            game.WaitFor("category_search");
+            game.Do("wait 2");
+            Assert.DoesNotContain("btnGuideOpen", game.Screen());
+            game.Do("click prefLayoutFriends(Clone)/btnGuide");
+            game.WaitFor("texImage texture guide_friends_1");
+        }
+    }
+}
