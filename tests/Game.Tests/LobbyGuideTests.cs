@@ -30,4 +30,23 @@ public class LobbyGuideTests
             game.WaitFor("texImage texture guide_friends_1");
         }
     }
+
+    [Fact]
+    public void TheFullMenuReachesTheFriendsAndMailScreensAndTheBarReturns()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuFriends");
+            game.Do("click btnMenuFriends");
+            game.WaitFor("prefLayoutFriends");
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuMessenger");
+            game.Do("click btnMenuMessenger");
+            var screen = game.WaitFor("prefLayoutMessenger");
+            Assert.DoesNotContain("prefLayoutFriends", screen);
+            game.Do("click btnReturn");
+            game.WaitFor("prefLayoutMain");
+        }
+    }
 }
