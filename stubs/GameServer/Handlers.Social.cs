@@ -42,7 +42,7 @@ namespace GameServerStandIn
             var row = UserJson(f);
             DateTime used;
             row["IsReward"] = me.HelperUsed.TryGetValue(f.MID, out used) && used.Date == DateTime.Now.Date ? 1 : 0;
-            row["Created"] = Json.Time(f.Created);
+            row["Created"] = Json.Time(me.HelperUsed.TryGetValue(f.MID, out used) ? used : DateTime.MinValue);   // when f last helped me (DB_BaseFriend.Row.Created)
             DateTime merc;
             row["MercenaryTime"] = Json.Time(me.Mercenaries.TryGetValue(f.MID, out merc) ? merc : DateTime.MinValue);
             return row;

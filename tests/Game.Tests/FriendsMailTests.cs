@@ -168,4 +168,42 @@ public class FriendsMailTests
         }
         Assert.Empty(bob.Mails);
     }
+
+    [Fact]
+    public void AFriendIsUsedAsHelper()
+    {
+        var bob = Account(Played("Bob"));
+        using (var game = GameSession.InLobby())
+        {
+            var ann = GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID);
+            MakeFriends(ann, bob);
+            game.Do("click btnFriend");
+            game.WaitFor("gridItem/FriendItem 0/input_Name label \"" + bob.Name + "\"");
+            game.Do("click gridItem/FriendItem 0/btn_employ/btnEmploy");
+            game.WaitFor(Localization.Get("ctrlFriends_Item2"));
+            game.Do("click OK");
+            game.WaitFor("gridItem/FriendItem 0/employTime");
+            Assert.Equal(bob.MID, ann.Find("friend", "helper").Count);
+            Assert.Equal("friendhelper", bob.Mails[0].Type);
+        }
+    }
+
+    [Fact]
+    public void AFriendIsDeletedOnBothSides()
+    {
+        var bob = Account(Played("Bob"));
+        using (var game = GameSession.InLobby())
+        {
+            var ann = GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID);
+            MakeFriends(ann, bob);
+            game.Do("click btnFriend");
+            game.WaitFor("gridItem/FriendItem 0/input_Name label \"" + bob.Name + "\"");
+            game.Do("click gridItem/FriendItem 0/btn_delete");
+            game.WaitFor(string.Format(Localization.Get("ctrlFriends_Item5"), bob.Name));
+            game.Do("click " + Localization.Get("ctrlFriends_Item11"));
+            game.WaitFor("layerCount/lblFriendList label \"0/");
+            Assert.Empty(ann.Friends);
+            Assert.Empty(bob.Friends);
+        }
+    }
 }
