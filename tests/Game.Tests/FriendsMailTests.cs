@@ -206,4 +206,19 @@ public class FriendsMailTests
             Assert.Empty(bob.Friends);
         }
     }
+
+    [Fact]
+    public void SearchingOnesOwnNicknameIsRefused()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnFriend");
+            game.WaitFor("category_search");
+            game.Do("click category_search");
+            game.Do("wait 3");
+            game.Do("type inputSearchNicName " + Dorvaria.Japan.DB_User.O.NickName);
+            game.Do("click btnSearch");
+            game.WaitFor(Localization.Get("PE0852"));
+        }
+    }
 }
