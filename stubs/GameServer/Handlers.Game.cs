@@ -91,6 +91,10 @@ namespace GameServerStandIn
                 ["2"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
                 ["3"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
             };
+            // the exploration events: the event dungeon of landmark 4201 (Name = LandMarkID, Use = its stage count)
+            Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
+            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
+            rift["Use"] = "3"; rift["State"] = "0";
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));
@@ -530,7 +534,7 @@ namespace GameServerStandIn
             if (info == null && Tables.Get("CT_DungeonInfos").Count > 0) return 10222;
             if (info != null && info.L("LimitLevel") > Char(a, "level")) return 10212;
             var run = a.Dungeons.FirstOrDefault(d => Eq(d.Type, type));
-            if (run == null || run.DungeonID != id || run.State == 0)
+            if (run == null || run.DungeonID != id || run.State == 0 || run.State == 4)
             {
                 if (run != null) a.Dungeons.Remove(run);
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
@@ -690,6 +694,22 @@ namespace GameServerStandIn
             if (run == null) return cat == 2 ? 0 : 10211;
             r["Idx"] = run.Idx;
             var rows = Rows(r);
+            var dungeon = DungeonInfo(run.DungeonID);
+            var reward = dungeon == null ? null : Tables.FindAll("CT_RewardInfos", "RewardlID", dungeon.L("RewardID")).FirstOrDefault();
+            if (cat == 1 && (run.State == 3 || run.State == 4) && q.PL("OrderNum") > 0 && reward != null && reward.E("RewardType", Tables.RewardTypeNames) == 7)
+            {
+                // SelectDungeonReward: the box the client's die chose (OrderNum) of the dungeon's lucky box;
+                // the first pick is the clear (free), each further one (Number) costs its CT_LuckyRewardInfos price
+                var box = Tables.Get("CT_LuckyBoxInfos").FirstOrDefault(t => t.L("LuckyBoxID") == reward.L("RefID") && t.L("OderNum") == q.PL("OrderNum"));
+                if (box == null) return 10201;
+                var land = Tables.Find("CT_LandmarkInfos", "LandMarkID", dungeon.L("LandMarkID"));
+                var price = Tables.Get("CT_LuckyRewardInfos").FirstOrDefault(t => land != null && t.L("WorldID") == land.L("WorldID") && t.L("Amount") == q.PL("Number"));
+                if (price != null && price.L("Price") > 0 && !Pay(a, "character", price.E("BuyType", Tables.RewardTypeNames) == 2 ? "cash" : "karma", price.L("Price"), rows)) return 10216;
+                Give(a, new RewardEntry { Kind = RewardKind(box.E("RewardType", Tables.RewardTypeNames)) ?? "item", ID = box.L("RewardItemID"), Count = Math.Max(1, box.L("Value")) }, rows);
+                if (run.State == 3) AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                run.State = 4;
+                return 0;
+            }
             if (cat == 1 && run.State == 3)
             {
                 var info = DungeonInfo(run.DungeonID);
@@ -710,6 +730,20 @@ namespace GameServerStandIn
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
+            if (!Eq(run.Type, "Arena"))
+            {
+                // the monster met: the dungeon's enemy group (BMGroupID for the boss, else GMGroupID) -> its
+                // CT_EnemyListInfos list, else the first enemy; the client builds its HP (MaxHP 0)
+                var info = DungeonInfo(run.DungeonID);
+                var group = info == null ? null : Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", info.L(run.Step >= run.MaxStep ? "BMGroupID" : "GMGroupID"));
+                var list = group == null ? new List<TableRow>() : Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
+                long enemy = list.Count > 0 ? list[Random.Next(list.Count)].L("EnemyID") : Tables.Get("CT_EnemyInfos").Select(t => t.L("EnemyID")).FirstOrDefault();
+                if (enemy > 0)
+                {
+                    ((JsonObject)r["Battle"])["ID"] = enemy;
+                    Rows(r).Add(new JsonObject { ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = 0, ["ID"] = enemy, ["Level"] = Math.Max(1, group == null ? 1 : group.L("StartLevel")), ["HP"] = 0, ["MaxHP"] = 0 });
+                }
+            }
             return 0;
         }
 
@@ -851,7 +885,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 karma alone. </summary>
+        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 the row's material items. </summary>
         int EvolutionCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -877,6 +911,16 @@ namespace GameServerStandIn
                 SetCount(a, "item", item.Name, item.Count - 1, rows);
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
+            if (cat == 3 && evo != null)
+                // By material: the row's Material01-03 items, Amount01-03 of each, are used up.
+                foreach (var n in new[] { "01", "02", "03" })
+                {
+                    long id = evo.L("Material" + n), need = evo.L("Amount" + n);
+                    if (id <= 0 || need <= 0) continue;
+                    var item = a.Find("item", id.ToString());
+                    if (item == null || item.Count < need) return 10216;
+                    SetCount(a, "item", item.Name, item.Count - need, rows);
+                }
             long spend = evo != null ? evo.L("SpendKarma") : cat == 3 ? 1000 : 0;
             if (!Pay(a, "character", "karma", spend, rows)) return 10216;
             main.OldCount = main.Count;
@@ -888,7 +932,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by grade, else 100 a level); locked cards are refused. </summary>
+        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by the client's type/grade/level row, else by grade, else 100 a level); locked cards are refused. </summary>
         int SellCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -900,7 +944,9 @@ namespace GameServerStandIn
             foreach (var c in cards)
             {
                 var info = Tables.Find("CT_CardInfos", "CardID", ToLong(c.Name));
-                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
+                // The client prices a card by the row ItemType*100000 + Grade*1000 + Level (InventoryData.GetCardSellAmountInfo), else by grade.
+                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.E("ItemType", Tables.ItemTypeNames) * 100000 + info.L("Grade") * 1000 + Math.Max(1, c.Count))
+                    ?? Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
                 total += sell != null && sell.L("SellAmount") > 0 ? sell.L("SellAmount") : 100 * Math.Max(1, c.Count);
                 a.Rows.Remove(c);
                 rows.Add(RowJson(c, "del", OP_DEL, a.MID));

@@ -1,0 +1,254 @@
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary> Cards and decks (issue 16): deck edit, enchant, sell, evolve, card details, card box. </summary>
+public class CardsTests
+{
+    /// <summary> A registered player given these extra cards (CardIDs) through the server, in the lobby. </summary>
+    public static GameSession Player(out Account account, params long[] cards) { return Player(out account, new long[0], cards); }
+
+    /// <summary> The same, also given one of each of these items (ItemIDs). </summary>
+    public static GameSession Player(out Account account, long[] items, params long[] cards)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "C" + id.Substring(1, 6));
+        var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
+        var rows = string.Join(",", items.Select(i => "{\"Operration\":12,\"Type\":\"item\",\"Name\":\"" + i + "\",\"Count\":1}").Concat(cards.Select(c => "{\"Operration\":2,\"Type\":\"card\",\"Name\":\"" + c + "\",\"Count\":1,\"Attribute\":\"{\\\"Rank\\\":0,\\\"Lock\\\":0,\\\"Exp\\\":0}\"}")));
+        if (rows.Length > 0) Assert.Equal(0, (int)GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[" + rows + "]}")["Error"]);
+        account = GameSession.Server.State.ByAccount(id);
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        game.Do("wait 5");
+        return game;
+    }
+
+    /// <summary> The name of the card picker's cell that shows a card of this CardID (the art a player sees). </summary>
+    public static string Cell(long cardId)
+    {
+        var cell = Object.FindObjectsOfType<ctrlCardThumbnail>().First(c => c.gameObject.activeInHierarchy && c._data != null && c._data.CardID == cardId);
+        return cell.name;
+    }
+
+    static long IdxOf(Account a, long cardId) { return a.OfType("card").First(c => c.Name == cardId.ToString()).Idx; }
+
+    /// <summary> The CardIDs of the player's cards that the deck does not hold (free to enchant, sell, evolve). </summary>
+    public static long[] Free(Account a)
+    {
+        var deck = Deck(a);
+        return a.OfType("card").Where(c => !deck.Contains(":" + c.Idx + ",") && !deck.Contains(":" + c.Idx + "}")).Select(c => long.Parse(c.Name)).ToArray();
+    }
+
+    static string Deck(Account a) { return a.OfType("deck").First(d => d.Name == "0").Attribute; }
+
+    const string DeckSlot = "prefLayoutDeck(Clone)/slotMain4/prefCtrlCard(Clone)/card";
+
+    [Fact]
+    public void DeckEditPutsAPickedCardInASlotAndSavesIt()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1007))   // five main cards: the deck built at login leaves 1101 out
+        {
+            game.Do("click btnCard");
+            game.Do("click btnCard_Deck");
+            game.WaitFor("prefLayoutDeck");
+            game.Do("wait 2");
+            game.Do("click " + DeckSlot);
+            game.Do("wait 2");
+            game.Do("click " + Cell(1101));
+            game.Do("wait 1");
+            Assert.DoesNotContain("\"Main4\":" + IdxOf(a, 1101), Deck(a));
+            game.Do("click btnSave");
+            game.WaitFor("Save the deck?");
+            game.Do("click OK");
+            game.Do("wait 3");
+            Assert.Contains("\"Main4\":" + IdxOf(a, 1101), Deck(a));
+            Assert.Contains("slotMain4/prefCtrlCard(Clone)/card/textCardName label \"Card 1101\"", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void LeavingTheDeckWithUnsavedEditsAsksToSave()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1007))   // five main cards: the deck built at login leaves 1101 out
+        {
+            game.Do("click btnCard");
+            game.Do("click btnCard_Deck");
+            game.WaitFor("prefLayoutDeck");
+            game.Do("wait 2");
+            game.Do("click " + DeckSlot);
+            game.Do("wait 2");
+            game.Do("click " + Cell(1101));
+            game.Do("wait 1");
+            game.Do("click btnReturn");
+            game.WaitFor("Save the deck?");
+            game.Do("click OK");
+            game.Do("wait 5");
+            Assert.Contains("\"Main4\":" + IdxOf(a, 1101), Deck(a));
+            Assert.DoesNotContain("prefLayoutDeck", game.Screen());
+        }
+    }
+
+    static DataRow Card(Account a, long cardId) { return a.OfType("card").FirstOrDefault(c => c.Name == cardId.ToString()); }
+
+    /// <summary> Opens a screen of the lobby menu's card group (Deck, Enchant, Evolution, Sale). </summary>
+    static void Open(GameSession game, string screen)
+    {
+        game.Do("click btnCard");
+        game.Do("wait 1");
+        game.Do("click btnCard_" + screen);
+        game.WaitFor("prefLayout" + screen);
+        game.Do("wait 2");
+    }
+
+    [Fact]
+    public void EnchantRaisesTheCardWithMaterialsThatAreUsedUp()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007))   // 1101, 1005, 1007 stay out of the deck
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Enchant");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1101));
+            game.Do("wait 2");
+            game.Do("click btnRightBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1005));
+            game.Do("click " + Cell(1007));
+            game.Do("click btnOK");
+            game.Do("wait 2");
+            Assert.Contains("input_Card label \"2/30\"", game.Screen());
+            game.Do("click btnDecision");
+            var screen = game.WaitFor("input_LvGrowth label");          // the result dialog after the enchant popup
+            Assert.Contains("input_CardLv label \"Lv 2/20\"", screen);
+            Assert.Equal(2, Card(a, 1101).Count);                        // level 2, exp from the two materials
+            Assert.Contains("\"Exp\":15", Card(a, 1101).Attribute);
+            Assert.Null(Card(a, 1005));
+            Assert.Null(Card(a, 1007));
+            Assert.True(a.Value("character", "karma") < karma);
+        }
+    }
+
+    [Fact]
+    public void EnchantWithoutMaterialsIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007))
+        {
+            Open(game, "Enchant");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1101));
+            game.Do("wait 2");
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutEnchant5"));
+            Assert.Equal(1, Card(a, 1101).Count);
+        }
+    }
+
+    [Fact]
+    public void SellingCardsRemovesThemForTheirTablePrice()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007))
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Sale");
+            game.Do("click btnSelect");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1005));                               // grade 1, level 1: 50
+            game.Do("click " + Cell(1007));                               // grade 2, level 1: 100
+            game.Do("click btnOK");
+            game.Do("wait 2");
+            Assert.Contains("input_Karma label \"150\"", game.Screen());
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutSale1"));
+            Assert.Null(Card(a, 1005));
+            Assert.Null(Card(a, 1007));
+            Assert.Equal(karma + 150, a.Value("character", "karma"));
+            Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", karma + 150) + "\"", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void SellingWithNoCardChosenIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a))
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Sale");
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutSale0"));
+            Assert.Equal(karma, a.Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void EvolvingACardByMaterialTurnsItIntoItsTarget()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 1600001 }, 1201))   // 1201 evolves into 1202 with an evolution stone and 100 karma
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Evolution");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1201));
+            game.WaitFor("input_Name label \"Evolution Stone\"");
+            game.Do("click btnDecision");
+            game.WaitFor("aniCard/prefCtrlCard(Clone)/card");                // the presentation; a tap ends it
+            game.Do("wait 2");
+            game.Do("click aniCard/prefCtrlCard(Clone)/card");
+            var screen = game.WaitFor("input_CardName label \"Card 1202\"");
+            Assert.Contains("layerEvolution", screen);                       // the result dialog
+            Assert.Null(Card(a, 1201));
+            Assert.NotNull(Card(a, 1202));
+            Assert.Equal(0, a.Value("item", "1600001"));
+            Assert.Equal(karma - 100, a.Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void EvolvingWithNoCardChosenIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 1600001 }, 1201))
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Evolution");
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutEvolution2"));
+            Assert.NotNull(Card(a, 1201));
+            Assert.Equal(karma, a.Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void ACardBoxExtensionItemExpandsTheCardBox()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 5002 }, 1005))       // one card box expansion (+5)
+        {
+            long box = a.Value("character", "cardbox");
+            Open(game, "Deck");
+            game.Do("click btnCardAdd");
+            game.WaitFor("lblItemName label \"Card Box Expansion\"");
+            game.Do("click btnOK");
+            game.Do("wait 3");
+            Assert.Equal(box + 5, a.Value("character", "cardbox"));
+            Assert.Equal(0, a.Value("item", "5002"));
+            game.Do("click btnReturn");
+            game.WaitFor("prefLayoutMain");
+            game.Do("wait 3");
+            Open(game, "Deck");
+            Assert.Contains("info/maxCardCount label \"" + (box + 5) + "\"", game.Screen());
+        }
+    }
+}
