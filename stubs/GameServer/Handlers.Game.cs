@@ -889,7 +889,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 karma alone. </summary>
+        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 the row's material items. </summary>
         int EvolutionCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -915,6 +915,16 @@ namespace GameServerStandIn
                 SetCount(a, "item", item.Name, item.Count - 1, rows);
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
+            if (cat == 3 && evo != null)
+                // By material: the row's Material01-03 items, Amount01-03 of each, are used up.
+                foreach (var n in new[] { "01", "02", "03" })
+                {
+                    long id = evo.L("Material" + n), need = evo.L("Amount" + n);
+                    if (id <= 0 || need <= 0) continue;
+                    var item = a.Find("item", id.ToString());
+                    if (item == null || item.Count < need) return 10216;
+                    SetCount(a, "item", item.Name, item.Count - need, rows);
+                }
             long spend = evo != null ? evo.L("SpendKarma") : cat == 3 ? 1000 : 0;
             if (!Pay(a, "character", "karma", spend, rows)) return 10216;
             main.OldCount = main.Count;
@@ -926,7 +936,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by grade, else 100 a level); locked cards are refused. </summary>
+        /// <summary> sellcard: removes the cards (items CardIdx) for karma (CT_CardSellAmountInfos by the client's type/grade/level row, else by grade, else 100 a level); locked cards are refused. </summary>
         int SellCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -938,7 +948,9 @@ namespace GameServerStandIn
             foreach (var c in cards)
             {
                 var info = Tables.Find("CT_CardInfos", "CardID", ToLong(c.Name));
-                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
+                // The client prices a card by the row ItemType*100000 + Grade*1000 + Level (InventoryData.GetCardSellAmountInfo), else by grade.
+                var sell = info == null ? null : Tables.Find("CT_CardSellAmountInfos", "Index", info.E("ItemType", Tables.ItemTypeNames) * 100000 + info.L("Grade") * 1000 + Math.Max(1, c.Count))
+                    ?? Tables.Find("CT_CardSellAmountInfos", "Index", info.L("Grade"));
                 total += sell != null && sell.L("SellAmount") > 0 ? sell.L("SellAmount") : 100 * Math.Max(1, c.Count);
                 a.Rows.Remove(c);
                 rows.Add(RowJson(c, "del", OP_DEL, a.MID));
