@@ -683,7 +683,39 @@ namespace GameServerStandIn
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
+            if (!Eq(run.Type, "Arena")) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
             return 0;
+        }
+
+        /// <summary>
+        /// The monsters of a dungeon fight, drawn once a fight and kept on the run: the enemy group
+        /// of the dungeon (CT_DungeonInfos BMGroupID on the last square, else GMGroupID; the first
+        /// CT_EnemyGroupInfos row when the dungeon names none), its general (GeneralListID, one
+        /// CT_EnemyListInfos row drawn) as the leader and FollowCnt followers (FollowListID), at a
+        /// level between StartLevel and MaxLevel. The battle's ID and Level are the general's.
+        /// </summary>
+        void EnemyMembers(DungeonRun run, JsonObject battle, JsonArray rows)
+        {
+            if (run.Enemies == null)
+            {
+                run.Enemies = new List<long[]>();
+                var info = DungeonInfo(run.DungeonID);
+                long groupId = info == null ? 0 : run.Step >= run.MaxStep && info.L("BMGroupID") > 0 ? info.L("BMGroupID") : info.L("GMGroupID");
+                var group = Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", groupId) ?? Tables.Get("CT_EnemyGroupInfos").FirstOrDefault();
+                if (group == null) return;
+                long level = Math.Max(1, Roll(group.L("StartLevel"), group.L("MaxLevel")));
+                var general = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
+                if (general.Count == 0) return;
+                run.Enemies.Add(new[] { 0, general[Random.Next(general.Count)].L("EnemyID"), level });
+                var follow = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("FollowListID")).ToList();
+                for (int i = 0; follow.Count > 0 && i < Math.Min(4, group.L("FollowCnt")); i++)
+                    run.Enemies.Add(new[] { i + 1, follow[Random.Next(follow.Count)].L("EnemyID"), level });
+            }
+            if (run.Enemies.Count == 0) return;
+            battle["ID"] = run.Enemies[0][1];
+            battle["Level"] = run.Enemies[0][2];
+            for (int i = 0; i < run.Enemies.Count; i++)
+                rows.Add(new JsonObject { ["Idx"] = run.Idx * 10 + i, ["InfoIdx"] = run.Idx, ["Type"] = run.Enemies[i][0], ["ID"] = run.Enemies[i][1], ["Level"] = run.Enemies[i][2], ["Created"] = Json.Time(DateTime.Now) });
         }
 
         /// <summary> startbattle: spends the Ki the battle uses (UseKi; 10216 when short). </summary>
@@ -715,6 +747,7 @@ namespace GameServerStandIn
             var rows = Rows(r);
             r["EnemyHp"] = cat == 1 ? 0 : q.PL("HP");
             run.InBattle = false;
+            run.Enemies = null;
             bool arena = Eq(run.Type, "Arena");
             if (cat == 1)
             {

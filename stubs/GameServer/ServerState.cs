@@ -70,6 +70,7 @@ namespace GameServerStandIn
         public int DiceCount;
         public bool InBattle;
         public long EnemyHP;
+        public List<long[]> Enemies;   // the monsters of the current fight: {RO_Enemy Type, EnemyID, Level}
     }
 
     public class Account
