@@ -22,13 +22,17 @@ public class BattleJobTests
         for (int i = 0; i < 50 && a.Dungeons.Single().State != 2; i++)
         {
             var r = GameSession.Server.Handle("exploredungeon", "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{\"Idx\":" + a.CurrentDungeon + "}}");
-            if ((int)r["Error"] == 10216) Assert.Equal(0, (int)GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + a.AuthKey + "\",\"Items\":[{\"Operration\":11,\"Type\":\"character\",\"Name\":\"ki\",\"Count\":100}]}")["Error"]);
+            if ((int)r["Error"] == 10216) SetKi(a, 100);
         }
         Assert.Equal(2, a.Dungeons.Single().State);
-        RM.GetBattle().RequestSuccess(rm => sslProcess.I.Layer.Change(eLayOutInst.BattleEncounter, true));
+        SetKi(a, 100);   // Ki for the fight (the dice spent some)
+        RM.GetCharacter().RequestSuccess(c => RM.GetBattle().RequestSuccess(rm => sslProcess.I.Layer.Change(eLayOutInst.BattleEncounter, true)));
         game.WaitFor("prefLayoutBattleEncounter");
         return a;
     }
+
+    /// <summary> The player's Ki (held by the server) set for the fight, above the cap the dice refill to. </summary>
+    static void SetKi(Account a, long ki) { a.Find("character", "ki").Count = ki; }
 
     [Fact]
     public void EncounterFightWinsAndTheResultShowsTheBookedExp()
@@ -38,6 +42,7 @@ public class BattleJobTests
         {
             var a = ToEncounter(game, nick);
             var s = game.WaitFor("inputName");
+            System.Console.WriteLine("KI " + DB_Character.O.Ki.Value + " cost " + RO_Deck.GetLeader(0).Attribute.Cost + " srv " + a.Find("character","ki")?.Count);
             game.Do("click btnBattle");
             s = game.WaitFor("prefLayoutBattleResult", 600);
             System.Console.WriteLine(s);
