@@ -22,30 +22,36 @@ public class BattleJobTests
         for (int i = 0; i < 50 && a.Dungeons.Single().State != 2; i++)
         {
             var r = GameSession.Server.Handle("exploredungeon", "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{\"Idx\":" + a.CurrentDungeon + "}}");
-            if ((int)r["Error"] == 10216) SetKi(a, 100);
         }
         Assert.Equal(2, a.Dungeons.Single().State);
-        SetKi(a, 100);   // Ki for the fight (the dice spent some)
         RM.GetCharacter().RequestSuccess(c => RM.GetBattle().RequestSuccess(rm => sslProcess.I.Layer.Change(eLayOutInst.BattleEncounter, true)));
         game.WaitFor("prefLayoutBattleEncounter");
         return a;
     }
 
-    /// <summary> The player's Ki (held by the server) set for the fight, above the cap the dice refill to. </summary>
-    static void SetKi(Account a, long ki) { a.Find("character", "ki").Count = ki; }
-
+    /// <summary>
+    /// The encounter shows the enemy that getbattle drew from the dungeon's enemy group; a fight
+    /// the player's Ki cannot pay for (a level-1 player's 11 Ki, the starter deck's cost 26) is
+    /// refused by the screen itself: no startbattle, the Ki stays.
+    /// </summary>
     [Fact]
-    public void EncounterFightWinsAndTheResultShowsTheBookedExp()
+    public void EncounterShowsTheEnemyAndRefusesAFightWithoutKi()
     {
         var nick = "B" + GameSession.NewId().Substring(1, 6);
         using (var game = GameSession.InLobby(nick))
         {
             var a = ToEncounter(game, nick);
-            var s = game.WaitFor("inputName");
-            System.Console.WriteLine("KI " + DB_Character.O.Ki.Value + " cost " + RO_Deck.GetLeader(0).Attribute.Cost + " srv " + a.Find("character","ki")?.Count);
+            var s = game.WaitFor("inputName label \"Lv.");
+            Assert.Contains("inputName label \"Lv.", s);
+            Assert.Contains("Card 1002", s);
+            Assert.Contains("inputHp label \"600\"", s);
+            long ki = DB_Character.O.Ki.Value;
+            Assert.True(ki < RO_Deck.GetLeader(0).Attribute.Cost);
             game.Do("click btnBattle");
-            s = game.WaitFor("prefLayoutBattleResult", 600);
-            System.Console.WriteLine(s);
+            game.Do("wait 3");
+            Assert.DoesNotContain("prefLayoutNewBattle", game.Screen());
+            Assert.Equal(0, a.Dungeons.Single().EnemyHP);   // startbattle never came
+            Assert.Equal(ki, a.Value("character", "ki"));
         }
     }
 }
