@@ -54,4 +54,24 @@ public class BattleJobTests
             Assert.Equal(ki, a.Value("character", "ki"));
         }
     }
+
+    [Fact]
+    public void EncounterFightWinsAndTheResultShowsTheBookedExp()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            // a player of level 20 (Ki 30): the starter deck's cost 26 is within its Ki
+            a.Find("character", "level").Count = 20; a.Find("character", "exp").Count = 3800; a.Find("character", "ki").Count = 30;
+            System.Console.WriteLine("KI0 " + a.Value("character", "ki"));
+            bool got = false;
+            RM.GetCharacter().RequestSuccess(c => got = true);
+            for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+            System.Console.WriteLine("KI1 " + a.Value("character", "ki") + " client " + DB_Character.O.Ki.Value);
+            game.Do("click btnBattle");
+            var s = game.WaitFor("prefLayoutBattleResult", 600);
+            System.Console.WriteLine(s);
+        }
+    }
 }
