@@ -55,6 +55,11 @@ public class BattleJobTests
         }
     }
 
+    /// <summary>
+    /// A player of level 20 (Ki 30 by CT_CharExpInfos) fights the encounter with the starter deck
+    /// (cost 26): startbattle takes the Ki, the card battle plays out to a win, endbattle books
+    /// exp and karma by the dungeon level, and the result screen shows what was booked.
+    /// </summary>
     [Fact]
     public void EncounterFightWinsAndTheResultShowsTheBookedExp()
     {
@@ -62,16 +67,26 @@ public class BattleJobTests
         using (var game = GameSession.InLobby(nick))
         {
             var a = ToEncounter(game, nick);
-            // a player of level 20 (Ki 30): the starter deck's cost 26 is within its Ki
             a.Find("character", "level").Count = 20; a.Find("character", "exp").Count = 3800; a.Find("character", "ki").Count = 30;
-            System.Console.WriteLine("KI0 " + a.Value("character", "ki"));
             bool got = false;
             RM.GetCharacter().RequestSuccess(c => got = true);
             for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
-            System.Console.WriteLine("KI1 " + a.Value("character", "ki") + " client " + DB_Character.O.Ki.Value);
+            long karma = a.Value("character", "karma");
+
             game.Do("click btnBattle");
-            var s = game.WaitFor("prefLayoutBattleResult", 600);
-            System.Console.WriteLine(s);
+            var s = game.WaitFor("lblRewardExp label", 600);
+
+            Assert.Contains("prefLayoutBattleResult", s);
+            Assert.Contains("lblEnemyName label \"Lv.1 Card 1002\"", s);
+            Assert.Contains("lblRewardExp label \"10\"", s);      // 10 x PlayerMinLevel 1 of dungeon 300101
+            Assert.Contains("lblRewardKarma label \"20\"", s);
+            Assert.True(sslProcess.I.dataLocal.IsWinLose);
+            Assert.Equal(3810, a.Value("character", "exp"));
+            Assert.Equal(karma + 20, a.Value("character", "karma"));
+            Assert.Equal(4, a.Value("character", "ki"));            // 30 - the deck's cost
+            var run = a.Dungeons.Single();
+            Assert.Equal(run.Step >= run.MaxStep ? 3 : 1, run.State);   // walking on, or the boss beaten: cleared
+            Assert.False(run.InBattle);
         }
     }
 }
