@@ -745,6 +745,7 @@ namespace GameServerStandIn
             if (run == null) return 10211;
             long cat = q.PL("Category");
             var rows = Rows(r);
+            if (cat == 3 && !PayAvoid(a, run, rows)) return 10216;
             r["EnemyHp"] = cat == 1 ? 0 : q.PL("HP");
             run.InBattle = false;
             run.Enemies = null;
@@ -782,6 +783,22 @@ namespace GameServerStandIn
             if (arena)
                 rows.Add(new JsonObject { ["ResultType"] = 2, ["Target"] = "view", ["VIEWTYPE"] = 1, ["WIN"] = cat == 1 ? 1 : 0, ["BATTLE"] = 1, ["Type"] = "RANK", ["Name"] = "ARENA", ["Count"] = Rank(a, "RANK", "ARENA") });
             return 0;
+        }
+
+        /// <summary>
+        /// The price of avoiding a fight, as the encounter screen shows it: the dungeon's
+        /// CT_AvoidCountInfos rows (AvoidCountID), the first whose AvoidCount exceeds the run's
+        /// avoids so far (0..4); its Value in karma, fame or dina (BuyType). Free without a row.
+        /// </summary>
+        bool PayAvoid(Account a, DungeonRun run, JsonArray rows)
+        {
+            var info = DungeonInfo(run.DungeonID);
+            if (info == null) return true;
+            var price = Tables.FindAll("CT_AvoidCountInfos", "AvoidCountID", info.L("AvoidCountID")).FirstOrDefault(t => t.L("AvoidCount") > Math.Min(4, Math.Max(0, run.Avoid)));
+            if (price == null) return true;
+            string[] names = { "None", "Cash", "Karma", "Fame" };
+            long buy = price.E("BuyType", names);
+            return Pay(a, "character", buy == 2 ? "karma" : buy == 3 ? "fame" : "dina", price.L("Value"), rows);
         }
 
         // ---------------------------------------------------------------- cards

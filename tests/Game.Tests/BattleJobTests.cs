@@ -12,18 +12,24 @@ public class BattleJobTests
     /// The player enters dungeon 300101 and the server's dice run until it reports a fight; the
     /// encounter opens as the dungeon screen opens it (getbattle, then BattleEncounter).
     /// </summary>
-    static Account ToEncounter(GameSession game, string nick)
+    static Account ToEncounter(GameSession game, string nick, bool general = false)
     {
         var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+        System.Func<string, string, int> call = (m, p) => (int)GameSession.Server.Handle(m, "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{" + p + "}}")["Error"];
+        for (int i = 0; i < 100 && !(a.Dungeons.Count == 1 && a.Dungeons[0].State == 2 && (!general || a.Dungeons[0].Step < a.Dungeons[0].MaxStep)); i++)
+        {
+            if (a.Dungeons.Count == 1 && a.Dungeons[0].State == 2) Assert.Equal(0, call("outdungeon", "\"Category\":2,\"Idx\":" + a.CurrentDungeon));   // a boss: leave, come again
+            if (a.Dungeons.Count == 0) Assert.Equal(0, call("indungeon", "\"Type\":\"Dungeon\",\"DungeonID\":300101"));
+            call("exploredungeon", "\"Idx\":" + a.CurrentDungeon);
+            a.Find("character", "ki").Count = 11;   // the dice spend Ki; the level-1 player rests between throws
+        }
+        Assert.Equal(2, a.Dungeons.Single().State);
+        // the game enters the run (indungeon resumes it) and opens the encounter as the dungeon screen does
         bool inside = false;
+        sslProcess.I.dataLocal.current_Dungeon = CT_DungeonInfos.I[300101];   // as the world map sets it when entering
         RM.InDungeon(DungeonType.Dungeon, 300101).RequestSuccess(rm => inside = true);
         for (int i = 0; i < 20 && !inside; i++) game.Do("wait 0.5");
         Assert.True(inside);
-        for (int i = 0; i < 50 && a.Dungeons.Single().State != 2; i++)
-        {
-            var r = GameSession.Server.Handle("exploredungeon", "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{\"Idx\":" + a.CurrentDungeon + "}}");
-        }
-        Assert.Equal(2, a.Dungeons.Single().State);
         RM.GetCharacter().RequestSuccess(c => RM.GetBattle().RequestSuccess(rm => sslProcess.I.Layer.Change(eLayOutInst.BattleEncounter, true)));
         game.WaitFor("prefLayoutBattleEncounter");
         return a;
@@ -86,6 +92,37 @@ public class BattleJobTests
             Assert.Equal(4, a.Value("character", "ki"));            // 30 - the deck's cost
             var run = a.Dungeons.Single();
             Assert.Equal(run.Step >= run.MaxStep ? 3 : 1, run.State);   // walking on, or the boss beaten: cleared
+            Assert.False(run.InBattle);
+        }
+    }
+
+    /// <summary>
+    /// The player avoids a (non-boss) fight for its price (CT_AvoidCountInfos of the dungeon: the
+    /// first avoid costs 100 karma): the screen asks, endbattle 3 takes the karma and counts the
+    /// avoid, and the run walks on.
+    /// </summary>
+    [Fact]
+    public void EncounterAvoidedForItsKarma()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick, general: true);
+            var run = a.Dungeons.Single();
+            Assert.True(run.Step < run.MaxStep);
+            a.Find("character", "karma").Count = 500;
+            bool got = false;
+            RM.GetCharacter().RequestSuccess(c => got = true);
+            for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+
+            game.Do("click btnBattlePass");
+            game.WaitFor("codeButton1");
+            game.Do("click codeButton1");
+            game.Do("wait 3");
+
+            Assert.Equal(400, a.Value("character", "karma"));
+            Assert.Equal(1, run.Avoid);
+            Assert.Equal(1, run.State);
             Assert.False(run.InBattle);
         }
     }
