@@ -1,0 +1,189 @@
+using System.Linq;
+using Xunit;
+
+/// <summary> Exploration (issue 13): the world map, entering a dungeon, the dice. </summary>
+public class ExplorationTests
+{
+    static void EnterForestPath(GameSession game)
+    {
+        game.Do("click btnAdventure");
+        game.Do("click btnAdventure_Adventure");
+        game.WaitFor("posLandMarkList/4001");
+        game.Do("click 4001");                      // the landmark opens its dungeon list
+        game.WaitFor("input_DungeonName label \"Forest Path\"");
+        game.Do("click btnOK");                     // RM_InDungeon
+        game.WaitFor("dice/btnDice");
+        game.Do("wait 5");
+    }
+
+    [Fact]
+    public void TheWorldMapEntersADungeonAndTheDiceMovesThePlayer()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            EnterForestPath(game);
+            var run = account.Dungeons.Single();
+            Assert.Equal(400101, run.DungeonID);
+            Assert.Equal(0, run.Step);
+
+            game.Do("click btnDice");                   // RM_ExploreDungeon: spends 2 Ki, rolls 1-6
+            game.Do("wait 10");
+            Assert.InRange(run.Step, 1, 6);
+        }
+    }
+
+    /// <summary> A registered player with the given Ki and Ki potions (item 5001), started and in the lobby. </summary>
+    static GameSession PlayerWith(string id, long ki, long potions)
+    {
+        GameSession.Register(id, "Ex" + id.Substring(1, 4));
+        var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
+        GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"character\",\"Name\":\"ki\",\"Count\":" + ki + "}"
+            + (potions > 0 ? ",{\"Operration\":11,\"Type\":\"item\",\"Name\":\"5001\",\"Count\":" + potions + "}" : "") + "]}");
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    [Fact]
+    public void WithoutEnoughKiTheDieIsNotRolled()
+    {
+        var id = GameSession.NewId();
+        using (var game = PlayerWith(id, 1, 0))
+        {
+            EnterForestPath(game);
+            game.Do("click btnDice");                   // 1 Ki < the dungeon's 2: refused before any request
+            game.Do("wait 5");
+            var account = GameSession.Server.State.ByAccount(id);
+            Assert.Equal(0, account.Dungeons.Single().Step);
+            Assert.Equal(1, account.Value("character", "ki"));
+        }
+    }
+
+    [Fact]
+    public void AClearedDungeonRollsForItsRewardAndTheNextPickCostsKarma()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            var run = new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 400101, Step = 6, MaxStep = 6, State = 3 };
+            account.Dungeons.Add(run);               // its boss beaten: the run waits for its reward
+            long karma = account.Value("character", "karma"), items = account.Rows.Where(r => r.Type == "item").Sum(r => r.Count);
+            EnterForestPath(game);
+            game.WaitFor("btnRewardRoll");
+            game.Do("click btnRewardRoll");              // RM_OutDungeon SelectDungeonReward: the die picks one of the four boxes
+            game.WaitFor("btnRewardMore");
+            Assert.Equal(4, run.State);
+            Assert.Equal(1, account.Value("dungeonrecord", "400101"));
+            Assert.True(account.Rows.Where(r => r.Type == "item").Sum(r => r.Count) > items || account.Value("character", "karma") > karma);
+
+            account.Rows.First(r => r.Type == "character" && r.Name == "karma").Count = 100;
+            items = account.Rows.Where(r => r.Type == "item").Sum(r => r.Count);
+            game.Do("click btnRewardMore");              // one more pick for 500 karma: confirm
+            game.WaitFor(Localization.Get("unitDRandReward3"));
+            game.Do("click codeButton1");
+            game.Do("wait 5");                           // the server refuses it: 100 karma is not enough
+            Assert.Equal(100, account.Value("character", "karma"));
+            Assert.Equal(items, account.Rows.Where(r => r.Type == "item").Sum(r => r.Count));
+        }
+    }
+
+    [Fact]
+    public void ALandingOnAMonsterStartsTheEncounter()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4003");
+            game.Do("click 4003");                      // Bandit Camp: every landing on Bandit Road is a fight
+            game.WaitFor("input_DungeonName label \"Bandit Road\"");
+            game.Do("click btnOK");
+            game.WaitFor("dice/btnDice");
+            game.Do("wait 5");
+            game.Do("click btnDice");
+            game.WaitFor("encounterText label \"Encounter!\"");   // RM_GetBattle: the bandit; next, the battle screens
+            Assert.Equal(2, account.Dungeons.Single().State);
+        }
+    }
+
+    [Fact]
+    public void AutoExplorationRollsByItselfAndDrinksAKiPotionWhenKiRunsOut()
+    {
+        var id = GameSession.NewId();
+        using (var game = PlayerWith(id, 2, 1))
+        {
+            var account = GameSession.Server.State.ByAccount(id);
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4004");
+            game.Do("click 4004");                      // Old Road: a long road of karma squares and empty landings
+            game.WaitFor("input_DungeonName label \"Long Road\"");
+            game.Do("click btnOK");
+            game.WaitFor("dice/btnDice");
+            game.Do("wait 5");
+            game.Do("click btnAuto");                   // rolls by itself; with 0 Ki left it uses the potion (RM_UseItem)
+            for (int t = 0; t < 180 && (account.Value("character", "ki") > 0 || account.Value("item", "5001") > 0); t++) game.Do("wait 1");
+            Assert.Equal(0, account.Value("item", "5001"));
+            Assert.Equal(0, account.Value("character", "ki"));   // 2 + the potion's 10 Ki: six rolls
+            Assert.InRange(account.Dungeons.Single().Step, 6, 36);
+        }
+    }
+
+    [Fact]
+    public void TheEventDungeonIsEnteredFromItsListAndALockedStageIsRefused()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4201");
+            game.Do("click 4201");                      // the event's landmark opens the event dungeon list
+            game.WaitFor("listView/0/inputName label \"Festival stage 1\"");
+            game.Do("click listView/1");                // stage 2 waits for stage 1's clear
+            game.WaitFor(Localization.Get("ctrlEventDungeonListItem0"));
+            Assert.Empty(account.Dungeons);
+            game.Do("click OK");
+            game.Do("click listView/0");                // RM_InDungeon (InEventDungeon)
+            game.WaitFor("dice/btnDice");
+            var run = account.Dungeons.Single();
+            Assert.Equal(420101, run.DungeonID);
+            Assert.Equal("Event", run.Type);
+        }
+    }
+
+    [Fact]
+    public void ALandmarkAboveThePlayersLevelStaysClosed()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4002");
+            game.Do("click 4002");                      // Dragon Peak opens at level 30
+            game.WaitFor(string.Format(Localization.Get("ctrlAdventure_LandmarkItem0"), 30));
+            Assert.DoesNotContain("layerDungeon/btnOK", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void TheGuerrillaDungeonIsEnteredFromItsLobby()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4301");
+            game.Do("click 4301");                      // the rift: RM_GetEvent GuerillaDungeon, then its lobby
+            game.WaitFor("listView/0/inputName label \"Rift hall\"");
+            game.Do("click listView/0");                // RM_InDungeon (Guerrilla)
+            game.WaitFor("dice/btnDice");
+            Assert.Equal(430101, account.Dungeons.Single().DungeonID);
+        }
+    }
+}
