@@ -12,22 +12,22 @@ public class BattleJobTests
     /// The player enters dungeon 300101 and the server's dice run until it reports a fight; the
     /// encounter opens as the dungeon screen opens it (getbattle, then BattleEncounter).
     /// </summary>
-    static Account ToEncounter(GameSession game, string nick, bool general = false)
+    static Account ToEncounter(GameSession game, string nick, bool general = false, long dungeon = 300101)
     {
         var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
         System.Func<string, string, int> call = (m, p) => (int)GameSession.Server.Handle(m, "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{" + p + "}}")["Error"];
         for (int i = 0; i < 100 && !(a.Dungeons.Count == 1 && a.Dungeons[0].State == 2 && (!general || a.Dungeons[0].Step < a.Dungeons[0].MaxStep)); i++)
         {
             if (a.Dungeons.Count == 1 && a.Dungeons[0].State == 2) Assert.Equal(0, call("outdungeon", "\"Category\":2,\"Idx\":" + a.CurrentDungeon));   // a boss: leave, come again
-            if (a.Dungeons.Count == 0) Assert.Equal(0, call("indungeon", "\"Type\":\"Dungeon\",\"DungeonID\":300101"));
+            if (a.Dungeons.Count == 0) Assert.Equal(0, call("indungeon", "\"Type\":\"Dungeon\",\"DungeonID\":" + dungeon));
             call("exploredungeon", "\"Idx\":" + a.CurrentDungeon);
             a.Find("character", "ki").Count = 11;   // the dice spend Ki; the level-1 player rests between throws
         }
         Assert.Equal(2, a.Dungeons.Single().State);
         // the game enters the run (indungeon resumes it) and opens the encounter as the dungeon screen does
         bool inside = false;
-        sslProcess.I.dataLocal.current_Dungeon = CT_DungeonInfos.I[300101];   // as the world map sets it when entering
-        RM.InDungeon(DungeonType.Dungeon, 300101).RequestSuccess(rm => inside = true);
+        sslProcess.I.dataLocal.current_Dungeon = CT_DungeonInfos.I[dungeon];   // as the world map sets it when entering
+        RM.InDungeon(DungeonType.Dungeon, (int)dungeon).RequestSuccess(rm => inside = true);
         for (int i = 0; i < 20 && !inside; i++) game.Do("wait 0.5");
         Assert.True(inside);
         RM.GetCharacter().RequestSuccess(c => RM.GetBattle().RequestSuccess(rm => sslProcess.I.Layer.Change(eLayOutInst.BattleEncounter, true)));
@@ -97,8 +97,8 @@ public class BattleJobTests
     }
 
     /// <summary>
-    /// The player avoids a (non-boss) fight for its price (CT_AvoidCountInfos of the dungeon: the
-    /// first avoid costs 100 karma): the screen asks, endbattle 3 takes the karma and counts the
+    /// The player avoids a (non-boss) fight for its price (CT_AvoidCountInfos of dungeon 400103, whose
+    /// squares are all fights: the first avoid costs 100 karma): the screen asks, endbattle 3 takes the karma and counts the
     /// avoid, and the run walks on.
     /// </summary>
     [Fact]
@@ -107,7 +107,7 @@ public class BattleJobTests
         var nick = "B" + GameSession.NewId().Substring(1, 6);
         using (var game = GameSession.InLobby(nick))
         {
-            var a = ToEncounter(game, nick, general: true);
+            var a = ToEncounter(game, nick, general: true, dungeon: 400103);
             var run = a.Dungeons.Single();
             Assert.True(run.Step < run.MaxStep);
             a.Find("character", "karma").Count = 500;
@@ -116,8 +116,8 @@ public class BattleJobTests
             for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
 
             game.Do("click btnBattlePass");
-            game.WaitFor("codeButton1");
-            game.Do("click codeButton1");
+            Assert.Contains("Avoid this fight for 100 ", game.WaitFor("Avoid this fight"));
+            game.Do("click OK");
             game.Do("wait 3");
 
             Assert.Equal(400, a.Value("character", "karma"));
