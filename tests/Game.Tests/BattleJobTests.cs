@@ -93,6 +93,11 @@ public class BattleJobTests
             var run = a.Dungeons.Single();
             Assert.Equal(run.Step >= run.MaxStep ? 3 : 1, run.State);   // walking on, or the boss beaten: cleared
             Assert.False(run.InBattle);
+
+            // the result screen leads back into the dungeon (indungeon resumes the run)
+            game.Do("click btnConfirm");
+            var back = game.WaitFor("prefLayoutDungeon");
+            Assert.DoesNotContain("prefLayoutBattleResult", back);
         }
     }
 
