@@ -734,21 +734,39 @@ namespace GameServerStandIn
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
-            if (!Eq(run.Type, "Arena"))
-            {
-                // the monster met: the dungeon's enemy group (BMGroupID for the boss, else GMGroupID) -> its
-                // CT_EnemyListInfos list, else the first enemy; the client builds its HP (MaxHP 0)
-                var info = DungeonInfo(run.DungeonID);
-                var group = info == null ? null : Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", info.L(run.Step >= run.MaxStep ? "BMGroupID" : "GMGroupID"));
-                var list = group == null ? new List<TableRow>() : Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
-                long enemy = list.Count > 0 ? list[Random.Next(list.Count)].L("EnemyID") : Tables.Get("CT_EnemyInfos").Select(t => t.L("EnemyID")).FirstOrDefault();
-                if (enemy > 0)
-                {
-                    ((JsonObject)r["Battle"])["ID"] = enemy;
-                    Rows(r).Add(new JsonObject { ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = 0, ["ID"] = enemy, ["Level"] = Math.Max(1, group == null ? 1 : group.L("StartLevel")), ["HP"] = 0, ["MaxHP"] = 0 });
-                }
-            }
+            if (!Eq(run.Type, "Arena")) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
             return 0;
+        }
+
+        /// <summary>
+        /// The monsters of a dungeon fight, drawn once a fight and kept on the run: the enemy group
+        /// of the dungeon (CT_DungeonInfos BMGroupID on the last square, else GMGroupID; the first
+        /// CT_EnemyGroupInfos row when the dungeon names none), its general (GeneralListID, one
+        /// CT_EnemyListInfos row drawn) as the leader and FollowCnt followers (FollowListID), at a
+        /// level between StartLevel and MaxLevel. The battle's ID and Level are the general's.
+        /// </summary>
+        void EnemyMembers(DungeonRun run, JsonObject battle, JsonArray rows)
+        {
+            if (run.Enemies == null)
+            {
+                run.Enemies = new List<long[]>();
+                var info = DungeonInfo(run.DungeonID);
+                long groupId = info == null ? 0 : run.Step >= run.MaxStep && info.L("BMGroupID") > 0 ? info.L("BMGroupID") : info.L("GMGroupID");
+                var group = Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", groupId) ?? Tables.Get("CT_EnemyGroupInfos").FirstOrDefault();
+                if (group == null) return;
+                long level = Math.Max(1, Roll(group.L("StartLevel"), group.L("MaxLevel")));
+                var general = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
+                if (general.Count == 0) return;
+                run.Enemies.Add(new[] { 0, general[Random.Next(general.Count)].L("EnemyID"), level });
+                var follow = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("FollowListID")).ToList();
+                for (int i = 0; follow.Count > 0 && i < Math.Min(4, group.L("FollowCnt")); i++)
+                    run.Enemies.Add(new[] { i + 1, follow[Random.Next(follow.Count)].L("EnemyID"), level });
+            }
+            if (run.Enemies.Count == 0) return;
+            battle["ID"] = run.Enemies[0][1];
+            battle["Level"] = run.Enemies[0][2];
+            for (int i = 0; i < run.Enemies.Count; i++)
+                rows.Add(new JsonObject { ["Idx"] = run.Idx * 10 + i, ["InfoIdx"] = run.Idx, ["Type"] = run.Enemies[i][0], ["ID"] = run.Enemies[i][1], ["Level"] = run.Enemies[i][2], ["Created"] = Json.Time(DateTime.Now) });
         }
 
         /// <summary> startbattle: spends the Ki the battle uses (UseKi; 10216 when short). </summary>
@@ -778,8 +796,10 @@ namespace GameServerStandIn
             if (run == null) return 10211;
             long cat = q.PL("Category");
             var rows = Rows(r);
+            if (cat == 3 && !PayAvoid(a, run, rows)) return 10216;
             r["EnemyHp"] = cat == 1 ? 0 : q.PL("HP");
             run.InBattle = false;
+            run.Enemies = null;
             bool arena = Eq(run.Type, "Arena");
             if (cat == 1)
             {
@@ -814,6 +834,22 @@ namespace GameServerStandIn
             if (arena)
                 rows.Add(new JsonObject { ["ResultType"] = 2, ["Target"] = "view", ["VIEWTYPE"] = 1, ["WIN"] = cat == 1 ? 1 : 0, ["BATTLE"] = 1, ["Type"] = "RANK", ["Name"] = "ARENA", ["Count"] = Rank(a, "RANK", "ARENA") });
             return 0;
+        }
+
+        /// <summary>
+        /// The price of avoiding a fight, as the encounter screen shows it: the dungeon's
+        /// CT_AvoidCountInfos rows (AvoidCountID), the first whose AvoidCount exceeds the run's
+        /// avoids so far (0..4); its Value in karma, fame or dina (BuyType). Free without a row.
+        /// </summary>
+        bool PayAvoid(Account a, DungeonRun run, JsonArray rows)
+        {
+            var info = DungeonInfo(run.DungeonID);
+            if (info == null) return true;
+            var price = Tables.FindAll("CT_AvoidCountInfos", "AvoidCountID", info.L("AvoidCountID")).FirstOrDefault(t => t.L("AvoidCount") > Math.Min(4, Math.Max(0, run.Avoid)));
+            if (price == null) return true;
+            string[] names = { "None", "Cash", "Karma", "Fame" };
+            long buy = price.E("BuyType", names);
+            return Pay(a, "character", buy == 2 ? "karma" : buy == 3 ? "fame" : "dina", price.L("Value"), rows);
         }
 
         // ---------------------------------------------------------------- cards

@@ -1,0 +1,134 @@
+using System.Linq;
+using Dorvaria.Japan;
+using GameServerStandIn;
+using SSL;
+using Xunit;
+using static Table.Enumerations;
+
+/// <summary> Issue 14: a dungeon fight from its encounter through the card battle to the result screen. </summary>
+public class BattleJobTests
+{
+    /// <summary>
+    /// The player enters dungeon 300101 and the server's dice run until it reports a fight; the
+    /// encounter opens as the dungeon screen opens it (getbattle, then BattleEncounter).
+    /// </summary>
+    static Account ToEncounter(GameSession game, string nick, bool general = false, long dungeon = 300101)
+    {
+        var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+        System.Func<string, string, int> call = (m, p) => (int)GameSession.Server.Handle(m, "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{" + p + "}}")["Error"];
+        for (int i = 0; i < 100 && !(a.Dungeons.Count == 1 && a.Dungeons[0].State == 2 && (!general || a.Dungeons[0].Step < a.Dungeons[0].MaxStep)); i++)
+        {
+            if (a.Dungeons.Count == 1 && a.Dungeons[0].State == 2) Assert.Equal(0, call("outdungeon", "\"Category\":2,\"Idx\":" + a.CurrentDungeon));   // a boss: leave, come again
+            if (a.Dungeons.Count == 0) Assert.Equal(0, call("indungeon", "\"Type\":\"Dungeon\",\"DungeonID\":" + dungeon));
+            call("exploredungeon", "\"Idx\":" + a.CurrentDungeon);
+            a.Find("character", "ki").Count = 11;   // the dice spend Ki; the level-1 player rests between throws
+        }
+        Assert.Equal(2, a.Dungeons.Single().State);
+        // the game enters the run (indungeon resumes it) and opens the encounter as the dungeon screen does
+        bool inside = false;
+        sslProcess.I.dataLocal.current_Dungeon = CT_DungeonInfos.I[dungeon];   // as the world map sets it when entering
+        RM.InDungeon(DungeonType.Dungeon, (int)dungeon).RequestSuccess(rm => inside = true);
+        for (int i = 0; i < 20 && !inside; i++) game.Do("wait 0.5");
+        Assert.True(inside);
+        RM.GetCharacter().RequestSuccess(c => RM.GetBattle().RequestSuccess(rm => sslProcess.I.Layer.Change(eLayOutInst.BattleEncounter, true)));
+        game.WaitFor("prefLayoutBattleEncounter");
+        return a;
+    }
+
+    /// <summary>
+    /// The encounter shows the enemy that getbattle drew from the dungeon's enemy group; a fight
+    /// the player's Ki cannot pay for (a level-1 player's 11 Ki, the starter deck's cost 26) is
+    /// refused by the screen itself: no startbattle, the Ki stays.
+    /// </summary>
+    [Fact]
+    public void EncounterShowsTheEnemyAndRefusesAFightWithoutKi()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            var s = game.WaitFor("inputName label \"Lv.");
+            Assert.Contains("inputName label \"Lv.", s);
+            Assert.Contains("Card 1002", s);
+            Assert.Contains("inputHp label \"600\"", s);
+            long ki = DB_Character.O.Ki.Value;
+            Assert.True(ki < RO_Deck.GetLeader(0).Attribute.Cost);
+            game.Do("click btnBattle");
+            game.Do("wait 3");
+            Assert.DoesNotContain("prefLayoutNewBattle", game.Screen());
+            Assert.Equal(0, a.Dungeons.Single().EnemyHP);   // startbattle never came
+            Assert.Equal(ki, a.Value("character", "ki"));
+        }
+    }
+
+    /// <summary>
+    /// A player of level 20 (Ki 30 by CT_CharExpInfos) fights the encounter with the starter deck
+    /// (cost 26): startbattle takes the Ki, the card battle plays out to a win, endbattle books
+    /// exp and karma by the dungeon level, and the result screen shows what was booked.
+    /// </summary>
+    [Fact]
+    public void EncounterFightWinsAndTheResultShowsTheBookedExp()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            a.Find("character", "level").Count = 20; a.Find("character", "exp").Count = 3800; a.Find("character", "ki").Count = 30;
+            bool got = false;
+            RM.GetCharacter().RequestSuccess(c => got = true);
+            for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+            long karma = a.Value("character", "karma");
+
+            game.Do("click btnBattle");
+            var s = game.WaitFor("lblRewardExp label", 600);
+
+            Assert.Contains("prefLayoutBattleResult", s);
+            Assert.Contains("lblEnemyName label \"Lv.1 Card 1002\"", s);
+            Assert.Contains("lblRewardExp label \"10\"", s);      // 10 x PlayerMinLevel 1 of dungeon 300101
+            Assert.Contains("lblRewardKarma label \"20\"", s);
+            Assert.True(sslProcess.I.dataLocal.IsWinLose);
+            Assert.Equal(3810, a.Value("character", "exp"));
+            Assert.Equal(karma + 20, a.Value("character", "karma"));
+            Assert.Equal(4, a.Value("character", "ki"));            // 30 - the deck's cost
+            var run = a.Dungeons.Single();
+            Assert.Equal(run.Step >= run.MaxStep ? 3 : 1, run.State);   // walking on, or the boss beaten: cleared
+            Assert.False(run.InBattle);
+
+            // the result screen leads back into the dungeon (indungeon resumes the run)
+            game.Do("click btnConfirm");
+            var back = game.WaitFor("prefLayoutDungeon");
+            Assert.DoesNotContain("prefLayoutBattleResult", back);
+        }
+    }
+
+    /// <summary>
+    /// The player avoids a (non-boss) fight for its price (CT_AvoidCountInfos of dungeon 400103, whose
+    /// squares are all fights: the first avoid costs 100 karma): the screen asks, endbattle 3 takes the karma and counts the
+    /// avoid, and the run walks on.
+    /// </summary>
+    [Fact]
+    public void EncounterAvoidedForItsKarma()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick, general: true, dungeon: 400103);
+            var run = a.Dungeons.Single();
+            Assert.True(run.Step < run.MaxStep);
+            a.Find("character", "karma").Count = 500;
+            bool got = false;
+            RM.GetCharacter().RequestSuccess(c => got = true);
+            for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+
+            game.Do("click btnBattlePass");
+            Assert.Contains("Avoid this fight for 100 ", game.WaitFor("Avoid this fight"));
+            game.Do("click OK");
+            game.Do("wait 3");
+
+            Assert.Equal(400, a.Value("character", "karma"));
+            Assert.Equal(1, run.Avoid);
+            Assert.Equal(1, run.State);
+            Assert.False(run.InBattle);
+        }
+    }
+}
