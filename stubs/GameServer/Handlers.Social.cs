@@ -31,7 +31,7 @@ namespace GameServerStandIn
             On("sendmessage", SendMessage);
             On("getrank", GetRank);
             On("setrank", SetRank);
-            On("getrankinfo", (q, r) => 0);
+            On("getrankinfo", GetRankInfo);
             On("getrankreward", (q, r) => 0);
             On("getarenaenemys", GetArenaEnemys);
         }
@@ -444,6 +444,54 @@ namespace GameServerStandIn
                     ["Attribute"] = a.RankAttributes.TryGetValue(key, out var s) ? s : "{}", ["Operration"] = op, ["Modified"] = Json.Time(DateTime.Now),
                 });
             }
+            return 0;
+        }
+
+        /// <summary>
+        /// getrankinfo: the collection-coin boards of the running season (the "season" event:
+        /// Attribute Type 1 runs the first round, 2 the second): Type COINALL and COINFIRST or
+        /// COINSECOND, Name = the season's Name; Attr the board's title, period and reward count,
+        /// Rewards one band per card or item reward of CT_RewardInfos. Category 1 by Type, 2 by
+        /// Type and Name; other boards (ARENA) have no info here.
+        /// </summary>
+        int GetRankInfo(Request q, JsonObject r)
+        {
+            var type = q.P("Type");
+            var name = q.P("Name");
+            var rows = Rows(r);
+            var season = Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), "season"));
+            if (season == null) return 0;
+            long round = Json.Long(Json.Obj(season["Attribute"])["Type"]);
+            var boards = new List<string> { "COINALL" };
+            if (round == 1) boards.Add("COINFIRST");
+            if (round == 2) boards.Add("COINSECOND");
+            if (!boards.Any(b => Eq(b, type)) || q.PL("Category") == 2 && !Eq(name, Json.Str(season["Name"]))) return 0;
+            var start = DateTime.UnixEpoch.AddMilliseconds(Json.Long(season["Date_Start"])).ToLocalTime();
+            var end = DateTime.UnixEpoch.AddMilliseconds(Json.Long(season["Date_End"])).ToLocalTime();
+            var rewards = new JsonArray();
+            string[] bands = { "1st", "2nd - 3rd", "4th - 10th", "11th - 100th" };
+            foreach (var t in Tables.Get("CT_RewardInfos").Where(t => Eq(t.S("RewardType"), "Card") || Eq(t.S("RewardType"), "Item")))
+            {
+                if (rewards.Count == bands.Length) break;
+                var item = new JsonObject { ["ItemType"] = t.S("RewardType").ToLowerInvariant(), ["ItemName"] = t.L("RefID").ToString(), ["ItemCount"] = t.L("Value") };
+                rewards.Add(new JsonObject { ["Name"] = bands[rewards.Count], ["Items"] = new JsonArray(item) });
+            }
+            var attr = new JsonObject
+            {
+                ["Attr"] = new JsonObject
+                {
+                    ["RewardCount"] = rewards.Count, ["Name"] = (Eq(type, "COINALL") ? "Collection coin ranking" : "Collection coin ranking, round " + round),
+                    ["Date"] = start.ToString("yyyy/MM/dd") + " - " + end.ToString("yyyy/MM/dd"),
+                },
+                ["Rewards"] = rewards,
+            };
+            rows.Add(new JsonObject
+            {
+                ["Idx"] = boards.IndexOf(boards.First(b => Eq(b, type))) + 1, ["Type"] = type.ToUpperInvariant(), ["Name"] = Json.Str(season["Name"]),
+                ["Sort"] = 0, ["Number"] = 0, ["State"] = 1, ["RepeatType"] = 0, ["Date_Start"] = Json.Long(season["Date_Start"]), ["Date_End"] = Json.Long(season["Date_End"]),
+                ["Cache_Refresh"] = 0, ["Cache_Initdata"] = 0, ["Attribute"] = attr.ToJsonString(Json.Options), ["LinkIdx"] = 0,
+                ["Created"] = Json.Time(start), ["Modified"] = Json.Time(start),
+            });
             return 0;
         }
 
