@@ -620,7 +620,7 @@ public class layoutAchievement : sslLayoutUnit
 	/// <summary>
 	/// Brings each entry up to date and claims those whose reward is due, one after another:
 	/// ordinary ones through RM_SetAchievement and the clear log, daily and season ones through
-	/// RM_SetEvent. With nothing due the player is told so.
+	/// RM_SetEvent and their event rows read again. With nothing due the player is told so.
 	/// </summary>
 	private IEnumerator ProcReceiveReward_Co(List<AchievementManager.Data> list)
 	{
@@ -641,7 +641,12 @@ public class layoutAchievement : sslLayoutUnit
 			}
 			else
 			{
-				RM.SetEvent(data.IDx - 100000000L, 0).Request(rm => requesting = false);
+				// the event row is read again, so that it shows the reward taken
+				string eventType = data.Info.AchievementCategory == Enumerations.AchievementCategory.Daily ? DB_Event.TYPE.DAILY_ACHIEVEMENT : DB_Event.TYPE.SEASON_ACHIEVEMENT;
+				RM.SetEvent(data.IDx - 100000000L, 0).Request(rm => {
+					if(rm.Method.ResultCode != 0) { requesting = false; return; }
+					RM.GetEventList(eventType).Request(ev => requesting = false);
+				});
 			}
 			while(requesting) yield return null;
 

@@ -124,6 +124,22 @@ namespace GameServerStandIn
                 };
                 Ev("balance", id.ToString(), attr);
             }
+            // daily ("dairydata", repeated each day from local midnight) and season ("seasondata")
+            // achievements: Name the AchievementFieldType counted, Content its target (empty: any),
+            // Use the count to reach, RewardID a CT_RewardInfos reward; State/IsResult/Reward are the account's
+            var midnight = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Local);
+            JsonObject Achievement(string type, string field, long target, long rewardID, string name, string purpose)
+            {
+                var e = Ev(type, field, new JsonObject { ["Name"] = name, ["Image"] = "achieve_icon", ["Keyword"] = string.Empty, ["Purpose"] = purpose, ["Description"] = purpose, ["TitleID"] = 0 });
+                e["Use"] = target.ToString(); e["State"] = "0"; e["RewardID"] = rewardID; e["IsResult"] = true;
+                if (type == "dairydata") { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
+                return e;
+            }
+            Achievement("dairydata", "ShopCount", 1, 1, "Daily shopper", "Buy once in the shop today.");
+            Achievement("dairydata", "RandBoxCount", 1, 3, "Daily summon", "Summon once today.");
+            Achievement("dairydata", "DailyAchievementCount", 2, 1, "Busy day", "Complete 2 daily achievements.");
+            Achievement("seasondata", "ShopCount", 5, 2, "Season customer", "Buy 5 times in the shop this season.");
+            Achievement("seasondata", "PlayerLevel", 5, 1, "Season climber", "Gain 5 levels this season.");
             return events;
         }
 
@@ -147,7 +163,52 @@ namespace GameServerStandIn
                     found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
                 }
             foreach (var e in found.ToList())
-                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(e.DeepClone());
+                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(IsAchievement(e) ? AchievementFor(q.Account, e) : e.DeepClone());
+            return 0;
+        }
+
+        static bool IsAchievement(JsonObject ev) { var t = Json.Str(ev["Type"]); return t == "dairydata" || t == "seasondata"; }
+
+        /// <summary> A daily achievement starts again each day: the account's count and reward of an earlier day are dropped. </summary>
+        void AchievementSection(Account a, long idx, JsonObject ev)
+        {
+            DateTime day;
+            if (Json.Long(ev["RepeatType"]) != 1 || a.EventDays.TryGetValue(idx, out day) && day.Date == DateTime.Now.Date) return;
+            a.EventCounts.Remove(idx);
+            a.RewardedEvents.Remove(idx);
+            a.EventDays[idx] = DateTime.Now;
+        }
+
+        /// <summary> An achievement event row as the account sees it: State its count (up to Use), IsResult while its reward is not taken, Reward 1 once taken. </summary>
+        JsonObject AchievementFor(Account a, JsonObject ev)
+        {
+            long idx = Json.Long(ev["Idx"]);
+            AchievementSection(a, idx, ev);
+            long count;
+            a.EventCounts.TryGetValue(idx, out count);
+            bool rewarded = a.RewardedEvents.Contains(idx);
+            var row = (JsonObject)ev.DeepClone();
+            row["State"] = Math.Min(count, Json.Long(ev["Use"])).ToString();
+            row["IsResult"] = !rewarded;
+            row["Reward"] = rewarded ? 1 : 0;
+            return row;
+        }
+
+        /// <summary> setevent on an achievement: adds Count; once the count reaches Use its RewardID is given (once a section), unless NoReward. </summary>
+        int SetAchievementEvent(Request q, JsonObject r, JsonObject ev)
+        {
+            var a = q.Account;
+            long idx = Json.Long(ev["Idx"]);
+            AchievementSection(a, idx, ev);
+            long count;
+            a.EventCounts.TryGetValue(idx, out count);
+            a.EventCounts[idx] = count + q.PL("Count");
+            r["Idx"] = idx;
+            var rows = Rows(r);
+            if (q.PL("NoReward") != 0 || a.RewardedEvents.Contains(idx) || a.EventCounts[idx] < Json.Long(ev["Use"])) return 0;
+            a.RewardedEvents.Add(idx);
+            GiveReward(a, Json.Long(ev["RewardID"]), rows);
+            AddLog(a, "eventreward", idx.ToString(), idx);
             return 0;
         }
 
@@ -187,6 +248,7 @@ namespace GameServerStandIn
             long idx = q.PL("Idx");
             var ev = EventByIdx(idx);
             if (ev == null) return 10222;
+            if (IsAchievement(ev)) return SetAchievementEvent(q, r, ev);
             var a = q.Account;
             long count;
             a.EventCounts.TryGetValue(idx, out count);

@@ -99,6 +99,7 @@ namespace GameServerStandIn
         public Dictionary<string, string> RankAttributes = new Dictionary<string, string>();
         public Dictionary<long, long> EventCounts = new Dictionary<long, long>();
         public List<long> RewardedEvents = new List<long>();
+        public Dictionary<long, DateTime> EventDays = new Dictionary<long, DateTime>();   // the day a daily event's count belongs to
         public List<string> UsedCoupons = new List<string>();
         public List<DungeonRun> Dungeons = new List<DungeonRun>();
         public long CurrentDungeon;

@@ -60,4 +60,60 @@ public class ProgressEventTests
             Assert.Equal(karma, account.Value("character", "karma"));
         }
     }
+
+    [Fact]
+    public void ADailyAchievementIsReachedByAShopBuyAndRewards()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID);
+            long karma = account.Value("character", "karma");
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Shop");
+            game.WaitFor("label \"Ki Potion\"");
+            game.Do("click btnBuy");                                   // 10 medals
+            game.WaitFor("btnConfirm");
+            game.Do("click btnConfirm");
+            game.WaitFor("Thank you for your purchase.");
+            game.Do("wait 2");
+            // the buy counts for "Daily shopper" (1 of 1): its reward (100 medals) comes with the count
+            Assert.Contains(account.Logs, l => l.Type == "eventreward");
+            Assert.Equal(karma - 10 + 100, account.Value("character", "karma"));
+            game.Do("click OK");
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuAchievement");
+            game.Do("click btnMenuAchievement");                       // the daily tab comes first
+            var screen = game.WaitFor("Draggalbe_Panel/0/lblProgressCount label \"1/1\"");
+            Assert.Contains("Draggalbe_Panel/0/lblTitle label \"Daily shopper\"", screen);
+            game.Do("click tabSeason");
+            game.WaitFor("lblTitle label \"Season customer\"");
+            Assert.Contains("lblProgressCount label \"1/5\"", game.Screen());
+            game.Do("click btnReceiveAll");                            // nothing due: the code's own notice
+            game.WaitFor(Localization.Get("layoutAchievement_NoReward"));
+        }
+    }
+
+    [Fact]
+    public void ADailyAchievementReachedWithoutItsRewardIsReceivedFromTheList()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "D" + id.Substring(1, 6));
+        var account = GameSession.Server.State.ByAccount(id);
+        var events = GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + account.AuthKey + "\",\"Params\":{\"Category\":1}}")["Rows"].AsArray();
+        long idx = (long)events.First(e => (string)e["Type"] == "dairydata" && (string)e["Name"] == "ShopCount")["Idx"];
+        account.EventCounts[idx] = 1;                                  // reached, its reward not taken
+        account.EventDays[idx] = System.DateTime.Now;
+        long karma = account.Value("character", "karma");
+        using (var game = LogIn(id))
+        {
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuAchievement");
+            game.Do("click btnMenuAchievement");
+            game.WaitFor("Draggalbe_Panel/0/lblProgressCount label \"1/1\"");
+            game.Do("click btnReceiveAll");                            // RM_SetEvent with no count: the reward
+            game.WaitFor("lblAchieveCount label \"1\"");
+        }
+        Assert.Contains(idx, account.RewardedEvents);
+        Assert.Equal(karma + 100, account.Value("character", "karma"));
+    }
 }
