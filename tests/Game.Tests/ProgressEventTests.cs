@@ -116,4 +116,54 @@ public class ProgressEventTests
         Assert.Contains(idx, account.RewardedEvents);
         Assert.Equal(karma + 100, account.Value("character", "karma"));
     }
+
+    /// <summary> A registered player at a level, the quests given done, logged in, in the lobby. </summary>
+    static GameSession AtLevel(int level, out GameServerStandIn.Account account, params string[] questsDone)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Q" + id.Substring(1, 6));
+        account = GameSession.Server.State.ByAccount(id);
+        account.Find("character", "level").Count = level;
+        foreach (var quest in questsDone)
+            account.Logs.Add(new GameServerStandIn.LogRow { Idx = GameSession.Server.State.NewIdx(), Type = "clearquest", Name = quest, Created = System.DateTime.Now });
+        return LogIn(id);
+    }
+
+    /// <summary> Closes the achievement reached at login, reads the quest's story and waits for the quest popup. </summary>
+    static void ReadQuestStory(GameSession game, string storyLine)
+    {
+        game.WaitFor("lbl_Title label \"Newcomer\"");
+        game.Do("wait 1");
+        game.Do("click btnAchieveClose");
+        game.WaitFor(storyLine);                                       // the quest starts with its story
+        game.Do("click btnStoryNext");
+        game.WaitFor("btnShortCut_Tina");
+    }
+
+    [Fact]
+    public void AQuestsShortcutEntersItsDungeon()
+    {
+        GameServerStandIn.Account account;
+        using (var game = AtLevel(3, out account, "101"))
+        {
+            ReadQuestStory(game, "The Forest Path waits beyond the gate.");
+            Assert.Contains("lbl_Title_Tina label \"Into the forest\"", game.Screen());
+            game.Do("click btnShortCut_Tina");                         // quest 102 goes to the Forest Path (RM_InDungeon)
+            game.WaitFor("dice/btnDice");
+            Assert.Equal(400101, account.Dungeons.Single().DungeonID);
+        }
+    }
+
+    [Fact]
+    public void AQuestsShortcutToADungeonAboveThePlayersLevelIsRefused()
+    {
+        GameServerStandIn.Account account;
+        using (var game = AtLevel(4, out account, "101", "102"))
+        {
+            ReadQuestStory(game, "A dragon sleeps on the peak.");
+            game.Do("click btnShortCut_Tina");                         // quest 103: the Dragon Lair opens at level 30
+            game.WaitFor(string.Format(Localization.Get("unitDQuestPopup2"), 30));
+            Assert.Empty(account.Dungeons);
+        }
+    }
 }
