@@ -166,4 +166,30 @@ public class ProgressEventTests
             Assert.Empty(account.Dungeons);
         }
     }
+
+    [Fact]
+    public void ACharmIsEquippedFromTheProfile()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "H" + id.Substring(1, 6));
+        var account = GameSession.Server.State.ByAccount(id);
+        GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + account.AuthKey + "\",\"Items\":[{\"Operration\":12,\"Type\":\"item\",\"Name\":\"1200001\",\"Count\":1}]}");
+        using (var game = LogIn(id))
+        {
+            game.Do("click btnMyInfo");
+            game.WaitFor("btnCharm");
+            game.Do("click btnCharm");                                 // the inventory, on its charms tab
+            game.WaitFor("lblItemName label \"Lucky Charm\"");
+            game.Do("click btnEquip");
+            game.WaitFor(string.Format(Localization.Get("unitDInventoryPopup40"), "Lucky Charm"));
+            game.Do("click OK");
+            game.WaitFor(string.Format(Localization.Get("unitDInventoryPopup41"), "Lucky Charm"));
+            game.Do("click OK");
+            game.WaitFor("charmSlot1 [click] sprite item_1200001");             // the profile wears it
+            game.Do("click charmSlot1");
+            game.WaitFor("inputCharmDesc label \"Lucky Charm");
+        }
+        var slot = account.Find("slot", "1");
+        Assert.Equal(account.Find("item", "1200001").Idx, slot.Count);
+    }
 }
