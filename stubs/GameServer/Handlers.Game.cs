@@ -135,7 +135,7 @@ namespace GameServerStandIn
                 if (type == "dairydata") { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
                 return e;
             }
-            Achievement("dairydata", "ShopCount", 1, 1, "Daily shopper", "Buy once in the shop today.");
+            Achievement("dairydata", "ShopCount", 1, 2, "Daily shopper", "Buy once in the shop today.");
             Achievement("dairydata", "RandBoxCount", 1, 3, "Daily summon", "Summon once today.");
             Achievement("dairydata", "DailyAchievementCount", 2, 1, "Busy day", "Complete 2 daily achievements.");
             Achievement("seasondata", "ShopCount", 5, 2, "Season customer", "Buy 5 times in the shop this season.");

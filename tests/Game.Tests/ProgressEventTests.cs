@@ -76,9 +76,10 @@ public class ProgressEventTests
             game.Do("click btnConfirm");
             game.WaitFor("Thank you for your purchase.");
             game.Do("wait 2");
-            // the buy counts for "Daily shopper" (1 of 1): its reward (100 medals) comes with the count
+            // the buy counts for "Daily shopper" (1 of 1): its reward (the card 2001) comes with the count
             Assert.Contains(account.Logs, l => l.Type == "eventreward");
-            Assert.Equal(karma - 10 + 100, account.Value("character", "karma"));
+            Assert.Contains(account.OfType("card"), c => c.Name == "2001");
+            Assert.Equal(karma - 10, account.Value("character", "karma"));
             game.Do("click OK");
             game.Do("click btnTotalMenu");
             game.WaitFor("btnMenuAchievement");
@@ -103,7 +104,6 @@ public class ProgressEventTests
         long idx = (long)events.First(e => (string)e["Type"] == "dairydata" && (string)e["Name"] == "ShopCount")["Idx"];
         account.EventCounts[idx] = 1;                                  // reached, its reward not taken
         account.EventDays[idx] = System.DateTime.Now;
-        long karma = account.Value("character", "karma");
         using (var game = LogIn(id))
         {
             game.Do("click btnTotalMenu");
@@ -114,7 +114,7 @@ public class ProgressEventTests
             game.WaitFor("lblAchieveCount label \"1\"");
         }
         Assert.Contains(idx, account.RewardedEvents);
-        Assert.Equal(karma + 100, account.Value("character", "karma"));
+        Assert.Contains(account.OfType("card"), c => c.Name == "2001");
     }
 
     /// <summary> A registered player at a level, the quests given done, logged in, in the lobby. </summary>
