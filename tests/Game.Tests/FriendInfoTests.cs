@@ -35,4 +35,49 @@ public class FriendInfoTests
             game.WaitFor("posCard0/prefCtrlCard(Clone)/card/textCardName label \"Card " + main1.Name + "\"");
         }
     }
+
+    [Fact]
+    public void ADeniedFriendRequestIsDroppedWithoutAFriendship()
+    {
+        var bob = Played("Bob");
+        using (var game = GameSession.InLobby())
+        {
+            var ann = Me();
+            GameSession.Server.Handle("askfriend", "{\"AuthKey\":\"" + bob.AuthKey + "\",\"Items\":[{\"MID\":" + ann.MID + "}]}");
+            game.Do("click btnFriend");
+            game.WaitFor("category_add");
+            game.Do("click category_add");
+            game.WaitFor("gridItem/FriendItem 0/input_Name label \"" + bob.Name + "\"");
+            game.Do("click gridItem/FriendItem 0/btn_delete");
+            game.WaitFor(string.Format(Localization.Get("ctrlFriends_Item6"), bob.Name));
+            game.Do("click " + Localization.Get("ctrlFriends_Item12"));   // RM_SetMessage delete of the request
+            game.Do("wait 3");
+            Assert.DoesNotContain(ann.Mails, m => m.Category == "friend");
+            Assert.Empty(ann.Friends);
+            Assert.Empty(bob.Friends);
+            Assert.DoesNotContain("gridItem/FriendItem 0/input_Name label \"" + bob.Name + "\"", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void TheRecommendedPlayersAreOthersNotYetFriends()
+    {
+        var bob = Played("Bob");
+        Played("Cid");
+        using (var game = GameSession.InLobby())
+        {
+            var ann = Me();
+            ann.Friends.Add(bob.MID); bob.Friends.Add(ann.MID);
+            game.Do("click btnFriend");
+            game.WaitFor("category_search");
+            game.Do("click category_search");                          // the search tab lists recommended players
+            var screen = game.WaitFor("gridItem/FriendItem 0/input_Name label");
+            var names = screen.Split('\n').Where(l => l.Contains("scrollView/gridItem/FriendItem ") && l.Contains("/input_Name label"))
+                .Select(l => l.Substring(l.IndexOf("label \"") + 7).TrimEnd('"')).ToList();
+            Assert.NotEmpty(names);
+            Assert.DoesNotContain(bob.Name, names);                    // a friend already
+            Assert.DoesNotContain(ann.Name, names);                    // oneself
+            Assert.All(names, n => Assert.NotNull(GameSession.Server.State.ByName(n)));
+        }
+    }
 }
