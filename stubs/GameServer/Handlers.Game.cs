@@ -125,21 +125,21 @@ namespace GameServerStandIn
                 Ev("balance", id.ToString(), attr);
             }
             // daily ("dairydata", repeated each day from local midnight) and season ("seasondata")
-            // achievements: Name the AchievementFieldType counted, Content its target (empty: any),
+            // achievements: Name the AchievementFieldType counted, Content its target (the shop or gacha type; empty: any),
             // Use the count to reach, RewardID a CT_RewardInfos reward; State/IsResult/Reward are the account's
             var midnight = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Local);
-            JsonObject Achievement(string type, string field, long target, long rewardID, string name, string purpose)
+            JsonObject Achievement(string type, string field, string content, long target, long rewardID, string name, string purpose)
             {
                 var e = Ev(type, field, new JsonObject { ["Name"] = name, ["Image"] = "achieve_icon", ["Keyword"] = string.Empty, ["Purpose"] = purpose, ["Description"] = purpose, ["TitleID"] = 0 });
-                e["Use"] = target.ToString(); e["State"] = "0"; e["RewardID"] = rewardID; e["IsResult"] = true;
+                e["Content"] = content; e["Use"] = target.ToString(); e["State"] = "0"; e["RewardID"] = rewardID; e["IsResult"] = true;
                 if (type == "dairydata") { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
                 return e;
             }
-            Achievement("dairydata", "ShopCount", 1, 2, "Daily shopper", "Buy once in the shop today.");
-            Achievement("dairydata", "RandBoxCount", 1, 3, "Daily summon", "Summon once today.");
-            Achievement("dairydata", "DailyAchievementCount", 2, 1, "Busy day", "Complete 2 daily achievements.");
-            Achievement("seasondata", "ShopCount", 5, 2, "Season customer", "Buy 5 times in the shop this season.");
-            Achievement("seasondata", "PlayerLevel", 5, 1, "Season climber", "Gain 5 levels this season.");
+            Achievement("dairydata", "ShopCount", "ItemShop", 1, 2, "Daily shopper", "Buy once in the item shop today.");
+            Achievement("dairydata", "RandBoxCount", "primium", 1, 3, "Daily summon", "Summon once today.");
+            Achievement("dairydata", "DailyAchievementCount", "", 2, 1, "Busy day", "Complete 2 daily achievements.");
+            Achievement("seasondata", "ShopCount", "ItemShop", 5, 2, "Season customer", "Buy 5 times in the item shop this season.");
+            Achievement("seasondata", "PlayerLevel", "", 5, 1, "Season climber", "Gain 5 levels this season.");
             return events;
         }
 
