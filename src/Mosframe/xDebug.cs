@@ -26,13 +26,13 @@ namespace Mosframe
 
         public static string ThisClassName(int depth = 1)
         {
-            var method = new StackFrame(depth + 1, false).GetMethod();
+            var method = new StackFrame(depth, false).GetMethod();
             return method == null || method.DeclaringType == null ? string.Empty : method.DeclaringType.Name;
         }
 
         public static string ThisMethodName(int depth = 1)
         {
-            var method = new StackFrame(depth + 1, false).GetMethod();
+            var method = new StackFrame(depth, false).GetMethod();
             return method == null ? string.Empty : method.Name;
         }
 

@@ -1,6 +1,6 @@
 // NGUI stand-in: UICamera, NGUI's input dispatcher. Here it is how typed commands reach widgets:
 // it sets UnityPlayer.ClickHandler (a tap: OnPress(true), OnPress(false), OnClick, with
-// currentTouch/current/hoveredObject set while they run) and UnityPlayer.TypeHandler (UIInput).
+// currentTouch/current/hoveredObject set while they run) and UnityPlayer.TypeHandler (UIInput, UIPopupList).
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -104,6 +104,13 @@ public class UICamera : MonoBehaviour
 	static void Type (GameObject go, string text)
 	{
 		if (go == null) return;
+		UIPopupList popup = go.GetComponent<UIPopupList>();   // a popup list: picks the item of that text
+		if (popup != null)
+		{
+			if (popup.items.Contains(text)) popup.value = text;
+			else Debug.LogWarning("type " + go.name + ": no item '" + text + "' in the list");
+			return;
+		}
 		UIInput input = go.GetComponent<UIInput>();
 		if (input == null) input = go.GetComponentInParent<UIInput>();
 		if (input == null) input = go.GetComponentInChildren<UIInput>();

@@ -1,4 +1,4 @@
-// Unity stand-in: immediate-mode GUI (no drawing), Social, the Android Java bridge (plain stand-ins, no Java),
+// Unity stand-in: immediate-mode GUI (recorded as text, no drawing), Social, the Android Java bridge (plain stand-ins, no Java),
 // LayerMask, Hash128 and the inspector/serialization attributes.
 using System;
 using System.Collections.Generic;
@@ -9,21 +9,36 @@ namespace UnityEngine
     public class GUIContent { public string text; public Texture image; public GUIContent() { } public GUIContent(string text) { this.text = text; } }
     public class GUIStyle { public int fontSize; public FontStyle fontStyle; public Color normalTextColor; }
     public sealed class GUILayoutOption { }
+    /// <summary>
+    /// Immediate-mode GUI: each frame's OnGUI pass records the labels and buttons it draws (the `screen` command prints
+    /// them); a typed `click <button text>` makes that button's next GUI.Button call return true.
+    /// </summary>
     public static class GUI
     {
         public static Color color { get; set; } = Color.white;
         public static int depth { get; set; }
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, string text) { }
-        public static void Box(Rect position, string text, GUIStyle style) { }
-        public static bool Button(Rect position, string text) => false;
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
+        internal static List<string> drawn = new List<string>(), drawing = new List<string>();
+        internal static string pendingClick;
+        internal static void BeginPass() { drawing = new List<string>(); }
+        internal static void EndPass() { drawn = drawing; }
+        internal static bool HasButton(string text) => drawn.Contains("button \"" + text + "\"");
+        public static void Label(Rect position, string text) { drawing.Add("label \"" + text + "\""); }
+        public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
+        public static void Box(Rect position, string text) { if (!string.IsNullOrEmpty(text)) Label(position, text); }
+        public static void Box(Rect position, string text, GUIStyle style) { Box(position, text); }
+        public static bool Button(Rect position, string text)
+        {
+            drawing.Add("button \"" + text + "\"");
+            if (pendingClick != text) return false;
+            pendingClick = null;
+            return true;
+        }
+        public static bool Button(Rect position, string text, GUIStyle style) => Button(position, text);
     }
     public static class GUILayout
     {
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(default, text); }
+        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Button(default, text);
     }
     public class GUIUtility
     {

@@ -90,6 +90,9 @@ namespace UnityEngine
             Animation.Tick();
             Engine.RunTimedDestroys();
             Engine.RunPhase("LateUpdate");
+            GUI.BeginPass();
+            Engine.RunPhase("OnGUI");
+            GUI.EndPass();
             Coroutines.RunEndOfFrame();
             Engine.RunPendingDestroys();
             SceneManager.ProcessPending();
@@ -145,6 +148,7 @@ namespace UnityEngine
             Input.Reset();
             Resources.Reset();
             Prefabs.Reset();
+            GUI.drawn.Clear(); GUI.pendingClick = null;
             PlayerPrefs.Reset();
             SceneManager.Reset();
             Application.isQuitting = false;
@@ -189,7 +193,8 @@ namespace UnityEngine
                         {
                             var name = Unquote(rest.Trim());
                             var go = FindTarget(name);
-                            if (go == null) { Print("error: no active object '" + name + "'"); break; }
+                            if (go == null && GUI.HasButton(name)) { GUI.pendingClick = name; RunUntilIdle(SettleTime); break; }
+                            if (go == null) { Print("error: no active object '" + name + "' or GUI button"); break; }
                             Input.Press(KeyCode.Mouse0);
                             try { (ClickHandler ?? DefaultClick)(go); } catch (Exception e) { Debug.LogException(e); }
                             RunUntilIdle(SettleTime);
@@ -341,6 +346,7 @@ namespace UnityEngine
                 foreach (var s in infos) sb.Append(' ').Append(s.Replace("\n", "\\n").Replace("\r", ""));
                 sb.Append('\n');
             }
+            foreach (var s in GUI.drawn) sb.Append("GUI ").Append(s).Append(s.StartsWith("button") ? " [click]\n" : "\n");
             return sb.ToString().TrimEnd('\n');
         }
     }

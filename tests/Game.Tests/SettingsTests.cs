@@ -74,6 +74,56 @@ public class SettingsTests
             OpenOptions(game);
             Assert.Contains("LanguageLabel label \"" + Dorvaria.Japan.ProjectManager.I.Language + "\"", game.Screen());
         }
+        using (var game = new GameSession(id))
+        {
+            // the flag opens the admin tool on the next start: the language is switched there
+            game.WaitFor("uiLanguage popup");
+            game.Do("click btnConsole");   // the log console opens from the tool
+            game.WaitFor("uiPageNum label \"1/");
+            game.Do("type uiLanguage English");
+            game.Do("click btnChange");
+            game.WaitFor("Restart now.");
+            Assert.Equal(Dorvaria.Japan.Def.LANGUAGE.English, Dorvaria.Japan.LocalDataManager.I.GetLanguage());
+        }
+    }
+
+    [Fact]
+    public void TheCheatKeysPauseAndJumpBackToTheLobbyAndTheFpsLabelCounts()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            Assert.Contains("FpsText text=\"30.00\"", game.Screen());   // 30 simulated frames a second
+            game.Do("click btnFriend");
+            game.WaitFor("prefLayoutFriends");
+            game.Do("click \"Cheat key\"");
+            game.Do("click Pause");
+            Assert.Equal(0f, UnityEngine.Time.timeScale);
+            game.Do("click 0X");   // the speed button steps by 0.1 below 1x
+            Assert.Equal(0.1f, UnityEngine.Time.timeScale, 3);
+            game.Do("click 1X");
+            game.Do("click Main");
+            game.Do("wait 5");
+            var screen = game.Screen();
+            Assert.Contains("prefLayoutMain(Clone)", screen);
+            Assert.DoesNotContain("prefLayoutFriends", screen);
+        }
+    }
+
+    [Fact]
+    public void TheRequestRunnerRunsItsListAgainstTheServer()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_TEST_PROCESS", "Prefab/Developer/TestProcess");
+        try
+        {
+            using (var game = new GameSession(GameSession.NewId()))
+            {
+                game.Do("wait 5");
+                var runner = UnityEngine.Object.FindObjectOfType<Dorvaria.Japan.TestProcess>();
+                Assert.Equal(5, runner.다음순번);   // every entry answered
+                Assert.Equal("DevTest", GameSession.Server.State.ByAccount("devtest").Name);
+            }
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_TEST_PROCESS", null); }
     }
 
     [Fact]

@@ -19,6 +19,12 @@ namespace Dorvaria.Japan
             base.Awake();
         }
 
+        void Start()
+        {
+            // The flag that RM_GetAdmin keeps for an admin account opens the tool on the next start.
+            if (LocalDataManager.I.GetOpenAdminTool() == 1) Open();
+        }
+
         void Update()
         {
             Vector3 TitleBarPos = uiTitleBar.transform.position;
