@@ -24,27 +24,36 @@ public class AccountTests
         return game;
     }
 
+    /// <summary> Guardian Tirsha and family Chester, then tutorial scenario 4 enters the first dungeon. </summary>
+    static void ChooseGuardianAndFamily(GameSession game, string id)
+    {
+        game.Do("click btnTirsha");
+        game.Do("click prefLayoutCreateHoly(Clone)/btnOK");
+        game.WaitFor("dlg_Root/OK");
+        game.Do("click dlg_Root/OK");
+        game.WaitFor("flagChester");
+        Assert.Equal(2, GameSession.Server.State.ByAccount(id).Value("character", "holy"));
+        game.Do("wait 1");
+        game.Do("click flagChester");
+        game.WaitFor("familyinfo/btnOK");
+        game.Do("click familyinfo/btnOK");
+    }
+
     [Fact]
-    public void ANewPlayerChoosesGuardianAndFamilyThroughTheTutorialToTheLobby()
+    public void ANewPlayerChoosesGuardianAndFamilyThroughTheTutorialIntoTheFirstDungeon()
     {
         var id = GameSession.NewId();
         using (var game = NewPlayer(id))
         {
-            game.Do("click btnTirsha");
-            game.Do("click prefLayoutCreateHoly(Clone)/btnOK");
-            game.WaitFor("dlg_Root/OK");
-            game.Do("click dlg_Root/OK");
-            game.WaitFor("flagChester");
-            Assert.Equal(2, GameSession.Server.State.ByAccount(id).Value("character", "holy"));
-            game.Do("wait 1");
-            game.Do("click flagChester");
-            game.WaitFor("familyinfo/btnOK");
-            game.Do("click familyinfo/btnOK");
-            var screen = game.WaitFor("prefLayoutMain");
+            ChooseGuardianAndFamily(game, id);
+            game.WaitFor("prefLayoutDungeon");                 // scenario 4: into the first dungeon
+            game.Do("wait 5");
             var account = GameSession.Server.State.ByAccount(id);
             Assert.Equal(2, account.Value("character", "houseid"));
-            Assert.Equal(4, account.Value("tutorial", "save"));
+            Assert.Equal(5, account.Value("tutorial", "save"));
             Assert.Equal(2, (int)DB_Character.O.GetHouseID());
+            Assert.Equal(300101, (int)sslProcess.I.dataLocal.current_Dungeon.DungeonID);
+            Assert.DoesNotContain("btnSkipAll", game.Screen());   // skip only for admins or with the test switch
         }
         using (var again = new GameSession(id))                 // the next login finishes the tutorial (step 10)
         {
@@ -53,6 +62,29 @@ public class AccountTests
             again.WaitFor("prefLayoutMain");
             Assert.Equal(10, GameSession.Server.State.ByAccount(id).Value("tutorial", "save"));
         }
+    }
+
+    [Fact]
+    public void WithTheSkipSwitchTheTutorialIsSkippedToTheLobby()
+    {
+        var id = GameSession.NewId();
+        Environment.SetEnvironmentVariable("GAME_TEST_FLAGS", "UseTutorialSkip");
+        try
+        {
+            using (var game = NewPlayer(id))
+            {
+                ChooseGuardianAndFamily(game, id);
+                game.WaitFor("btnSkipAll");                     // shown from scenario 4 on
+                game.Do("click btnSkipAll");
+                game.WaitFor(Localization.Get("unitDTutorialPopup0"));
+                game.Do("click \"" + Localization.Get("PE0451") + "\"");   // the confirm's OK button
+                game.Do("wait 5");
+                Assert.Contains("prefLayoutMain(Clone)", game.Screen());
+                Assert.Equal(10, GameSession.Server.State.ByAccount(id).Value("tutorial", "save"));
+                Assert.False(sslProcess.I.Tutorial.IsPlaying);
+            }
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_TEST_FLAGS", null); }
     }
 
     [Fact]
