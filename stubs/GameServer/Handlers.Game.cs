@@ -236,7 +236,7 @@ namespace GameServerStandIn
         // ---------------------------------------------------------------- shops
         /// <summary>
         /// The shop catalogue: shops.json in the data folder (a list of DB_Shop rows), else one made
-        /// from the tables: items for karma (ItemShop), soul stones, AP, card slots and karma for
+        /// from the tables: items for karma (ItemShop), soul stones, AP, the fifth deck, card slots and karma for
         /// cash (the free in-game currency), and cash packs for yen (CashShop, never paid).
         /// </summary>
         List<JsonObject> Shops()
@@ -271,7 +271,7 @@ namespace GameServerStandIn
             Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
             Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
             Add("ApShop", "ap", "character", "ap", 1, "character", "dina", 10);
-            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
+            Add("DeckShop", "deck", "character", "deck", 1, "character", "dina", 20);   // the fifth deck (DB_Character.DeckEx)
             Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
             Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
             // CraftShop: one row whose Product/Pays list the craft slots 1-5 in order (layoutCraft shows
@@ -947,8 +947,9 @@ namespace GameServerStandIn
             else if (cat == 2)
             {
                 var item = a.Find(sub);
-                if (item == null || !Eq(item.Type, "item") || item.Count < 1) return 10216;
-                SetCount(a, "item", item.Name, item.Count - 1, rows);
+                long seals = Math.Max(1, info.L("EvolutionFlag"));   // hero seals: as many as the card's EvolutionFlag
+                if (item == null || !Eq(item.Type, "item") || item.Count < seals) return 10216;
+                SetCount(a, "item", item.Name, item.Count - seals, rows);
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
             if (cat == 3 && evo != null)

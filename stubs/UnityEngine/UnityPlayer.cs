@@ -1,5 +1,5 @@
 // Unity stand-in: the player. It runs the frame loop on simulated time and stands in for the renderer and the
-// touch screen: it reads typed commands (click, type, key, wait, screen, quit) and prints the active UI as text.
+// touch screen: it reads typed commands (click, type, press, key, wait, screen, quit) and prints the active UI as text.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -205,6 +205,17 @@ namespace UnityEngine
                             RunUntilIdle(SettleTime);
                             break;
                         }
+                    case "press":   // a held touch, as UICamera gives it: OnPress(true), the seconds pass, OnPress(false)
+                        {
+                            var name = Token(ref rest);
+                            var go = FindTarget(name);
+                            if (go == null || !float.TryParse(rest.Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var held)) { Print("error: press <name or path> <seconds>"); break; }
+                            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                            RunUntilIdle(held);
+                            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                            RunUntilIdle(SettleTime);
+                            break;
+                        }
                     case "key":
                         {
                             var k = rest.Trim();
@@ -221,7 +232,7 @@ namespace UnityEngine
                         }
                     case "screen": Print(ScreenText()); break;
                     case "quit": Application.Quit(); break;
-                    default: Print("error: unknown command '" + verb + "' (click, type, key, wait, screen, quit)"); break;
+                    default: Print("error: unknown command '" + verb + "' (click, type, press, key, wait, screen, quit)"); break;
                 }
                 return capture.ToString();
             }

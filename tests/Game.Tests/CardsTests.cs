@@ -251,4 +251,105 @@ public class CardsTests
             Assert.Contains("info/maxCardCount label \"" + (box + 5) + "\"", game.Screen());
         }
     }
+
+    [Fact]
+    public void BuyingTheLastDeckSlotOpensItForItsPrice()
+    {
+        Account a;
+        using (var game = Player(out a))
+        {
+            long cash = a.Value("character", "cash");
+            Open(game, "Deck");
+            Assert.Contains("btnDeck5/lock/lblLock label \"" + Localization.Get("layoutDeck03") + "\"", game.Screen());
+            game.Do("click btnDeck5");
+            game.WaitFor(string.Format(Localization.Get("layoutDeck09"), 20, Localization.Get("layoutDeck04")));   // the DeckShop price
+            game.Do("click OK");
+            game.WaitFor("lblTitle label \"" + Localization.Get("PE0239") + "\"");
+            Assert.Equal(1, a.Value("character", "deck"));                   // DB_Character.DeckEx
+            Assert.Equal(cash - 20, a.Value("character", "cash"));
+            var screen = game.Screen();
+            Assert.Contains("deckTab/btnDeck5/open", screen);
+            Assert.DoesNotContain("btnDeck5/lock", screen);
+        }
+    }
+
+    [Fact]
+    public void BuyingADeckSlotWithoutEnoughDinaIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a))
+        {
+            a.Find("character", "cash").Count = 10;                           // the slot costs 20
+            Open(game, "Deck");
+            game.Do("click btnDeck5");
+            game.Do("click OK");
+            game.WaitFor("Not enough to do this.");                          // the server's 10216
+            Assert.Equal(0, a.Value("character", "deck"));
+            Assert.Equal(10, a.Value("character", "cash"));
+            Assert.Contains("btnDeck5/lock", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void EvolvingAnElementalByASecondCardUsesThatCard()
+    {
+        Account a;
+        using (var game = Player(out a, 3011, 3011))                         // 3011 evolves into 3012 with a second 3011 and 200 karma
+        {
+            long karma = a.Value("character", "karma");
+            Open(game, "Evolution");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(3011));
+            game.Do("wait 2");
+            game.Do("click btnRightBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(3011));                                   // the picker leaves the base card out
+            game.WaitFor("input_Karma label \"200\"");
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutEvolution7"));
+            game.Do("click OK");
+            game.WaitFor("aniCard/prefCtrlCard(Clone)/card/textCardName label \"Card 3012\"");
+            Assert.Equal(new[] { "3012" }, a.OfType("card").Where(c => c.Name.StartsWith("301")).Select(c => c.Name).ToArray());
+            Assert.Equal(karma - 200, a.Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void EvolvingByHeroSealSpendsTheSeal()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 1600002 }, 1201))     // 1201 needs one seal (EvolutionFlag 1)
+        {
+            Open(game, "Evolution");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1201));
+            game.WaitFor("input_HeroSeal label \"" + string.Format(Localization.Get("layoutEvolution8"), 1, 1) + "\"");
+            game.Do("click btnHeroSeal");
+            game.WaitFor(string.Format(Localization.Get("layoutEvolution4"), 1));
+            game.Do("click OK");
+            game.WaitFor("aniCard/prefCtrlCard(Clone)/card/textCardName label \"Card 1202\"");
+            Assert.Null(Card(a, 1201));
+            Assert.NotNull(Card(a, 1202));
+            Assert.Equal(0, a.Value("item", "1600002"));
+        }
+    }
+
+    [Fact]
+    public void EvolvingByHeroSealWithoutSealsIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a, 1201))
+        {
+            Open(game, "Evolution");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1201));
+            game.Do("wait 2");
+            game.Do("click btnHeroSeal");
+            game.WaitFor(Localization.Get("layoutEvolution1"));
+            Assert.NotNull(Card(a, 1201));
+        }
+    }
 }
