@@ -352,4 +352,77 @@ public class CardsTests
             Assert.NotNull(Card(a, 1201));
         }
     }
+
+    const string DetailsCard = "rootCard/prefCtrlCard(Clone)/card";     // the card in the details popup
+
+    [Fact]
+    public void HoldingACardOpensItsDetailsWhereItLocks()
+    {
+        Account a;
+        using (var game = Player(out a))
+        {
+            Open(game, "Deck");
+            game.Do("press slotElemental/prefCtrlCard(Clone)/card 1");        // UIButtonHold: 0.8 s opens the details
+            var screen = game.WaitFor(DetailsCard + "/textCardName label \"Card 3001\"");
+            Assert.Contains("normalSkills/skillMain_Contents label \"Elemental blessing\"", screen);
+            Assert.Contains("btnLock/sprUnlocked", screen);
+            game.Do("click btnLock");
+            game.WaitFor("btnLock/sprLocked");
+            Assert.Contains("\"Lock\":1", Card(a, 3001).Attribute);
+        }
+    }
+
+    [Fact]
+    public void TappingTheDetailsCardShowsItsBigArtwork()
+    {
+        Account a;
+        using (var game = Player(out a, 1301))
+        {
+            Open(game, "Enchant");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1301));
+            game.Do("wait 2");
+            game.Do("press layerCard/prefCtrlCard(Clone)/card 1");
+            game.WaitFor("normalSkills/skillMain_Contents label \"Attack:A plain attack\"");
+            game.Do("click " + DetailsCard);
+            game.WaitFor("prefCtrlCardBig(Clone)/card/textCardName label \"Card 1301\"");
+            game.Do("click prefCtrlCardBig(Clone)/card");
+            Assert.DoesNotContain("prefCtrlCardBig(Clone)/card/textCardName", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void AnElementalHasNoBigArtwork()
+    {
+        Account a;
+        using (var game = Player(out a))
+        {
+            Open(game, "Deck");
+            game.Do("press slotElemental/prefCtrlCard(Clone)/card 1");
+            game.WaitFor(DetailsCard + "/textCardName label \"Card 3001\"");
+            game.Do("click " + DetailsCard);
+            game.WaitFor(Localization.Get("unitDBigCardPopup3"));
+            Assert.DoesNotContain("prefCtrlCardBig(Clone)/card/textCardName", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void LockingTheCardChosenInThePickerIsRefused()
+    {
+        Account a;
+        using (var game = Player(out a, 1301))
+        {
+            Open(game, "Enchant");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1301));                                   // now the picker's choice
+            game.Do("wait 2");
+            game.Do("press layerCard/prefCtrlCard(Clone)/card 1");
+            game.WaitFor(DetailsCard + "/textCardName label \"Card 1301\"");
+            game.Do("click btnLock");
+            game.WaitFor(Localization.Get("PE0848"));
+            Assert.Contains("\"Lock\":0", Card(a, 1301).Attribute);
+        }
+    }
 }
