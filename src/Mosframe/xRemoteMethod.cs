@@ -20,8 +20,8 @@
 //         (a value, or an object mapped member by member);
 //       - every OutObjectItems entry: each object of reply["Rows"] (or reply[Name] when Name is
 //         set; of row[SubName] inside each row when SubName is set) becomes a new row of the
-//         component's table, keyed by row[KeyName] (KeyName empty: "Idx"), or 1, 2, 3... after
-//         the table's last key when AutoKey is set; ClearList empties the table first.
+//         component's table, keyed by row[KeyName] (KeyName empty: "Idx"), or 0, 1, 2... (after
+//         the table's last key) when AutoKey is set; ClearList empties the table first.
 //   HTTP goes through WWW (loopback only in this build).
 //   Failures set ResultCode without a reply: 11 no connection, 12 reply not a JSON object,
 //   13 HTTP status other than 200, 14 timeout (the connection's Timeout, 30 s by default).
@@ -248,7 +248,7 @@ namespace Mosframe
                     else if (pair.Value != null && pair.Value[info.SubName] != null)
                         foreach (var sub in pair.Value[info.SubName]) rows.Add(sub.Value);
                 }
-                long next = table.Count > 0 ? table.GetKey(table.Count - 1) + 1 : 1;
+                long next = table.Count > 0 ? table.GetKey(table.Count - 1) + 1 : 0;
                 var keyName = !string.IsNullOrEmpty(info.SubName) && !string.IsNullOrEmpty(info.SubKeyName) ? info.SubKeyName
                             : string.IsNullOrEmpty(info.KeyName) ? "Idx" : info.KeyName;
                 foreach (var rowData in rows)

@@ -28,6 +28,7 @@ namespace GameServerStandIn
             RegisterGame();
             RegisterSocial();
             RegisterRaid();
+            RegisterOutpost();
         }
 
         void RegisterAccount()

@@ -113,6 +113,7 @@ namespace GameServerStandIn
             var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
             var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
             arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = (arenaDungeon == null ? 0 : arenaDungeon.L("DungeonID")).ToString();
+            AddOutpostEvents(Ev);
             foreach (long id in new long[] { 100, 200, 300 })
             {
                 var p = Tables.Find("CT_PlayerInfos", "PlayerID", id);
@@ -147,7 +148,7 @@ namespace GameServerStandIn
                     found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
                 }
             foreach (var e in found.ToList())
-                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(e.DeepClone());
+                if (sent.Add(Json.Long(e["Idx"]))) { var row = (JsonObject)e.DeepClone(); OutpostDungeonFor(q.Account, row); rows.Add(row); }
             return 0;
         }
 
@@ -544,6 +545,7 @@ namespace GameServerStandIn
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
                 run = new DungeonRun { Idx = State.NewIdx(), Type = type, DungeonID = id, Step = 0, MaxStep = rooms, State = 1, EnemyMID = q.PL("EnemyMID") };
                 if (Eq(type, "Arena")) { run.State = 2; run.InBattle = true; }
+                if (Eq(type, "Outpost")) CountOutpostDungeonEntry(a, id);
                 a.Dungeons.Add(run);
             }
             a.CurrentDungeon = run.Idx;

@@ -1,7 +1,7 @@
 // Stand-in for the game's raid servers: the raid host that getraidserver/raidmatch hand back is
 // this same server on 127.0.0.1, which keeps the raid rooms (boss HP, members, damage, messages),
 // closes a room when the boss falls or time runs out, and mails the members their reward.
-// Outpost (occupation) state and results are answered empty.
+// Outpost (occupation) state and results: Handlers.Outpost.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,10 +28,6 @@ namespace GameServerStandIn
             On("getraidmemberstate", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
             On("getraidroommember", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
             On("getraidrewardinfo", GetRaidRewardInfo);
-            On("getoutpoststate", (q, r) => 0);
-            On("getoccupystate", (q, r) => 0);
-            On("getoutpostresult", (q, r) => 0);
-            On("getoccupyresult", (q, r) => 0);
         }
 
         /// <summary> The raid event of the default events: a social raid with a soul stone cost to call and to enter. </summary>
@@ -89,6 +85,8 @@ namespace GameServerStandIn
         {
             var ev = RaidEvent(q.PL("EventIdx"));
             if (ev == null) return 10221;
+            var open = MatchRoom(q, ev);   // an open public room of the caller's house to join (Handlers.Outpost.cs)
+            if (open != null) { r["ResultType"] = 2; Rows(r).Add(RaidJson(open)); return 0; }
             r["ResultType"] = 1;
             Rows(r).Add(new JsonObject { ["Idx"] = 1, ["Port"] = Port, ["Level"] = 1, ["EndTime"] = 0, ["ServerName"] = "standin", ["Host"] = "127.0.0.1" });
             return 0;
@@ -263,6 +261,7 @@ namespace GameServerStandIn
         {
             raid.State = RAID_CLOSED;
             if (!cleared) return;
+            OutpostRaidCleared(raid);
             foreach (var m in raid.Members)
             {
                 var acc = State.ByMID(m.MID);

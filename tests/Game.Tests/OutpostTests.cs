@@ -1,0 +1,187 @@
+using System.Linq;
+using GameServerStandIn;
+using Xunit;
+
+public class OutpostTests
+{
+    /// <summary> A registered player (house 1) whose server state setup changes before he logs in, in the lobby. </summary>
+    static GameSession InLobby(out Account account, System.Action<Account> setup = null)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "P" + id.Substring(1, 6));
+        account = GameSession.Server.State.ByAccount(id);
+        setup?.Invoke(account);
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    /// <summary> House 3, which no test gives outpost points: it never holds the outpost, so its players see the raid panel. </summary>
+    static void InHouse3(Account a) { a.Find("character", "houseid").Count = 3; }
+
+    /// <summary> The lobby's outpost war banner opens the war on the outpost. </summary>
+    static string OpenOccupation(GameSession game)
+    {
+        game.Do("click bannerCenter/Grid/1/banner");
+        return game.WaitFor("Info/lblTitle label \"Northern Outpost\"");
+    }
+
+    static Raid OpenRaidOf(Account a)
+    {
+        return GameSession.Server.State.Raids.FirstOrDefault(r => r.RaidType == "4006" && r.State == 1 && r.Members.Any(m => m.MID == a.MID));
+    }
+
+    /// <summary>
+    /// Lobby banner → the outpost war (no house holds it yet: no outpost dungeon); quick match with no room open
+    /// makes an open outpost raid for a soul stone; another player of the house quick-matches into that room.
+    /// </summary>
+    [Fact]
+    public void QuickMatchOpensAnOutpostRaidThatTheHouseJoins()
+    {
+        Account host, other;
+        using (var game = InLobby(out host, InHouse3))
+        {
+            var screen = OpenOccupation(game);
+            Assert.Contains("OutpostRaid/btnQuick [click]", screen);
+            Assert.DoesNotContain("btnOutpostDungeon", screen);
+            game.Do("click btnQuick");
+            game.WaitFor("btnSoulOK");
+            game.Do("click btnSoulOK");
+            game.Do("wait 2");
+            var raid = OpenRaidOf(host);
+            Assert.NotNull(raid);
+            Assert.Equal(host.MID, raid.HostMID);
+            Assert.Equal(1, raid.Policy);
+            Assert.Equal(4, host.Value("character", "soulstone"));
+        }
+        using (var game = InLobby(out other, InHouse3))
+        {
+            OpenOccupation(game);
+            game.Do("click btnQuick");
+            game.WaitFor("btnSoulOK");
+            game.Do("click btnSoulOK");
+            game.Do("wait 2");
+            var raid = OpenRaidOf(other);
+            Assert.NotNull(raid);
+            Assert.Equal(host.MID, raid.HostMID);   // joined, not a room of his own
+            Assert.Equal(4, other.Value("character", "soulstone"));
+        }
+    }
+
+    /// <summary> Without a soul stone the outpost raid is refused before any room is made. </summary>
+    [Fact]
+    public void OutpostRaidWithoutASoulStoneIsRefused()
+    {
+        Account me;
+        using (var game = InLobby(out me, a => { InHouse3(a); a.Find("character", "soulstone").Count = 0; }))
+        {
+            OpenOccupation(game);
+            game.Do("click btnCreate");
+            game.WaitFor("You have no soul stones.");
+            Assert.Null(OpenRaidOf(me));
+        }
+    }
+
+    /// <summary>
+    /// The houses' shares of the outpost's points and each house's first ranker; the ranking lists the players of
+    /// the house by their points.
+    /// </summary>
+    [Fact]
+    public void RankingListsTheHousePlayersByPoints()
+    {
+        Account rival, me;
+        using (InLobby(out rival, a => a.Ranks["OUTPOST4006/1"] = 60)) { }
+        using (var game = InLobby(out me, a => a.Ranks["OUTPOST4006/1"] = 70))
+        {
+            var screen = OpenOccupation(game);
+            Assert.Contains("House1/Percentage/lbl_Value label \"100.0\"", screen);
+            Assert.Contains("House1/Ranker/lbl_Name label \"" + me.Name + "\"", screen);
+            game.Do("click btnRanking");
+            screen = game.WaitFor("prefCtrlOutpostRanking_Item(Clone)/lbl_Name label \"" + rival.Name + "\"");
+            var rows = screen.Split('\n').Where(l => l.Contains("prefCtrlOutpostRanking_Item(Clone)/lbl_")).ToList();
+            int mine = rows.FindIndex(l => l.Contains("\"" + me.Name + "\"")), theirs = rows.FindIndex(l => l.Contains("\"" + rival.Name + "\""));
+            Assert.True(mine >= 0 && mine < theirs);   // 70 points before 60
+            Assert.Contains("lbl_CoinCount label \"70\"", screen);
+        }
+    }
+
+    /// <summary> Out of soul stones, the charge button buys one for dina (the soul stone shop). </summary>
+    [Fact]
+    public void SoulStoneChargeBuysAStoneForDina()
+    {
+        Account me;
+        using (var game = InLobby(out me, a => a.Find("character", "soulstone").Count = 0))
+        {
+            OpenOccupation(game);
+            long dina = me.Value("character", "cash") + me.Value("character", "dina");
+            game.Do("click btnSoulCharge");
+            game.WaitFor("btnSoulKeyOK");
+            game.Do("click btnSoulKeyOK");
+            game.WaitFor("You bought a soul stone.");
+            Assert.Equal(1, me.Value("character", "soulstone"));
+            Assert.Equal(dina - 10, me.Value("character", "cash") + me.Value("character", "dina"));
+        }
+    }
+
+    /// <summary> Without the dina the soul stone costs, the purchase is refused (the shop asks to go buy dina). </summary>
+    [Fact]
+    public void SoulStoneChargeWithoutDinaIsRefused()
+    {
+        Account me;
+        using (var game = InLobby(out me, a =>
+        {
+            a.Find("character", "soulstone").Count = 0;
+            a.Find("character", "cash").Count = 0;
+            if (a.Find("character", "dina") != null) a.Find("character", "dina").Count = 0;
+        }))
+        {
+            OpenOccupation(game);
+            game.Do("click btnSoulCharge");
+            game.WaitFor("btnSoulKeyOK");
+            game.Do("click btnSoulKeyOK");
+            game.WaitFor("Go to the dina shop?");
+            Assert.Equal(0, me.Value("character", "soulstone"));
+        }
+    }
+
+    /// <summary>
+    /// The house that leads the outpost gets its dungeon: outpost war → outpost dungeon (entries used / allowed) →
+    /// a stage enters the dungeon, which the server counts as an entry.
+    /// </summary>
+    [Fact]
+    public void HoldingHouseEntersTheOutpostDungeon()
+    {
+        Account me;
+        using (var game = InLobby(out me, a => a.Ranks["OUTPOST4006/1"] = 50))
+        {
+            OpenOccupation(game);
+            game.Do("click btnOutpostDungeon");
+            var screen = game.WaitFor("maxClearCount label \"3\"");
+            Assert.Contains("clearCount label \"0\"", screen);
+            game.Do("click listView/0");
+            game.WaitFor("prefLayoutDungeon(Clone)");
+            Assert.Contains(me.Dungeons, d => d.Type == "Outpost" && d.DungeonID == 461101);
+            Assert.Equal(1, me.EventCounts[Dorvaria.Japan.DB_OutpostDungeon.I.CurrentOutpostDungeon.Idx]);
+        }
+    }
+
+    /// <summary> With more entries used than the outpost dungeon allows, its stage is refused. </summary>
+    [Fact]
+    public void OutpostDungeonWithNoEntriesLeftIsRefused()
+    {
+        Account me;
+        using (var game = InLobby(out me, a => a.Ranks["OUTPOST4006/1"] = 50))
+        {
+            OpenOccupation(game);
+            var row = Dorvaria.Japan.DB_OutpostDungeon.I.GetOutpostDungeon(4006);
+            me.EventCounts[row.Idx] = 4;
+            game.Do("click btnOutpostDungeon");
+            game.WaitFor("clearCount label \"4\"");
+            game.Do("click listView/0");
+            game.WaitFor("No tickets are left for this dungeon.");
+            Assert.DoesNotContain(me.Dungeons, d => d.Type == "Outpost");
+        }
+    }
+}
