@@ -86,7 +86,7 @@ public class OutpostTests
 
     /// <summary>
     /// The houses' shares of the outpost's points and each house's first ranker; the ranking lists the players of
-    /// the house by their points.
+    /// the house by their points, and the outposts' buffs.
     /// </summary>
     [Fact]
     public void RankingListsTheHousePlayersByPoints()
@@ -104,6 +104,8 @@ public class OutpostTests
             int mine = rows.FindIndex(l => l.Contains("\"" + me.Name + "\"")), theirs = rows.FindIndex(l => l.Contains("\"" + rival.Name + "\""));
             Assert.True(mine >= 0 && mine < theirs);   // 70 points before 60
             Assert.Contains("lbl_CoinCount label \"70\"", screen);
+            game.Do("click Tabs/Buff");   // the outposts' buffs
+            game.WaitFor("lblBuffInfo label \"ATK +10%\"");
         }
     }
 
