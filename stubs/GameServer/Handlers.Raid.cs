@@ -99,7 +99,7 @@ namespace GameServerStandIn
             var ev = RaidEvent(q.PL("EventIdx"));
             if (ev == null) return 10222;
             ExpireRaids();
-            if (State.Raids.Any(x => x.HostMID == a.MID && x.State == RAID_OPENED)) return 10402;
+            if (State.Raids.Any(x => x.HostMID == a.MID && x.State == RAID_OPENED)) return 10215;   // ALREADY_EXIST: the raid screens tell the player he already has one open
             var rows = Rows(r);
             if (!PayRaidCost(a, ev, "Call", rows)) return 10302;
             var attr = RaidEventAttr(ev);

@@ -84,6 +84,27 @@ public class OutpostTests
         }
     }
 
+    /// <summary> A player who already has an open outpost raid is refused another one (and keeps his soul stones). </summary>
+    [Fact]
+    public void SecondOutpostRaidIsRefused()
+    {
+        Account me;
+        using (var game = InLobby(out me, InHouse3))
+        {
+            OpenOccupation(game);
+            var info = Dorvaria.Japan.DB_RaidInfo.I.Find<Dorvaria.Japan.DB_RaidInfo.Row>("Name", "4006");
+            var open = new Raid { Idx = GameSession.Server.State.NewIdx(), EventIdx = info.Idx, RaidType = "4006", HostMID = me.MID, Policy = 3, EndTime = System.DateTime.Now.AddHours(1) };
+            open.Members.Add(new RaidMember { MID = me.MID, Name = me.Name });
+            GameSession.Server.State.Raids.Add(open);
+            game.Do("click btnCreate");
+            game.WaitFor("btnSoulOK");
+            game.Do("click btnSoulOK");
+            game.WaitFor("You already have an outpost raid open.");
+            Assert.Equal(5, me.Value("character", "soulstone"));
+            Assert.Single(GameSession.Server.State.Raids, r => r.HostMID == me.MID);
+        }
+    }
+
     /// <summary>
     /// The houses' shares of the outpost's points and each house's first ranker; the ranking lists the players of
     /// the house by their points, and the outposts' buffs.
