@@ -34,7 +34,9 @@ namespace GameServerStandIn
                 ["DungeonID"] = dungeon == null ? 0 : dungeon.L("DungeonID"), ["Noti"] = "The house that holds the outpost gains its blessing.",
                 ["Buffs"] = new JsonArray(new JsonObject { ["BuffID"] = "2", ["Value"] = 10, ["Oper"] = 1, ["Des"] = "ATK +10%" }),
             });
-            ev("raid", name, new JsonObject
+            // the war and its reward dungeon run for a week from the server's start
+            long weekEnd = UnixMs(started.AddDays(7));
+            var war = ev("raid", name, new JsonObject
             {
                 ["Info"] = new JsonObject { ["DungeonID"] = Tables.Get("CT_DungeonInfos").Select(t => t.L("DungeonID")).FirstOrDefault(), ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 10 },
                 ["Cost"] = new JsonObject
@@ -44,9 +46,10 @@ namespace GameServerStandIn
                 },
                 ["Match"] = new JsonObject { ["BossHP"] = 100000 },
             });
+            war["Date_End"] = weekEnd;
             // Use = the entries a player has, State = the entries he used, ContentType = the house that may enter
             var od = ev("OutpostDungeon", OutpostDungeonLandmark.ToString(), new JsonObject { ["outpost"] = OutpostLandmark });
-            od["Use"] = "3"; od["State"] = "0"; od["ContentType"] = "0";
+            od["Use"] = "3"; od["State"] = "0"; od["ContentType"] = "0"; od["Date_End"] = weekEnd;
             // the season's mix cards that a raid member brings (DB_CardMultiple "season"; the raids read it): none this season
             ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray() });
             ev("lobbybanner", "Lock", new JsonObject { ["Order"] = 1, ["Command"] = "LayerMove", ["TargetType"] = "Page", ["TargetValue"] = "Occupation", ["Width"] = 600, ["Height"] = 200 })["Content"] = "bg_Outpost";

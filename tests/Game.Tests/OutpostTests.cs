@@ -45,6 +45,7 @@ public class OutpostTests
         {
             var screen = OpenOccupation(game);
             Assert.Contains("OutpostRaid/btnQuick [click]", screen);
+            Assert.Contains("lblDate label \"6 days", screen);   // the week's war began with the server
             Assert.DoesNotContain("btnOutpostDungeon", screen);
             game.Do("click btnQuick");
             game.WaitFor("btnSoulOK");
@@ -183,6 +184,7 @@ public class OutpostTests
             game.Do("click btnOutpostDungeon");
             var screen = game.WaitFor("maxClearCount label \"3\"");
             Assert.Contains("clearCount label \"0\"", screen);
+            Assert.Contains("Timer label \"6 d ", screen);
             game.Do("click listView/0");
             game.WaitFor("prefLayoutDungeon(Clone)");
             Assert.Contains(me.Dungeons, d => d.Type == "Outpost" && d.DungeonID == 461101);
