@@ -113,6 +113,7 @@ namespace GameServerStandIn
             var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
             var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
             arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = (arenaDungeon == null ? 0 : arenaDungeon.L("DungeonID")).ToString();
+            AddOutpostEvents(Ev);
             foreach (long id in new long[] { 100, 200, 300 })
             {
                 var p = Tables.Find("CT_PlayerInfos", "PlayerID", id);
@@ -163,7 +164,7 @@ namespace GameServerStandIn
                     found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
                 }
             foreach (var e in found.ToList())
-                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(IsAchievement(e) ? AchievementFor(q.Account, e) : e.DeepClone());
+                if (sent.Add(Json.Long(e["Idx"]))) { var row = IsAchievement(e) ? AchievementFor(q.Account, e) : (JsonObject)e.DeepClone(); OutpostDungeonFor(q.Account, row); rows.Add(row); }
             return 0;
         }
 
@@ -298,7 +299,7 @@ namespace GameServerStandIn
         // ---------------------------------------------------------------- shops
         /// <summary>
         /// The shop catalogue: shops.json in the data folder (a list of DB_Shop rows), else one made
-        /// from the tables: items for karma (ItemShop), soul stones, AP, card slots and karma for
+        /// from the tables: items for karma (ItemShop), soul stones, AP, the fifth deck, card slots and karma for
         /// cash (the free in-game currency), and cash packs for yen (CashShop, never paid).
         /// </summary>
         List<JsonObject> Shops()
@@ -333,7 +334,7 @@ namespace GameServerStandIn
             Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
             Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
             Add("ApShop", "ap", "character", "ap", 1, "character", "dina", 10);
-            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
+            Add("DeckShop", "deck", "character", "deck", 1, "character", "dina", 20);   // the fifth deck (DB_Character.DeckEx)
             Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
             Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
             // CraftShop: one row whose Product/Pays list the craft slots 1-5 in order (layoutCraft shows
@@ -606,6 +607,7 @@ namespace GameServerStandIn
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
                 run = new DungeonRun { Idx = State.NewIdx(), Type = type, DungeonID = id, Step = 0, MaxStep = rooms, State = 1, EnemyMID = q.PL("EnemyMID") };
                 if (Eq(type, "Arena")) { run.State = 2; run.InBattle = true; }
+                if (Eq(type, "Outpost")) CountOutpostDungeonEntry(a, id);
                 a.Dungeons.Add(run);
             }
             a.CurrentDungeon = run.Idx;
@@ -1009,8 +1011,9 @@ namespace GameServerStandIn
             else if (cat == 2)
             {
                 var item = a.Find(sub);
-                if (item == null || !Eq(item.Type, "item") || item.Count < 1) return 10216;
-                SetCount(a, "item", item.Name, item.Count - 1, rows);
+                long seals = Math.Max(1, info.L("EvolutionFlag"));   // hero seals: as many as the card's EvolutionFlag
+                if (item == null || !Eq(item.Type, "item") || item.Count < seals) return 10216;
+                SetCount(a, "item", item.Name, item.Count - seals, rows);
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
             if (cat == 3 && evo != null)

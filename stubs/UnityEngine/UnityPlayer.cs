@@ -1,5 +1,5 @@
 // Unity stand-in: the player. It runs the frame loop on simulated time and stands in for the renderer and the
-// touch screen: it reads typed commands (click, type, key, wait, screen, quit) and prints the active UI as text.
+// touch screen: it reads typed commands (click, type, press, key, wait, screen, quit) and prints the active UI as text.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -90,6 +90,9 @@ namespace UnityEngine
             Animation.Tick();
             Engine.RunTimedDestroys();
             Engine.RunPhase("LateUpdate");
+            GUI.BeginPass();
+            Engine.RunPhase("OnGUI");
+            GUI.EndPass();
             Coroutines.RunEndOfFrame();
             Engine.RunPendingDestroys();
             SceneManager.ProcessPending();
@@ -145,6 +148,7 @@ namespace UnityEngine
             Input.Reset();
             Resources.Reset();
             Prefabs.Reset();
+            GUI.drawn.Clear(); GUI.pendingClick = null;
             PlayerPrefs.Reset();
             SceneManager.Reset();
             Application.isQuitting = false;
@@ -189,7 +193,8 @@ namespace UnityEngine
                         {
                             var name = Unquote(rest.Trim());
                             var go = FindTarget(name);
-                            if (go == null) { Print("error: no active object '" + name + "'"); break; }
+                            if (go == null && GUI.HasButton(name)) { GUI.pendingClick = name; RunUntilIdle(SettleTime); break; }
+                            if (go == null) { Print("error: no active object '" + name + "' or GUI button"); break; }
                             Input.Press(KeyCode.Mouse0);
                             try { (ClickHandler ?? DefaultClick)(go); } catch (Exception e) { Debug.LogException(e); }
                             RunUntilIdle(SettleTime);
@@ -202,6 +207,17 @@ namespace UnityEngine
                             var go = FindTarget(name);
                             if (go == null) { Print("error: no active object '" + name + "'"); break; }
                             try { (TypeHandler ?? DefaultType)(go, text); } catch (Exception e) { Debug.LogException(e); }
+                            RunUntilIdle(SettleTime);
+                            break;
+                        }
+                    case "press":   // a held touch, as UICamera gives it: OnPress(true), the seconds pass, OnPress(false)
+                        {
+                            var name = Token(ref rest);
+                            var go = FindTarget(name);
+                            if (go == null || !float.TryParse(rest.Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var held)) { Print("error: press <name or path> <seconds>"); break; }
+                            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                            RunUntilIdle(held);
+                            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
                             RunUntilIdle(SettleTime);
                             break;
                         }
@@ -221,7 +237,7 @@ namespace UnityEngine
                         }
                     case "screen": Print(ScreenText()); break;
                     case "quit": Application.Quit(); break;
-                    default: Print("error: unknown command '" + verb + "' (click, type, key, wait, screen, quit)"); break;
+                    default: Print("error: unknown command '" + verb + "' (click, type, press, key, wait, screen, quit)"); break;
                 }
                 return capture.ToString();
             }
@@ -341,6 +357,7 @@ namespace UnityEngine
                 foreach (var s in infos) sb.Append(' ').Append(s.Replace("\n", "\\n").Replace("\r", ""));
                 sb.Append('\n');
             }
+            foreach (var s in GUI.drawn) sb.Append("GUI ").Append(s).Append(s.StartsWith("button") ? " [click]\n" : "\n");
             return sb.ToString().TrimEnd('\n');
         }
     }
