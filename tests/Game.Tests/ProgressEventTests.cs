@@ -192,4 +192,29 @@ public class ProgressEventTests
         var slot = account.Find("slot", "1");
         Assert.Equal(account.Find("item", "1200001").Idx, slot.Count);
     }
+
+    [Fact]
+    public void ARankersProfileOpensFromTheCoinRanking()
+    {
+        var topID = GameSession.NewId();
+        GameSession.Register(topID, "T" + topID.Substring(1, 6));
+        using (var game = LogIn(topID)) { }                            // played once: its first deck
+        var top = GameSession.Server.State.ByAccount(topID);
+        top.Ranks["COIN/FIRST"] = 100000;
+        top.Ranks["COIN/ALL"] = 100000;
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4201");
+            game.Do("click 4201");
+            game.WaitFor("btnIcon");
+            game.Do("click btnIcon");
+            game.WaitFor("btnCoinRanking");
+            game.Do("click btnCoinRanking");
+            game.WaitFor("goTopRank/prefCtrlCollectionCoinRanking(Clone)/lbl_Name label \"" + top.Name + "\"");
+            game.Do("click goTopRank/prefCtrlCollectionCoinRanking(Clone)/gdUserInfo");   // the first place's details
+            game.WaitFor("input_NickName label \"" + top.Name + "\"");
+        }
+    }
 }
