@@ -131,4 +131,72 @@ public class BattleJobTests
             Assert.False(run.InBattle);
         }
     }
+
+    /// <summary> Reloads the player's character and decks from the server, as login does. </summary>
+    static void Reload(GameSession game)
+    {
+        bool got = false;
+        RM.GetCharacter().RequestSuccess(c => RM.GetDeckList(DB_Account.I.MID).RequestSuccess(d => got = true));
+        for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+        Assert.True(got);
+    }
+
+    /// <summary>
+    /// A level-5 player (two deck slots) holds a second deck of elemental, artifact and leader
+    /// only (cost 3 + 3 + 5). At the encounter the 11 Ki don't pay the first deck (26); the player
+    /// picks deck 2 in the quick deck dialog, which makes it the leader on the server, and the
+    /// fight starts with it for its 11 Ki.
+    /// </summary>
+    [Fact]
+    public void ADeckPickedAtTheEncounterFightsForItsCost()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+            a.Find("character", "level").Count = 5; a.Find("character", "exp").Count = 200;
+            var first = a.OfType("deck").Single();
+            var attr = System.Text.Json.Nodes.JsonNode.Parse(first.Attribute).AsObject();
+            foreach (var k in new[] { "Main2", "Main3", "Main4", "Sub1", "Sub2", "Sub3", "Sub4" }) attr[k] = 0;
+            attr["Cost"] = 11;
+            a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "deck", Name = "1", Count = 0, Attribute = attr.ToJsonString(), Created = System.DateTime.Now, Modified = System.DateTime.Now });
+            Reload(game);
+            ToEncounter(game, nick);
+            Assert.Contains("lblQuickDeckCost label \"26\"", game.Screen());
+
+            game.Do("click btnDeck");
+            game.WaitFor("Card_QuickDeckSelect");
+            game.Do("click btnDeck2");
+            Assert.Contains("lblCost label \"11\"", game.WaitFor("lblCost label \"11\""));
+            game.Do("click btnSave");
+            var s = game.WaitFor("lblQuickDeckCost label \"11\"");
+            Assert.Contains("lblQuickDeckNum label \"2\"", s);
+            Assert.Equal(1, a.Find("deck", "1").Count & 1);      // deck 2 leads now
+            Assert.Equal(0, first.Count & 1);
+
+            game.Do("click btnBattle");
+            game.WaitFor("prefLayoutNewBattle");
+            Assert.Equal(0, a.Value("character", "ki"));          // 11 - deck 2's cost
+        }
+    }
+
+    /// <summary> A deck slot above the player's level stays shut: the dialog names the level it opens at, the leader stays. </summary>
+    [Fact]
+    public void ALockedDeckSlotIsNotPicked()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            game.Do("click btnDeck");
+            game.WaitFor("Card_QuickDeckSelect");
+            game.Do("click btnDeck2");
+            game.WaitFor("This deck opens at level 5.");
+            game.Do("click OK");
+            game.Do("click btnSave");
+            game.Do("wait 1");
+            Assert.DoesNotContain("deckTab/btnDeck2", game.Screen());
+            Assert.Equal(1, a.OfType("deck").Single().Count & 1);
+        }
+    }
 }
