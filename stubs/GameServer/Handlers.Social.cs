@@ -196,19 +196,22 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> setmercenary: hires friend MID's card for the day; the friend gets a "mercenary" mail with karma. </summary>
+        /// <summary>
+        /// setmercenary: hires friend MID's card, or the mercenary of CT_AssistInfos ID MID, for the
+        /// day; a friend gets a "mercenary" mail with karma.
+        /// </summary>
         int SetMercenary(Request q, JsonObject r)
         {
             var me = q.Account;
             long mid = q.PL("MID");
             var friend = State.ByMID(mid);
-            if (friend == null) return 10212;
+            if (friend == null && Tables.Find("CT_AssistInfos", "ID", mid) == null) return 10212;
             DateTime last;
             if (me.Mercenaries.TryGetValue(mid, out last) && last.Date == DateTime.Now.Date) return 10215;
             me.Mercenaries[mid] = DateTime.Now;
             r["MID"] = mid;
             r["Time"] = Json.Time(DateTime.Now);
-            AddMail(friend, "user", "mercenary", me.MID, me.Name, new List<RewardEntry> { new RewardEntry { Kind = "karma", Count = 20 } });
+            if (friend != null) AddMail(friend, "user", "mercenary", me.MID, me.Name, new List<RewardEntry> { new RewardEntry { Kind = "karma", Count = 20 } });
             return 0;
         }
 

@@ -37,7 +37,7 @@ public class BattleJobTests
 
     /// <summary>
     /// The encounter shows the enemy that getbattle drew from the dungeon's enemy group; a fight
-    /// the player's Ki cannot pay for (a level-1 player's 11 Ki, the starter deck's cost 26) is
+    /// the player's Ki cannot pay for (11 Ki left after the dice, the starter deck's cost 26) is
     /// refused by the screen itself: no startbattle, the Ki stays.
     /// </summary>
     [Fact]
@@ -197,6 +197,70 @@ public class BattleJobTests
             game.Do("wait 1");
             Assert.DoesNotContain("deckTab/btnDeck2", game.Screen());
             Assert.Equal(1, a.OfType("deck").Single().Count & 1);
+        }
+    }
+
+    /// <summary> A friend of the player: another account that has played once (its first deck made at login). </summary>
+    static Account Friend(GameSession game, Account me)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "F" + id.Substring(1, 6));
+        var bob = GameSession.Server.State.ByAccount(id);
+        System.Func<string, long> card = c => bob.OfType("card").First(x => x.Name == c).Idx;   // the starter cards setholy gave
+        var deck = "{\"Elemental\":" + card("3001") + ",\"Artifact\":" + card("4001") + ",\"Leader\":" + card("1001") + ",\"Main1\":" + card("1001") + ",\"Cost\":11}";
+        bob.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "deck", Name = "0", Count = 1, Attribute = deck, Created = System.DateTime.Now, Modified = System.DateTime.Now });
+        me.Friends.Add(bob.MID); bob.Friends.Add(me.MID);
+        bool got = false;
+        RM.GetFriendList().RequestSuccess(f => got = true);
+        for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+        return bob;
+    }
+
+    /// <summary>
+    /// At the encounter the player calls a friend as helper: the popup lists the mercenaries and
+    /// friends not hired today; the pick is hired for the day (setmercenary, the friend gets a
+    /// mail) and the fight starts with the friend's leader card beside the deck.
+    /// </summary>
+    [Fact]
+    public void AFriendCalledAsHelperJoinsTheFight()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+            var bob = Friend(game, a);
+            ToEncounter(game, nick);
+            a.Find("character", "ki").Count = DB_Character.O.GetTotalKi();   // rested: level 1 holds 35 Ki
+            Reload(game);
+
+            game.Do("click btnAssistant");
+            var list = game.WaitFor("Assistant Item 1/input_Name label \"" + bob.Name + "\"");
+            Assert.Contains("Assistant Item 0/input_Name label \"Card 1006\"", list);   // the mercenaries (CT_AssistInfos) come first
+            game.Do("click \"Assistant Item 1/btnUse\"");
+            game.WaitFor("prefLayoutNewBattle");
+            Assert.Equal(bob.MID, (long)RO_Mercenary.currMercenary.MID);
+            Assert.True(a.Mercenaries.ContainsKey(bob.MID));
+            Assert.Equal("mercenary", bob.Mails.Single().Type);
+            Assert.Equal(9, a.Value("character", "ki"));           // 35 - the starter deck's cost 26
+        }
+    }
+
+    /// <summary> A mercenary and a friend hired today (getmercenary reports both) are not offered again. </summary>
+    [Fact]
+    public void HelpersHiredTodayAreNotOfferedAgain()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+            var bob = Friend(game, a);
+            foreach (var mid in new[] { 1, bob.MID })
+                Assert.Equal(0, (int)GameSession.Server.Handle("setmercenary", "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{\"MID\":" + mid + "}}")["Error"]);
+            ToEncounter(game, nick);
+
+            game.Do("click btnAssistant");
+            var s = game.WaitFor("emptyText label \"No helper is free today.\"");
+            Assert.DoesNotContain("gridItem/Assistant Item 0/", s);
         }
     }
 }
