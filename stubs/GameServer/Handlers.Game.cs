@@ -786,8 +786,9 @@ namespace GameServerStandIn
 
         /// <summary>
         /// endbattle (the client fights; the server books it): 1 win gives exp and karma by the
-        /// dungeon level and moves the run on (the boss clears it), 2 lose and 3 avoid end the fight;
-        /// arena results add to the arena rank.
+        /// dungeon level and moves the run on (the boss clears it), 3 avoid ends the fight; after 2
+        /// lose a dungeon's monster stays with the HP it has left (a retry, or the dice fetch it
+        /// again); arena results add to the arena rank.
         /// </summary>
         int EndBattle(Request q, JsonObject r)
         {
@@ -799,8 +800,10 @@ namespace GameServerStandIn
             if (cat == 3 && !PayAvoid(a, run, rows)) return 10216;
             r["EnemyHp"] = cat == 1 ? 0 : q.PL("HP");
             run.InBattle = false;
-            run.Enemies = null;
             bool arena = Eq(run.Type, "Arena");
+            bool stays = cat == 2 && !arena;
+            if (stays) run.EnemyHP = q.PL("HP");
+            else run.Enemies = null;
             if (cat == 1)
             {
                 var info = DungeonInfo(run.DungeonID);
@@ -827,7 +830,7 @@ namespace GameServerStandIn
             else
             {
                 if (arena) AddRank(a, "RANK", "ARENA", -5);
-                run.State = arena ? 0 : 1;
+                run.State = arena ? 0 : stays ? 2 : 1;
                 if (cat == 3) run.Avoid++;
             }
             foreach (var row in rows) ((JsonObject)row)["ResultType"] = 1;

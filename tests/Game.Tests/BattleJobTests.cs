@@ -263,4 +263,115 @@ public class BattleJobTests
             Assert.DoesNotContain("gridItem/Assistant Item 0/", s);
         }
     }
+
+    /// <summary>
+    /// Sets the player up to lose the encounter: the leader deck keeps only its elemental,
+    /// artifact and leader (cost 3 + 3 + 5), the monster is at level 20, the player has Ki; the
+    /// game reloads character, decks and battle.
+    /// </summary>
+    static void ToLose(GameSession game, Account a, long ki)
+    {
+        foreach (var e in a.Dungeons.Single().Enemies) e[2] = 20;
+        var deck = a.OfType("deck").Single(d => d.Name == "0");
+        var attr = System.Text.Json.Nodes.JsonNode.Parse(deck.Attribute).AsObject();
+        foreach (var k in new[] { "Main2", "Main3", "Main4", "Sub1", "Sub2", "Sub3", "Sub4" }) attr[k] = 0;
+        attr["Cost"] = 11;
+        deck.Attribute = attr.ToJsonString();
+        a.Find("character", "ki").Count = ki;
+        Reload(game);
+        bool got = false;
+        RM.GetBattle().RequestSuccess(b => got = true);
+        for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+    }
+
+    /// <summary>
+    /// A fight lost (endbattle 2): no exp, the Ki spent; the result screen shows the monster's HP
+    /// left and offers a retry; the monster stays in the dungeon with that HP, so back in the
+    /// dungeon the dice fetch the same fight again.
+    /// </summary>
+    [Fact]
+    public void ALostFightLeavesTheMonsterWaiting()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            ToLose(game, a, 35);
+            long exp = a.Value("character", "exp");
+            game.Do("click btnBattle");
+            var s = game.WaitFor("inputMonsterHP label", 600);
+
+            Assert.False(sslProcess.I.dataLocal.IsWinLose);
+            Assert.Contains("buttonRetryBattle [click]", s);
+            Assert.DoesNotContain("lblRewardExp", s);
+            var run = a.Dungeons.Single();
+            Assert.Equal(2, run.State);                                // the fight waits
+            Assert.Contains("inputMonsterHP label \"" + run.EnemyHP.ToString("N0") + "\"", s);
+            Assert.True(run.EnemyHP > 0);
+            Assert.Equal(exp, a.Value("character", "exp"));
+            Assert.Equal(24, a.Value("character", "ki"));              // 35 - the deck's 11
+
+            game.Do("click btnConfirm");
+            game.WaitFor("dice/btnDice");
+            game.Do("click btnDice");
+            game.WaitFor("prefLayoutBattleEncounter");
+            Assert.Equal(2, run.State);
+        }
+    }
+
+    /// <summary>
+    /// After a loss the player picks another deck from the result screen (buttonDeck, the quick
+    /// deck dialog) and retries: the new leader deck fights, startbattle takes its cost.
+    /// </summary>
+    [Fact]
+    public void AfterALossAnotherDeckRetriesTheFight()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            var full = a.OfType("deck").Single();
+            a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "deck", Name = "1", Count = 0, Attribute = full.Attribute, Created = System.DateTime.Now, Modified = System.DateTime.Now });
+            a.Find("character", "level").Count = 5; a.Find("character", "exp").Count = 200;   // two deck slots, 55 Ki
+            ToLose(game, a, 55);
+            game.Do("click btnBattle");
+            game.WaitFor("buttonRetryBattle [click]", 600);
+            Assert.Equal(44, a.Value("character", "ki"));
+
+            game.Do("click buttonDeck");
+            game.WaitFor("Card_QuickDeckSelect");
+            game.Do("click btnDeck2");
+            game.WaitFor("lblCost label \"26\"");
+            game.Do("click btnSave");
+            var s = game.WaitFor("lblQuickDeckCost label \"26\"");
+            Assert.Contains("lblQuickDeckNum label \"2\"", s);
+            Assert.Equal(1, a.Find("deck", "1").Count & 1);
+
+            game.Do("click buttonRetryBattle");
+            game.WaitFor("prefLayoutNewBattle");
+            Assert.Equal(18, a.Value("character", "ki"));              // 44 - deck 2's 26
+            Assert.True(a.Dungeons.Single().InBattle);
+        }
+    }
+
+    /// <summary> A retry the Ki can't pay for is refused by the result screen: the shop offers Ki potions, no startbattle. </summary>
+    [Fact]
+    public void ARetryWithoutKiIsRefused()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            ToLose(game, a, 11);
+            game.Do("click btnBattle");
+            game.WaitFor("buttonRetryBattle [click]", 600);
+            Assert.Equal(0, a.Value("character", "ki"));
+
+            game.Do("click buttonRetryBattle");
+            game.WaitFor("dlg_root/_lblCash");                          // the shop popup: Ki potions
+            Assert.Contains("prefLayoutBattleResult", game.Screen());
+            Assert.False(a.Dungeons.Single().InBattle);
+            Assert.Equal(0, a.Value("character", "ki"));
+        }
+    }
 }
