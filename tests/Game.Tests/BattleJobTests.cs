@@ -332,11 +332,11 @@ public class BattleJobTests
             var a = ToEncounter(game, nick);
             var full = a.OfType("deck").Single();
             a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "deck", Name = "1", Count = 0, Attribute = full.Attribute, Created = System.DateTime.Now, Modified = System.DateTime.Now });
-            a.Find("character", "level").Count = 5; a.Find("character", "exp").Count = 200;   // two deck slots, 55 Ki
-            ToLose(game, a, 55);
+            a.Find("character", "level").Count = 5; a.Find("character", "exp").Count = 200;   // two deck slots, 39 Ki
+            ToLose(game, a, 39);
             game.Do("click btnBattle");
             game.WaitFor("buttonRetryBattle [click]", 600);
-            Assert.Equal(44, a.Value("character", "ki"));
+            Assert.Equal(28, a.Value("character", "ki"));
 
             game.Do("click buttonDeck");
             game.WaitFor("Card_QuickDeckSelect");
@@ -349,7 +349,7 @@ public class BattleJobTests
 
             game.Do("click buttonRetryBattle");
             game.WaitFor("prefLayoutNewBattle");
-            Assert.Equal(18, a.Value("character", "ki"));              // 44 - deck 2's 26
+            Assert.Equal(2, a.Value("character", "ki"));               // 28 - deck 2's 26
             Assert.True(a.Dungeons.Single().InBattle);
         }
     }
