@@ -201,7 +201,7 @@ public class BattleJobTests
     }
 
     /// <summary> A friend of the player: another account that has played once (its first deck made at login). </summary>
-    static Account Friend(GameSession game, Account me)
+    internal static Account Friend(GameSession game, Account me)
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "F" + id.Substring(1, 6));
