@@ -147,7 +147,7 @@ namespace GameServerStandIn
                     found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
                 }
             foreach (var e in found.ToList())
-                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(e.DeepClone());
+                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(Attendance(q.Account, (JsonObject)e.DeepClone()));
             return 0;
         }
 
@@ -176,7 +176,14 @@ namespace GameServerStandIn
                 long idx = Json.Long(item["Idx"]);
                 long count;
                 q.Account.EventCounts.TryGetValue(idx, out count);
-                rows.Add(new JsonObject { ["Idx"] = idx, ["Reward"] = q.Account.RewardedEvents.Contains(idx) ? 1 : 0, ["State"] = (int)count, ["IsResult"] = 0 });
+                var state = new JsonObject { ["Idx"] = idx, ["Reward"] = q.Account.RewardedEvents.Contains(idx) ? 1 : 0, ["State"] = (int)count, ["IsResult"] = 0 };
+                var ev = EventByIdx(idx);
+                if (ev != null && IsAttendance(ev))
+                {
+                    var days = Attendance(q.Account, (JsonObject)ev.DeepClone());
+                    state["Reward"] = Json.Long(days["Reward"]); state["State"] = Json.Long(days["State"]); state["IsResult"] = (bool)days["IsResult"] ? 1 : 0;
+                }
+                rows.Add(state);
             }
             return 0;
         }
@@ -193,6 +200,7 @@ namespace GameServerStandIn
             a.EventCounts[idx] = count + q.PL("Count");
             r["Idx"] = idx;
             var rows = Rows(r);
+            if (IsAttendance(ev)) { Attend(a, ev, q.PL("NoReward") == 0, rows); return 0; }
             if (q.PL("NoReward") == 0 && !a.RewardedEvents.Contains(idx) && ev["Rewards"] is JsonArray rewards && rewards.Count > 0)
             {
                 a.RewardedEvents.Add(idx);
@@ -200,6 +208,65 @@ namespace GameServerStandIn
                 AddLog(a, "eventreward", idx.ToString(), idx);
             }
             return 0;
+        }
+
+        // ---------------------------------------------------------------- attendance
+        // The login bonus ("login": Attribute {"1": "type,name,count", ... one a day}) and the new or returning member
+        // rewards ("newmember"/"backmember": Attribute {"Attr": {...}, "Rewards": {"1": "type,name,count", ...}}, Use =
+        // the term in days): one day a calendar day, kept as the account's "eventresult" logs (Name = the event's Idx,
+        // LParam = the day), the day's gift as an "eventreward" log; deleting those logs (dellog) starts it over.
+
+        /// <summary> Schedules an event (a row as events.json holds them); its Idx when it has none. Returns the Idx. </summary>
+        public long AddEvent(JsonObject row)
+        {
+            lock (gate)
+            {
+                if (row["Idx"] == null) row["Idx"] = Events().Select(e => Json.Long(e["Idx"])).DefaultIfEmpty(0).Max() + 1;
+                Events().Add(row);
+                return Json.Long(row["Idx"]);
+            }
+        }
+
+        /// <summary> Ends a scheduled event. </summary>
+        public void RemoveEvent(long idx) { lock (gate) Events().RemoveAll(e => Json.Long(e["Idx"]) == idx); }
+
+        static bool IsAttendance(JsonObject ev) { var t = Json.Str(ev["Type"]); return t == "login" || t == "newmember" || t == "backmember"; }
+
+        /// <summary> The attendance event's gifts, day 1 first ("type,name,count" each). </summary>
+        static List<string[]> AttendanceGifts(JsonObject ev)
+        {
+            var attr = Json.Obj(ev["Attribute"]);
+            var gifts = Json.Str(ev["Type"]) == "login" ? attr : Json.Obj(attr["Rewards"]);
+            return gifts.Select(g => (Json.Str(g.Value) ?? string.Empty).Split(',')).Where(g => g.Length >= 3).ToList();
+        }
+
+        List<LogRow> AttendedDays(Account a, long idx) { return a.Logs.Where(l => l.Type == "eventresult" && l.Name == idx.ToString()).ToList(); }
+
+        /// <summary> The account's part of an event row: for attendance, Reward = days attended, State 1 when today is, IsResult while today's day is due. </summary>
+        JsonObject Attendance(Account a, JsonObject row)
+        {
+            if (a == null || !IsAttendance(row)) return row;
+            var days = AttendedDays(a, Json.Long(row["Idx"]));
+            bool today = days.Any(l => l.Created.Date == DateTime.Now.Date);
+            long term = Json.Str(row["Type"]) == "login" ? AttendanceGifts(row).Count : Json.Long(row["Use"]);
+            row["Reward"] = (long)days.Count;
+            row["State"] = today ? "1" : "0";
+            row["IsResult"] = !today && days.Count < term;
+            return row;
+        }
+
+        /// <summary> setevent on an attendance event: today's day (once a day, within the term) and its gift. </summary>
+        void Attend(Account a, JsonObject ev, bool reward, JsonArray rows)
+        {
+            long idx = Json.Long(ev["Idx"]);
+            if (!(bool)Attendance(a, (JsonObject)ev.DeepClone())["IsResult"]) return;
+            int day = AttendedDays(a, idx).Count + 1;
+            AddLog(a, "eventresult", idx.ToString(), day);
+            var gifts = AttendanceGifts(ev);
+            if (!reward || day > gifts.Count) return;
+            var g = gifts[day - 1];
+            GiveTyped(a, g[0], g[1], ToLong(g[2]), rows);
+            AddLog(a, "eventreward", idx.ToString(), day);
         }
 
         /// <summary> usecoupon: codes from coupons.json in the data folder ({"CODE": [{"Type","Name","Count"}...]}), once per account. </summary>

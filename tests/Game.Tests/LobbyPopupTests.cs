@@ -1,0 +1,78 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Dorvaria.Japan;
+using Xunit;
+
+/// <summary>
+/// The lobby's automatic popups (sslSuddenDialogManager), notices and web pages, and the Ki bar (issue 12).
+/// The events they need are scheduled on the server for the test only (the built-in list has none).
+/// </summary>
+public class LobbyPopupTests
+{
+    static JsonObject Event(string type, string name, string attribute, string content = "", string use = "0")
+    {
+        return new JsonObject
+        {
+            ["Type"] = type, ["Name"] = name, ["Content"] = content, ["ContentType"] = "text", ["Use"] = use, ["State"] = "0",
+            ["Attribute"] = attribute, ["Date_Start"] = new DateTimeOffset(2020, 1, 1, 0, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds(),
+            ["Date_End"] = new DateTimeOffset(2099, 12, 31, 0, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds(),
+            ["RepeatType"] = 0, ["Reward"] = 0, ["IsResult"] = false, ["ResultType"] = 0, ["RewardID"] = 0,
+        };
+    }
+
+    /// <summary> A login bonus of 28 days: 100 medals a day, the card 1006 on the last. </summary>
+    static JsonObject LoginBonus()
+    {
+        var days = new JsonObject();
+        for (int d = 1; d <= 28; d++) days[d.ToString()] = d < 28 ? "character,karma,100" : "card,1006,1";
+        return Event("login", "loginreward", days.ToJsonString());
+    }
+
+    /// <summary> The web notice of the day (noti "web"): the lobby opens its page. </summary>
+    static JsonObject WebNotice()
+    {
+        return Event("noti", "web", "{\"Rank\":1,\"LoopTime\":0}", "http://127.0.0.1:" + GameSession.Server.Port + "/notice/1");
+    }
+
+    /// <summary> Runs a lobby session (a registered player) while the server runs the events. </summary>
+    static void WithEvents(Action<GameSession, string> test, params JsonObject[] events)
+    {
+        var ids = events.Select(e => GameSession.Server.AddEvent(e)).ToList();
+        try
+        {
+            sslSuddenDialogManager.TodayNoticBanner = false;   // a new start of the app
+            sslSuddenDialogManager.TodayPopup = false;
+            var id = GameSession.NewId();
+            GameSession.Register(id, "P" + id.Substring(1, 6));
+            using (var game = new GameSession(id))
+            {
+                game.WaitFor("btnNext");
+                game.Do("click btnNext");
+                game.WaitFor("prefLayoutMain");
+                test(game, id);
+            }
+        }
+        finally { foreach (var idx in ids) GameSession.Server.RemoveEvent(idx); }
+    }
+
+    [Fact]
+    public void TheDaysFirstLobbyShowsTheLoginBonusAndTheServerGivesTheDaysGift()
+    {
+        WithEvents((game, id) =>
+        {
+            game.WaitFor("webview=\"http://127.0.0.1:" + GameSession.Server.Port + "/notice/1\"");
+            game.Do("click btn_Close");
+            game.WaitFor("lbl_AttendingDay label \"1\"");
+            var account = GameSession.Server.State.ByAccount(id);
+            Assert.Equal(1000 + 100, account.Value("character", "karma"));
+            game.Do("click btnLoginRewardClose");
+            game.Do("wait 3");
+            Assert.DoesNotContain("btnLoginRewardClose", game.Screen());
+            Assert.Equal(1100, account.Value("character", "karma"));   // once a day
+            game.Do("click btnTotalMenu");
+            game.Do("click btnMenuLoginReward");
+            game.WaitFor("lbl_AttendingDay label \"1\"");
+        }, WebNotice(), LoginBonus());
+    }
+}
