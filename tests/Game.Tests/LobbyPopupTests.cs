@@ -21,11 +21,11 @@ public class LobbyPopupTests
         };
     }
 
-    /// <summary> A login bonus of 28 days: 100 medals a day, the card 1006 on the last. </summary>
-    static JsonObject LoginBonus()
+    /// <summary> A login bonus of 28 days: the first day's gift, then 100 medals a day, the card 1006 on the last. </summary>
+    static JsonObject LoginBonus(string firstDay = "character,karma,100")
     {
         var days = new JsonObject();
-        for (int d = 1; d <= 28; d++) days[d.ToString()] = d < 28 ? "character,karma,100" : "card,1006,1";
+        for (int d = 1; d <= 28; d++) days[d.ToString()] = d == 1 ? firstDay : d < 28 ? "character,karma,100" : "card,1006,1";
         return Event("login", "loginreward", days.ToJsonString());
     }
 
@@ -33,6 +33,17 @@ public class LobbyPopupTests
     static JsonObject WebNotice()
     {
         return Event("noti", "web", "{\"Rank\":1,\"LoopTime\":0}", "http://127.0.0.1:" + GameSession.Server.Port + "/notice/1");
+    }
+
+    /// <summary> The newcomer reward: 7 days, 50 medals a day and the card 1006 on the last. </summary>
+    static JsonObject NewcomerReward()
+    {
+        var days = new JsonObject();
+        for (int d = 1; d <= 7; d++) days[d.ToString()] = d < 7 ? "character,karma,50" : "card,1006,1";
+        var attr = new JsonObject { ["Attr"] = new JsonObject { ["Main"] = "Welcome to the game!", ["Date"] = "7 days from joining" }, ["Rewards"] = days };
+        var ev = Event("newmember", "newmember", attr.ToJsonString(), "", "7");
+        ev["ContentType"] = "0";
+        return ev;
     }
 
     /// <summary> Runs a lobby session (a registered player) while the server runs the events. </summary>
@@ -74,5 +85,42 @@ public class LobbyPopupTests
             game.Do("click btnMenuLoginReward");
             game.WaitFor("lbl_AttendingDay label \"1\"");
         }, WebNotice(), LoginBonus());
+    }
+
+    [Fact]
+    public void ALevelGainedInTheLobbyShowsTheLevelUpBannerAfterTheLoginBonus()
+    {
+        WithEvents((game, id) =>
+        {
+            game.WaitFor("webview=");
+            game.Do("click btn_Close");
+            game.WaitFor("lbl_AttendingDay label \"1\"");
+            Assert.Equal(2, GameSession.Server.State.ByAccount(id).Value("character", "level"));   // 20 exp: level 2
+            game.Do("click btnLoginRewardClose");
+            var screen = game.WaitFor("lblKi label \"12(▲1)\"");   // the new total Ki (and its rise)
+            Assert.Contains("numLevel/parentUI/Digits(1) sprite num_2", screen);
+            game.Do("wait 6");
+            Assert.DoesNotContain("btnLevelUpClose", game.Screen());   // it closes itself
+        }, WebNotice(), LoginBonus("character,exp,20"));
+    }
+
+    [Fact]
+    public void ANewcomerGetsTheDaysNewcomerRewardAfterTheWebNotice()
+    {
+        WithEvents((game, id) =>
+        {
+            game.WaitFor("webview=");
+            game.Do("click btn_Close");
+            var screen = game.WaitFor("round label \"Day 1\"");
+            Assert.Contains("eventDes label \"Welcome to the game!\"", screen);
+            Assert.Contains("title sprite newmember_reward", screen);
+            Assert.Equal(1050, GameSession.Server.State.ByAccount(id).Value("character", "karma"));
+            game.Do("click btnUserRewardClose");
+            game.Do("click btnTotalMenu");
+            game.WaitFor("btnMenuUserReward/Label label \"Newcomer bonus\"");
+            game.Do("click btnMenuUserReward");
+            game.WaitFor("btnUserRewardClose");
+            Assert.Equal(1050, GameSession.Server.State.ByAccount(id).Value("character", "karma"));   // once a day
+        }, WebNotice(), NewcomerReward());
     }
 }
