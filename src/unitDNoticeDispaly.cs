@@ -868,6 +868,7 @@ public class unitDNoticeDispaly : sslDialogUnit {
 
             SetTopPuase(false);
             SetBottomPuase(false);
+            if (_callBack != null) _callBack();
         }
     }
     
@@ -883,6 +884,7 @@ public class unitDNoticeDispaly : sslDialogUnit {
 
             SetTopPuase(false);
             SetBottomPuase(false);
+            if (_callBack != null) _callBack();
         }
     }
     #endregion

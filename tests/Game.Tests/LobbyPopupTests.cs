@@ -35,6 +35,10 @@ public class LobbyPopupTests
         return Event("noti", "web", "{\"Rank\":1,\"LoopTime\":0}", "http://127.0.0.1:" + GameSession.Server.Port + "/notice/1");
     }
 
+    /// <summary> A login image popup (noti "popup": Content its image) and a top ticker notice (noti "top"). </summary>
+    static JsonObject PopupNotice() { return Event("noti", "popup", "{\"Rank\":1,\"LoopTime\":0}", "http://127.0.0.1:" + GameSession.Server.Port + "/notice/popup1.png"); }
+    static JsonObject TopNotice() { return Event("noti", "top", "{\"Rank\":1,\"LoopTime\":60}", "Maintenance tonight at 2:00"); }
+
     /// <summary> The newcomer reward: 7 days, 50 medals a day and the card 1006 on the last. </summary>
     static JsonObject NewcomerReward()
     {
@@ -122,5 +126,42 @@ public class LobbyPopupTests
             game.WaitFor("btnUserRewardClose");
             Assert.Equal(1050, GameSession.Server.State.ByAccount(id).Value("character", "karma"));   // once a day
         }, WebNotice(), NewcomerReward());
+    }
+
+    [Fact]
+    public void TheLoginImagePopupIsHiddenForTodayAndTheTopNoticeRolls()
+    {
+        WithEvents((game, id) =>
+        {
+            game.WaitFor("Popup/btnPopupToday");
+            game.Do("click btnPopupToday");
+            Assert.DoesNotContain("Popup/btnPopupToday", game.Screen());
+            Assert.Contains(DB_PopupNotification.I.GetValueByIndex(0) is DB_PopupNotification.Row row ? row.Idx.ToString() : "-",
+                LocalDataManager.I.IsPopupNoticeToday().Split(','));
+            Assert.False(unitDNoticeDispaly.CheckPopupOpen());   // not again today
+            game.WaitFor("lblTop label \"Maintenance tonight at 2:00\"");
+        }, PopupNotice(), TopNotice());
+    }
+
+    [Fact]
+    public void TheMenuOpensTheNoticeFaqAndContactPagesInTheWebView()
+    {
+        WithEvents((game, id) =>
+        {
+            var notice = "http://127.0.0.1:" + GameSession.Server.Port + "/notice/1";
+            game.WaitFor("webview=\"" + notice + "\" post");
+            game.Do("click btn_Close");
+            Assert.DoesNotContain("webview=", game.Screen());
+            game.Do("click btnTotalMenu");
+            game.Do("click btnMenuNotification");
+            game.WaitFor("webview=\"" + notice + "\" post");
+            game.Do("click btn_Close");
+            game.Do("click btnMenuFAQ");                  // the menu stays open under the page
+            game.WaitFor("webview=\"" + DB_App.I.FAQURL + "\" post");
+            game.Do("click btn_Close");
+            game.Do("click btnMenuOptions");
+            game.Do("click btn_Inpuire");
+            game.WaitFor("webview=\"" + DB_App.I.CSURL + "\" post");
+        }, WebNotice());
     }
 }
