@@ -164,4 +164,28 @@ public class LobbyPopupTests
             game.WaitFor("webview=\"" + DB_App.I.CSURL + "\" post");
         }, WebNotice());
     }
+
+    [Fact]
+    public void AfterTheDungeonRewardTheQueuedChangeLeadsBackToTheWorldMap()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            var run = new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 400101, Step = 6, MaxStep = 6, State = 3 };
+            account.Dungeons.Add(run);               // its boss beaten: the reward waits (sudden DungeonReward, then ChangeLayoutInst)
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4001");
+            game.Do("click 4001");
+            game.WaitFor("input_DungeonName label \"Forest Path\"");
+            game.Do("click btnOK");
+            game.WaitFor("btnRewardRoll");
+            game.Do("click btnRewardRoll");
+            game.WaitFor("btnRewardClose");
+            game.Do("click btnRewardClose");
+            var screen = game.WaitFor("prefLayoutAdventure");
+            Assert.DoesNotContain("prefLayoutDungeon", screen);
+            Assert.Equal(4, run.State);
+        }
+    }
 }
