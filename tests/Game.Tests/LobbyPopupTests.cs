@@ -188,4 +188,36 @@ public class LobbyPopupTests
             Assert.Equal(4, run.State);
         }
     }
+
+    [Fact]
+    public void TheKiBeadShowsTheKiLeftAndLeavingTheLobbyReleasesIt()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("wait 2");
+            var bead = UnityEngine.Object.FindObjectOfType<matineePlayerStatus>();
+            Assert.NotNull(bead);                         // the Ki bar's bead matinee (matPlayerStatusKi)
+            Assert.Equal((float)DB_Character.O.Ki.Value / DB_Character.O.GetTotalKi(), bead.inputValue);
+            game.Do("click btnFriend");
+            game.WaitFor("prefLayoutFriends");
+            game.Do("click btnReturn");
+            game.WaitFor("prefLayoutMain");
+            Assert.DoesNotContain("NullReferenceException", game.Log.ToString());
+        }
+    }
+
+    [Fact]
+    public void TheKiBarRefusesTheRaidKeyBelowItsLevelAndTheMenuHasNoLoginBonusWithoutTheEvent()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnSRItem");
+            game.WaitFor(string.Format(Localization.Get("ctrlPlayerStatusKi1"), 5));
+            game.Do("click OK");
+            game.Do("click btnTotalMenu");
+            game.Do("click btnMenuLoginReward");
+            game.WaitFor(Localization.Get("PE0922"));
+            Assert.DoesNotContain("btnLoginRewardClose", game.Screen());
+        }
+    }
 }
