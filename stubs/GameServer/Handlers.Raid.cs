@@ -118,6 +118,11 @@ namespace GameServerStandIn
             raid.HP = raid.MaxHP;
             raid.Members.Add(Member(q, a));
             State.Raids.Add(raid);
+            // a notice to the host's friends ("social": their bottom ticker offers the raid while it is open)
+            if (raid.RaidType == "social")
+                foreach (var friend in a.Friends.Select(State.ByMID).Where(f => f != null))
+                    AddMail(friend, "notice", "social", a.MID, a.Name + " opened a social raid!", null,
+                        new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
             r["RoomIdx"] = raid.Idx;
             return 0;
         }

@@ -220,4 +220,34 @@ public class LobbyPopupTests
             Assert.DoesNotContain("btnLoginRewardClose", game.Screen());
         }
     }
+
+    [Fact]
+    public void AFriendsSocialRaidNoticeRollsInTheBottomTickerAndIsTakenOffTheServer()
+    {
+        string host = GameSession.NewId(), me = GameSession.NewId();
+        GameSession.Register(host, "H" + host.Substring(1, 6));
+        GameSession.Register(me, "P" + me.Substring(1, 6));
+        var server = GameSession.Server;
+        GameServerStandIn.Account h = server.State.ByAccount(host), m = server.State.ByAccount(me);
+        h.Friends.Add(m.MID);
+        m.Friends.Add(h.MID);
+        var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + host + "\"}}")["AuthKey"];
+        var raid = server.Handle("getevent", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Category\":2},\"Items\":[{\"Type\":\"raid\"}]}")["Rows"][0]["Idx"];
+        Assert.Equal(0, (int)server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"EventIdx\":" + raid + "}}")["Error"]);
+        Assert.Single(m.Mails, x => x.Category == "notice");   // the host's friend is told
+
+        using (var game = new GameSession(me))
+        {
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            game.WaitFor("prefLayoutMain");
+            var text = "lblBottom label \"H" + host.Substring(1, 6) + " opened a social raid!\"";
+            bool seen = false;
+            for (int i = 0; i < 200 && !seen; i++) { seen = game.Screen().Contains(text); game.Do("wait 0.1"); }
+            Assert.True(seen);                                   // the raid is open: the ticker rolls the notice
+            System.Threading.Thread.Sleep(5500);                 // NoticeUpdater: notices older than 5 s (server clock)
+            game.Do("wait 6");
+            Assert.DoesNotContain(m.Mails, x => x.Category == "notice");   // are deleted (RM_SetMessage DEL)
+        }
+    }
 }
