@@ -1068,7 +1068,7 @@ public class sslProcess : MonoBehaviour
 				RM_SetMessage readDel = RM_SetMessage.I.CreateInstance();
 				foreach (var row in get)
 				{
-					readDel.SetParams(2, row.Key);
+					readDel.SetParams(2, ((RM_GetMessage.Row)row.Value).Idx);
 				}
 
 				readDel.RequestSuccess(remove =>

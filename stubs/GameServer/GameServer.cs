@@ -192,7 +192,7 @@ namespace GameServerStandIn
                     if (req.Account != null)
                     {
                         req.Account.LastLogin = DateTime.Now;
-                        newMail = req.Account.Mails.Count(m => m.Idx > req.Account.MailSeen && m.Category != "notice");
+                        newMail = req.Account.Mails.Count(m => m.Idx > req.Account.MailSeen);
                     }
                     State.Save(DataDir);
                 }

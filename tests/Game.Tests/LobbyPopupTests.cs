@@ -221,8 +221,8 @@ public class LobbyPopupTests
         }
     }
 
-    [Fact]
-    public void AFriendsSocialRaidNoticeRollsInTheBottomTickerAndIsTakenOffTheServer()
+    /// <summary> Two friends; the first opens a social raid (its friends get a notice). Returns both accounts. </summary>
+    static (GameServerStandIn.Account host, GameServerStandIn.Account me, string id) Friends()
     {
         string host = GameSession.NewId(), me = GameSession.NewId();
         GameSession.Register(host, "H" + host.Substring(1, 6));
@@ -231,23 +231,54 @@ public class LobbyPopupTests
         GameServerStandIn.Account h = server.State.ByAccount(host), m = server.State.ByAccount(me);
         h.Friends.Add(m.MID);
         m.Friends.Add(h.MID);
-        var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + host + "\"}}")["AuthKey"];
+        return (h, m, me);
+    }
+
+    static void OpenSocialRaid(GameServerStandIn.Account host)
+    {
+        var server = GameSession.Server;
+        var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + host.AccountID + "\"}}")["AuthKey"];
         var raid = server.Handle("getevent", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Category\":2},\"Items\":[{\"Type\":\"raid\"}]}")["Rows"][0]["Idx"];
         Assert.Equal(0, (int)server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"EventIdx\":" + raid + "}}")["Error"]);
-        Assert.Single(m.Mails, x => x.Category == "notice");   // the host's friend is told
+    }
 
-        using (var game = new GameSession(me))
+    [Fact]
+    public void AFriendsSocialRaidNoticeRollsInTheBottomTickerAndNoticeUpdaterTakesItOff()
+    {
+        var (host, me, id) = Friends();
+        using (var game = new GameSession(id))
         {
             game.WaitFor("btnNext");
             game.Do("click btnNext");
             game.WaitFor("prefLayoutMain");
-            var text = "lblBottom label \"H" + host.Substring(1, 6) + " opened a social raid!\"";
+            game.Do("wait 2");
+            OpenSocialRaid(host);
+            Assert.Single(me.Mails, x => x.Category == "notice");   // the host's friend is told
+            game.Do("click btnFriend");                              // the next reply counts it: the mail list is fetched
+            var text = "lblBottom label \"" + host.Name + " opened a social raid!\"";
             bool seen = false;
             for (int i = 0; i < 200 && !seen; i++) { seen = game.Screen().Contains(text); game.Do("wait 0.1"); }
-            Assert.True(seen);                                   // the raid is open: the ticker rolls the notice
-            System.Threading.Thread.Sleep(5500);                 // NoticeUpdater: notices older than 5 s (server clock)
+            Assert.True(seen);                                       // the raid is open: the ticker rolls the notice
+            System.Threading.Thread.Sleep(5500);                     // NoticeUpdater: notices older than 5 s (server clock)
             game.Do("wait 6");
-            Assert.DoesNotContain(m.Mails, x => x.Category == "notice");   // are deleted (RM_SetMessage DEL)
+            Assert.DoesNotContain(me.Mails, x => x.Category == "notice");   // are deleted (RM_SetMessage DEL)
+        }
+    }
+
+    [Fact]
+    public void NoticesWaitingAtLoginAreReadAndDeletedAtOnce()
+    {
+        var (host, me, id) = Friends();
+        OpenSocialRaid(host);
+        var other = GameSession.Server.State.ByAccount(id).Mails.Where(x => x.Category != "notice").Select(x => x.Idx).ToList();
+        using (var game = new GameSession(id))
+        {
+            game.WaitFor("btnNext");
+            game.Do("click btnNext");
+            game.WaitFor("prefLayoutMain");
+            game.Do("wait 2");
+            Assert.DoesNotContain(me.Mails, x => x.Category == "notice");
+            Assert.Equal(other, me.Mails.Where(x => x.Category != "notice").Select(x => x.Idx).ToList());   // no other mail is touched
         }
     }
 }
