@@ -281,4 +281,28 @@ public class LobbyPopupTests
             Assert.Equal(other, me.Mails.Where(x => x.Category != "notice").Select(x => x.Idx).ToList());   // no other mail is touched
         }
     }
+
+    [Fact]
+    public void TheLoginBonusTestSwitchDeletesTheDaysAttendanceLogsSoTheBonusIsDueAgain()
+    {
+        WithEvents((game, id) =>
+        {
+            game.WaitFor("webview=");
+            game.Do("click btn_Close");
+            game.WaitFor("lbl_AttendingDay label \"1\"");
+            var account = GameSession.Server.State.ByAccount(id);
+            var idx = DB_LoginReward.GetLoginReward().Idx.ToString();
+            Assert.Equal(2, account.Logs.Count(l => l.Name == idx && (l.Type == "eventresult" || l.Type == "eventreward")));
+            ProjectManager.I.Test_LoginReward = true;
+            try
+            {
+                game.Do("click btnLoginRewardClose");    // the next check finds it taken: RM_GetLog eventresult/eventreward, RM_DelLog
+                game.Do("wait 3");
+            }
+            finally { ProjectManager.I.Test_LoginReward = false; }
+            Assert.DoesNotContain(account.Logs, l => l.Name == idx && (l.Type == "eventresult" || l.Type == "eventreward"));
+            var login = (System.Text.Json.Nodes.JsonObject)GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + UnityHttpConnection.I.AuthKey + "\",\"Params\":{\"Category\":2},\"Items\":[{\"Type\":\"login\"}]}")["Rows"][0];
+            Assert.True((bool)login["IsResult"]);        // today's day is due again
+        }, WebNotice(), LoginBonus());
+    }
 }
