@@ -305,4 +305,18 @@ public class LobbyPopupTests
             Assert.True((bool)login["IsResult"]);        // today's day is due again
         }, WebNotice(), LoginBonus());
     }
+
+    [Fact]
+    public void NotTodayOnTheNoticeBannerClosesItForTheDayOnThisDevice()
+    {
+        WithEvents((game, id) =>
+        {
+            game.WaitFor("webview=");
+            Assert.False(LocalDataManager.I.IsOpenedTodayNoticeBanner());
+            game.Do("click btn_Today");
+            game.WaitFor("btnLoginRewardClose");                 // closed: the next popup follows
+            Assert.DoesNotContain("webview=", game.Screen());
+            Assert.True(LocalDataManager.I.IsOpenedTodayNoticeBanner());
+        }, WebNotice(), LoginBonus());
+    }
 }
