@@ -31,7 +31,8 @@
 // dataDir[, resourcesDir]) serves until Dispose; Handle(method, body) answers without HTTP.
 // The client points at it with GAME_SERVER=127.0.0.1:<port>. The data folder holds state.json,
 // and may hold events.json, shops.json, gachas.json (lists of reply rows that replace the
-// built-in event list and catalogues) and coupons.json.
+// built-in event list and catalogues), events.add.json (event rows added to the list: a login bonus,
+// member rewards, notices) and coupons.json.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -124,6 +124,14 @@ namespace GameServerStandIn
                 };
                 Ev("balance", id.ToString(), attr);
             }
+            // events.add.json in the data folder: more event rows added to these (the operator's schedule: a login bonus,
+            // newcomer rewards, notices; rows as above, Attribute as JSON text), each given an Idx when it has none
+            var more = Path.Combine(DataDir, "events.add.json");
+            if (File.Exists(more))
+            {
+                try { foreach (var n in JsonNode.Parse(File.ReadAllText(more)).AsArray()) AddEvent((JsonObject)n.DeepClone()); }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] events.add.json: " + e.Message); }
+            }
             return events;
         }
 
