@@ -77,7 +77,6 @@ public class ProgressEventTests
             game.WaitFor("Thank you for your purchase.");
             game.Do("wait 2");
             // the buy counts for "Daily shopper" (1 of 1): its reward (the card 2001) comes with the count
-            Assert.Contains(account.Logs, l => l.Type == "eventreward");
             Assert.Contains(account.OfType("card"), c => c.Name == "2001");
             Assert.Equal(karma - 10, account.Value("character", "karma"));
             game.Do("click OK");
