@@ -140,7 +140,6 @@ namespace GameServerStandIn
             Achievement("dairydata", "RandBoxCount", "primium", 1, 3, "Daily summon", "Summon once today.");
             Achievement("dairydata", "DailyAchievementCount", "", 2, 1, "Busy day", "Complete 2 daily achievements.");
             Achievement("seasondata", "ShopCount", "ItemShop", 5, 2, "Season customer", "Buy 5 times in the item shop this season.");
-            Achievement("seasondata", "PlayerLevel", "", 5, 1, "Season climber", "Gain 5 levels this season.");
             // events.add.json in the data folder: more event rows added to these (the operator's schedule: a login bonus,
             // newcomer rewards, notices; rows as above, Attribute as JSON text), each given an Idx when it has none
             var more = Path.Combine(DataDir, "events.add.json");
