@@ -59,6 +59,9 @@ namespace UnityEngine
         static object CopyValue(object v, Type ft, Dictionary<Object, Object> map, int depth)
         {
             if (!Serializable(ft)) return NoCopy;
+            // Unity's serializer never leaves an array or a List of a serialized field null: it is empty.
+            if (v == null && ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (v == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
             if (v == null) return null;
             if (v is Object uo) return map != null && map.TryGetValue(uo, out var m) ? m : uo;
             if (ft.IsValueType || v is string) return v;

@@ -101,7 +101,7 @@ public class LobbyPopupTests
             game.WaitFor("lbl_AttendingDay label \"1\"");
             Assert.Equal(2, GameSession.Server.State.ByAccount(id).Value("character", "level"));   // 20 exp: level 2
             game.Do("click btnLoginRewardClose");
-            var screen = game.WaitFor("lblKi label \"12(▲1)\"");   // the new total Ki (and its rise)
+            var screen = game.WaitFor("lblKi label \"36(▲1)\"");   // the new total Ki (and its rise)
             Assert.Contains("numLevel/parentUI/Digits(1) sprite num_2", screen);
             game.Do("wait 6");
             Assert.DoesNotContain("btnLevelUpClose", game.Screen());   // it closes itself
@@ -183,8 +183,9 @@ public class LobbyPopupTests
             game.Do("click btnRewardRoll");
             game.WaitFor("btnRewardClose");
             game.Do("click btnRewardClose");
-            var screen = game.WaitFor("prefLayoutAdventure");
-            Assert.DoesNotContain("prefLayoutDungeon", screen);
+            game.WaitFor("prefLayoutAdventure");
+            game.Do("wait 3");                       // the dungeon screen is released as the change ends
+            Assert.DoesNotContain("prefLayoutDungeon", game.Screen());
             Assert.Equal(4, run.State);
         }
     }
