@@ -225,4 +225,40 @@ public class EconomyTests
         }
     }
 
+    static void GiveItem(Account a, string id, long count)
+    {
+        a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = id, Count = count });
+    }
+
+    static void OpenInventory(GameSession game)
+    {
+        game.Do("click btnAdventure");
+        game.Do("click btnAdventure_Inventory");
+        game.WaitFor("prefCtrlInventoryItem(Clone)");
+    }
+
+    [Fact]
+    public void LuckyBoxesAreOpenedSeveralAtOnce()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5003", 3)))
+        {
+            int cards = Me().OfType("card").Count();
+            OpenInventory(game);
+            game.WaitFor("label \"Opens lucky box 1\"");
+            game.Do("click btnUse");
+            game.WaitFor("lblItemCount label \"3\"");
+            game.Do("click btnLeft");                 // 3 -> 2
+            game.WaitFor("lblItemCount label \"2\"");
+            game.Do("click btnConfirm");
+            var screen = game.WaitFor("prefCtrlThumbnailItem(Clone)/itemCount", 10);
+            Assert.Equal(1, Me().Value("item", "5003"));
+            var drawn = Me().OfType("card").Skip(cards).ToList();
+            Assert.Equal(2, drawn.Count);
+            foreach (var c in drawn) Assert.Contains("cardThumbnail texture card_" + c.Name, screen);
+            game.Do("wait 5");
+            game.Do("click touchArea");             // a tap closes the chest once its text has run
+            game.Do("wait 2");
+            Assert.DoesNotContain("sprTreasureChest", game.Screen());
+        }
+    }
 }
