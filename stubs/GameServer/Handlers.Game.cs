@@ -124,6 +124,9 @@ namespace GameServerStandIn
                 };
                 Ev("balance", id.ToString(), attr);
             }
+            // the season's cards (DB_CardMultiple "season"): the main cards, worth double in a raid
+            Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(c => c.E("ItemType", Tables.ItemTypeNames) == 1)
+                .Select(c => (JsonNode)new JsonObject { ["ID"] = c.L("CardID"), ["Multi"] = 2, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
             return events;
         }
 

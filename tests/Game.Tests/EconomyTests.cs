@@ -234,7 +234,7 @@ public class EconomyTests
     {
         game.Do("click btnAdventure");
         game.Do("click btnAdventure_Inventory");
-        game.WaitFor("prefCtrlInventoryItem(Clone)");
+        game.WaitFor("tabCharms");
     }
 
     [Fact]
@@ -259,6 +259,110 @@ public class EconomyTests
             game.Do("click touchArea");             // a tap closes the chest once its text has run
             game.Do("wait 2");
             Assert.DoesNotContain("sprTreasureChest", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void TheInventorySellsSomeOfItsRunesForMedals()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5004", 3)))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"A crafting rune\"");
+            game.Do("click btnSell");
+            game.WaitFor("lblItemPrice label \"30\"");   // all three at first, 10 medals each
+            game.Do("click btnLeft");
+            game.WaitFor("lblItemPrice label \"20\"");
+            game.Do("click btnOK");
+            game.WaitFor("Rune sold.");
+            Assert.Equal(1, Me().Value("item", "5004"));
+            Assert.Equal(1020, Me().Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void AnItemThatIsNotForSaleIsNotSold()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5001", 1)))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"Restores 10 Ki\"");
+            game.Do("click btnSell");
+            game.WaitFor("This item cannot be sold.");
+            Assert.DoesNotContain("lblItemPrice", game.Screen());
+            Assert.Equal(1, Me().Value("item", "5001"));
+        }
+    }
+
+    [Fact]
+    public void ACharmIsWornFromTheInventory()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5005", 1)))
+        {
+            OpenInventory(game);
+            game.Do("click tabCharms");
+            game.WaitFor("lblEquip label \"Wear\"");
+            game.Do("click btnEquip");
+            game.WaitFor("Wear Amulet of Dawn?");
+            game.Do("click OK");
+            game.WaitFor("You are wearing Amulet of Dawn.");
+            var slot = Me().Find("slot", "1");
+            Assert.Equal(Me().Find("item", "5005").Idx, slot.Count);
+            game.Do("click OK");
+            game.WaitFor("lblEquip label \"Take off\"");
+        }
+    }
+
+    [Fact]
+    public void AThirdCharmIsRefusedWhenBothSlotsAreTaken()
+    {
+        using (var game = InLobbyWith(a =>
+        {
+            GiveItem(a, "5007", 1);                 // the first of the charm tab, chosen when it opens
+            foreach (var id in new[] { "5005", "5006" })
+            {
+                GiveItem(a, id, 1);
+                a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "slot", Name = id == "5005" ? "1" : "2", Count = a.Find("item", id).Idx });
+            }
+        }))
+        {
+            OpenInventory(game);
+            game.Do("click tabCharms");
+            game.WaitFor("lblItemName label \"Amulet of Stars\"");
+            game.Do("click btnEquip");
+            game.WaitFor("Both charm slots are taken.");
+            Assert.Equal(Me().Find("item", "5005").Idx, Me().Find("slot", "1").Count);
+            Assert.Equal(Me().Find("item", "5006").Idx, Me().Find("slot", "2").Count);
+        }
+    }
+
+    [Fact]
+    public void ARaidKeyFromTheInventoryCallsASocialRaid()
+    {
+        using (var game = InLobbyWith(a => { a.Find("character", "level").Count = 5; GiveItem(a, "1100001", 1); }))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"Opens a social raid\"");
+            game.Do("click btnUse");
+            game.WaitFor("Use Social Raid Key?");
+            game.Do("click OK");
+            game.Do("wait 3");
+            // the raid is made on the server; its encounter screen (the raid job's) is where the game goes next
+            Assert.Contains(GameSession.Server.State.Raids, r => r.HostMID == Me().MID && r.RaidType == "social");
+        }
+    }
+
+    [Fact]
+    public void ARaidKeyIsRefusedBelowItsLevel()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "1100001", 1)))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"Opens a social raid\"");
+            game.Do("click btnUse");
+            game.WaitFor("This item can be used from level 5.");
+            Assert.DoesNotContain(GameSession.Server.State.Raids, r => r.HostMID == Me().MID);
+            Assert.Equal(1, Me().Value("item", "1100001"));
         }
     }
 }
