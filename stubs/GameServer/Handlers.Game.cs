@@ -450,15 +450,65 @@ namespace GameServerStandIn
                 });
                 idx++;
             }
+            // A fever gacha: a draw outside a fever starts one (Fever.Chance, drawn with System.Random) for
+            // Fever.Seconds, and while it runs its single summon is the cheaper FeverBox "4" (Fevereffects ID 1: the sale).
+            // A limited gacha: while the player's draws of it are fewer than box "3"'s Use, the single summon is
+            // its LimitBox "3" at a lower price. Fever and Limit are the server's own; the client reads neither.
+            var luckyBox1 = boxes[0];
+            var cardList = new JsonArray(Tables.Get("CT_LuckyBoxInfos").Where(t => t.L("LuckyBoxID") == luckyBox1).Select(t => (JsonNode)new JsonObject { ["CardID"] = t.L("RewardItemID"), ["Order"] = t.L("OderNum") }).ToArray());
+            JsonObject Special(string key, string pos, long price, string fever, string limit, long use) => new JsonObject
+            {
+                ["BoxID"] = long.Parse(key), ["LuckyBox"] = luckyBox1, ["BoxType"] = "normal", ["Position"] = pos, ["FeverBox"] = fever, ["LimitBox"] = limit,
+                ["ItemType"] = "character", ["ItemName"] = "dina", ["Price"] = price, ["Count"] = 1, ["SCount"] = 0, ["Use"] = use,
+                ["Desc"] = "Summon 1 card(s) for " + price + " dina?",
+            };
+            foreach (var fever in new[] { true, false })
+            {
+                var boxs = fever
+                    ? new JsonObject { ["1"] = Special("1", "left", 30, "4", string.Empty, 1), ["4"] = Special("4", "fever", 15, string.Empty, string.Empty, 1) }
+                    : new JsonObject { ["1"] = Special("1", "left", 30, string.Empty, "3", 1), ["3"] = Special("3", "limited", 10, string.Empty, string.Empty, 1) };
+                var attr = new JsonObject
+                {
+                    ["Attr"] = new JsonObject { ["Title"] = fever ? "fever gacha" : "limited gacha", ["Npc"] = string.Empty },
+                    ["Fevereffects"] = new JsonArray(fever ? new JsonNode[] { new JsonObject { ["ID"] = 1, ["Value"] = "50" } } : new JsonNode[0]),
+                    ["Banner"] = new JsonObject { ["URL"] = "banner" + idx, ["Order"] = idx, ["Width"] = 0, ["Height"] = 0 },
+                    ["ProbInfo"] = new JsonObject { ["Cards"] = cardList.DeepClone(), ["CLists"] = cardList.DeepClone(), ["Probs"] = new JsonArray() },
+                    ["Boxs"] = boxs,
+                };
+                if (fever) attr["Fever"] = new JsonObject { ["Chance"] = 1.0, ["Seconds"] = 600 };
+                gachas.Add(new JsonObject
+                {
+                    ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = "primium", ["Name"] = "gacha" + idx,
+                    ["Date_Start"] = "2020-01-01 00:00:00", ["Date_End"] = "2099-12-31 00:00:00", ["State"] = 1,
+                    ["Attribute"] = attr.ToJsonString(Json.Options), ["FeverTime"] = 0, ["LimitBuy"] = 0,
+                });
+                idx++;
+            }
             return gachas;
         }
+
+        /// <summary> The end of the player's fever of a gacha (a "gachafever" row, Modified = the end), or null. </summary>
+        DateTime? FeverEnd(Account a, JsonObject gacha)
+        {
+            var d = a.Find("gachafever", Json.Str(gacha["Idx"]));
+            return d != null && d.Modified > DateTime.Now ? d.Modified : (DateTime?)null;
+        }
+
+        long GachaDraws(Account a, JsonObject gacha) { return a.Logs.Count(l => l.Type == "buygacha" && l.Name == Json.Str(gacha["Idx"])); }
 
         int GetGacha(Request q, JsonObject r)
         {
             var rows = Rows(r);
             var types = q.Items.Select(i => Json.Long(i["Category"]) == 0 ? null : Json.Str(i["Type"])).ToList();
             foreach (var g in Gachas())
-                if (types.Count == 0 || types.Any(t => t == null || Eq(t, Json.Str(g["Type"])))) rows.Add(g.DeepClone());
+                if (types.Count == 0 || types.Any(t => t == null || Eq(t, Json.Str(g["Type"]))))
+                {
+                    var row = (JsonObject)g.DeepClone();
+                    var end = FeverEnd(q.Account, g);
+                    row["FeverTime"] = end == null ? 0 : UnixMs(end.Value);
+                    row["LimitBuy"] = GachaDraws(q.Account, g);
+                    rows.Add(row);
+                }
             return 0;
         }
 
@@ -479,6 +529,11 @@ namespace GameServerStandIn
                 foreach (var pair in boxes)
                     if (box == null && (boxID == null || Json.Str(pair.Value?["BoxID"]) == boxID || pair.Key == boxID)) box = pair.Value as JsonObject;
             if (box == null) return 21;
+            var boxKey = boxes.First(p => p.Value == box).Key;
+            var running = FeverEnd(a, gacha);
+            // a limited box only while the player's draws are fewer than its Use; a fever box only during a fever
+            if (boxes.Any(p => Json.Str(p.Value?["LimitBox"]) == boxKey) && GachaDraws(a, gacha) >= Json.Long(box["Use"])) return 26;
+            if (boxes.Any(p => Json.Str(p.Value?["FeverBox"]) == boxKey) && running == null) return 28;
             if (Eq(Json.Str(gacha["Type"]), "tutorial") && a.Logs.Any(l => l.Type == "buygacha" && l.Name == Json.Str(gacha["Idx"]))) return 26;
             var rows = Rows(r);
             long draws = Math.Max(1, Json.Long(box["Count"]));
@@ -499,7 +554,15 @@ namespace GameServerStandIn
             AddCount(a, "randboxrecord", Json.Str(gacha["Type"]), 1, rows);
             AddLog(a, "buygacha", Json.Str(gacha["Idx"]), draws);
             r["IDX"] = Json.Long(gacha["Idx"]);
-            r["FeverTime"] = 0;
+            var fever = Json.Obj(gacha["Attribute"])["Fever"] as JsonObject;
+            if (running == null && fever != null && Random.NextDouble() < Json.Double(fever["Chance"]))
+            {
+                var d = a.Find("gachafever", Json.Str(gacha["Idx"])) ?? NewRow(a, "gachafever", Json.Str(gacha["Idx"]), 0);
+                d.Count++;
+                d.Modified = DateTime.Now.AddSeconds(Json.Long(fever["Seconds"], 600));
+                running = d.Modified;
+            }
+            r["FeverTime"] = running == null ? 0 : UnixMs(running.Value);
             r["BoxID"] = Json.Str(box["BoxID"]);
             return 0;
         }

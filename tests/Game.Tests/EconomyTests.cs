@@ -365,4 +365,62 @@ public class EconomyTests
             Assert.Equal(1, Me().Value("item", "1100001"));
         }
     }
+
+    static void Summon(GameSession game, string banner, string confirm)
+    {
+        game.Do("click " + banner);
+        game.WaitFor("codeButton0");
+        game.Do("click codeButton0");
+        game.WaitFor(confirm);
+        game.Do("click OK");
+    }
+
+    [Fact]
+    public void ADrawOfTheFeverGachaStartsAFeverThatHalvesItsPrice()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Gacha");
+            game.WaitFor("banner3");
+            Summon(game, "banner3", "Summon 1 card(s) for 30 dina?");
+            var screen = game.WaitFor("label \"FEVER\"", 30);
+            Assert.Contains("limitTime label \"10:00\"", screen);     // the fever's ten minutes
+            Assert.Contains("ReGachaPrice label \"15\"", screen);     // a summon again costs the fever box's half price
+            Assert.Equal(70, Me().Value("character", "cash"));
+            game.Do("wait 2");
+            game.Do("click btnClose");
+            game.Do("click btnReGacha");
+            game.WaitFor("Summon 1 card(s) for 15 dina?");
+            game.Do("click OK");
+            game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
+            Assert.Equal(55, Me().Value("character", "cash"));
+        }
+    }
+
+    [Fact]
+    public void TheLimitedBoxSellsTheFirstDrawCheaperOnlyOnce()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Gacha");
+            game.WaitFor("banner4");
+            game.Do("click banner4");
+            var select = game.WaitFor("codeButton0");
+            Assert.Contains("Left/Price label \"10\"", select);         // the limited price, the usual one struck through
+            Assert.Contains("Left/Sale/Price label \"30\"", select);
+            game.Do("click codeButton0");
+            game.WaitFor("Summon 1 card(s) for 10 dina?");
+            game.Do("click OK");
+            var screen = game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
+            Assert.Equal(90, Me().Value("character", "cash"));
+            Assert.Contains("ReGachaPrice label \"30\"", screen);      // used up: the next draw is at the usual price
+            game.Do("click btnReGacha");
+            game.WaitFor("Summon 1 card(s) for 30 dina?");
+            game.Do("click OK");
+            game.Do("wait 3");
+            Assert.Equal(60, Me().Value("character", "cash"));
+        }
+    }
 }
