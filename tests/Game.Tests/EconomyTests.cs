@@ -423,4 +423,21 @@ public class EconomyTests
             Assert.Equal(60, Me().Value("character", "cash"));
         }
     }
+
+    [Fact]
+    public void LuckyBoxesAreNotOpenedWhenTheCardBoxIsFull()
+    {
+        using (var game = InLobbyWith(a => { GiveItem(a, "5003", 2); a.Find("character", "cardbox").Count = a.OfType("card").Count(); }))
+        {
+            int cards = Me().OfType("card").Count();
+            OpenInventory(game);
+            game.WaitFor("label \"Opens lucky box 1\"");
+            game.Do("click btnUse");
+            game.WaitFor("lblItemCount label \"2\"");
+            game.Do("click btnConfirm");
+            game.WaitFor("Your card box is full.");       // offers to expand the box or sell cards instead
+            Assert.Equal(2, Me().Value("item", "5003"));
+            Assert.Equal(cards, Me().OfType("card").Count());
+        }
+    }
 }
