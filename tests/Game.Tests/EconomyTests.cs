@@ -160,8 +160,7 @@ public class EconomyTests
         }
     }
 
-    // The coupon, history and craft tests open the total menu (prefDialogTotalMenu) and the options (prefDialogOptionPopup):
-    // the settings job's prefabs, not on main yet; skipped until they land (craft also needs its button btnMenuCraft).
+    // The coupon and history tests open the total menu (prefDialogTotalMenu) and the options (prefDialogOptionPopup).
     static void OpenCoupon(GameSession game)
     {
         game.Do("click btnTotalMenu");
@@ -438,6 +437,18 @@ public class EconomyTests
             game.WaitFor("Your card box is full.");       // offers to expand the box or sell cards instead
             Assert.Equal(2, Me().Value("item", "5003"));
             Assert.Equal(cards, Me().OfType("card").Count());
+        }
+    }
+
+    /// <summary> Craft's only way in is the full menu's craft entry, and the menu hides it when it opens. </summary>
+    [Fact]
+    public void TheFullMenuHidesItsCraftEntry()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnTotalMenu");
+            var menu = game.WaitFor("btnMenuOptions");
+            Assert.DoesNotContain("btnMenuCraft", menu);
         }
     }
 }
