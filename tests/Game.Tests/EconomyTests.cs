@@ -294,7 +294,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void ACharmIsWornFromTheInventory()
+    public void ACharmIsWornAndTakenOffFromTheInventory()
     {
         using (var game = InLobbyWith(a => GiveItem(a, "5005", 1)))
         {
@@ -309,6 +309,11 @@ public class EconomyTests
             Assert.Equal(Me().Find("item", "5005").Idx, slot.Count);
             game.Do("click OK");
             game.WaitFor("lblEquip label \"Take off\"");
+            game.Do("click btnEquip");                // and taken off again
+            game.WaitFor("Take off Amulet of Dawn?");
+            game.Do("click OK");
+            game.WaitFor("Amulet of Dawn was taken off.");
+            Assert.Null(Me().Find("slot", "1"));
         }
     }
 
