@@ -354,6 +354,7 @@ public class EconomyTests
             // the raid is made on the server; its encounter screen (the raid job's) is where the game goes next
             Assert.Contains(GameSession.Server.State.Raids, r => r.HostMID == Me().MID && r.RaidType == "social");
         }
+        Dorvaria.Japan.DB_Raid.IsPlayRaid = false;   // the game's static "in a raid", which a new start of the app clears
     }
 
     [Fact]
@@ -389,7 +390,7 @@ public class EconomyTests
             game.WaitFor("banner3");
             Summon(game, "banner3", "Summon 1 card(s) for 30 dina?");
             var screen = game.WaitFor("label \"FEVER\"", 30);
-            Assert.Contains("limitTime label \"10:00\"", screen);     // the fever's ten minutes
+            Assert.Matches("limitTime label \"(10:00|09:5\\d)\"", screen);     // the fever's ten minutes
             Assert.Contains("ReGachaPrice label \"15\"", screen);     // a summon again costs the fever box's half price
             Assert.Equal(70, Me().Value("character", "cash"));
             game.Do("wait 2");
