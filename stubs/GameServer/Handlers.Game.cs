@@ -85,6 +85,9 @@ namespace GameServerStandIn
             }
             long coin = Tables.Get("CT_CollectCoinInfos").Select(t => t.L("CollectCoinID")).FirstOrDefault();
             Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
+            // the season's cards (DB_CardMultiple "season"): the main cards, worth double in a raid
+            Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(c => c.E("ItemType", Tables.ItemTypeNames) == 1)
+                .Select(c => (JsonNode)new JsonObject { ["ID"] = c.L("CardID"), ["Multi"] = 2, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
             JsonObject Charge(long seconds) => new JsonObject
             {
                 ["1"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
@@ -124,9 +127,6 @@ namespace GameServerStandIn
                 };
                 Ev("balance", id.ToString(), attr);
             }
-            // the season's cards (DB_CardMultiple "season"): the main cards, worth double in a raid
-            Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(c => c.E("ItemType", Tables.ItemTypeNames) == 1)
-                .Select(c => (JsonNode)new JsonObject { ["ID"] = c.L("CardID"), ["Multi"] = 2, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
             return events;
         }
 
