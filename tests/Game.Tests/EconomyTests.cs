@@ -229,6 +229,9 @@ public class EconomyTests
         a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = id, Count = count });
     }
 
+    /// <summary> A text of the language table, filled in. </summary>
+    static string Said(string key, params object[] args) { return string.Format(Localization.Get(key), args); }
+
     static void OpenInventory(GameSession game)
     {
         game.Do("click btnAdventure");
@@ -302,17 +305,17 @@ public class EconomyTests
             game.Do("click tabCharms");
             game.WaitFor("lblEquip label \"Wear\"");
             game.Do("click btnEquip");
-            game.WaitFor("Wear Amulet of Dawn?");
+            game.WaitFor(Said("unitDInventoryPopup40", "Amulet of Dawn"));
             game.Do("click OK");
-            game.WaitFor("You are wearing Amulet of Dawn.");
+            game.WaitFor(Said("unitDInventoryPopup41", "Amulet of Dawn"));
             var slot = Me().Find("slot", "1");
             Assert.Equal(Me().Find("item", "5005").Idx, slot.Count);
             game.Do("click OK");
             game.WaitFor("lblEquip label \"Take off\"");
             game.Do("click btnEquip");                // and taken off again
-            game.WaitFor("Take off Amulet of Dawn?");
+            game.WaitFor(Said("unitDInventoryPopup43", "Amulet of Dawn"));
             game.Do("click OK");
-            game.WaitFor("Amulet of Dawn was taken off.");
+            game.WaitFor(Said("unitDInventoryPopup44", "Amulet of Dawn"));
             Assert.Null(Me().Find("slot", "1"));
         }
     }
