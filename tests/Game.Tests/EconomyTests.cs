@@ -160,8 +160,7 @@ public class EconomyTests
         }
     }
 
-    // The coupon, history and craft tests open the total menu (prefDialogTotalMenu) and the options (prefDialogOptionPopup):
-    // the settings job's prefabs, not on main yet; skipped until they land (craft also needs its button btnMenuCraft).
+    // The coupon and history tests open the total menu (prefDialogTotalMenu) and the options (prefDialogOptionPopup).
     static void OpenCoupon(GameSession game)
     {
         game.Do("click btnTotalMenu");
@@ -225,4 +224,240 @@ public class EconomyTests
         }
     }
 
+    static void GiveItem(Account a, string id, long count)
+    {
+        a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = id, Count = count });
+    }
+
+    /// <summary> A text of the language table, filled in. </summary>
+    static string Said(string key, params object[] args) { return string.Format(Localization.Get(key), args); }
+
+    static void OpenInventory(GameSession game)
+    {
+        game.Do("click btnAdventure");
+        game.Do("click btnAdventure_Inventory");
+        game.WaitFor("tabCharms");
+    }
+
+    [Fact]
+    public void LuckyBoxesAreOpenedSeveralAtOnce()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5003", 3)))
+        {
+            int cards = Me().OfType("card").Count();
+            OpenInventory(game);
+            game.WaitFor("label \"Opens lucky box 1\"");
+            game.Do("click btnUse");
+            game.WaitFor("lblItemCount label \"3\"");
+            game.Do("click btnLeft");                 // 3 -> 2
+            game.WaitFor("lblItemCount label \"2\"");
+            game.Do("click btnConfirm");
+            var screen = game.WaitFor("prefCtrlThumbnailItem(Clone)/itemCount", 10);
+            Assert.Equal(1, Me().Value("item", "5003"));
+            var drawn = Me().OfType("card").Skip(cards).ToList();
+            Assert.Equal(2, drawn.Count);
+            foreach (var c in drawn) Assert.Contains("cardThumbnail texture card_" + c.Name, screen);
+            game.Do("wait 5");
+            game.Do("click touchArea");             // a tap closes the chest once its text has run
+            game.Do("wait 2");
+            Assert.DoesNotContain("sprTreasureChest", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void TheInventorySellsSomeOfItsRunesForMedals()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5004", 3)))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"A crafting rune\"");
+            game.Do("click btnSell");
+            game.WaitFor("lblItemPrice label \"30\"");   // all three at first, 10 medals each
+            game.Do("click btnLeft");
+            game.WaitFor("lblItemPrice label \"20\"");
+            game.Do("click btnOK");
+            game.WaitFor("Rune sold.");
+            Assert.Equal(1, Me().Value("item", "5004"));
+            Assert.Equal(1020, Me().Value("character", "karma"));
+        }
+    }
+
+    [Fact]
+    public void AnItemThatIsNotForSaleIsNotSold()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5001", 1)))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"Restores 10 Ki\"");
+            game.Do("click btnSell");
+            game.WaitFor("This item cannot be sold.");
+            Assert.DoesNotContain("lblItemPrice", game.Screen());
+            Assert.Equal(1, Me().Value("item", "5001"));
+        }
+    }
+
+    [Fact]
+    public void ACharmIsWornAndTakenOffFromTheInventory()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "5005", 1)))
+        {
+            OpenInventory(game);
+            game.Do("click tabCharms");
+            game.WaitFor("lblEquip label \"Wear\"");
+            game.Do("click btnEquip");
+            game.WaitFor(Said("unitDInventoryPopup40", "Amulet of Dawn"));
+            game.Do("click OK");
+            game.WaitFor(Said("unitDInventoryPopup41", "Amulet of Dawn"));
+            var slot = Me().Find("slot", "1");
+            Assert.Equal(Me().Find("item", "5005").Idx, slot.Count);
+            game.Do("click OK");
+            game.WaitFor("lblEquip label \"Take off\"");
+            game.Do("click btnEquip");                // and taken off again
+            game.WaitFor(Said("unitDInventoryPopup43", "Amulet of Dawn"));
+            game.Do("click OK");
+            game.WaitFor(Said("unitDInventoryPopup44", "Amulet of Dawn"));
+            Assert.Null(Me().Find("slot", "1"));
+        }
+    }
+
+    [Fact]
+    public void AThirdCharmIsRefusedWhenBothSlotsAreTaken()
+    {
+        using (var game = InLobbyWith(a =>
+        {
+            GiveItem(a, "5007", 1);                 // the first of the charm tab, chosen when it opens
+            foreach (var id in new[] { "5005", "5006" })
+            {
+                GiveItem(a, id, 1);
+                a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "slot", Name = id == "5005" ? "1" : "2", Count = a.Find("item", id).Idx });
+            }
+        }))
+        {
+            OpenInventory(game);
+            game.Do("click tabCharms");
+            game.WaitFor("lblItemName label \"Amulet of Stars\"");
+            game.Do("click btnEquip");
+            game.WaitFor("Both charm slots are taken.");
+            Assert.Equal(Me().Find("item", "5005").Idx, Me().Find("slot", "1").Count);
+            Assert.Equal(Me().Find("item", "5006").Idx, Me().Find("slot", "2").Count);
+        }
+    }
+
+    [Fact]
+    public void ARaidKeyFromTheInventoryCallsASocialRaid()
+    {
+        using (var game = InLobbyWith(a => { a.Find("character", "level").Count = 5; GiveItem(a, "1100001", 1); }))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"Opens a social raid\"");
+            game.Do("click btnUse");
+            game.WaitFor("Use Social Raid Key?");
+            game.Do("click OK");
+            game.Do("wait 3");
+            // the raid is made on the server; its encounter screen (the raid job's) is where the game goes next
+            Assert.Contains(GameSession.Server.State.Raids, r => r.HostMID == Me().MID && r.RaidType == "social");
+        }
+        Dorvaria.Japan.DB_Raid.IsPlayRaid = false;   // the game's static "in a raid", which a new start of the app clears
+    }
+
+    [Fact]
+    public void ARaidKeyIsRefusedBelowItsLevel()
+    {
+        using (var game = InLobbyWith(a => GiveItem(a, "1100001", 1)))
+        {
+            OpenInventory(game);
+            game.WaitFor("label \"Opens a social raid\"");
+            game.Do("click btnUse");
+            game.WaitFor("This item can be used from level 5.");
+            Assert.DoesNotContain(GameSession.Server.State.Raids, r => r.HostMID == Me().MID);
+            Assert.Equal(1, Me().Value("item", "1100001"));
+        }
+    }
+
+    static void Summon(GameSession game, string banner, string confirm)
+    {
+        game.Do("click " + banner);
+        game.WaitFor("codeButton0");
+        game.Do("click codeButton0");
+        game.WaitFor(confirm);
+        game.Do("click OK");
+    }
+
+    [Fact]
+    public void ADrawOfTheFeverGachaStartsAFeverThatHalvesItsPrice()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Gacha");
+            game.WaitFor("banner3");
+            Summon(game, "banner3", "Summon 1 card(s) for 30 dina?");
+            var screen = game.WaitFor("label \"FEVER\"", 30);
+            Assert.Matches("limitTime label \"(10:00|09:5\\d)\"", screen);     // the fever's ten minutes
+            Assert.Contains("ReGachaPrice label \"15\"", screen);     // a summon again costs the fever box's half price
+            Assert.Equal(70, Me().Value("character", "cash"));
+            game.Do("wait 2");
+            game.Do("click btnClose");
+            game.Do("click btnReGacha");
+            game.WaitFor("Summon 1 card(s) for 15 dina?");
+            game.Do("click OK");
+            game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
+            Assert.Equal(55, Me().Value("character", "cash"));
+        }
+    }
+
+    [Fact]
+    public void TheLimitedBoxSellsTheFirstDrawCheaperOnlyOnce()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnGacha");
+            game.Do("click btnGacha_Gacha");
+            game.WaitFor("banner4");
+            game.Do("click banner4");
+            var select = game.WaitFor("codeButton0");
+            Assert.Contains("Left/Price label \"10\"", select);         // the limited price, the usual one struck through
+            Assert.Contains("Left/Sale/Price label \"30\"", select);
+            game.Do("click codeButton0");
+            game.WaitFor("Summon 1 card(s) for 10 dina?");
+            game.Do("click OK");
+            var screen = game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
+            Assert.Equal(90, Me().Value("character", "cash"));
+            Assert.Contains("ReGachaPrice label \"30\"", screen);      // used up: the next draw is at the usual price
+            game.Do("click btnReGacha");
+            game.WaitFor("Summon 1 card(s) for 30 dina?");
+            game.Do("click OK");
+            game.Do("wait 3");
+            Assert.Equal(60, Me().Value("character", "cash"));
+        }
+    }
+
+    [Fact]
+    public void LuckyBoxesAreNotOpenedWhenTheCardBoxIsFull()
+    {
+        using (var game = InLobbyWith(a => { GiveItem(a, "5003", 2); a.Find("character", "cardbox").Count = a.OfType("card").Count(); }))
+        {
+            int cards = Me().OfType("card").Count();
+            OpenInventory(game);
+            game.WaitFor("label \"Opens lucky box 1\"");
+            game.Do("click btnUse");
+            game.WaitFor("lblItemCount label \"2\"");
+            game.Do("click btnConfirm");
+            game.WaitFor("Your card box is full.");       // offers to expand the box or sell cards instead
+            Assert.Equal(2, Me().Value("item", "5003"));
+            Assert.Equal(cards, Me().OfType("card").Count());
+        }
+    }
+
+    /// <summary> Craft's only way in is the full menu's craft entry, and the menu hides it when it opens. </summary>
+    [Fact]
+    public void TheFullMenuHidesItsCraftEntry()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnTotalMenu");
+            var menu = game.WaitFor("btnMenuOptions");
+            Assert.DoesNotContain("btnMenuCraft", menu);
+        }
+    }
 }
