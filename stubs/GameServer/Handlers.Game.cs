@@ -95,6 +95,9 @@ namespace GameServerStandIn
             Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
             var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
             rift["Use"] = "3"; rift["State"] = "0";
+            // the weekday dungeon of landmark 4101 (Name = LandMarkID, Use = its trials) and its "Daily" banner
+            Ev("DayDungeon", "4101", new JsonObject())["Use"] = "2";
+            Ev("lobbybanner", "Daily", new JsonObject { ["Order"] = 1, ["Command"] = "LayerMove", ["TargetType"] = "DailyDungeon", ["TargetValue"] = "4101", ["Width"] = 0, ["Height"] = 0 });
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));
