@@ -39,8 +39,10 @@ namespace GameServerStandIn
             On("endbattle", EndBattle);
             On("resultgame", (q, r) =>
             {
-                long value = q.PL("Value");
-                AddCount(q.Account, "character", "karma", Math.Max(0, Math.Min(value * 10, 1000)), Rows(r));
+                // a won mini game (Category 1): Value is its CT_MacroDefenseInfos row, whose ItemRewardID is the prize
+                var game = Tables.Find("CT_MacroDefenseInfos", "Idx", q.PL("Value"));
+                if (q.PL("Category") != 1 || game == null) return 10222;
+                GiveReward(q.Account, game.L("ItemRewardID"), Rows(r));
                 return 0;
             });
             On("enchantcard", EnchantCard);

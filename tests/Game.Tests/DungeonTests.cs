@@ -83,4 +83,62 @@ public class DungeonTests
             Assert.Equal(600102, account.Dungeons.Single().DungeonID);
         }
     }
+    /// <summary>
+    /// A level-20 player (Ki 30, enough for the starter deck) fights the bandit of Bandit Road (every landing a fight)
+    /// after two earlier fights of this session; the third fight's result opens the mini game (CT_MacroDefenseInfos
+    /// RepalyCount 3).
+    /// </summary>
+    static GameServerStandIn.Account FightToTheMiniGame(GameSession game)
+    {
+        var account = GameSession.Server.State.Accounts.Last();
+        WorldMap(game);
+        game.Do("click 4003");
+        game.WaitFor("input_DungeonName label \"Bandit Road\"");
+        game.Do("click btnOK");
+        game.WaitFor("dice/btnDice");
+        game.Do("wait 5");
+        game.Do("click btnDice");
+        game.WaitFor("prefLayoutBattleEncounter");
+        account.Find("character", "level").Count = 20; account.Find("character", "exp").Count = 3800; account.Find("character", "ki").Count = 30;
+        bool got = false;
+        Dorvaria.Japan.RM.GetCharacter().RequestSuccess(c => got = true);
+        for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+        sslProcess.I.dataLocal.BattleCount = 2;
+        game.Do("click btnBattle");
+        game.WaitFor("itemList/Win", 600);               // the mini game's six slots, one of them the prize
+        return account;
+    }
+
+    [Fact]
+    public void TheMiniGameAfterEveryThirdFightGivesItsPrizeForTheWinningSlot()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = FightToTheMiniGame(game);
+            long potions = account.Value("item", "5001");
+            game.Do("click itemList/Win");                  // RM_ResultGame: the game's prize (CT_RewardInfos 3: a Ki potion)
+            game.WaitFor(Localization.Get("PE0964"));
+            Assert.Equal(potions + 1, account.Value("item", "5001"));
+            Assert.Equal(0, sslProcess.I.dataLocal.BattleCount);
+        }
+    }
+
+    [Fact]
+    public void ThreeMissesEndTheMiniGameWithoutItsPrize()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = FightToTheMiniGame(game);
+            long potions = account.Value("item", "5001");
+            foreach (var slot in UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().Where(b => b.gameObject.name == "Lose").Take(3).ToList())
+            {
+                slot.SendMessage("OnClick");                // a tap on a wrong slot: one miss
+                game.Do("wait 1");
+            }
+            game.WaitFor(Localization.Get("PE0963"));
+            game.Do("click OK");                            // back to the lobby
+            game.WaitFor("prefLayoutMain");
+            Assert.Equal(potions, account.Value("item", "5001"));
+        }
+    }
 }
