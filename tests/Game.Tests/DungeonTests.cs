@@ -141,4 +141,40 @@ public class DungeonTests
             Assert.Equal(potions, account.Value("item", "5001"));
         }
     }
+    /// <summary> A registered player whose earlier session left a fight pending on Bandit Road, started and in the lobby. </summary>
+    static GameSession WithAPendingFight(out GameServerStandIn.Account account)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Bl" + id.Substring(1, 4));
+        account = GameSession.Server.State.ByAccount(id);
+        var run = new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 400103, Step = 2, MaxStep = 6, State = 2, InBattle = true };
+        account.Dungeons.Add(run);
+        account.CurrentDungeon = run.Idx;
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        return game;
+    }
+
+    [Fact]
+    public void TheBattleListResumesAPendingFightAtItsEncounter()
+    {
+        GameServerStandIn.Account account;
+        using (var game = WithAPendingFight(out account))
+        {
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_BattleList");
+            game.WaitFor("BattleListItem 0/btnItem/input_DungeonStatus label \"" + Localization.Get("PE0814") + "\"");
+            game.Do("click BattleListItem 0/btnItem");      // the run in a fight: resume it?
+            game.WaitFor(Localization.Get("layoutBattleList0"));
+            game.Do("click OK");                             // RM_InDungeon resumes the run, RM_GetBattle, the encounter
+            game.WaitFor("prefLayoutBattleEncounter");
+            game.WaitFor("Bandit");
+            var run = account.Dungeons.Single();
+            Assert.Equal(400103, run.DungeonID);
+            Assert.Equal(2, run.State);
+            Assert.Equal(2, run.Step);
+        }
+    }
 }
