@@ -177,4 +177,22 @@ public class DungeonTests
             Assert.Equal(2, run.Step);
         }
     }
+    [Fact]
+    public void TheBattleListsRaidTabShowsAnotherPlayersOpenRaid()
+    {
+        var hostId = GameSession.NewId();
+        GameSession.Register(hostId, "Rh" + hostId.Substring(1, 4));
+        var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + hostId + "\"}}")["AuthKey"];
+        long eventIdx = GameSession.Server.State.Raids.Count >= 0 ? (long)GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Category\":1}}")["Rows"].AsArray().First(e => (string)e["Type"] == "raid")["Idx"] : 0;
+        Assert.Equal(0, (int)GameSession.Server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"EventIdx\":" + eventIdx + ",\"Policy\":1}}")["Error"]);   // a public room
+        using (var game = GameSession.InLobby())
+        {
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_BattleList");
+            game.WaitFor("category_raid");
+            game.Do("click category_raid");                  // the open rooms (RM_GetRaid 1)
+            game.WaitFor("BattleRaidItem 0/layerMain/inputMaker label \"" + string.Format(Localization.Get("ctrlBattleList_Item2"), "Rh" + hostId.Substring(1, 4)) + "\"");
+            Assert.Contains("BattleRaidItem 0/layerMain/btnMsg [click]", game.Screen());
+        }
+    }
 }
