@@ -21,6 +21,9 @@ public class DungeonTests
             game.WaitFor("btnDailyDungeon");
             game.Do("click btnDailyDungeon");            // the DayDungeon event's banner opens the weekday dungeon
             game.WaitFor("dailyDungeon-1/input_Step label \"Step 2\"");
+            game.Do("click btnInfo");                    // the shrine's boss (unitDDailyDungeonInfo)
+            game.WaitFor("lblMonsterName label \"A wild creature\"");
+            game.Do("click btnClose");
             game.Do("click dailyDungeon-1");             // Shrine Trial 2 opens at level 30
             game.WaitFor(string.Format(Localization.Get("ctrlDailyDungeon_Item1"), 30));
             Assert.Empty(account.Dungeons);
