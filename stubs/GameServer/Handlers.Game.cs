@@ -659,7 +659,10 @@ namespace GameServerStandIn
                         break;
                     case 4:
                     case 6: end["DiceEndType"] = 3; run.State = 2; break;
-                    case 5: end["DiceEndType"] = 6; run.State = 2; break;
+                    case 5:   // another player's house: its owner's deck (any other player with a deck) defends it
+                        end["DiceEndType"] = 6; run.State = 2;
+                        run.EnemyMID = State.Accounts.Where(x => x != a && x.OfType("deck").Any()).OrderBy(_ => Random.Next()).Select(x => x.MID).FirstOrDefault();
+                        break;
                     case 7:   // collection coins
                         long before = Rank(a, "COIN", "FIRST");
                         AddRank(a, "COIN", "FIRST", count);
@@ -736,10 +739,11 @@ namespace GameServerStandIn
             if (run == null) return 10212;
             r["Battle"] = new JsonObject
             {
-                ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
+                ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.EnemyMID > 0 ? "PVP" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
-            if (!Eq(run.Type, "Arena")) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
+            if (!Eq(run.Type, "Arena") && run.EnemyMID <= 0) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
+            else if (!Eq(run.Type, "Arena")) r["Battle"]["Level"] = Char(State.ByMID(run.EnemyMID) ?? q.Account, "level");
             return 0;
         }
 
@@ -805,6 +809,7 @@ namespace GameServerStandIn
             r["EnemyHp"] = cat == 1 ? 0 : q.PL("HP");
             run.InBattle = false;
             run.Enemies = null;
+            if (!Eq(run.Type, "Arena")) run.EnemyMID = 0;   // a house's fight is over
             bool arena = Eq(run.Type, "Arena");
             if (cat == 1)
             {

@@ -198,4 +198,33 @@ public class DungeonTests
             Assert.Contains("BattleRaidItem 0/layerMain/btnMsg [click]", game.Screen());
         }
     }
+    [Fact]
+    public void ALandingOnAnotherPlayersHouseInTheWeekdayDungeonMeetsItsOwner()
+    {
+        using (GameSession.InLobby()) { }                  // a player whose house (the deck his first session saved) can be met
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            WorldMap(game);
+            game.WaitFor("btnDailyDungeon");
+            game.Do("click btnDailyDungeon");
+            game.WaitFor("dailyDungeon-0");
+            game.Do("click dailyDungeon-0");
+            game.WaitFor("dice/btnDice");
+            game.Do("wait 5");
+            game.Do("click btnDice");                        // every landing of Shrine Trial 1 is another player's house
+            game.WaitFor("prefLayoutDailyDungeonEncounter");
+            var run = account.Dungeons.Single();
+            var owner = GameSession.Server.State.ByMID(run.EnemyMID);
+            Assert.NotNull(owner);
+            Assert.NotSame(account, owner);
+            game.WaitFor("otherInput_Name label \"" + owner.Name + "\"");    // RM_GetBattle PVP: the owner and his deck
+            Assert.Equal(2, run.State);
+            long ki = account.Value("character", "ki");
+            game.Do("click btnBattle");                      // the starter deck costs more Ki than a level-1 player has: refused
+            game.Do("wait 3");
+            Assert.DoesNotContain("prefLayoutNewBattle", game.Screen());
+            Assert.Equal(ki, account.Value("character", "ki"));
+        }
+    }
 }
