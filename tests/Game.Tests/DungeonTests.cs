@@ -220,8 +220,12 @@ public class DungeonTests
             Assert.NotSame(account, owner);
             game.WaitFor("otherInput_Name label \"" + owner.Name + "\"");    // RM_GetBattle PVP: the owner and his deck
             Assert.Equal(2, run.State);
+            account.Find("character", "ki").Count = 5;         // less than the starter deck's cost
+            bool got = false;
+            Dorvaria.Japan.RM.GetCharacter().RequestSuccess(c => got = true);
+            for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
             long ki = account.Value("character", "ki");
-            game.Do("click btnBattle");                      // the starter deck costs more Ki than a level-1 player has: refused
+            game.Do("click btnBattle");                      // the deck costs more Ki than the player has: refused
             game.Do("wait 3");
             Assert.DoesNotContain("prefLayoutNewBattle", game.Screen());
             Assert.Equal(ki, account.Value("character", "ki"));
