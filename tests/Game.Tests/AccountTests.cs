@@ -55,11 +55,8 @@ public class AccountTests
             Assert.Equal(300101, (int)sslProcess.I.dataLocal.current_Dungeon.DungeonID);
             Assert.DoesNotContain("btnSkipAll", game.Screen());   // skip only for admins or with the test switch
         }
-        using (var again = new GameSession(id))                 // the next login finishes the tutorial (step 10)
+        using (var again = GameSession.LogIn(id))   // the next login finishes the tutorial (step 10)
         {
-            again.WaitFor("btnNext");
-            again.Do("click btnNext");
-            again.WaitFor("prefLayoutMain");
             Assert.Equal(10, GameSession.Server.State.ByAccount(id).Value("tutorial", "save"));
         }
     }

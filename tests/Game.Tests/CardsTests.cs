@@ -18,10 +18,7 @@ public class CardsTests
         var rows = string.Join(",", items.Select(i => "{\"Operration\":12,\"Type\":\"item\",\"Name\":\"" + i + "\",\"Count\":1}").Concat(cards.Select(c => "{\"Operration\":2,\"Type\":\"card\",\"Name\":\"" + c + "\",\"Count\":1,\"Attribute\":\"{\\\"Rank\\\":0,\\\"Lock\\\":0,\\\"Exp\\\":0}\"}")));
         if (rows.Length > 0) Assert.Equal(0, (int)GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[" + rows + "]}")["Error"]);
         account = GameSession.Server.State.ByAccount(id);
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
+        var game = GameSession.LogIn(id);
         game.Do("wait 5");
         return game;
     }

@@ -153,11 +153,7 @@ public class DungeonTests
         var run = new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 400103, Step = 2, MaxStep = 6, State = 2, InBattle = true };
         account.Dungeons.Add(run);
         account.CurrentDungeon = run.Idx;
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
+        return GameSession.LogIn(id);
     }
 
     [Fact]

@@ -14,11 +14,7 @@ public class EconomyTests
         var id = GameSession.NewId();
         GameSession.Register(id, "P" + id.Substring(1, 6));
         setup(GameSession.Server.State.ByAccount(id));
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
+        return GameSession.LogIn(id);
     }
 
     static void OpenSingleSummon(GameSession game)

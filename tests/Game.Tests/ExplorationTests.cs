@@ -40,11 +40,7 @@ public class ExplorationTests
         var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
         GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"character\",\"Name\":\"ki\",\"Count\":" + ki + "}"
             + (potions > 0 ? ",{\"Operration\":11,\"Type\":\"item\",\"Name\":\"5001\",\"Count\":" + potions + "}" : "") + "]}");
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
+        return GameSession.LogIn(id);
     }
 
     [Fact]

@@ -9,7 +9,7 @@ public class FriendInfoTests
     {
         var id = GameSession.NewId();
         GameSession.Register(id, name + id.Substring(1, 4));
-        using (var game = new GameSession(id)) { game.WaitFor("btnNext"); game.Do("click btnNext"); game.WaitFor("prefLayoutMain"); }
+        using (GameSession.LogIn(id)) { }
         return GameSession.Server.State.ByAccount(id);
     }
 

@@ -9,7 +9,7 @@ public class FriendsMailTests
     {
         var id = GameSession.NewId();
         GameSession.Register(id, name + id.Substring(1, 4));
-        using (var game = new GameSession(id)) { game.WaitFor("btnNext"); game.Do("click btnNext"); game.WaitFor("prefLayoutMain"); }
+        using (GameSession.LogIn(id)) { }
         return id;
     }
 
@@ -35,11 +35,8 @@ public class FriendsMailTests
             game.Do("click OK");
             game.Do("wait 3");
         }
-        using (var game = new GameSession(bob))
+        using (var game = GameSession.LogIn(bob))
         {
-            game.WaitFor("btnNext");
-            game.Do("click btnNext");
-            game.WaitFor("prefLayoutMain");
             game.Do("click btnFriend");
             game.WaitFor("category_add");
             game.Do("click category_add");
@@ -67,15 +64,6 @@ public class FriendsMailTests
         });
     }
 
-    static GameSession LogIn(string id)
-    {
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
-    }
-
     [Fact]
     public void AMailSentToAFriendIsReadAndDeletedByThem()
     {
@@ -94,7 +82,7 @@ public class FriendsMailTests
             game.WaitFor(Localization.Get("layoutMessenger5"));
         }
         Assert.Equal("Hello_Bob!", Assert.Single(bob.Mails).Content);
-        using (var game = LogIn(bob.AccountID))
+        using (var game = GameSession.LogIn(bob.AccountID))
         {
             game.Do("click btnMessenger");
             game.WaitFor("btnSend");
@@ -119,7 +107,7 @@ public class FriendsMailTests
         var me = Account(id);
         Gift(me, 300);
         long before = me.Value("character", "karma");
-        using (var game = LogIn(id))
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("click btnMessenger");
             game.WaitFor("list/0/Summary/lblSummary label \"Gift\"");
@@ -140,7 +128,7 @@ public class FriendsMailTests
         Gift(me, 100);
         Gift(me, 200);
         long before = me.Value("character", "karma");
-        using (var game = LogIn(id))
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("click btnMessenger");
             game.WaitFor("list/1/Summary/lblSummary");

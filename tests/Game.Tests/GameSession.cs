@@ -51,7 +51,13 @@ public sealed class GameSession : IDisposable
     {
         var id = NewId();
         Register(id, nickname ?? "P" + id.Substring(1, 6));
-        var game = new GameSession(id);
+        return LogIn(id);
+    }
+
+    /// <summary> The game started for an account that exists, logged in from the title to the lobby. </summary>
+    public static GameSession LogIn(string dmmId)
+    {
+        var game = new GameSession(dmmId);
         game.WaitFor("btnNext");
         game.Do("click btnNext");
         game.WaitFor("prefLayoutMain");

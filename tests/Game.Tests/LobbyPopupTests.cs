@@ -60,11 +60,8 @@ public class LobbyPopupTests
             sslSuddenDialogManager.TodayPopup = false;
             var id = GameSession.NewId();
             GameSession.Register(id, "P" + id.Substring(1, 6));
-            using (var game = new GameSession(id))
+            using (var game = GameSession.LogIn(id))
             {
-                game.WaitFor("btnNext");
-                game.Do("click btnNext");
-                game.WaitFor("prefLayoutMain");
                 test(game, id);
             }
         }
@@ -247,11 +244,8 @@ public class LobbyPopupTests
     public void AFriendsSocialRaidNoticeRollsInTheBottomTickerAndNoticeUpdaterTakesItOff()
     {
         var (host, me, id) = Friends();
-        using (var game = new GameSession(id))
+        using (var game = GameSession.LogIn(id))
         {
-            game.WaitFor("btnNext");
-            game.Do("click btnNext");
-            game.WaitFor("prefLayoutMain");
             game.Do("wait 2");
             OpenSocialRaid(host);
             Assert.Single(me.Mails, x => x.Category == "notice");   // the host's friend is told
@@ -272,11 +266,8 @@ public class LobbyPopupTests
         var (host, me, id) = Friends();
         OpenSocialRaid(host);
         var other = GameSession.Server.State.ByAccount(id).Mails.Where(x => x.Category != "notice").Select(x => x.Idx).ToList();
-        using (var game = new GameSession(id))
+        using (var game = GameSession.LogIn(id))
         {
-            game.WaitFor("btnNext");
-            game.Do("click btnNext");
-            game.WaitFor("prefLayoutMain");
             game.Do("wait 2");
             Assert.DoesNotContain(me.Mails, x => x.Category == "notice");
             Assert.Equal(other, me.Mails.Where(x => x.Category != "notice").Select(x => x.Idx).ToList());   // no other mail is touched

@@ -11,11 +11,7 @@ public class OutpostTests
         GameSession.Register(id, "P" + id.Substring(1, 6));
         account = GameSession.Server.State.ByAccount(id);
         setup?.Invoke(account);
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
+        return GameSession.LogIn(id);
     }
 
     /// <summary> House 3, which no test gives outpost points: it never holds the outpost, so its players see the raid panel. </summary>

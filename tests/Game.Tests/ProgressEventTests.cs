@@ -4,15 +4,6 @@ using Xunit;
 /// <summary> Issue 18, continued: the collection-coin event, daily and season achievements, quest shortcuts, buffs. </summary>
 public class ProgressEventTests
 {
-    static GameSession LogIn(string id)
-    {
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
-    }
-
     [Fact]
     public void TheCoinCounterOpensTheCoinEventWithItsRankingAndRewards()
     {
@@ -22,7 +13,7 @@ public class ProgressEventTests
         account.Ranks["COIN/FIRST"] = 15;                      // coins of the first round, collected in the event dungeon
         account.Ranks["COIN/ALL"] = 15;
         long karma = account.Value("character", "karma");
-        using (var game = LogIn(id))
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("wait 2");
             // 15 coins reach the first threshold (10): its reward is taken at login
@@ -53,7 +44,7 @@ public class ProgressEventTests
         account.Ranks["COIN/FIRST"] = 9;
         account.Ranks["COIN/ALL"] = 9;
         long karma = account.Value("character", "karma");
-        using (var game = LogIn(id))
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("wait 2");
             Assert.DoesNotContain(account.Logs, l => l.Type == "collectioncoin");
@@ -103,7 +94,7 @@ public class ProgressEventTests
         long idx = (long)events.First(e => (string)e["Type"] == "dairydata" && (string)e["Name"] == "ShopCount")["Idx"];
         account.EventCounts[idx] = 1;                                  // reached, its reward not taken
         account.EventDays[idx] = System.DateTime.Now;
-        using (var game = LogIn(id))
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("click btnTotalMenu");
             game.WaitFor("btnMenuAchievement");
@@ -125,7 +116,7 @@ public class ProgressEventTests
         account.Find("character", "level").Count = level;
         foreach (var quest in questsDone)
             account.Logs.Add(new GameServerStandIn.LogRow { Idx = GameSession.Server.State.NewIdx(), Type = "clearquest", Name = quest, Created = System.DateTime.Now });
-        return LogIn(id);
+        return GameSession.LogIn(id);
     }
 
     /// <summary> Closes the achievement reached at login, reads the quest's story and waits for the quest popup. </summary>
@@ -173,7 +164,7 @@ public class ProgressEventTests
         GameSession.Register(id, "H" + id.Substring(1, 6));
         var account = GameSession.Server.State.ByAccount(id);
         GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + account.AuthKey + "\",\"Items\":[{\"Operration\":12,\"Type\":\"item\",\"Name\":\"1200001\",\"Count\":1}]}");
-        using (var game = LogIn(id))
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("click btnMyInfo");
             game.WaitFor("btnCharm");
@@ -197,7 +188,7 @@ public class ProgressEventTests
     {
         var topID = GameSession.NewId();
         GameSession.Register(topID, "T" + topID.Substring(1, 6));
-        using (var game = LogIn(topID)) { }                            // played once: its first deck
+        using (var game = GameSession.LogIn(topID)) { }                            // played once: its first deck
         var top = GameSession.Server.State.ByAccount(topID);
         top.Ranks["COIN/FIRST"] = 100000;
         top.Ranks["COIN/ALL"] = 100000;

@@ -13,11 +13,7 @@ public class ProgressTests
         GameSession.Register(id, "Q" + id.Substring(1, 6));
         account = GameSession.Server.State.ByAccount(id);
         account.Find("character", "level").Count = level;
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
+        return GameSession.LogIn(id);
     }
 
     [Fact]

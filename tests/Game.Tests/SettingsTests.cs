@@ -3,15 +3,6 @@ using Xunit;
 /// <summary> Issue 20: options, story replay and the developer tools, driven from the lobby. </summary>
 public class SettingsTests
 {
-    static GameSession Start(string id)
-    {
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
-    }
-
     static void OpenOptions(GameSession game)
     {
         game.Do("click btnTotalMenu");
@@ -25,7 +16,7 @@ public class SettingsTests
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "Opt" + id.Substring(1, 5));
-        using (var game = Start(id))
+        using (var game = GameSession.LogIn(id))
         {
             OpenOptions(game);
             Assert.Contains("bg_BGSound sprite Icon_BGM_ON", game.Screen());
@@ -38,7 +29,7 @@ public class SettingsTests
             Assert.Contains("bg_DPLock sprite Icon_Screen_Sleep", screen);
             Assert.Contains("\"pushadmin\":\"0\"", GameSession.Server.State.ByAccount(id).DeviceAttribute);
         }
-        using (var game = Start(id))
+        using (var game = GameSession.LogIn(id))
         {
             OpenOptions(game);
             var screen = game.Screen();
@@ -68,7 +59,7 @@ public class SettingsTests
         var id = GameSession.NewId();
         GameSession.Register(id, "Adm" + id.Substring(1, 5));
         GameSession.Server.State.ByAccount(id).AdminType = 1;
-        using (var game = Start(id))
+        using (var game = GameSession.LogIn(id))
         {
             Assert.Equal(1, Dorvaria.Japan.LocalDataManager.I.GetOpenAdminTool());   // RM_GetAdmin after login
             OpenOptions(game);

@@ -48,11 +48,8 @@ public class StartTests
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "Old" + id.Substring(1, 4));
-        using (var game = new GameSession(id))
+        using (var game = GameSession.LogIn(id))
         {
-            game.WaitFor("btnNext");
-            game.Do("click btnNext");
-            game.WaitFor("prefLayoutMain");
             Assert.Equal(GameSession.Server.State.ByAccount(id).MID, (long)DB_Account.I.MID);
         }
     }
