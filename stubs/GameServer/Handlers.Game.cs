@@ -270,7 +270,7 @@ namespace GameServerStandIn
             }
             Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
             Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
-            Add("ApShop", "ap", "character", "ap", 1, "character", "dina", 10);
+            Add("ApShop", "ap", "character", "ap", 5, "character", "dina", 10);   // the arena's free ticket count (its charge dialog says so)
             Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
             Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
             Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);

@@ -31,7 +31,7 @@ namespace GameServerStandIn
             On("sendmessage", SendMessage);
             On("getrank", GetRank);
             On("setrank", SetRank);
-            On("getrankinfo", (q, r) => 0);
+            On("getrankinfo", GetRankInfo);
             On("getrankreward", (q, r) => 0);
             On("getarenaenemys", GetArenaEnemys);
         }
@@ -419,6 +419,37 @@ namespace GameServerStandIn
                         break;
                     }
             }
+            return 0;
+        }
+
+        /// <summary>
+        /// getrankinfo: the season of a ranking Type (DB_RankInfo rows); for "ARENA" the season of the
+        /// month now running (season = the "season" event's Name), with the six reward tiers the reward screen shows.
+        /// </summary>
+        int GetRankInfo(Request q, JsonObject r)
+        {
+            var type = q.P("Type") ?? string.Empty;
+            if (!Eq(type, "ARENA")) return 0;
+            var season = Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), "season"));
+            var now = DateTime.Now;
+            var start = new DateTime(now.Year, now.Month, 1);
+            var end = start.AddMonths(1);
+            JsonObject Tier(string name, long potions, long boxes) => new JsonObject
+            {
+                ["Name"] = name,
+                ["Items"] = new JsonArray(new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5001", ["ItemCount"] = potions }, new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5003", ["ItemCount"] = boxes }),
+            };
+            var attr = new JsonObject
+            {
+                ["Attr"] = new JsonObject { ["RewardCount"] = 6, ["Name"] = "Season " + (Json.Str(season?["Name"]) ?? "1"), ["Date"] = start.ToString("yyyy/MM/dd") + " - " + end.ToString("yyyy/MM/dd") },
+                ["Rewards"] = new JsonArray(Tier("1st", 10, 5), Tier("2nd", 8, 4), Tier("3rd - 10th", 6, 3), Tier("11th - 50th", 4, 2), Tier("51st - 100th", 2, 1), Tier("101st -", 1, 1)),
+            };
+            Rows(r).Add(new JsonObject
+            {
+                ["Idx"] = 1, ["Type"] = "ARENA", ["Name"] = Json.Str(season?["Name"]) ?? "1", ["Sort"] = 1, ["Number"] = 1, ["State"] = 1, ["RepeatType"] = 0,
+                ["Date_Start"] = UnixMs(start), ["Date_End"] = UnixMs(end), ["Cache_Refresh"] = 0, ["Cache_Initdata"] = 0,
+                ["Attribute"] = attr.ToJsonString(Json.Options), ["LinkIdx"] = 0, ["Created"] = Json.Time(start), ["Modified"] = Json.Time(start),
+            });
             return 0;
         }
 

@@ -63,4 +63,64 @@ public class ArenaRaidTests
             Assert.DoesNotContain(me.Dungeons, d => d.Type == "Arena");
         }
     }
+
+    /// <summary> A level 30 player with no arena tickets (AP) and the given free dina, in the arena lobby. </summary>
+    static GameSession InArenaWithoutTickets(long dina, out GameServerStandIn.Account me)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "P" + id.Substring(1, 6));
+        me = GameSession.Server.State.ByAccount(id);
+        me.Find("character", "level").Count = 10;
+        me.Find("character", "ap").Count = 0;
+        me.Find("character", "cash").Count = dina;
+        var game = new GameSession(id);
+        game.WaitFor("btnNext");
+        game.Do("click btnNext");
+        game.WaitFor("prefLayoutMain");
+        game.Do("click btnAdventure"); game.Do("wait 1");
+        game.Do("click btnAdventure_Arena");
+        game.WaitFor("labelFreeRideRestCount label \"0\"");
+        return game;
+    }
+
+    /// <summary>
+    /// The season (RM_GetRankInfo) shows its name and dates and, on btnSeasonReward, its reward tiers; with no
+    /// tickets the charge button buys the free ticket count for dina (RM_BuyShop, AP shop) and the battle button returns.
+    /// </summary>
+    [Fact]
+    public void ArenaSeasonRewardsAndTicketCharge()
+    {
+        using (var game = InArenaWithoutTickets(100, out var me))
+        {
+            Assert.Contains("lblSeasonInfo label \"Season 1\"", game.Screen());
+            game.Do("click btnSeasonReward");
+            var rewards = game.WaitFor("Gold/Rewards/Reward_0/lbl_Name label \"Ki Potion\"");
+            Assert.Contains("Gold/lbl_Ranking label \"1st\"", rewards);
+            game.Do("click btnClose");
+            game.WaitFor("btnCharge");
+            game.Do("click btnCharge");
+            game.WaitFor("Buy tickets for 10? (5 tickets)");
+            game.Do("click dlg_Root/Attention");
+            var screen = game.WaitFor("labelFreeRideRestCount label \"5\"");
+            Assert.Equal(5, me.Value("character", "ap"));
+            Assert.Equal(90, me.Value("character", "cash"));
+            Assert.Contains("prefLayoutArena(Clone)/btnBattle [click]", screen);
+        }
+    }
+
+    /// <summary> Without the dina the server refuses the ticket purchase: no ticket, no dina taken. </summary>
+    [Fact]
+    public void ArenaTicketChargeIsRefusedWithoutDina()
+    {
+        using (var game = InArenaWithoutTickets(0, out var me))
+        {
+            game.Do("wait 5");   // the lobby's checks settle first
+            game.Do("click btnCharge");
+            game.WaitFor("Buy tickets for 10? (5 tickets)");
+            game.Do("click dlg_Root/Attention");
+            game.WaitFor("Not enough to do this.");
+            Assert.Equal(0, me.Value("character", "ap"));
+            Assert.Contains("labelFreeRideRestCount label \"0\"", game.Screen());
+        }
+    }
 }
