@@ -104,11 +104,13 @@ namespace GameServerStandIn
                 ["Info"] = new JsonObject { ["DungeonID"] = raidDungeon, ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 5 },
                 ["Cost"] = new JsonObject
                 {
-                    ["Call"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
+                    ["Call"] = new JsonObject { ["Type"] = "item", ["Name"] = "1100001", ["Count"] = 1 },   // the social raid key (DB_RaidInfo.GetRaidInfo finds the raid by it)
                     ["ENTER"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
                 },
                 ["Match"] = new JsonObject { ["BossHP"] = 100000 },
             });
+            // the season's cards (DB_CardMultiple "season"): the main cards of the holies, which a raid takes along as mix cards
+            Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(t => t.L("CardID") > 1000 && t.L("CardID") < 1006).Select(t => (JsonNode)new JsonObject { ["ID"] = t.L("CardID"), ["Multi"] = 1.5, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
             // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
             var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
             var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });

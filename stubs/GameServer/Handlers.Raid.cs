@@ -34,7 +34,7 @@ namespace GameServerStandIn
             On("getoccupyresult", (q, r) => 0);
         }
 
-        /// <summary> The raid event of the default events: a social raid with a soul stone cost to call and to enter. </summary>
+        /// <summary> The raid event of the default events: a social raid that a raid key item calls and a soul stone enters. </summary>
         JsonObject RaidEvent(long eventIdx)
         {
             return Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), "raid") && (eventIdx <= 0 || Json.Long(e["Idx"]) == eventIdx));

@@ -1,15 +1,18 @@
+using System.Linq;
+using GameServerStandIn;
 using Xunit;
 
 public class SocialRaidTests
 {
-    static GameSession InLobbyAtLevel30(System.Action<GameServerStandIn.Account> set, out GameServerStandIn.Account account)
+    /// <summary> A level 30 player holding raid keys (item 1100001), soul stones and Ki, in the lobby. </summary>
+    static GameSession InLobbyWithKeys(long keys, out Account me)
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "P" + id.Substring(1, 6));
-        account = GameSession.Server.State.ByAccount(id);
-        account.Find("character", "level").Count = 30;
-        account.Find("character", "ki").Count = 40;
-        set(account);
+        me = GameSession.Server.State.ByAccount(id);
+        me.Find("character", "level").Count = 30;
+        me.Find("character", "ki").Count = 40;
+        if (keys > 0) me.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "1100001", Count = keys });
         var game = new GameSession(id);
         game.WaitFor("btnNext");
         game.Do("click btnNext");
@@ -18,24 +21,22 @@ public class SocialRaidTests
     }
 
     [Fact]
-    public void ArenaApCharge()
+    public void SocialRaidExplore()
     {
-        using (var game = InLobbyAtLevel30(a => a.Find("character", "ap").Count = 0, out var me))
+        using (var game = InLobbyWithKeys(1, out var me))
         {
-            game.Do("click btnAdventure"); game.Do("wait 1");
-            game.Do("click btnAdventure_Arena");
-            System.Console.WriteLine(game.WaitFor("lblRanking label"));
-            game.Do("click btnSeasonReward");
+            game.Do("wait 5");
+            game.Do("click btnSRItem");
             game.Do("wait 2");
-            System.Console.WriteLine(game.Screen());
-            game.Do("click btnClose");
-            game.Do("wait 2");
-            game.Do("click btnCharge");
-            game.Do("wait 2");
-            game.Do("click dlg_Root/Attention");
-            game.Do("wait 2");
-            System.Console.WriteLine(game.Screen());
-            System.Console.WriteLine("ap " + me.Value("character","ap"));
+            System.Console.WriteLine("S1" + game.Screen());
+            game.Do("click dlg_Root/btnOK");
+            game.Do("wait 10");
+            System.Console.WriteLine("S2" + game.Screen());
+            game.Do("wait 30");
+            System.Console.WriteLine("S3" + game.Screen());
+            System.Console.WriteLine("INRAID " + Dorvaria.Japan.DB_Raid.InRaidIdx + " created " + Dorvaria.Japan.DB_CreatedSocialRaid.I.Count + " keys " + string.Join(",", System.Linq.Enumerable.Select(Dorvaria.Japan.DB_CreatedSocialRaid.I, kv => kv.Key + "=" + (kv.Value == null ? "null" : kv.Value.GetType().Name))));
+            System.Console.WriteLine("keys " + me.Value("item", "1100001") + " raids " + GameSession.Server.State.Raids.Count(r => r.HostMID == me.MID));
+            System.Console.WriteLine(game.Log.ToString());
         }
     }
 }
