@@ -107,7 +107,7 @@ namespace GameServerStandIn
                     ["Call"] = new JsonObject { ["Type"] = "item", ["Name"] = "1100001", ["Count"] = 1 },   // the social raid key (DB_RaidInfo.GetRaidInfo finds the raid by it)
                     ["ENTER"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
                 },
-                ["Match"] = new JsonObject { ["BossHP"] = 100000 },
+                ["Match"] = new JsonObject { ["BossHP"] = 500 },   // the boss's HP at level 1 (CT_RaidStatInfos)
             });
             // the season's cards (DB_CardMultiple "season"): the main cards of the holies, which a raid takes along as mix cards
             Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(t => t.L("CardID") > 1000 && t.L("CardID") < 1006).Select(t => (JsonNode)new JsonObject { ["ID"] = t.L("CardID"), ["Multi"] = 1.5, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });

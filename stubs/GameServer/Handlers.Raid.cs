@@ -65,7 +65,7 @@ namespace GameServerStandIn
                 ["Idx"] = raid.Idx, ["InfoIdx"] = raid.EventIdx, ["MID"] = raid.HostMID, ["ServerName"] = "standin", ["Host"] = "127.0.0.1", ["Port"] = Port,
                 ["Level"] = raid.Level, ["State"] = raid.State, ["Attribute"] = attr.ToJsonString(Json.Options),
                 ["Created"] = Json.Time(raid.Created), ["Modified"] = Json.Time(DateTime.Now),
-                ["EndTime"] = Math.Max(0, (long)(raid.EndTime - DateTime.Now).TotalMilliseconds),
+                ["EndTime"] = UnixMs(raid.EndTime),   // when the room closes, ms since 1970 (DB_Raid.Row.EndTime)
             };
         }
 
