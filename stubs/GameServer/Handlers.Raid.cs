@@ -26,7 +26,7 @@ namespace GameServerStandIn
             On("setraid", SetRaid);
             On("getraidmemberinfo", (q, r) => RaidMembers(q, r, q.Items.Count > 0 ? Json.Long(q.Items[0]["RoomIdx"]) : q.PL("RoomIdx")));
             On("getraidmemberstate", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
-            On("getraidroommember", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
+            On("getraidroommember", (q, r) => RaidMembers(q, r, q.Items.Count > 0 ? Json.Long(q.Items[0]["RoomIdx"]) : q.PL("RoomIdx")));   // RM_GetRaidMemberInfo: the room in its first item
             On("getraidrewardinfo", GetRaidRewardInfo);
             On("getoutpoststate", (q, r) => 0);
             On("getoccupystate", (q, r) => 0);

@@ -27,11 +27,13 @@ public class SocialRaidTests
     static Raid[] RaidsOf(Account me) { return GameSession.Server.State.Raids.Where(r => r.HostMID == me.MID).ToArray(); }
 
     /// <summary>
-    /// The Ki bar's raid key button → the key dialog (the keys held) → OK: the raid server (the stand-in on
-    /// loopback) opens a room with the boss at full HP and the player its member, the key is spent, and the raid's intro shows.
+    /// The Ki bar's raid key button → the key dialog (the keys held) → OK: the raid server (the stand-in on loopback)
+    /// opens a room with the boss at full HP, the key is spent; after the intro the battle's hits (RM_SetRaid) bring the
+    /// boss's HP that the server holds down until it falls; the result ranks the members by damage, the server closes
+    /// the room and mails the reward; confirm returns to the lobby.
     /// </summary>
     [Fact]
-    public void ARaidKeyCallsASocialRaid()
+    public void ARaidKeyCallsASocialRaidWhoseBossFalls()
     {
         using (var game = InLobbyWithKeys(30, 1, false, out var me))
         {
@@ -40,10 +42,21 @@ public class SocialRaidTests
             game.Do("click dlg_Root/btnOK");
             game.WaitFor("prefLayoutSocialRaidEncounter");
             var raid = Assert.Single(RaidsOf(me));
-            Assert.Equal(1, raid.State);
             Assert.Equal(raid.MaxHP, raid.HP);
-            Assert.Equal(me.MID, Assert.Single(raid.Members).MID);
             Assert.Equal(0, me.Value("item", "1100001"));
+            // a hit lowers the HP on the boss's panel; the turn's sync (RM_SetRaid) lowers the HP the server holds
+            game.WaitFor("enemy/status/inputHP label \"4", 120);
+            for (int t = 0; t < 30 && raid.HP == raid.MaxHP; t++) game.Do("wait 1");
+            Assert.InRange(raid.HP, 1, raid.MaxHP - 1);
+            var result = game.WaitFor("userPer label", 400);
+            Assert.Equal(0, raid.HP);
+            Assert.Equal(2, raid.State);
+            Assert.Contains("BattleItem 0/lblName label \"" + me.Name + "\"", result);
+            Assert.Contains("BattleItem 0/lblDamage label \"500\"", result);
+            var mail = Assert.Single(me.Mails, m => m.Category == "reward" && m.Content == "raid");
+            Assert.Contains(mail.Items, e => e.Kind == "karma" && e.Count > 0);
+            game.Do("click btnConfirm");
+            game.WaitFor("prefLayoutMain");
         }
     }
 
