@@ -109,12 +109,11 @@ namespace GameServerStandIn
                 },
                 ["Match"] = new JsonObject { ["BossHP"] = 500 },   // the boss's HP at level 1 (CT_RaidStatInfos)
             });
-            // the season's cards (DB_CardMultiple "season"): the main cards of the holies, which a raid takes along as mix cards
-            Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(t => t.L("CardID") > 1000 && t.L("CardID") < 1006).Select(t => (JsonNode)new JsonObject { ["ID"] = t.L("CardID"), ["Multi"] = 1.5, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
             // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
             var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
             var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
             arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = (arenaDungeon == null ? 0 : arenaDungeon.L("DungeonID")).ToString();
+            AddOutpostEvents(Ev);
             foreach (long id in new long[] { 100, 200, 300 })
             {
                 var p = Tables.Find("CT_PlayerInfos", "PlayerID", id);
@@ -149,7 +148,7 @@ namespace GameServerStandIn
                     found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
                 }
             foreach (var e in found.ToList())
-                if (sent.Add(Json.Long(e["Idx"]))) rows.Add(e.DeepClone());
+                if (sent.Add(Json.Long(e["Idx"]))) { var row = (JsonObject)e.DeepClone(); OutpostDungeonFor(q.Account, row); rows.Add(row); }
             return 0;
         }
 
@@ -238,7 +237,7 @@ namespace GameServerStandIn
         // ---------------------------------------------------------------- shops
         /// <summary>
         /// The shop catalogue: shops.json in the data folder (a list of DB_Shop rows), else one made
-        /// from the tables: items for karma (ItemShop), soul stones, AP, card slots and karma for
+        /// from the tables: items for karma (ItemShop), soul stones, AP, the fifth deck, card slots and karma for
         /// cash (the free in-game currency), and cash packs for yen (CashShop, never paid).
         /// </summary>
         List<JsonObject> Shops()
@@ -273,7 +272,7 @@ namespace GameServerStandIn
             Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
             Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
             Add("ApShop", "ap", "character", "ap", 5, "character", "dina", 10);   // the arena's free ticket count (its charge dialog says so)
-            Add("DeckShop", "cardbox", "character", "cardbox", 5, "character", "dina", 20);
+            Add("DeckShop", "deck", "character", "deck", 1, "character", "dina", 20);   // the fifth deck (DB_Character.DeckEx)
             Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
             Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);
             // CraftShop: one row whose Product/Pays list the craft slots 1-5 in order (layoutCraft shows
@@ -546,6 +545,7 @@ namespace GameServerStandIn
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
                 run = new DungeonRun { Idx = State.NewIdx(), Type = type, DungeonID = id, Step = 0, MaxStep = rooms, State = 1, EnemyMID = q.PL("EnemyMID") };
                 if (Eq(type, "Arena")) { run.State = 2; run.InBattle = true; }
+                if (Eq(type, "Outpost")) CountOutpostDungeonEntry(a, id);
                 a.Dungeons.Add(run);
             }
             a.CurrentDungeon = run.Idx;
@@ -788,8 +788,9 @@ namespace GameServerStandIn
 
         /// <summary>
         /// endbattle (the client fights; the server books it): 1 win gives exp and karma by the
-        /// dungeon level and moves the run on (the boss clears it), 2 lose and 3 avoid end the fight;
-        /// arena results add to the arena rank.
+        /// dungeon level and moves the run on (the boss clears it), 3 avoid ends the fight; after 2
+        /// lose a dungeon's monster stays with the HP it has left (a retry, or the dice fetch it
+        /// again); arena results add to the arena rank.
         /// </summary>
         int EndBattle(Request q, JsonObject r)
         {
@@ -801,8 +802,10 @@ namespace GameServerStandIn
             if (cat == 3 && !PayAvoid(a, run, rows)) return 10216;
             r["EnemyHp"] = cat == 1 ? 0 : q.PL("HP");
             run.InBattle = false;
-            run.Enemies = null;
             bool arena = Eq(run.Type, "Arena");
+            bool stays = cat == 2 && !arena;
+            if (stays) run.EnemyHP = q.PL("HP");
+            else run.Enemies = null;
             if (cat == 1)
             {
                 var info = DungeonInfo(run.DungeonID);
@@ -829,7 +832,7 @@ namespace GameServerStandIn
             else
             {
                 if (arena) AddRank(a, "RANK", "ARENA", -5);
-                run.State = arena ? 0 : 1;
+                run.State = arena ? 0 : stays ? 2 : 1;
                 if (cat == 3) run.Avoid++;
             }
             foreach (var row in rows) ((JsonObject)row)["ResultType"] = 1;
@@ -949,8 +952,9 @@ namespace GameServerStandIn
             else if (cat == 2)
             {
                 var item = a.Find(sub);
-                if (item == null || !Eq(item.Type, "item") || item.Count < 1) return 10216;
-                SetCount(a, "item", item.Name, item.Count - 1, rows);
+                long seals = Math.Max(1, info.L("EvolutionFlag"));   // hero seals: as many as the card's EvolutionFlag
+                if (item == null || !Eq(item.Type, "item") || item.Count < seals) return 10216;
+                SetCount(a, "item", item.Name, item.Count - seals, rows);
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
             if (cat == 3 && evo != null)

@@ -37,7 +37,7 @@ public class BattleJobTests
 
     /// <summary>
     /// The encounter shows the enemy that getbattle drew from the dungeon's enemy group; a fight
-    /// the player's Ki cannot pay for (a level-1 player's 11 Ki, the starter deck's cost 26) is
+    /// the player's Ki cannot pay for (11 Ki left after the dice, the starter deck's cost 26) is
     /// refused by the screen itself: no startbattle, the Ki stays.
     /// </summary>
     [Fact]
@@ -129,6 +129,249 @@ public class BattleJobTests
             Assert.Equal(1, run.Avoid);
             Assert.Equal(1, run.State);
             Assert.False(run.InBattle);
+        }
+    }
+
+    /// <summary> Reloads the player's character and decks from the server, as login does. </summary>
+    static void Reload(GameSession game)
+    {
+        bool got = false;
+        RM.GetCharacter().RequestSuccess(c => RM.GetDeckList(DB_Account.I.MID).RequestSuccess(d => got = true));
+        for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+        Assert.True(got);
+    }
+
+    /// <summary>
+    /// A level-5 player (two deck slots) holds a second deck of elemental, artifact and leader
+    /// only (cost 3 + 3 + 5). At the encounter the 11 Ki don't pay the first deck (26); the player
+    /// picks deck 2 in the quick deck dialog, which makes it the leader on the server, and the
+    /// fight starts with it for its 11 Ki.
+    /// </summary>
+    [Fact]
+    public void ADeckPickedAtTheEncounterFightsForItsCost()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+            a.Find("character", "level").Count = 5; a.Find("character", "exp").Count = 200;
+            var first = a.OfType("deck").Single();
+            var attr = System.Text.Json.Nodes.JsonNode.Parse(first.Attribute).AsObject();
+            foreach (var k in new[] { "Main2", "Main3", "Main4", "Sub1", "Sub2", "Sub3", "Sub4" }) attr[k] = 0;
+            attr["Cost"] = 11;
+            a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "deck", Name = "1", Count = 0, Attribute = attr.ToJsonString(), Created = System.DateTime.Now, Modified = System.DateTime.Now });
+            Reload(game);
+            ToEncounter(game, nick);
+            Assert.Contains("lblQuickDeckCost label \"26\"", game.Screen());
+
+            game.Do("click btnDeck");
+            game.WaitFor("Card_QuickDeckSelect");
+            game.Do("click btnDeck2");
+            Assert.Contains("lblCost label \"11\"", game.WaitFor("lblCost label \"11\""));
+            game.Do("click btnSave");
+            var s = game.WaitFor("lblQuickDeckCost label \"11\"");
+            Assert.Contains("lblQuickDeckNum label \"2\"", s);
+            Assert.Equal(1, a.Find("deck", "1").Count & 1);      // deck 2 leads now
+            Assert.Equal(0, first.Count & 1);
+
+            game.Do("click btnBattle");
+            game.WaitFor("prefLayoutNewBattle");
+            Assert.Equal(0, a.Value("character", "ki"));          // 11 - deck 2's cost
+        }
+    }
+
+    /// <summary> A deck slot above the player's level stays shut: the dialog names the level it opens at, the leader stays. </summary>
+    [Fact]
+    public void ALockedDeckSlotIsNotPicked()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            game.Do("click btnDeck");
+            game.WaitFor("Card_QuickDeckSelect");
+            game.Do("click btnDeck2");
+            game.WaitFor("This deck opens at level 5.");
+            game.Do("click OK");
+            game.Do("click btnSave");
+            game.Do("wait 1");
+            Assert.DoesNotContain("deckTab/btnDeck2", game.Screen());
+            Assert.Equal(1, a.OfType("deck").Single().Count & 1);
+        }
+    }
+
+    /// <summary> A friend of the player: another account that has played once (its first deck made at login). </summary>
+    internal static Account Friend(GameSession game, Account me)
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "F" + id.Substring(1, 6));
+        var bob = GameSession.Server.State.ByAccount(id);
+        System.Func<string, long> card = c => bob.OfType("card").First(x => x.Name == c).Idx;   // the starter cards setholy gave
+        var deck = "{\"Elemental\":" + card("3001") + ",\"Artifact\":" + card("4001") + ",\"Leader\":" + card("1001") + ",\"Main1\":" + card("1001") + ",\"Cost\":11}";
+        bob.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "deck", Name = "0", Count = 1, Attribute = deck, Created = System.DateTime.Now, Modified = System.DateTime.Now });
+        me.Friends.Add(bob.MID); bob.Friends.Add(me.MID);
+        bool got = false;
+        RM.GetFriendList().RequestSuccess(f => got = true);
+        for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+        return bob;
+    }
+
+    /// <summary>
+    /// At the encounter the player calls a friend as helper: the popup lists the mercenaries and
+    /// friends not hired today; the pick is hired for the day (setmercenary, the friend gets a
+    /// mail) and the fight starts with the friend's leader card beside the deck.
+    /// </summary>
+    [Fact]
+    public void AFriendCalledAsHelperJoinsTheFight()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+            var bob = Friend(game, a);
+            ToEncounter(game, nick);
+            a.Find("character", "ki").Count = DB_Character.O.GetTotalKi();   // rested: level 1 holds 35 Ki
+            Reload(game);
+
+            game.Do("click btnAssistant");
+            var list = game.WaitFor("Assistant Item 1/input_Name label \"" + bob.Name + "\"");
+            Assert.Contains("Assistant Item 0/input_Name label \"Card 1006\"", list);   // the mercenaries (CT_AssistInfos) come first
+            game.Do("click \"Assistant Item 1/btnUse\"");
+            game.WaitFor("prefLayoutNewBattle");
+            Assert.Equal(bob.MID, (long)RO_Mercenary.currMercenary.MID);
+            Assert.True(a.Mercenaries.ContainsKey(bob.MID));
+            Assert.Equal("mercenary", bob.Mails.Single().Type);
+            Assert.Equal(9, a.Value("character", "ki"));           // 35 - the starter deck's cost 26
+        }
+    }
+
+    /// <summary> A mercenary and a friend hired today (getmercenary reports both) are not offered again. </summary>
+    [Fact]
+    public void HelpersHiredTodayAreNotOfferedAgain()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
+            var bob = Friend(game, a);
+            foreach (var mid in new[] { 1, bob.MID })
+                Assert.Equal(0, (int)GameSession.Server.Handle("setmercenary", "{\"AuthKey\":\"" + a.AuthKey + "\",\"Params\":{\"MID\":" + mid + "}}")["Error"]);
+            ToEncounter(game, nick);
+
+            game.Do("click btnAssistant");
+            var s = game.WaitFor("emptyText label \"No helper is free today.\"");
+            Assert.DoesNotContain("gridItem/Assistant Item 0/", s);
+        }
+    }
+
+    /// <summary>
+    /// Sets the player up to lose the encounter: the leader deck keeps only its elemental,
+    /// artifact and leader (cost 3 + 3 + 5), the monster is at level 20, the player has Ki; the
+    /// game reloads character, decks and battle.
+    /// </summary>
+    static void ToLose(GameSession game, Account a, long ki)
+    {
+        foreach (var e in a.Dungeons.Single().Enemies) e[2] = 20;
+        var deck = a.OfType("deck").Single(d => d.Name == "0");
+        var attr = System.Text.Json.Nodes.JsonNode.Parse(deck.Attribute).AsObject();
+        foreach (var k in new[] { "Main2", "Main3", "Main4", "Sub1", "Sub2", "Sub3", "Sub4" }) attr[k] = 0;
+        attr["Cost"] = 11;
+        deck.Attribute = attr.ToJsonString();
+        a.Find("character", "ki").Count = ki;
+        Reload(game);
+        bool got = false;
+        RM.GetBattle().RequestSuccess(b => got = true);
+        for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
+    }
+
+    /// <summary>
+    /// A fight lost (endbattle 2): no exp, the Ki spent; the result screen shows the monster's HP
+    /// left and offers a retry; the monster stays in the dungeon with that HP, so back in the
+    /// dungeon the dice fetch the same fight again.
+    /// </summary>
+    [Fact]
+    public void ALostFightLeavesTheMonsterWaiting()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            ToLose(game, a, 35);
+            long exp = a.Value("character", "exp");
+            game.Do("click btnBattle");
+            var s = game.WaitFor("inputMonsterHP label", 600);
+
+            Assert.False(sslProcess.I.dataLocal.IsWinLose);
+            Assert.Contains("buttonRetryBattle [click]", s);
+            Assert.DoesNotContain("lblRewardExp", s);
+            var run = a.Dungeons.Single();
+            Assert.Equal(2, run.State);                                // the fight waits
+            Assert.Contains("inputMonsterHP label \"" + run.EnemyHP.ToString("N0") + "\"", s);
+            Assert.True(run.EnemyHP > 0);
+            Assert.Equal(exp, a.Value("character", "exp"));
+            Assert.Equal(24, a.Value("character", "ki"));              // 35 - the deck's 11
+
+            game.Do("click btnConfirm");
+            game.WaitFor("dice/btnDice");
+            game.Do("click btnDice");
+            game.WaitFor("prefLayoutBattleEncounter");
+            Assert.Equal(2, run.State);
+        }
+    }
+
+    /// <summary>
+    /// After a loss the player picks another deck from the result screen (buttonDeck, the quick
+    /// deck dialog) and retries: the new leader deck fights, startbattle takes its cost.
+    /// </summary>
+    [Fact]
+    public void AfterALossAnotherDeckRetriesTheFight()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            var full = a.OfType("deck").Single();
+            a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "deck", Name = "1", Count = 0, Attribute = full.Attribute, Created = System.DateTime.Now, Modified = System.DateTime.Now });
+            a.Find("character", "level").Count = 5; a.Find("character", "exp").Count = 200;   // two deck slots, 39 Ki
+            ToLose(game, a, 39);
+            game.Do("click btnBattle");
+            game.WaitFor("buttonRetryBattle [click]", 600);
+            Assert.Equal(28, a.Value("character", "ki"));
+
+            game.Do("click buttonDeck");
+            game.WaitFor("Card_QuickDeckSelect");
+            game.Do("click btnDeck2");
+            game.WaitFor("lblCost label \"26\"");
+            game.Do("click btnSave");
+            var s = game.WaitFor("lblQuickDeckCost label \"26\"");
+            Assert.Contains("lblQuickDeckNum label \"2\"", s);
+            Assert.Equal(1, a.Find("deck", "1").Count & 1);
+
+            game.Do("click buttonRetryBattle");
+            game.WaitFor("prefLayoutNewBattle");
+            Assert.Equal(2, a.Value("character", "ki"));               // 28 - deck 2's 26
+            Assert.True(a.Dungeons.Single().InBattle);
+        }
+    }
+
+    /// <summary> A retry the Ki can't pay for is refused by the result screen: the shop offers Ki potions, no startbattle. </summary>
+    [Fact]
+    public void ARetryWithoutKiIsRefused()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var a = ToEncounter(game, nick);
+            ToLose(game, a, 11);
+            game.Do("click btnBattle");
+            game.WaitFor("buttonRetryBattle [click]", 600);
+            Assert.Equal(0, a.Value("character", "ki"));
+
+            game.Do("click buttonRetryBattle");
+            game.WaitFor("dlg_root/_lblCash");                          // the shop popup: Ki potions
+            Assert.Contains("prefLayoutBattleResult", game.Screen());
+            Assert.False(a.Dungeons.Single().InBattle);
+            Assert.Equal(0, a.Value("character", "ki"));
         }
     }
 }
