@@ -238,6 +238,7 @@ public class LobbyPopupTests
     {
         var server = GameSession.Server;
         var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + host.AccountID + "\"}}")["AuthKey"];
+        host.Rows.Add(new GameServerStandIn.DataRow { Idx = server.State.NewIdx(), Type = "item", Name = "1100001", Count = 1 });   // the raid key that calls it
         var raid = server.Handle("getevent", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Category\":2},\"Items\":[{\"Type\":\"raid\"}]}")["Rows"][0]["Idx"];
         Assert.Equal(0, (int)server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"EventIdx\":" + raid + "}}")["Error"]);
     }
