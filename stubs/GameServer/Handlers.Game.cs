@@ -39,8 +39,10 @@ namespace GameServerStandIn
             On("endbattle", EndBattle);
             On("resultgame", (q, r) =>
             {
-                long value = q.PL("Value");
-                AddCount(q.Account, "character", "karma", Math.Max(0, Math.Min(value * 10, 1000)), Rows(r));
+                // a won mini game (Category 1): Value is its CT_MacroDefenseInfos row, whose ItemRewardID is the prize
+                var game = Tables.Find("CT_MacroDefenseInfos", "Idx", q.PL("Value"));
+                if (q.PL("Category") != 1 || game == null) return 10222;
+                GiveReward(q.Account, game.L("ItemRewardID"), Rows(r));
                 return 0;
             });
             On("enchantcard", EnchantCard);
@@ -98,6 +100,9 @@ namespace GameServerStandIn
             Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
             var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
             rift["Use"] = "3"; rift["State"] = "0";
+            // the weekday dungeon of landmark 4101 (Name = LandMarkID, Use = its trials) and its "Daily" banner
+            Ev("DayDungeon", "4101", new JsonObject())["Use"] = "2";
+            Ev("lobbybanner", "Daily", new JsonObject { ["Order"] = 1, ["Command"] = "LayerMove", ["TargetType"] = "DailyDungeon", ["TargetValue"] = "4101", ["Width"] = 0, ["Height"] = 0 });
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));
@@ -797,7 +802,10 @@ namespace GameServerStandIn
                         break;
                     case 4:
                     case 6: end["DiceEndType"] = 3; run.State = 2; break;
-                    case 5: end["DiceEndType"] = 6; run.State = 2; break;
+                    case 5:   // another player's house: its owner's deck (any other player with a deck) defends it
+                        end["DiceEndType"] = 6; run.State = 2;
+                        run.EnemyMID = State.Accounts.Where(x => x != a && x.OfType("deck").Any()).OrderBy(_ => Random.Next()).Select(x => x.MID).FirstOrDefault();
+                        break;
                     case 7:   // collection coins
                         long before = Rank(a, "COIN", "FIRST");
                         AddRank(a, "COIN", "FIRST", count);
@@ -874,10 +882,11 @@ namespace GameServerStandIn
             if (run == null) return 10212;
             r["Battle"] = new JsonObject
             {
-                ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
+                ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.EnemyMID > 0 ? "PVP" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
                 ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
             };
-            if (!Eq(run.Type, "Arena")) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
+            if (!Eq(run.Type, "Arena") && run.EnemyMID <= 0) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
+            else if (!Eq(run.Type, "Arena")) r["Battle"]["Level"] = Char(State.ByMID(run.EnemyMID) ?? q.Account, "level");
             return 0;
         }
 
@@ -946,7 +955,7 @@ namespace GameServerStandIn
             bool arena = Eq(run.Type, "Arena");
             bool stays = cat == 2 && !arena;
             if (stays) run.EnemyHP = q.PL("HP");
-            else run.Enemies = null;
+            else { run.Enemies = null; if (!arena) run.EnemyMID = 0; }   // a house's fight is over too
             if (cat == 1)
             {
                 var info = DungeonInfo(run.DungeonID);
