@@ -186,6 +186,7 @@ public class DungeonTests
         var hostId = GameSession.NewId();
         GameSession.Register(hostId, "Rh" + hostId.Substring(1, 4));
         var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + hostId + "\"}}")["AuthKey"];
+        GameSession.Server.State.ByAccount(hostId).Rows.Add(new GameServerStandIn.DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "1100001", Count = 1 });   // the raid key that calls it
         long eventIdx = GameSession.Server.State.Raids.Count >= 0 ? (long)GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Category\":1}}")["Rows"].AsArray().First(e => (string)e["Type"] == "raid")["Idx"] : 0;
         Assert.Equal(0, (int)GameSession.Server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"EventIdx\":" + eventIdx + ",\"Policy\":1}}")["Error"]);   // a public room
         using (var game = GameSession.InLobby())
