@@ -31,7 +31,7 @@ namespace GameServerStandIn
             On("sendmessage", SendMessage);
             On("getrank", GetRank);
             On("setrank", SetRank);
-            On("getrankinfo", GetRankInfo);
+            On("getrankinfo", (q, r) => Eq(q.P("Type"), "ARENA") ? GetArenaRankInfo(q, r) : GetRankInfo(q, r));
             On("getrankreward", (q, r) => 0);
             On("getarenaenemys", GetArenaEnemys);
         }
@@ -427,13 +427,11 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// getrankinfo: the season of a ranking Type (DB_RankInfo rows); for "ARENA" the season of the
-        /// month now running (season = the "season" event's Name), with the six reward tiers the reward screen shows.
+        /// getrankinfo Type "ARENA": the arena's season (a DB_RankInfo row), the month now running
+        /// (season = the "season" event's Name), with the six reward tiers the reward screen shows.
         /// </summary>
-        int GetRankInfo(Request q, JsonObject r)
+        int GetArenaRankInfo(Request q, JsonObject r)
         {
-            var type = q.P("Type") ?? string.Empty;
-            if (!Eq(type, "ARENA")) return 0;
             var season = Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), "season"));
             var now = DateTime.Now;
             var start = new DateTime(now.Year, now.Month, 1);
