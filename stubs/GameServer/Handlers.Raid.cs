@@ -26,11 +26,11 @@ namespace GameServerStandIn
             On("setraid", SetRaid);
             On("getraidmemberinfo", (q, r) => RaidMembers(q, r, q.Items.Count > 0 ? Json.Long(q.Items[0]["RoomIdx"]) : q.PL("RoomIdx")));
             On("getraidmemberstate", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
-            On("getraidroommember", (q, r) => RaidMembers(q, r, q.PL("RoomIdx")));
+            On("getraidroommember", (q, r) => RaidMembers(q, r, q.Items.Count > 0 ? Json.Long(q.Items[0]["RoomIdx"]) : q.PL("RoomIdx")));   // RM_GetRaidMemberInfo: the room in its first item
             On("getraidrewardinfo", GetRaidRewardInfo);
         }
 
-        /// <summary> The raid event of the default events: a social raid with a soul stone cost to call and to enter. </summary>
+        /// <summary> The raid event of the default events: a social raid that a raid key item calls and a soul stone enters. </summary>
         JsonObject RaidEvent(long eventIdx)
         {
             return Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), "raid") && (eventIdx <= 0 || Json.Long(e["Idx"]) == eventIdx));
