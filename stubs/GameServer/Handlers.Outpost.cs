@@ -50,8 +50,6 @@ namespace GameServerStandIn
             // Use = the entries a player has, State = the entries he used, ContentType = the house that may enter
             var od = ev("OutpostDungeon", OutpostDungeonLandmark.ToString(), new JsonObject { ["outpost"] = OutpostLandmark });
             od["Use"] = "3"; od["State"] = "0"; od["ContentType"] = "0"; od["Date_End"] = weekEnd;
-            // the season's mix cards that a raid member brings (DB_CardMultiple "season"; the raids read it): none this season
-            ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray() });
             ev("lobbybanner", "Lock", new JsonObject { ["Order"] = 1, ["Command"] = "LayerMove", ["TargetType"] = "Page", ["TargetValue"] = "Occupation", ["Width"] = 600, ["Height"] = 200 })["Content"] = "bg_Outpost";
         }
 
