@@ -113,7 +113,7 @@ namespace GameServerStandIn
                 ["Cost"] = new JsonObject
                 {
                     ["Call"] = new JsonObject { ["Type"] = "item", ["Name"] = "1100001", ["Count"] = 1 },   // the social raid key (DB_RaidInfo.GetRaidInfo finds the raid by it)
-                    ["ENTER"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
+                    ["ENTER"] = new JsonObject { ["Type"] = "item", ["Name"] = "40003", ["Count"] = 1 },   // the raid entry ticket (the battle list reads its item id)
                 },
                 ["Match"] = new JsonObject { ["BossHP"] = 500 },   // the boss's HP at level 1 (CT_RaidStatInfos)
             });

@@ -30,7 +30,7 @@ namespace GameServerStandIn
             On("getraidrewardinfo", GetRaidRewardInfo);
         }
 
-        /// <summary> The raid event of the default events: a social raid that a raid key item calls and a soul stone enters. </summary>
+        /// <summary> The raid event of the default events: a social raid that a raid key item calls and an entry ticket enters. </summary>
         JsonObject RaidEvent(long eventIdx)
         {
             return Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), "raid") && (eventIdx <= 0 || Json.Long(e["Idx"]) == eventIdx));
@@ -135,7 +135,7 @@ namespace GameServerStandIn
             };
         }
 
-        /// <summary> inraid: joins room RoomIdx (10222 gone or closed, 10211 full); costs Cost.ENTER once. </summary>
+        /// <summary> inraid: joins room RoomIdx (10222 gone or closed, 10211 full); costs Cost.ENTER as below. </summary>
         int InRaid(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -143,11 +143,14 @@ namespace GameServerStandIn
             var raid = State.Raids.FirstOrDefault(x => x.Idx == q.PL("RoomIdx"));
             if (raid == null || raid.State != RAID_OPENED) return 10222;
             r["RoomIdx"] = raid.Idx;
-            if (raid.Members.Any(m => m.MID == a.MID)) return 0;
-            if (raid.Members.Count >= MaxMembers(raid)) return 10211;
+            bool member = raid.Members.Any(m => m.MID == a.MID);
+            if (!member && raid.Members.Count >= MaxMembers(raid)) return 10211;
             var rows = Rows(r);
-            if (!PayRaidCost(a, RaidEvent(raid.EventIdx), "ENTER", rows)) return 10302;
-            raid.Members.Add(Member(q, a));
+            // a social raid: joining another's room uses no entry item, a member's (re-)entry uses one
+            // (ctrlBattleList_RaidItem06/04); an outpost raid: the soul stone on joining
+            bool pays = raid.RaidType == "social" ? member : !member;
+            if (pays && !PayRaidCost(a, RaidEvent(raid.EventIdx), "ENTER", rows)) return 10302;
+            if (!member) raid.Members.Add(Member(q, a));
             return 0;
         }
 

@@ -85,4 +85,61 @@ public class SocialRaidTests
             Assert.Equal(1, me.Value("item", "1100001"));
         }
     }
+    /// <summary> Another account's public social raid (RM_SetRaidRoom), the player in the lobby holding entry tickets (item 40003). </summary>
+    static Raid OpenRaidOfAnother()
+    {
+        var hostId = GameSession.NewId();
+        GameSession.Register(hostId, "Rj" + hostId.Substring(1, 4));
+        var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + hostId + "\"}}")["AuthKey"];
+        var host = GameSession.Server.State.ByAccount(hostId);
+        host.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "1100001", Count = 1 });   // the raid key that calls it
+        Assert.Equal(0, (int)GameSession.Server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Policy\":1}}")["Error"]);
+        return Assert.Single(RaidsOf(host));
+    }
+
+    static void RaidTab(GameSession game)
+    {
+        game.Do("click btnAdventure");
+        game.Do("click btnAdventure_BattleList");
+        game.WaitFor("category_raid");
+        game.Do("click category_raid");
+        game.WaitFor("BattleRaidItem 0/layerMain/btnMsg");
+        game.Do("click \"BattleRaidItem 0/layerMain/btnMsg\"");
+    }
+
+    /// <summary>
+    /// The battle list's Raid tab → another player's open raid → the join dialog (a new member uses no entry ticket)
+    /// → OK: the raid server holds the player as a member, his ticket is kept, and the game moves to the raid screens.
+    /// </summary>
+    [Fact]
+    public void APlayerJoinsAnotherPlayersOpenRaidFromTheBattleList()
+    {
+        var raid = OpenRaidOfAnother();
+        using (var game = InLobbyWithKeys(30, 0, false, out var me))
+        {
+            me.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "40003", Count = 1 });
+            RaidTab(game);
+            game.WaitFor("Join this Social Raid? It uses no Raid Entry Ticket.");
+            game.Do("click dlg_Root/OK");
+            game.WaitFor("prefLayoutSocialRaidEncounter");
+            Assert.Contains(raid.Members, m => m.MID == me.MID);
+            Assert.Equal(2, raid.Members.Count);
+            Assert.Equal(1, me.Value("item", "40003"));
+        }
+    }
+
+    /// <summary> A member of the raid entering again needs an entry ticket: without one he is told so and the server is not asked. </summary>
+    [Fact]
+    public void AMembersEntryWithoutATicketIsRefused()
+    {
+        var raid = OpenRaidOfAnother();
+        using (var game = InLobbyWithKeys(30, 0, false, out var me))
+        {
+            raid.Members.Add(new RaidMember { MID = me.MID, Name = me.Name, Joined = System.DateTime.Now });   // joined before
+            RaidTab(game);
+            game.WaitFor("Raid Entry Ticket is needed.");
+            Assert.DoesNotContain("prefLayoutSocialRaidEncounter", game.Screen());
+            Assert.Equal(2, raid.Members.Count);
+        }
+    }
 }
