@@ -4,14 +4,15 @@ using Xunit;
 
 public class SocialRaidTests
 {
-    /// <summary> A player at the given level holding raid keys (item 1100001), with a raid of his own when asked, in the lobby. </summary>
-    static GameSession InLobbyWithKeys(long level, long keys, bool ownRaid, out Account me)
+    /// <summary> A player at the given level holding raid keys (item 1100001) and entry tickets (40003), with a raid of his own when asked, in the lobby. </summary>
+    static GameSession InLobbyWithKeys(long level, long keys, bool ownRaid, out Account me, long tickets = 0)
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "P" + id.Substring(1, 6));
         me = GameSession.Server.State.ByAccount(id);
         me.Find("character", "level").Count = level;
         if (keys > 0) me.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "1100001", Count = keys });
+        if (tickets > 0) me.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "40003", Count = tickets });   // raid entry tickets
         if (ownRaid)
         {
             var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
@@ -97,14 +98,17 @@ public class SocialRaidTests
         return Assert.Single(RaidsOf(host));
     }
 
-    static void RaidTab(GameSession game)
+    /// <summary> The battle list's Raid tab (RM_GetRaid 1), then a click on the row of the raid's host. </summary>
+    static void RaidTab(GameSession game, Raid raid)
     {
         game.Do("click btnAdventure");
         game.Do("click btnAdventure_BattleList");
         game.WaitFor("category_raid");
         game.Do("click category_raid");
-        game.WaitFor("BattleRaidItem 0/layerMain/btnMsg");
-        game.Do("click \"BattleRaidItem 0/layerMain/btnMsg\"");
+        var maker = "/layerMain/inputMaker label \"" + string.Format(Localization.Get("ctrlBattleList_Item2"), raid.Name) + "\"";
+        var line = game.WaitFor(maker).Split('\n').First(l => l.EndsWith(maker));
+        var row = line.Substring(0, line.Length - maker.Length);
+        game.Do("click \"" + row.Substring(row.LastIndexOf('/') + 1) + "/layerMain/btnMsg\"");
     }
 
     /// <summary>
@@ -115,16 +119,32 @@ public class SocialRaidTests
     public void APlayerJoinsAnotherPlayersOpenRaidFromTheBattleList()
     {
         var raid = OpenRaidOfAnother();
-        using (var game = InLobbyWithKeys(30, 0, false, out var me))
+        using (var game = InLobbyWithKeys(30, 0, false, out var me, 1))
         {
-            me.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "40003", Count = 1 });
-            RaidTab(game);
+            RaidTab(game, raid);
             game.WaitFor("Join this Social Raid? It uses no Raid Entry Ticket.");
             game.Do("click dlg_Root/OK");
             game.WaitFor("prefLayoutSocialRaidEncounter");
             Assert.Contains(raid.Members, m => m.MID == me.MID);
             Assert.Equal(2, raid.Members.Count);
             Assert.Equal(1, me.Value("item", "40003"));
+        }
+    }
+
+    /// <summary> A member of the raid entering again uses an entry ticket (the dialog counts them); the server takes it. </summary>
+    [Fact]
+    public void AMembersEntryUsesATicket()
+    {
+        var raid = OpenRaidOfAnother();
+        using (var game = InLobbyWithKeys(30, 0, false, out var me, 2))
+        {
+            raid.Members.Add(new RaidMember { MID = me.MID, Name = me.Name, Joined = System.DateTime.Now });   // joined before
+            RaidTab(game, raid);
+            game.WaitFor("Enter the Social Raid with Raid Entry Ticket? (you have 2)");
+            game.Do("click dlg_Root/OK");
+            game.WaitFor("prefLayoutSocialRaidEncounter");
+            Assert.Equal(1, me.Value("item", "40003"));
+            Assert.Equal(2, raid.Members.Count);
         }
     }
 
@@ -136,7 +156,7 @@ public class SocialRaidTests
         using (var game = InLobbyWithKeys(30, 0, false, out var me))
         {
             raid.Members.Add(new RaidMember { MID = me.MID, Name = me.Name, Joined = System.DateTime.Now });   // joined before
-            RaidTab(game);
+            RaidTab(game, raid);
             game.WaitFor("Raid Entry Ticket is needed.");
             Assert.DoesNotContain("prefLayoutSocialRaidEncounter", game.Screen());
             Assert.Equal(2, raid.Members.Count);
