@@ -191,8 +191,8 @@ public class DungeonTests
             game.Do("click btnAdventure_BattleList");
             game.WaitFor("category_raid");
             game.Do("click category_raid");                  // the open rooms (RM_GetRaid 1)
-            game.WaitFor("BattleRaidItem 0/layerMain/inputMaker label \"" + string.Format(Localization.Get("ctrlBattleList_Item2"), "Rh" + hostId.Substring(1, 4)) + "\"");
-            Assert.Contains("BattleRaidItem 0/layerMain/btnMsg [click]", game.Screen());
+            game.WaitFor("/layerMain/inputMaker label \"" + string.Format(Localization.Get("ctrlBattleList_Item2"), "Rh" + hostId.Substring(1, 4)) + "\"");   // other tests' rooms may stand before it
+            Assert.Contains("/layerMain/btnMsg [click]", game.Screen());
         }
     }
     [Fact]
