@@ -740,6 +740,10 @@ public class layoutHighDungeon : sslLayoutUnit
 
 	private void NetSend_GetOutpostState()
 	{
+		Dorvaria.Japan.RM.GetOutpostState(new string[] { this._landMarkID.ToString() }).RequestSuccess(delegate(Dorvaria.Japan.RM_Base rm)
+		{
+			this.SetFlagAndHouseImgAndButtonEnable(sslProcess.I.dataSingle.GetOutpostStatus(sslProcess.I.dataSingle.GetOutpostData(this._landMarkID)));
+		}, true, 0f);
 	}
 
 	private void NetSend_GetOutpostResult()

@@ -314,7 +314,7 @@ namespace PRIRORA
 		}
 		public OutpostData GetOutpostData( int _landmarkID = int.MinValue )
 		{
-			Dorvaria.Japan.DB_Outpost.Row dBOutpostInfo = Dorvaria.Japan.DB_Outpost.I[ _landmarkID ];
+			Dorvaria.Japan.DB_Outpost.Row dBOutpostInfo = Dorvaria.Japan.DB_OutpostState.I[ _landmarkID ];
 			return ConvertToOutpostData(dBOutpostInfo);
 		}
 
@@ -356,9 +356,22 @@ namespace PRIRORA
 		}
 		
 	
+		// 전초기지 행(RaidName = 랜드마크)과 그 레이드 이벤트(Idx)로 만든다.
 		OutpostData ConvertToOutpostData(Dorvaria.Japan.DB_Outpost.Row row)
 		{
-			return null;
+			Dorvaria.Japan.DB_RaidInfo.Row raid = row == null ? null : Dorvaria.Japan.DB_RaidInfo.I[row.Idx];
+			if (raid == null)
+				return null;
+			DateTime start, end;
+			raid.GetDateTimes(out start, out end);
+			OutpostData data = new OutpostData { Idx = row.Idx, LandMarkID = row.RaidName, DungeonID = raid.Attribute.Info.DungeonID, StartDate = start, EndDate = end, WinHouseID = row.Ranks.Ranking1.HouseID };
+			foreach (var rank in new[] { row.Ranks.Ranking1, row.Ranks.Ranking2, row.Ranks.Ranking3 })
+			{
+				if (rank.HouseID == 1) data.RaidPoint_1 = rank.Point;
+				if (rank.HouseID == 2) data.RaidPoint_2 = rank.Point;
+				if (rank.HouseID == 3) data.RaidPoint_3 = rank.Point;
+			}
+			return data;
 		}
 	}
 

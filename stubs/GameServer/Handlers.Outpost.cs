@@ -47,6 +47,8 @@ namespace GameServerStandIn
                 ["Match"] = new JsonObject { ["BossHP"] = 100000 },
             });
             war["Date_End"] = weekEnd;
+            // the Dark Tower's (landmark 6, the high dungeon) war, its raid at the tower's summit
+            ev("raid", "6", new JsonObject { ["Info"] = new JsonObject { ["DungeonID"] = 600103, ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 10 } })["Date_End"] = weekEnd;
             // Use = the entries a player has, State = the entries he used, ContentType = the house that may enter
             var od = ev("OutpostDungeon", OutpostDungeonLandmark.ToString(), new JsonObject { ["outpost"] = OutpostLandmark });
             od["Use"] = "3"; od["State"] = "0"; od["ContentType"] = "0"; od["Date_End"] = weekEnd;

@@ -69,9 +69,6 @@ public class DungeonTests
             game.WaitFor("btnRewardClose");
             game.Do("click btnRewardClose");               // landmark 6: the high dungeon instead of the world map
             game.WaitFor("highDungeon-2");
-            game.Do("click RaidBossInfoButton");           // no outpost runs at the tower: refused
-            game.WaitFor(Localization.Get("layoutHighDungeon04"));
-            game.Do("click OK");
             game.Do("click highDungeon-2");                // Tower Summit opens at level 30
             game.Do("click btnEnter");
             game.WaitFor(string.Format(Localization.Get("unitDQuestPopup2"), 30));
@@ -84,6 +81,29 @@ public class DungeonTests
             if (game.Screen().Contains(Localization.Get("layoutAdventure2"))) game.Do("click OK");
             game.WaitFor("dice/btnDice");
             Assert.Equal(600102, account.Dungeons.Single().DungeonID);
+        }
+    }
+    /// <summary>
+    /// The high dungeon asks the server for the tower's outpost war (getoccupystate): while it runs, the boss info
+    /// shows the boss of its raid dungeon and the soul raid info its houses' points.
+    /// </summary>
+    [Fact]
+    public void TheHighDungeonShowsItsOutpostWarInItsInfoPopups()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            account.Dungeons.Add(new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 600101, Step = 6, MaxStep = 6, State = 3 });
+            TowerGate(game);
+            game.Do("click btnOK");
+            game.WaitFor("btnRewardRoll");
+            game.Do("click btnRewardRoll");
+            game.WaitFor("btnRewardClose");
+            game.Do("click btnRewardClose");
+            game.WaitFor("RaidBossInfoButton");
+            game.Do("click RaidBossInfoButton");
+            game.WaitFor("lblMonsterName label \"Tower Lord\"");
+            game.Do("click btnClose");
         }
     }
     /// <summary>
