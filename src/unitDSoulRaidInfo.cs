@@ -850,6 +850,13 @@ public class unitDSoulRaidInfo : sslDialogUnit
 
 	private void NetSend_GetOutpostState(int searchHour = 0)
 	{
+		RM.GetOutpostState(new string[] { landmarkID.ToString() }).RequestSuccess(delegate(RM_Base rm)
+		{
+			outpostData = sslProcess.I.dataSingle.GetOutpostData(landmarkID) ?? outpostData;
+			OutpostIngLogData log = new OutpostIngLogData { RaidPoint_1 = outpostData.RaidPoint_1, RaidPoint_2 = outpostData.RaidPoint_2, RaidPoint_3 = outpostData.RaidPoint_3 };
+			dicLog[searchHour] = log;
+			StartCoroutine(SetUI(log));
+		}, true);
 	}
 
 	private void NetSend_GetOutpostResult()

@@ -104,6 +104,9 @@ public class DungeonTests
             game.Do("click RaidBossInfoButton");
             game.WaitFor("lblMonsterName label \"Tower Lord\"");
             game.Do("click btnClose");
+            game.Do("click SoulRaidInfoButton");
+            game.WaitFor("lblStateDesc label \"The houses fight for Dark Tower.\"");
+            game.Do("click btnClose");
         }
     }
     /// <summary>
