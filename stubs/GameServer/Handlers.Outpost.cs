@@ -105,13 +105,15 @@ namespace GameServerStandIn
             return Json.Long(ev["Date_Start"]) <= now && now < Json.Long(ev["Date_End"]);
         }
 
-        /// <summary> getoccupystate: Category 0 every running outpost, 1 by EventIdx, 2 by RaidName (the landmark). </summary>
+        /// <summary> getoccupystate: Category 0 every running outpost, 1 by EventIdx, 2 by RaidName (the landmark; also the high dungeon's war). </summary>
         int OccupyState(Request q, JsonObject r)
         {
             long cat = q.PL("Category");
             var rows = Rows(r);
             foreach (var ev in OutpostRaids().Where(Running))
             {
+                // every outpost: the wars of the occupation's outposts (those with an "outpost" event), not the tower's
+                if (cat == 0 && !Events().Any(e => Eq(Json.Str(e["Type"]), "outpost") && Json.Str(e["Name"]) == Json.Str(ev["Name"]))) continue;
                 if (cat == 1 && !q.Items.Any(i => Json.Long(i["EventIdx"]) == Json.Long(ev["Idx"]))) continue;
                 if (cat == 2 && !q.Items.Any(i => Json.Str(i["RaidName"]) == Json.Str(ev["Name"]))) continue;
                 rows.Add(OutpostRow(ev));
