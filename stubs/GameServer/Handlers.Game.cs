@@ -112,10 +112,10 @@ namespace GameServerStandIn
                 ["Info"] = new JsonObject { ["DungeonID"] = raidDungeon, ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 5 },
                 ["Cost"] = new JsonObject
                 {
-                    ["Call"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
-                    ["ENTER"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
+                    ["Call"] = new JsonObject { ["Type"] = "item", ["Name"] = "1100001", ["Count"] = 1 },   // the social raid key (DB_RaidInfo.GetRaidInfo finds the raid by it)
+                    ["ENTER"] = new JsonObject { ["Type"] = "item", ["Name"] = "40003", ["Count"] = 1 },   // the raid entry ticket (the battle list reads its item id)
                 },
-                ["Match"] = new JsonObject { ["BossHP"] = 100000 },
+                ["Match"] = new JsonObject { ["BossHP"] = 500 },   // the boss's HP at level 1 (CT_RaidStatInfos)
             });
             // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
             var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
@@ -415,7 +415,7 @@ namespace GameServerStandIn
             }
             Add("BoxShop", "Lucky Box", "item", "5003", 1, "character", "dina", 50);
             Add("SoulstoneShop", "soulstone", "character", "soulstone", 1, "character", "dina", 10);
-            Add("ApShop", "ap", "character", "ap", 1, "character", "dina", 10);
+            Add("ApShop", "ap", "character", "ap", 5, "character", "dina", 10);   // the arena's free ticket count (its charge dialog says so)
             Add("DeckShop", "deck", "character", "deck", 1, "character", "dina", 20);   // the fifth deck (DB_Character.DeckEx)
             Add("PlusOperShop", "Medals", "character", "karma", 1000, "character", "dina", 10);
             Add("PlusOperShop", "Card Slots", "character", "cardbox", 5, "character", "karma", 500);

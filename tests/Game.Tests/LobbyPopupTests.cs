@@ -60,11 +60,8 @@ public class LobbyPopupTests
             sslSuddenDialogManager.TodayPopup = false;
             var id = GameSession.NewId();
             GameSession.Register(id, "P" + id.Substring(1, 6));
-            using (var game = new GameSession(id))
+            using (var game = GameSession.LogIn(id))
             {
-                game.WaitFor("btnNext");
-                game.Do("click btnNext");
-                game.WaitFor("prefLayoutMain");
                 test(game, id);
             }
         }
@@ -239,6 +236,7 @@ public class LobbyPopupTests
     {
         var server = GameSession.Server;
         var key = (string)server.Handle("login", "{\"Params\":{\"AccountID\":\"" + host.AccountID + "\"}}")["AuthKey"];
+        host.Rows.Add(new GameServerStandIn.DataRow { Idx = server.State.NewIdx(), Type = "item", Name = "1100001", Count = 1 });   // the raid key that calls it
         var raid = server.Handle("getevent", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Category\":2},\"Items\":[{\"Type\":\"raid\"}]}")["Rows"][0]["Idx"];
         Assert.Equal(0, (int)server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"EventIdx\":" + raid + "}}")["Error"]);
     }
@@ -247,11 +245,8 @@ public class LobbyPopupTests
     public void AFriendsSocialRaidNoticeRollsInTheBottomTickerAndNoticeUpdaterTakesItOff()
     {
         var (host, me, id) = Friends();
-        using (var game = new GameSession(id))
+        using (var game = GameSession.LogIn(id))
         {
-            game.WaitFor("btnNext");
-            game.Do("click btnNext");
-            game.WaitFor("prefLayoutMain");
             game.Do("wait 2");
             OpenSocialRaid(host);
             Assert.Single(me.Mails, x => x.Category == "notice");   // the host's friend is told
@@ -272,11 +267,8 @@ public class LobbyPopupTests
         var (host, me, id) = Friends();
         OpenSocialRaid(host);
         var other = GameSession.Server.State.ByAccount(id).Mails.Where(x => x.Category != "notice").Select(x => x.Idx).ToList();
-        using (var game = new GameSession(id))
+        using (var game = GameSession.LogIn(id))
         {
-            game.WaitFor("btnNext");
-            game.Do("click btnNext");
-            game.WaitFor("prefLayoutMain");
             game.Do("wait 2");
             Assert.DoesNotContain(me.Mails, x => x.Category == "notice");
             Assert.Equal(other, me.Mails.Where(x => x.Category != "notice").Select(x => x.Idx).ToList());   // no other mail is touched
