@@ -55,19 +55,26 @@ public class DungeonTests
         }
     }
 
+    /// <summary> The Dark Tower's gate cleared (its boss beaten), its reward taken: landmark 6 leads to the high dungeon instead of the world map. </summary>
+    static GameServerStandIn.Account ToTheHighDungeon(GameSession game)
+    {
+        var account = GameSession.Server.State.Accounts.Last();
+        account.Dungeons.Add(new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 600101, Step = 6, MaxStep = 6, State = 3 });
+        TowerGate(game);
+        game.Do("click btnOK");
+        game.WaitFor("btnRewardRoll");
+        game.Do("click btnRewardRoll");
+        game.WaitFor("btnRewardClose");
+        game.Do("click btnRewardClose");
+        return account;
+    }
+
     [Fact]
     public void AClearedTowerDungeonLeadsToTheHighDungeonWhoseFloorsAreEnteredByLevel()
     {
         using (var game = GameSession.InLobby())
         {
-            var account = GameSession.Server.State.Accounts.Last();
-            account.Dungeons.Add(new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 600101, Step = 6, MaxStep = 6, State = 3 });
-            TowerGate(game);
-            game.Do("click btnOK");
-            game.WaitFor("btnRewardRoll");
-            game.Do("click btnRewardRoll");
-            game.WaitFor("btnRewardClose");
-            game.Do("click btnRewardClose");               // landmark 6: the high dungeon instead of the world map
+            var account = ToTheHighDungeon(game);
             game.WaitFor("highDungeon-2");
             game.Do("click highDungeon-2");                // Tower Summit opens at level 30
             game.Do("click btnEnter");
@@ -92,14 +99,7 @@ public class DungeonTests
     {
         using (var game = GameSession.InLobby())
         {
-            var account = GameSession.Server.State.Accounts.Last();
-            account.Dungeons.Add(new GameServerStandIn.DungeonRun { Idx = GameSession.Server.State.NewIdx(), DungeonID = 600101, Step = 6, MaxStep = 6, State = 3 });
-            TowerGate(game);
-            game.Do("click btnOK");
-            game.WaitFor("btnRewardRoll");
-            game.Do("click btnRewardRoll");
-            game.WaitFor("btnRewardClose");
-            game.Do("click btnRewardClose");
+            ToTheHighDungeon(game);
             game.WaitFor("RaidBossInfoButton");
             game.Do("click RaidBossInfoButton");
             game.WaitFor("lblMonsterName label \"Tower Lord\"");
