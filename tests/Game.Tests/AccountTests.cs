@@ -95,18 +95,24 @@ public class AccountTests
             Assert.DoesNotContain("dlg_Root/OK", game.Screen());
         }
     }
+    /// <summary> Full menu, options, the code screen, then its succession code page. </summary>
+    static void OpenSuccessionCode(GameSession game)
+    {
+        game.Do("click btnTotalMenu");
+        game.WaitFor("btnMenuOptions");
+        game.Do("click btnMenuOptions");
+        game.WaitFor("btnCodeIssued");
+        game.Do("click btnCodeIssued");
+        game.WaitFor("btnSuccessionCode");
+        game.Do("click btnSuccessionCode");
+    }
+
     [Fact]
     public void APlayerSetsASuccessionPasswordFromTheOptions()
     {
         using (var game = GameSession.InLobby())
         {
-            game.Do("click btnTotalMenu");
-            game.WaitFor("btnMenuOptions");
-            game.Do("click btnMenuOptions");
-            game.WaitFor("btnCodeIssued");
-            game.Do("click btnCodeIssued");
-            game.WaitFor("btnSuccessionCode");
-            game.Do("click btnSuccessionCode");
+            OpenSuccessionCode(game);
             var screen = game.WaitFor("btnCodeOK");
             Assert.Contains("lbl_Nickname label \"" + DB_User.O.NickName + "\"", screen);
             game.Do("type Passward/Input abc1");             // too short: refused
@@ -127,13 +133,7 @@ public class AccountTests
         using (var game = GameSession.InLobby())
         {
             var mid = (long)DB_Account.I.MID;
-            game.Do("click btnTotalMenu");
-            game.WaitFor("btnMenuOptions");
-            game.Do("click btnMenuOptions");
-            game.WaitFor("btnCodeIssued");
-            game.Do("click btnCodeIssued");
-            game.WaitFor("btnSuccessionCode");
-            game.Do("click btnSuccessionCode");
+            OpenSuccessionCode(game);
             game.WaitFor("btnCodeReset");
             game.Do("click btnCodeReset");
             game.WaitFor(Localization.Get("PE0851"));

@@ -49,14 +49,8 @@ public class CardsTests
         Account a;
         using (var game = Player(out a, 1002, 1007))   // five main cards: the deck built at login leaves 1101 out
         {
-            game.Do("click btnCard");
-            game.Do("click btnCard_Deck");
-            game.WaitFor("prefLayoutDeck");
-            game.Do("wait 2");
-            game.Do("click " + DeckSlot);
-            game.Do("wait 2");
-            game.Do("click " + Cell(1101));
-            game.Do("wait 1");
+            Open(game, "Deck");
+            PutInDeckSlot(game, 1101);
             Assert.DoesNotContain("\"Main4\":" + IdxOf(a, 1101), Deck(a));
             game.Do("click btnSave");
             game.WaitFor("Save the deck?");
@@ -73,14 +67,8 @@ public class CardsTests
         Account a;
         using (var game = Player(out a, 1002, 1007))   // five main cards: the deck built at login leaves 1101 out
         {
-            game.Do("click btnCard");
-            game.Do("click btnCard_Deck");
-            game.WaitFor("prefLayoutDeck");
-            game.Do("wait 2");
-            game.Do("click " + DeckSlot);
-            game.Do("wait 2");
-            game.Do("click " + Cell(1101));
-            game.Do("wait 1");
+            Open(game, "Deck");
+            PutInDeckSlot(game, 1101);
             game.Do("click btnReturn");
             game.WaitFor("Save the deck?");
             game.Do("click OK");
@@ -100,6 +88,15 @@ public class CardsTests
         game.Do("click btnCard_" + screen);
         game.WaitFor("prefLayout" + screen);
         game.Do("wait 2");
+    }
+
+    /// <summary> On the deck screen: the main slot DeckSlot, then the picker's cell of the card. </summary>
+    static void PutInDeckSlot(GameSession game, long cardId)
+    {
+        game.Do("click " + DeckSlot);
+        game.Do("wait 2");
+        game.Do("click " + Cell(cardId));
+        game.Do("wait 1");
     }
 
     [Fact]
