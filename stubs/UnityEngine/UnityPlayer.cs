@@ -280,15 +280,42 @@ namespace UnityEngine
         }
 
         // ---------------- finding and printing ----------------
-        /// <summary>The object's full path from its root, `Root/Child/Grandchild`.</summary>
-        public static string PathOf(GameObject go)
+        /// <summary>The object's full path from its root, `Root/Child/Grandchild`; numbered, a segment whose name an earlier
+        /// active sibling shares gets its place among them, `Item(Clone)#2`.</summary>
+        public static string PathOf(GameObject go, bool numbered = false)
         {
             var parts = new List<string>();
-            for (var t = go.transform; !ReferenceEquals(t, null); t = t.parentT) parts.Insert(0, t.go.name);
+            for (var t = go.transform; !ReferenceEquals(t, null); t = t.parentT)
+            {
+                int n = numbered ? Nth(t.go) : 1;
+                parts.Insert(0, n > 1 ? t.go.name + "#" + n : t.go.name);
+            }
             return string.Join("/", parts);
         }
 
-        /// <summary>An active object by full path, else by bare name (first active match, breadth-first).</summary>
+        /// <summary>The object's place (from 1) among the active objects of its name under its parent (or among the roots).</summary>
+        static int Nth(GameObject go)
+        {
+            int n = 0;
+            var parent = go.transform.parentT;
+            foreach (var s in ReferenceEquals(parent, null) ? Engine.roots : parent.children.ConvertAll(c => c.go))
+            {
+                if (!s.destroyed && s.selfActive && s.name == go.name) n++;
+                if (ReferenceEquals(s, go)) return n;
+            }
+            return n;
+        }
+
+        /// <summary>Whether a path segment names the object: its name, or `name#N`, the Nth active object of that name under one parent.</summary>
+        static bool Names(GameObject g, string part)
+        {
+            if (g.name == part) return true;
+            int h = part.LastIndexOf('#');
+            return h > 0 && int.TryParse(part.Substring(h + 1), out int n) && g.name == part.Substring(0, h) && Nth(g) == n;
+        }
+
+        /// <summary>An active object by full path, else by bare name (first active match, breadth-first); a segment or
+        /// bare name `name#N` takes the Nth active object of that name under its parent, as `screen` numbers them.</summary>
         public static GameObject FindTarget(string nameOrPath)
         {
             if (string.IsNullOrEmpty(nameOrPath)) return null;
@@ -303,7 +330,7 @@ namespace UnityEngine
             while (queue.Count > 0)
             {
                 var g = queue.Dequeue();
-                if (g.name == nameOrPath) return g;
+                if (Names(g, nameOrPath)) return g;
                 foreach (var c in g.transform.children) if (!c.destroyed && c.go.selfActive) queue.Enqueue(c.go);
             }
             if (parts.Length > 1)
@@ -323,7 +350,7 @@ namespace UnityEngine
         }
         static GameObject Descend(GameObject g, string[] parts, int i)
         {
-            if (g.destroyed || !g.activeInHierarchy || g.name != parts[i]) return null;
+            if (g.destroyed || !g.activeInHierarchy || !Names(g, parts[i])) return null;
             if (i == parts.Length - 1) return g;
             foreach (var c in g.transform.children.ToArray())
             {
@@ -333,13 +360,13 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Every active object's path, with what its components show and whether it can be clicked.</summary>
+        /// <summary>Every active object's path (numbered where names repeat), with what its components show and whether it can be clicked.</summary>
         public static string ScreenText()
         {
             var sb = new StringBuilder();
             foreach (var go in Engine.AllActiveObjects())
             {
-                sb.Append(PathOf(go));
+                sb.Append(PathOf(go, true));
                 bool clickable = false;
                 var infos = new List<string>();
                 foreach (var c in go.components.ToArray())

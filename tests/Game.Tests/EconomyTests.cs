@@ -59,19 +59,20 @@ public class EconomyTests
     }
 
     [Fact]
-    public void TheShopSellsAKiPotionForMedals()
+    public void TheShopSellsARaidKeyForMedals()
     {
         using (var game = GameSession.InLobby())
         {
             game.Do("click btnGacha");
             game.Do("click btnGacha_Shop");
-            game.WaitFor("label \"Ki Potion\"");
-            game.Do("click btnBuy");                // the first line: Ki Potion, 10 medals
+            game.WaitFor("prefCtrlShop_Item(Clone)#4/input_Name label \"Social Raid Key\"");
+            game.Do("click prefCtrlShop_Item(Clone)#4/btnBuy");    // the fourth line: Social Raid Key, 10 medals
             game.WaitFor("Buy for 10 Medal?");
             game.Do("click btnConfirm");
             var screen = game.WaitFor("Thank you for your purchase.");
             Assert.Equal(990, Me().Value("character", "karma"));
-            Assert.Equal(1, Me().Value("item", "5001"));
+            Assert.Equal(1, Me().Value("item", "1100001"));
+            Assert.Equal(0, Me().Value("item", "5001"));
             Assert.Contains("lblKarma label \"990\"", screen);
         }
     }
@@ -321,16 +322,18 @@ public class EconomyTests
     {
         using (var game = InLobbyWith(a =>
         {
-            GiveItem(a, "5007", 1);                 // the first of the charm tab, chosen when it opens
             foreach (var id in new[] { "5005", "5006" })
             {
                 GiveItem(a, id, 1);
                 a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "slot", Name = id == "5005" ? "1" : "2", Count = a.Find("item", id).Idx });
             }
+            GiveItem(a, "5007", 1);                 // the third of the charm tab
         }))
         {
             OpenInventory(game);
             game.Do("click tabCharms");
+            game.WaitFor("prefCtrlInventoryItem(Clone)#3");
+            game.Do("click prefCtrlInventoryItem(Clone)#3");
             game.WaitFor("lblItemName label \"Amulet of Stars\"");
             game.Do("click btnEquip");
             game.WaitFor("Both charm slots are taken.");
