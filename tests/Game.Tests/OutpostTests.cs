@@ -117,8 +117,8 @@ public class OutpostTests
             Assert.Contains("House1/Percentage/lbl_Value label \"100.0\"", screen);
             Assert.Contains("House1/Ranker/lbl_Name label \"" + me.Name + "\"", screen);
             game.Do("click btnRanking");
-            screen = game.WaitFor("prefCtrlOutpostRanking_Item(Clone)/lbl_Name label \"" + rival.Name + "\"");
-            var rows = screen.Split('\n').Where(l => l.Contains("prefCtrlOutpostRanking_Item(Clone)/lbl_")).ToList();
+            screen = game.WaitFor("/lbl_Name label \"" + rival.Name + "\"");
+            var rows = screen.Split('\n').Where(l => l.Contains("prefCtrlOutpostRanking_Item(Clone)")).ToList();   // rows after the first are numbered, #2...
             int mine = rows.FindIndex(l => l.Contains("\"" + me.Name + "\"")), theirs = rows.FindIndex(l => l.Contains("\"" + rival.Name + "\""));
             Assert.True(mine >= 0 && mine < theirs);   // 70 points before 60
             Assert.Contains("lbl_CoinCount label \"70\"", screen);
