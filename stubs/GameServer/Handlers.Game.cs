@@ -106,16 +106,14 @@ namespace GameServerStandIn
             Ev("recharge", "ki", Charge(180));
             Ev("recharge", "soulstone", Charge(10800));
             Ev("recharge", "ap", Charge(10800));
-            var raidDungeon = Tables.Get("CT_DungeonInfos").Select(t => t.L("DungeonID")).FirstOrDefault();
             Ev("raid", "social", new JsonObject
             {
-                ["Info"] = new JsonObject { ["DungeonID"] = raidDungeon, ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 5 },
+                ["Info"] = new JsonObject { ["DungeonID"] = RaidDungeonID(), ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 5 },
                 ["Cost"] = new JsonObject
                 {
                     ["Call"] = new JsonObject { ["Type"] = "item", ["Name"] = "1100001", ["Count"] = 1 },   // the social raid key (DB_RaidInfo.GetRaidInfo finds the raid by it)
                     ["ENTER"] = new JsonObject { ["Type"] = "item", ["Name"] = "40003", ["Count"] = 1 },   // the raid entry ticket (the battle list reads its item id)
                 },
-                ["Match"] = new JsonObject { ["BossHP"] = 500 },   // the boss's HP at level 1 (CT_RaidStatInfos)
             });
             // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
             var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");

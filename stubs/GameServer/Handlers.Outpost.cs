@@ -28,23 +28,22 @@ namespace GameServerStandIn
         void AddOutpostEvents(Func<string, string, JsonObject, JsonObject> ev)
         {
             string name = OutpostLandmark.ToString();
-            var dungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.L("LandMarkID") == OutpostDungeonLandmark);
+            // DungeonID: its raid's dungeon, whose boss the outpost's boss info shows (ctrlOutpostBossInfo)
             ev("outpost", name, new JsonObject
             {
-                ["DungeonID"] = dungeon == null ? 0 : dungeon.L("DungeonID"), ["Noti"] = "The house that holds the outpost gains its blessing.",
+                ["DungeonID"] = RaidDungeonID(), ["Noti"] = "The house that holds the outpost gains its blessing.",
                 ["Buffs"] = new JsonArray(new JsonObject { ["BuffID"] = "2", ["Value"] = 10, ["Oper"] = 1, ["Des"] = "ATK +10%" }),
             });
             // the war and its reward dungeon run for a week from the server's start
             long weekEnd = UnixMs(started.AddDays(7));
             var war = ev("raid", name, new JsonObject
             {
-                ["Info"] = new JsonObject { ["DungeonID"] = Tables.Get("CT_DungeonInfos").Select(t => t.L("DungeonID")).FirstOrDefault(), ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 10 },
+                ["Info"] = new JsonObject { ["DungeonID"] = RaidDungeonID(), ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 10 },
                 ["Cost"] = new JsonObject
                 {
                     ["Call"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
                     ["ENTER"] = new JsonObject { ["Type"] = "character", ["Name"] = "soulstone", ["Count"] = 1 },
                 },
-                ["Match"] = new JsonObject { ["BossHP"] = 100000 },
             });
             war["Date_End"] = weekEnd;
             // the Dark Tower's (landmark 6, the high dungeon) war, its raid at the tower's summit

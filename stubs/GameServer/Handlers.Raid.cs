@@ -92,24 +92,25 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> createraid: a room of the raid event (boss HP from the event's Match.BossHP), the caller its first member; costs Cost.Call. </summary>
+        /// <summary> createraid: a room of the raid event (its boss, level and HP: RaidBoss, RaidBossHP), the caller its first member; costs Cost.Call. </summary>
         int CreateRaid(Request q, JsonObject r)
         {
             var a = q.Account;
             var ev = RaidEvent(q.PL("EventIdx"));
             if (ev == null) return 10222;
             ExpireRaids();
-            if (State.Raids.Any(x => x.HostMID == a.MID && x.State == RAID_OPENED)) return 10215;   // ALREADY_EXIST: the raid screens tell the player he already has one open
+            // ALREADY_EXIST: one open room of his own per raid event, as the client keeps them by type (DB_CreatedSocialRaid,
+            // DB_CreatedOutpostRaid); the outpost screen tells the player, the social raid's buttons offer the raid list first
+            if (State.Raids.Any(x => x.HostMID == a.MID && x.EventIdx == Json.Long(ev["Idx"]) && x.State == RAID_OPENED)) return 10215;
             var rows = Rows(r);
             if (!PayRaidCost(a, ev, "Call", rows)) return 10302;
-            var attr = RaidEventAttr(ev);
-            long hp = Json.Long((attr["Match"] as JsonObject)?["BossHP"]);
-            long seconds = Json.Long((attr["Info"] as JsonObject)?["Duration"]);
-            var boss = Tables.Get("CT_RaidBossInfos").FirstOrDefault();
+            var info = RaidEventAttr(ev)["Info"] as JsonObject;
+            long seconds = Json.Long(info?["Duration"]);
+            var boss = RaidBoss(Json.Long(info?["DungeonID"]), Json.Long(info?["MaxLevel"]));
             var raid = new Raid
             {
                 Idx = State.NewIdx(), EventIdx = Json.Long(ev["Idx"]), RaidType = Json.Str(ev["Name"]) ?? "social", Name = q.P("Name") ?? a.Name,
-                HostMID = a.MID, BossID = boss == null ? 0 : boss.L("RaidBossID"), Level = 1, MaxHP = hp > 0 ? hp : 100000,
+                HostMID = a.MID, BossID = boss[0], Level = (int)boss[1], MaxHP = RaidBossHP(boss[0], boss[1]),
                 State = RAID_OPENED, Policy = (int)q.PL("Policy", 2), Created = DateTime.Now,
                 EndTime = DateTime.Now.AddSeconds(seconds > 0 ? seconds : 3600), Attribute = q.P("Attribute") ?? string.Empty,
             };
@@ -123,6 +124,53 @@ namespace GameServerStandIn
                         new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
             r["RoomIdx"] = raid.Idx;
             return 0;
+        }
+
+        /// <summary>
+        /// A raid's boss and level: the first enemy (Num 1) of the general list of the boss group (BMGroupID) of the
+        /// event's dungeon, as the client names a raid's boss (layoutHighDungeon, ctrlOutpostBossInfo), at a level drawn
+        /// between the group's StartLevel and MaxLevel as a dungeon fight's, at most the event's MaxLevel.
+        /// </summary>
+        long[] RaidBoss(long dungeonID, long maxLevel)
+        {
+            var group = Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", DungeonInfo(dungeonID)?.L("BMGroupID") ?? 0);
+            if (group == null) return new long[] { 0, 1 };
+            var boss = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).FirstOrDefault(t => t.L("Num") == 1);
+            long level = Math.Max(1, Roll(group.L("StartLevel"), group.L("MaxLevel")));
+            return new[] { boss == null ? 0 : boss.L("EnemyID"), maxLevel > 0 ? Math.Min(level, maxLevel) : level };
+        }
+
+        /// <summary> The social and outpost raids' dungeon: the first whose boss is a raid boss (CT_EnemyInfos EnemyType 4). </summary>
+        long RaidDungeonID()
+        {
+            return Tables.Get("CT_DungeonInfos").Select(d => d.L("DungeonID"))
+                .FirstOrDefault(id => Tables.Find("CT_EnemyInfos", "EnemyID", RaidBoss(id, 0)[0])?.L("EnemyType") == 4);
+        }
+
+        /// <summary>
+        /// The boss's HP as the client's battle makes it (BattleCard_Monster, BattleCalculator.GetCardHp): its HP at the
+        /// level (a raid boss, EnemyType 4: its CT_RaidStatInfos row; another enemy: CT_EnemyStatInfos DHP to MHP over
+        /// its MaxLevel), times the StatAdd of rank 0 and 1 + its holy's bonus for a lone card (CT_HolyInfos).
+        /// </summary>
+        long RaidBossHP(long bossID, long level)
+        {
+            var enemy = Tables.Find("CT_EnemyInfos", "EnemyID", bossID);
+            if (enemy == null) return 0;
+            var stat = Tables.Find("CT_EnemyStatInfos", "EnemyID", bossID);
+            long hp = enemy.L("EnemyType") == 4
+                ? Tables.Get("CT_RaidStatInfos").FirstOrDefault(t => t.L("EnemyID") == bossID && t.L("Lv") == level)?.L("HP") ?? 0
+                : stat == null ? 0 : (long)Status(stat.L("DHP"), stat.L("MHP"), enemy.L("MaxLevel"), level);
+            long holyID = Tables.Find("CT_CardInfos", "CardID", enemy.L("CardID"))?.E("HolyID", Tables.HolyNames) ?? 0;
+            var holy = Tables.Get("CT_HolyInfos").FirstOrDefault(t => t.E("HolyID", Tables.HolyNames) == holyID);
+            double bonus = holy == null ? 0 : (holy.L("SupportCnt") <= 0 ? Num(holy.S("SupportValue")) : 0) + (holy.L("SameHolyCnt") <= 1 ? Num(holy.S("SameHolyValue")) : 0);
+            return (long)(hp * Num(Tables.Find("CT_CardRankInfos", "Rank", 0)?.S("StatAdd") ?? "1") * (1 + bonus));
+        }
+
+        /// <summary> A stat between Min (level 1) and Max (MaxLevel), as CT_Base.GetStatus. </summary>
+        static double Status(double min, double max, double maxLevel, double level)
+        {
+            if (maxLevel <= 1 || level <= 1) return min;
+            return min + (max - min) * (Math.Min(level, maxLevel) - 1) / (maxLevel - 1);
         }
 
         static RaidMember Member(Request q, Account a)
