@@ -312,27 +312,74 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> Ends a room; on a kill every member gets a reward mail (karma and exp by damage share, the host more). </summary>
+        /// <summary> Ends a room; on a kill every member gets his rewards (RaidRewards) by mail. </summary>
         void CloseRaid(Raid raid, bool cleared)
         {
             raid.State = RAID_CLOSED;
             if (!cleared) return;
             OutpostRaidCleared(raid);
+            var rewards = RaidRewards(raid);
             foreach (var m in raid.Members)
             {
                 var acc = State.ByMID(m.MID);
                 if (acc == null) continue;
-                long share = raid.MaxHP > 0 ? 100 * m.Damage / raid.MaxHP : 0;
-                var items = new List<RewardEntry>
+                var mine = rewards.Where(x => x.Item1 == m.MID).ToList();
+                var mail = mine.Count == 0 ? null : AddMail(acc, "reward", raid.RaidType, ManagerMID, "raid", mine.Select(x => x.Item3).ToList(), new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
+                foreach (var x in mine)
                 {
-                    new RewardEntry { Kind = "karma", Count = 100 + 10 * share + (m.MID == raid.HostMID ? 100 : 0) },
-                    new RewardEntry { Kind = "exp", Count = 50 + share },
-                };
-                AddMail(acc, "reward", raid.RaidType, ManagerMID, "raid", items, new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
+                    var row = MailItemJson(mail, x.Item3);   // its Type, Name and Count as the mail's item
+                    row["Idx"] = State.NewIdx(); row["MID"] = m.MID; row["InfoIdx"] = raid.EventIdx; row["DataIdx"] = raid.Idx; row["RewardType"] = x.Item2;
+                    row["Created"] = Json.Time(mail.Created); row["Modified"] = Json.Time(mail.Created);
+                    raid.Rewards.Add(row);
+                }
                 AddCount(acc, "integrateddata", "SocialraidClearCount", 1, null);
             }
         }
 
+        /// <summary>
+        /// A cleared room's rewards (MID, RO_RaidReward.REWARD_TYPE, entry) from the CT_RaidRewardInfos row of the event's
+        /// dungeon: the first, second and third by damage (1-3, of those who dealt any), the host (100, Open), the member
+        /// whose hit felled the boss (200, Finish) and each member (300, Clear).
+        /// </summary>
+        List<Tuple<long, int, RewardEntry>> RaidRewards(Raid raid)
+        {
+            var list = new List<Tuple<long, int, RewardEntry>>();
+            var info = RaidEventAttr(RaidEvent(raid.EventIdx))["Info"] as JsonObject;
+            var row = Tables.Find("CT_RaidRewardInfos", "Dungeonid", Json.Long(info?["DungeonID"]));
+            if (row == null) return list;
+            void Add(long mid, int type, string column)
+            {
+                var e = RaidReward(row.L(column), raid.Level, Json.Long(info?["MaxLevel"]));
+                if (e != null) list.Add(Tuple.Create(mid, type, e));
+            }
+            var ranked = raid.Members.Where(m => m.Damage > 0).OrderByDescending(m => m.Damage).Take(3).ToList();
+            for (int i = 0; i < ranked.Count; i++) Add(ranked[i].MID, i + 1, new[] { "FirstRewardID", "ScendRewardID", "ThirdRewardID" }[i]);
+            Add(raid.HostMID, 100, "OpenRewardID");
+            Add(Json.Long(raid.Messages.LastOrDefault(x => Json.Long(x["Type"]) == 1)?["MID"]), 200, "FinishRewardID");
+            foreach (var m in raid.Members) Add(m.MID, 300, "ClearRewardID");
+            return list;
+        }
+
+        /// <summary>
+        /// One raid reward, a CT_ProbMatchingInfos row: TargetType its RewardType, TargetID its card or item; its count a
+        /// Num drawn by Value from the CT_ProbInfos set startlevelProb (level 1) and endlevelProb (the event's MaxLevel),
+        /// between the two by the boss's level.
+        /// </summary>
+        RewardEntry RaidReward(long probMatchingID, long level, long maxLevel)
+        {
+            var pm = Tables.Find("CT_ProbMatchingInfos", "ProbMatchingID", probMatchingID);
+            var kind = pm == null ? null : RewardKind(pm.L("TargetType"));
+            if (kind == null) return null;
+            long Draw(long probID)
+            {
+                var set = Tables.FindAll("CT_ProbInfos", "ProbID", probID).ToList();
+                return set.Count == 0 ? 0 : Weighted(set, t => t.L("Value")).L("Num");
+            }
+            long count = (long)Status(Draw(pm.L("startlevelProb")), Draw(pm.L("endlevelProb")), maxLevel, level);
+            return count > 0 ? new RewardEntry { Kind = kind, ID = pm.L("TargetID"), Count = count } : null;
+        }
+
+        /// <summary> getraidrewardinfo: the rewards of each room (RoomIdx) for every member, as CloseRaid gave them. </summary>
         int GetRaidRewardInfo(Request q, JsonObject r)
         {
             var rows = Rows(r);
@@ -340,14 +387,7 @@ namespace GameServerStandIn
             {
                 var raid = State.Raids.FirstOrDefault(x => x.Idx == Json.Long(item["RoomIdx"]));
                 if (raid == null) return 10222;
-                var mail = q.Account.Mails.FirstOrDefault(m => m.Category == "reward" && Json.Long(Json.Obj(m.Attribute)["RoomIdx"]) == raid.Idx);
-                if (mail == null) continue;
-                foreach (var e in mail.Items)
-                    rows.Add(new JsonObject
-                    {
-                        ["InfoIdx"] = raid.EventIdx, ["DataIdx"] = raid.Idx, ["RewardType"] = 1, ["Type"] = "character", ["Name"] = e.Kind,
-                        ["Count"] = e.Count, ["Attribute"] = string.Empty, ["Created"] = Json.Time(mail.Created), ["Modified"] = Json.Time(mail.Created),
-                    });
+                foreach (var row in raid.Rewards) rows.Add(row.DeepClone());
             }
             return 0;
         }

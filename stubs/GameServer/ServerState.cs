@@ -134,6 +134,7 @@ namespace GameServerStandIn
         public string Attribute = string.Empty;
         public List<RaidMember> Members = new List<RaidMember>();
         public List<JsonObject> Messages = new List<JsonObject>();
+        public List<JsonObject> Rewards = new List<JsonObject>();   // a cleared room's rewards (RO_RaidReward rows)
     }
 
     public class RaidMember
