@@ -14,7 +14,7 @@ public class OutpostTests
         return GameSession.LogIn(id);
     }
 
-    /// <summary> House 3, which no test gives outpost points: it never holds the outpost, so its players see the raid panel. </summary>
+    /// <summary> House 3, which no test leaves outpost points to: it never holds the outpost, so its players see the raid panel. </summary>
     static void InHouse3(Account a) { a.Find("character", "houseid").Count = 3; }
 
     /// <summary> The lobby's outpost war banner opens the war on the outpost. </summary>
@@ -31,7 +31,8 @@ public class OutpostTests
 
     /// <summary>
     /// Lobby banner → the outpost war (no house holds it yet: no outpost dungeon); quick match with no room open
-    /// makes an open outpost raid for a soul stone; another player of the house quick-matches into that room.
+    /// makes an open outpost raid for a soul stone; another player of the house quick-matches into that room and fights
+    /// until the boss falls: the raid clears, and each member gains points for his house (10 and his share of the damage).
     /// </summary>
     [Fact]
     public void QuickMatchOpensAnOutpostRaidThatTheHouseJoins()
@@ -64,7 +65,13 @@ public class OutpostTests
             Assert.NotNull(raid);
             Assert.Equal(host.MID, raid.HostMID);   // joined, not a room of his own
             Assert.Equal(4, other.Value("character", "soulstone"));
+            game.WaitFor("userPer label", 400);
+            Assert.Equal(0, raid.HP);
+            Assert.Equal(10, host.Ranks["OUTPOST4006/3"]);
+            Assert.Equal(110, other.Ranks["OUTPOST4006/3"]);
         }
+        host.Ranks.Remove("OUTPOST4006/3");
+        other.Ranks.Remove("OUTPOST4006/3");
     }
 
     /// <summary> Without a soul stone the outpost raid is refused before any room is made. </summary>

@@ -31,18 +31,21 @@ public class SocialRaidTests
     /// The Ki bar's raid key button → the key dialog (the keys held) → OK: the raid server (the stand-in on loopback)
     /// opens a room with the boss at full HP, the key is spent; after the intro the battle's hits (RM_SetRaid) bring the
     /// boss's HP that the server holds down until it falls; the result ranks the members by damage, the server closes
-    /// the room and mails the reward; confirm returns to the lobby.
+    /// the room and mails the rewards of CT_RaidRewardInfos by place; confirm returns to the lobby. An outpost raid of his
+    /// own still open does not stop it (one open raid a type).
     /// </summary>
     [Fact]
     public void ARaidKeyCallsASocialRaidWhoseBossFalls()
     {
         using (var game = InLobbyWithKeys(30, 1, false, out var me))
         {
+            var outpost = Dorvaria.Japan.DB_RaidInfo.I.Find<Dorvaria.Japan.DB_RaidInfo.Row>("Name", "4006");
+            GameSession.Server.State.Raids.Add(new Raid { Idx = GameSession.Server.State.NewIdx(), EventIdx = outpost.Idx, RaidType = "4006", HostMID = me.MID, EndTime = System.DateTime.Now.AddHours(1) });
             game.Do("click btnSRItem");
             Assert.Contains("lblItemCount label \"1\"", game.WaitFor("lblItemDescription label \"Opens a social raid\""));
             game.Do("click dlg_Root/btnOK");
             game.WaitFor("prefLayoutSocialRaidEncounter");
-            var raid = Assert.Single(RaidsOf(me));
+            var raid = Assert.Single(RaidsOf(me), r => r.RaidType == "social");
             Assert.Equal(raid.MaxHP, raid.HP);
             Assert.Equal(0, me.Value("item", "1100001"));
             // a hit lowers the HP on the boss's panel; the turn's sync (RM_SetRaid) lowers the HP the server holds
@@ -54,8 +57,11 @@ public class SocialRaidTests
             Assert.Equal(2, raid.State);
             Assert.Contains("BattleItem 0/lblName label \"" + me.Name + "\"", result);
             Assert.Contains("BattleItem 0/lblDamage label \"500\"", result);
+            // alone he is first (1), the opener (100), the finisher (200, a raid entry ticket) and a member (300)
+            var rewards = Dorvaria.Japan.DB_ClosedSocialRaid.I[raid.Idx].Rewards.Values;
+            Assert.Equal(new[] { 1, 100, 200, 300 }, rewards.Select(x => x.RewardType.Value).OrderBy(x => x));
             var mail = Assert.Single(me.Mails, m => m.Category == "reward" && m.Content == "raid");
-            Assert.Contains(mail.Items, e => e.Kind == "karma" && e.Count > 0);
+            Assert.Contains(mail.Items, e => e.Kind == "item" && e.ID == 40003);
             game.Do("click btnConfirm");
             game.WaitFor("prefLayoutMain");
         }
