@@ -92,24 +92,25 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> createraid: a room of the raid event (boss HP from the event's Match.BossHP), the caller its first member; costs Cost.Call. </summary>
+        /// <summary> createraid: a room of the raid event (its boss, level and HP: RaidBoss, RaidBossHP), the caller its first member; costs Cost.Call. </summary>
         int CreateRaid(Request q, JsonObject r)
         {
             var a = q.Account;
             var ev = RaidEvent(q.PL("EventIdx"));
             if (ev == null) return 10222;
             ExpireRaids();
-            if (State.Raids.Any(x => x.HostMID == a.MID && x.State == RAID_OPENED)) return 10215;   // ALREADY_EXIST: the raid screens tell the player he already has one open
+            // ALREADY_EXIST: one open room of his own per raid event, as the client keeps them by type (DB_CreatedSocialRaid,
+            // DB_CreatedOutpostRaid); the outpost screen tells the player, the social raid's buttons offer the raid list first
+            if (State.Raids.Any(x => x.HostMID == a.MID && x.EventIdx == Json.Long(ev["Idx"]) && x.State == RAID_OPENED)) return 10215;
             var rows = Rows(r);
             if (!PayRaidCost(a, ev, "Call", rows)) return 10302;
-            var attr = RaidEventAttr(ev);
-            long hp = Json.Long((attr["Match"] as JsonObject)?["BossHP"]);
-            long seconds = Json.Long((attr["Info"] as JsonObject)?["Duration"]);
-            var boss = Tables.Get("CT_RaidBossInfos").FirstOrDefault();
+            var info = RaidEventAttr(ev)["Info"] as JsonObject;
+            long seconds = Json.Long(info?["Duration"]);
+            var boss = RaidBoss(Json.Long(info?["DungeonID"]), Json.Long(info?["MaxLevel"]));
             var raid = new Raid
             {
                 Idx = State.NewIdx(), EventIdx = Json.Long(ev["Idx"]), RaidType = Json.Str(ev["Name"]) ?? "social", Name = q.P("Name") ?? a.Name,
-                HostMID = a.MID, BossID = boss == null ? 0 : boss.L("RaidBossID"), Level = 1, MaxHP = hp > 0 ? hp : 100000,
+                HostMID = a.MID, BossID = boss[0], Level = (int)boss[1], MaxHP = RaidBossHP(boss[0], boss[1]),
                 State = RAID_OPENED, Policy = (int)q.PL("Policy", 2), Created = DateTime.Now,
                 EndTime = DateTime.Now.AddSeconds(seconds > 0 ? seconds : 3600), Attribute = q.P("Attribute") ?? string.Empty,
             };
@@ -123,6 +124,53 @@ namespace GameServerStandIn
                         new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
             r["RoomIdx"] = raid.Idx;
             return 0;
+        }
+
+        /// <summary>
+        /// A raid's boss and level: the first enemy (Num 1) of the general list of the boss group (BMGroupID) of the
+        /// event's dungeon, as the client names a raid's boss (layoutHighDungeon, ctrlOutpostBossInfo), at a level drawn
+        /// between the group's StartLevel and MaxLevel as a dungeon fight's, at most the event's MaxLevel.
+        /// </summary>
+        long[] RaidBoss(long dungeonID, long maxLevel)
+        {
+            var group = Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", DungeonInfo(dungeonID)?.L("BMGroupID") ?? 0);
+            if (group == null) return new long[] { 0, 1 };
+            var boss = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).FirstOrDefault(t => t.L("Num") == 1);
+            long level = Math.Max(1, Roll(group.L("StartLevel"), group.L("MaxLevel")));
+            return new[] { boss == null ? 0 : boss.L("EnemyID"), maxLevel > 0 ? Math.Min(level, maxLevel) : level };
+        }
+
+        /// <summary> The social and outpost raids' dungeon: the first whose boss is a raid boss (CT_EnemyInfos EnemyType 4). </summary>
+        long RaidDungeonID()
+        {
+            return Tables.Get("CT_DungeonInfos").Select(d => d.L("DungeonID"))
+                .FirstOrDefault(id => Tables.Find("CT_EnemyInfos", "EnemyID", RaidBoss(id, 0)[0])?.L("EnemyType") == 4);
+        }
+
+        /// <summary>
+        /// The boss's HP as the client's battle makes it (BattleCard_Monster, BattleCalculator.GetCardHp): its HP at the
+        /// level (a raid boss, EnemyType 4: its CT_RaidStatInfos row; another enemy: CT_EnemyStatInfos DHP to MHP over
+        /// its MaxLevel), times the StatAdd of rank 0 and 1 + its holy's bonus for a lone card (CT_HolyInfos).
+        /// </summary>
+        long RaidBossHP(long bossID, long level)
+        {
+            var enemy = Tables.Find("CT_EnemyInfos", "EnemyID", bossID);
+            if (enemy == null) return 0;
+            var stat = Tables.Find("CT_EnemyStatInfos", "EnemyID", bossID);
+            long hp = enemy.L("EnemyType") == 4
+                ? Tables.Get("CT_RaidStatInfos").FirstOrDefault(t => t.L("EnemyID") == bossID && t.L("Lv") == level)?.L("HP") ?? 0
+                : stat == null ? 0 : (long)Status(stat.L("DHP"), stat.L("MHP"), enemy.L("MaxLevel"), level);
+            long holyID = Tables.Find("CT_CardInfos", "CardID", enemy.L("CardID"))?.E("HolyID", Tables.HolyNames) ?? 0;
+            var holy = Tables.Get("CT_HolyInfos").FirstOrDefault(t => t.E("HolyID", Tables.HolyNames) == holyID);
+            double bonus = holy == null ? 0 : (holy.L("SupportCnt") <= 0 ? Num(holy.S("SupportValue")) : 0) + (holy.L("SameHolyCnt") <= 1 ? Num(holy.S("SameHolyValue")) : 0);
+            return (long)(hp * Num(Tables.Find("CT_CardRankInfos", "Rank", 0)?.S("StatAdd") ?? "1") * (1 + bonus));
+        }
+
+        /// <summary> A stat between Min (level 1) and Max (MaxLevel), as CT_Base.GetStatus. </summary>
+        static double Status(double min, double max, double maxLevel, double level)
+        {
+            if (maxLevel <= 1 || level <= 1) return min;
+            return min + (max - min) * (Math.Min(level, maxLevel) - 1) / (maxLevel - 1);
         }
 
         static RaidMember Member(Request q, Account a)
@@ -264,27 +312,74 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> Ends a room; on a kill every member gets a reward mail (karma and exp by damage share, the host more). </summary>
+        /// <summary> Ends a room; on a kill every member gets his rewards (RaidRewards) by mail. </summary>
         void CloseRaid(Raid raid, bool cleared)
         {
             raid.State = RAID_CLOSED;
             if (!cleared) return;
             OutpostRaidCleared(raid);
+            var rewards = RaidRewards(raid);
             foreach (var m in raid.Members)
             {
                 var acc = State.ByMID(m.MID);
                 if (acc == null) continue;
-                long share = raid.MaxHP > 0 ? 100 * m.Damage / raid.MaxHP : 0;
-                var items = new List<RewardEntry>
+                var mine = rewards.Where(x => x.Item1 == m.MID).ToList();
+                var mail = mine.Count == 0 ? null : AddMail(acc, "reward", raid.RaidType, ManagerMID, "raid", mine.Select(x => x.Item3).ToList(), new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
+                foreach (var x in mine)
                 {
-                    new RewardEntry { Kind = "karma", Count = 100 + 10 * share + (m.MID == raid.HostMID ? 100 : 0) },
-                    new RewardEntry { Kind = "exp", Count = 50 + share },
-                };
-                AddMail(acc, "reward", raid.RaidType, ManagerMID, "raid", items, new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
+                    var row = MailItemJson(mail, x.Item3);   // its Type, Name and Count as the mail's item
+                    row["Idx"] = State.NewIdx(); row["MID"] = m.MID; row["InfoIdx"] = raid.EventIdx; row["DataIdx"] = raid.Idx; row["RewardType"] = x.Item2;
+                    row["Created"] = Json.Time(mail.Created); row["Modified"] = Json.Time(mail.Created);
+                    raid.Rewards.Add(row);
+                }
                 AddCount(acc, "integrateddata", "SocialraidClearCount", 1, null);
             }
         }
 
+        /// <summary>
+        /// A cleared room's rewards (MID, RO_RaidReward.REWARD_TYPE, entry) from the CT_RaidRewardInfos row of the event's
+        /// dungeon: the first, second and third by damage (1-3, of those who dealt any), the host (100, Open), the member
+        /// whose hit felled the boss (200, Finish) and each member (300, Clear).
+        /// </summary>
+        List<Tuple<long, int, RewardEntry>> RaidRewards(Raid raid)
+        {
+            var list = new List<Tuple<long, int, RewardEntry>>();
+            var info = RaidEventAttr(RaidEvent(raid.EventIdx))["Info"] as JsonObject;
+            var row = Tables.Find("CT_RaidRewardInfos", "Dungeonid", Json.Long(info?["DungeonID"]));
+            if (row == null) return list;
+            void Add(long mid, int type, string column)
+            {
+                var e = RaidReward(row.L(column), raid.Level, Json.Long(info?["MaxLevel"]));
+                if (e != null) list.Add(Tuple.Create(mid, type, e));
+            }
+            var ranked = raid.Members.Where(m => m.Damage > 0).OrderByDescending(m => m.Damage).Take(3).ToList();
+            for (int i = 0; i < ranked.Count; i++) Add(ranked[i].MID, i + 1, new[] { "FirstRewardID", "ScendRewardID", "ThirdRewardID" }[i]);
+            Add(raid.HostMID, 100, "OpenRewardID");
+            Add(Json.Long(raid.Messages.LastOrDefault(x => Json.Long(x["Type"]) == 1)?["MID"]), 200, "FinishRewardID");
+            foreach (var m in raid.Members) Add(m.MID, 300, "ClearRewardID");
+            return list;
+        }
+
+        /// <summary>
+        /// One raid reward, a CT_ProbMatchingInfos row: TargetType its RewardType, TargetID its card or item; its count a
+        /// Num drawn by Value from the CT_ProbInfos set startlevelProb (level 1) and endlevelProb (the event's MaxLevel),
+        /// between the two by the boss's level.
+        /// </summary>
+        RewardEntry RaidReward(long probMatchingID, long level, long maxLevel)
+        {
+            var pm = Tables.Find("CT_ProbMatchingInfos", "ProbMatchingID", probMatchingID);
+            var kind = pm == null ? null : RewardKind(pm.L("TargetType"));
+            if (kind == null) return null;
+            long Draw(long probID)
+            {
+                var set = Tables.FindAll("CT_ProbInfos", "ProbID", probID).ToList();
+                return set.Count == 0 ? 0 : Weighted(set, t => t.L("Value")).L("Num");
+            }
+            long count = (long)Status(Draw(pm.L("startlevelProb")), Draw(pm.L("endlevelProb")), maxLevel, level);
+            return count > 0 ? new RewardEntry { Kind = kind, ID = pm.L("TargetID"), Count = count } : null;
+        }
+
+        /// <summary> getraidrewardinfo: the rewards of each room (RoomIdx) for every member, as CloseRaid gave them. </summary>
         int GetRaidRewardInfo(Request q, JsonObject r)
         {
             var rows = Rows(r);
@@ -292,14 +387,7 @@ namespace GameServerStandIn
             {
                 var raid = State.Raids.FirstOrDefault(x => x.Idx == Json.Long(item["RoomIdx"]));
                 if (raid == null) return 10222;
-                var mail = q.Account.Mails.FirstOrDefault(m => m.Category == "reward" && Json.Long(Json.Obj(m.Attribute)["RoomIdx"]) == raid.Idx);
-                if (mail == null) continue;
-                foreach (var e in mail.Items)
-                    rows.Add(new JsonObject
-                    {
-                        ["InfoIdx"] = raid.EventIdx, ["DataIdx"] = raid.Idx, ["RewardType"] = 1, ["Type"] = "character", ["Name"] = e.Kind,
-                        ["Count"] = e.Count, ["Attribute"] = string.Empty, ["Created"] = Json.Time(mail.Created), ["Modified"] = Json.Time(mail.Created),
-                    });
+                foreach (var row in raid.Rewards) rows.Add(row.DeepClone());
             }
             return 0;
         }
