@@ -212,6 +212,10 @@ public class LobbyPopupTests
             game.Do("click btnSRItem");
             game.WaitFor(string.Format(Localization.Get("ctrlPlayerStatusKi1"), 5));
             game.Do("click OK");
+            game.Do("click btnAchievement");                     // the day's achievements
+            game.WaitFor("_lblTitle label \"Daily shopper\"");
+            Assert.DoesNotContain("Exception", game.Log.ToString());
+            game.Do("click btnAchieveClose");
             game.Do("click btnTotalMenu");
             game.Do("click btnMenuLoginReward");
             game.WaitFor(Localization.Get("PE0922"));
