@@ -313,6 +313,7 @@ public class EconomyTests
             game.Do("click OK");
             game.WaitFor(Said("unitDInventoryPopup44", "Amulet of Dawn"));
             Assert.Null(Me().Find("slot", "1"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 
