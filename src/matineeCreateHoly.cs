@@ -41,7 +41,7 @@ public class matineeCreateHoly : sslControlUnit
 	{
 		base.Awake();
 
-		if(backgroundName.Length != backgroudnRenderer.Length || elementalName.Length != 5)
+		if(backgroundName.Length != backgroudnRenderer.Length || elementalName.Length != (int)Table.Enumerations.HolyID.Max)
 		{
 			Debug.LogError("matineeCreateHoly in not Valid");
 		}
@@ -98,8 +98,8 @@ public class matineeCreateHoly : sslControlUnit
 			}
 		}
 
-		// These lookups assume InstObjs[0..4] line up with HolyID order, which holds only when all
-		// five elementalName entries are set and every prefab loads. A skipped or failed load
+		// These lookups assume InstObjs[0..5] line up with HolyID order, which holds only when all
+		// six elementalName entries are set and every prefab loads. A skipped or failed load
 		// shifts every later index.
 		scriptFreisis = InstObjs[ (int) Table.Enumerations.HolyID.Feisis	].GetComponent<matineeElemental>();
 		scriptOdius = InstObjs[ (int) Table.Enumerations.HolyID.Odius		].GetComponent<matineeElemental>();
@@ -109,8 +109,8 @@ public class matineeCreateHoly : sslControlUnit
 
 		GameObject InstEffectText = NGUITools.AddChild(Sq1, EffectText);
 		InstObjs.Add( InstEffectText );
-		// Index 5 is the effect text only when exactly five elementals were added above. With
-		// fewer, this reads a different entry or runs past the end.
+		// With all six elementals added above, index 5 is the Setinel figure, so the caption's
+		// matineeElementalText is read from that figure, not from the EffectText copy.
 		scriptEffectText = InstObjs[5].GetComponent<matineeElementalText>();
 
 		if( SetFunction != null )

@@ -39,6 +39,8 @@ public class StartTests
             game.WaitFor("\"OK\"");
             game.Do("click OK");
             game.WaitFor("prefLayoutCreateHoly");     // the tutorial goes on to the guardian (issue 11)
+            game.WaitFor("btnTirsha");
+            Assert.DoesNotContain("[Error]", game.Log.ToString());
             Assert.Equal("Hero" + id.Substring(1, 4), GameSession.Server.State.ByAccount(id).Name);
         }
     }
@@ -68,6 +70,8 @@ public class StartTests
             var account = GameSession.Server.State.ByAccount(id);
             Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", account.Value("character", "karma")) + "\"", screen);
             Assert.Contains("numberLevel/parentUI/Digits(1) sprite num_" + account.Value("character", "level"), screen);
+            game.WaitFor("bannerLeft/Grid/1/banner [click]");          // the guerrilla dungeon's banner
+            Assert.DoesNotContain("[Error]", game.Log.ToString());
         }
     }
 
