@@ -24,6 +24,7 @@ public sealed class GameSession : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Root, "player-" + dmmId));
         UnityPlayer.LogWriter = Log;
         UnityPlayer.Reset();
+        Dorvaria.Japan.DB_Raid.IsPlayRaid = false; SSL.Battle.RaidStaticData.CurRaidData = null;   // static: a new start is in no raid
         UnityPlayer.SceneStart = GameBoot.LoadScene;
         UnityPlayer.LoadFirstScene();
     }

@@ -58,6 +58,7 @@ public class SocialRaidTests
             Assert.Contains(mail.Items, e => e.Kind == "karma" && e.Count > 0);
             game.Do("click btnConfirm");
             game.WaitFor("prefLayoutMain");
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 
@@ -113,7 +114,8 @@ public class SocialRaidTests
 
     /// <summary>
     /// The battle list's Raid tab → another player's open raid → the join dialog (a new member uses no entry ticket)
-    /// → OK: the raid server holds the player as a member, his ticket is kept, and the game moves to the raid screens.
+    /// → OK: the raid server holds the player as a member, his ticket is kept, and the game moves to the raid screens;
+    /// the host's hit shows as the members' attack, and the fight goes on until the boss falls.
     /// </summary>
     [Fact]
     public void APlayerJoinsAnotherPlayersOpenRaidFromTheBattleList()
@@ -128,6 +130,10 @@ public class SocialRaidTests
             Assert.Contains(raid.Members, m => m.MID == me.MID);
             Assert.Equal(2, raid.Members.Count);
             Assert.Equal(1, me.Value("item", "40003"));
+            game.WaitFor("enemy/status/inputHP label \"4", 120);
+            raid.HP -= 100; raid.Members.First(m => m.MID == raid.HostMID).Damage += 100;   // the host hits: the members' attack shows it
+            game.WaitFor("userPer label", 400);
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 

@@ -173,6 +173,8 @@ namespace Dorvaria.Japan
 					DB_Raid.InRaid				= DB_CreatedSocialRaid.I;
 				else
 					DB_Raid.InRaid				= DB_CreatedOutpostRaid.I;
+				// The room goes with the in-raid flag: RaidUpdater's sync reads it from the next frame on.
+				global::SSL.Battle.RaidStaticData.SetRaidDate((DB_Raid.Row)DB_Raid.InRaid[DB_Raid.InRaidIdx]);
 
 				RM_GetRaidMemberState.I.CreateInstance().SetParams().RequestSuccess((rm2) =>
 				{

@@ -113,6 +113,8 @@ namespace Dorvaria.Japan {
                     DB_Raid.InRaid = raids;
                     DB_Raid.InRaidIdx = RaidIdx;
                     DB_Raid.IsPlayRaid = true;
+                    // The room goes with the in-raid flag: RaidUpdater's sync reads it from the next frame on.
+                    global::SSL.Battle.RaidStaticData.SetRaidDate((DB_Raid.Row)DB_Raid.InRaid[DB_Raid.InRaidIdx]);
                     RM_GetRaidMemberState.I.CreateInstance().SetParams().Request(rm2 => {
                         if (OnAction != null) OnAction(this);
                     }, true, 0);
