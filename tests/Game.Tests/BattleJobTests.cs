@@ -98,6 +98,7 @@ public class BattleJobTests
             game.Do("click btnConfirm");
             var back = game.WaitFor("prefLayoutDungeon");
             Assert.DoesNotContain("prefLayoutBattleResult", back);
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 
