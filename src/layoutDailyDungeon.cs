@@ -36,9 +36,9 @@ public class layoutDailyDungeon : sslLayoutUnit
 	{
 		yield return StartCoroutine(base.Start());
 
-		// The screen starts only when the active layout is the daily dungeon; otherwise the
-		// coroutine stops without initializing.
-		if(sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.DailyDungeon)
+		// The layout manager runs Initialize when it shows the screen, so the coroutine stops here
+		// (no layout type is Max); running it again would make every row twice.
+		if(sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.Max)
 			yield break;
 
 		while(!sslProcess.I.isDataReadyEnable)

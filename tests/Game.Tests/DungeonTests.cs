@@ -27,6 +27,7 @@ public class DungeonTests
             game.Do("click dailyDungeon-1");             // Shrine Trial 2 opens at level 30
             game.WaitFor(string.Format(Localization.Get("ctrlDailyDungeon_Item1"), 30));
             Assert.Empty(account.Dungeons);
+            Assert.DoesNotContain("dailyDungeon-0#2", game.Screen());   // the rows are made once
             game.Do("click OK");
             game.Do("click dailyDungeon-0");             // RM_InDungeon (InWeekDailyDungeon)
             game.WaitFor("dice/btnDice");
