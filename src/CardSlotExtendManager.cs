@@ -62,10 +62,12 @@ public class CardSlotExtendManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// From the item use popup once the server has taken the item.
+	/// From the item use popup once the server has taken the item; the current screen's UpdateData shows the new box size.
 	/// </summary>
 	public void MsgExtendItemUsed()
 	{
+		sslLayoutUnit layout = sslProcess.I.Layer.CurrentLayoutUnit;
+		if (null != layout) layout.UpdateData();
 		sslProcess.I.GetInput.SetClickAllowAll();
 	}
 

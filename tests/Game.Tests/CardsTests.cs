@@ -238,10 +238,6 @@ public class CardsTests
             game.Do("wait 3");
             Assert.Equal(box + 5, a.Value("character", "cardbox"));
             Assert.Equal(0, a.Value("item", "5002"));
-            game.Do("click btnReturn");
-            game.WaitFor("prefLayoutMain");
-            game.Do("wait 3");
-            Open(game, "Deck");
             Assert.Contains("info/maxCardCount label \"" + (box + 5) + "\"", game.Screen());
         }
     }
