@@ -77,7 +77,7 @@ public class layoutAchievement : sslLayoutUnit
 		yield return StartCoroutine(base.Start());
 
 		//プロセス開始前はここで終了
-		if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.Achievement)
+		if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.Max) // eLayOutInst has no Achievement1 layout; the layout manager runs Initialize
 		{
 			yield break;
 		}

@@ -17,7 +17,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void ReceiveAllClaimsTheAchievementsThatAreDue()
+    public void ARowClaimsTheAchievementThatIsDue()
     {
         GameServerStandIn.Account account;
         using (var game = AtLevel2(out account))
@@ -31,7 +31,9 @@ public class ProgressTests
             long karma = account.Value("character", "karma");
             Assert.DoesNotContain(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
 
-            game.Do("click btnReceiveAll");          // "Newcomer" (claimed at login, level 2) opened "Veteran": its reward is due
+            game.Do("click Draggalbe_Panel/0");      // "Newcomer" (claimed at login, level 2) opened "Veteran": its reward is due
+            game.WaitFor("Grid/prefCtrlAchieveItemExp(Clone)/lblTitle label \"Veteran\"");
+            game.Do("click btnGetReward");           // the row's own claim
             game.WaitFor("lblAchieveCount label \"2\"");
             Assert.Contains(account.Logs, l => l.Type == "clearachievement" && l.Name == "1001");
             Assert.Equal(karma + 100, account.Value("character", "karma"));
