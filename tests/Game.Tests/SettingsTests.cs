@@ -76,6 +76,11 @@ public class SettingsTests
             game.WaitFor("Restart now.");
             Assert.Equal(Dorvaria.Japan.Def.LANGUAGE.English, Dorvaria.Japan.LocalDataManager.I.GetLanguage());
         }
+        using (var game = GameSession.LogIn(id))
+        {
+            OpenOptions(game);   // the restart takes the saved language
+            Assert.Contains("LanguageLabel label \"English\"", game.Screen());
+        }
     }
 
     [Fact]

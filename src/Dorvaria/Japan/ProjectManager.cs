@@ -77,6 +77,8 @@ namespace Dorvaria.Japan
             // IsReady stays false until the language load finishes.
             while (LocalDataManager.I == null) { yield return new WaitForEndOfFrame(); }
             while (UnityHttpConnection.I == null) { yield return new WaitForEndOfFrame(); }
+            // A language saved on the device (the admin tool's choice) replaces the inspector's.
+            if (LocalDataManager.I.GetLanguage() != Def.LANGUAGE.Unknown) { Language = LocalDataManager.I.GetLanguage(); }
             yield return StartCoroutine(LoadLanguage());
             IsReady = true;
             Log("ProjectManager.Init : End");
