@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Dorvaria.Japan;
 using GameServerStandIn;
 using SSL;
@@ -50,7 +52,7 @@ public class BattleJobTests
             var s = game.WaitFor("inputName label \"Lv.");
             Assert.Contains("inputName label \"Lv.", s);
             Assert.Contains("Card 1002", s);
-            Assert.Contains("inputHp label \"600\"", s);
+            Assert.Contains("inputHp label \"300\"", s);          // the pool as the fight sizes the monster
             long ki = DB_Character.O.Ki.Value;
             Assert.True(ki < RO_Deck.GetLeader(0).Attribute.Cost);
             game.Do("click btnBattle");
@@ -299,6 +301,7 @@ public class BattleJobTests
             ToLose(game, a, 35);
             long exp = a.Value("character", "exp");
             game.Do("click btnBattle");
+            var max = Regex.Match(game.WaitFor("scriptEnemyStatus/inputHP label \"", 60), "scriptEnemyStatus/inputHP label \"[\\d,]+ / ([\\d,]+)\"").Groups[1].Value;
             var s = game.WaitFor("inputMonsterHP label", 600);
 
             Assert.False(sslProcess.I.dataLocal.IsWinLose);
@@ -308,6 +311,7 @@ public class BattleJobTests
             Assert.Equal(2, run.State);                                // the fight waits
             Assert.Contains("inputMonsterHP label \"" + run.EnemyHP.ToString("N0") + "\"", s);
             Assert.True(run.EnemyHP > 0);
+            Assert.Contains("inputHPPercentage label \"" + (int)((float)run.EnemyHP / long.Parse(max, NumberStyles.AllowThousands) * 100f) + "%\"", s);   // of the fight's max HP
             Assert.Equal(exp, a.Value("character", "exp"));
             Assert.Equal(24, a.Value("character", "ki"));              // 35 - the deck's 11
 

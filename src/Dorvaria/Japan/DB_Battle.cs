@@ -142,8 +142,7 @@ namespace Dorvaria.Japan
 
             /// <summary>
             /// Builds the enemy side locally when the reply left MaxHP at 0: each member's stats
-            /// from the enemy tables, then the battle's HP pool from the members (or the opposing
-            /// player's arena deck) plus the balance bonus, at full health.
+            /// from the enemy tables, then the battle's HP pool (GetPoolHP), at full health.
             /// </summary>
             public void CreateMembers()
             {
@@ -152,15 +151,28 @@ namespace Dorvaria.Japan
                     var deck = DB_Character.I.ContainsKey(ID) ? RO_Deck.GetArena(ID) : null;   // the opponent is loaded after GetBattle
                     if (deck == null)
                         return;
-                    MaxHP = deck.GetHP(ID) + DB_Balance.GetPlayerInfo().HP;
+                    MaxHP = -1;   // not 0, so GetBattleData below does not size it again
                 }
                 else
                 {
                     foreach (RO_Enemy enemy in Members.Values)
                         enemy.Create();
-                    MaxHP = GetMembersMaxHP() + DB_Balance.GetMonsterInfo().HP;
                 }
+                MaxHP = GetPoolHP();
                 HP = MaxHP;
+            }
+
+            /// <summary>
+            /// The HP pool as the fight sizes the enemy's actor (its MaxHp caps the pool): the
+            /// members' max HP, or the opposing player's deck as DeckUtil sizes it.
+            /// </summary>
+            public int GetPoolHP()
+            {
+                if (!IsPlayer())
+                    return GetMembersMaxHP();
+                var stat = new DeckUtil.DeckStat();
+                DeckUtil.GetDeckStatsByIDeck(ref stat, GetBattleData(BattleStatus.Ing));
+                return stat._HP;
             }
 
             /// <summary>

@@ -137,16 +137,16 @@ namespace Dorvaria.Japan
             var _BattleRow = DB_Battle.GetBattle();
             _BattleRow.HP = EnemyHp;
 
-            // An arena opponent's max HP is its deck HP plus the player balance bonus; a monster's
-            // is the members' max HP plus the monster bonus.
+            // The max HP is the pool as the fight sized the enemy (the arena opponent's deck, or
+            // the members), the one the encounter showed.
             if(_BattleRow.GetMonsterType() == global::Table.Enumerations.MonsterType.AnotherPlayer)
             {
                 var _Deck = RO_Deck.GetArena(_BattleRow.ID);
-                _BattleRow.MaxHP = _Deck.GetHP(_BattleRow.ID) + DB_Balance.GetPlayerInfo().HP;
+                _BattleRow.MaxHP = _BattleRow.GetPoolHP();
             }
             else
             {
-                _BattleRow.MaxHP = _BattleRow.GetMembersMaxHP() + DB_Balance.GetMonsterInfo().HP;
+                _BattleRow.MaxHP = _BattleRow.GetMembersMaxHP();
             }
 
             // Cleared before filling, so rows from an earlier battle never stay in the list.
