@@ -151,7 +151,7 @@ namespace Dorvaria.Japan
                     var deck = DB_Character.I.ContainsKey(ID) ? RO_Deck.GetArena(ID) : null;   // the opponent is loaded after GetBattle
                     if (deck == null)
                         return;
-                    MaxHP = -1;   // not 0, so GetBattleData below does not size it again
+                    MaxHP = -1;   // not 0: GetPoolHP reads GetBattleData, which calls this method while MaxHP is 0
                 }
                 else
                 {
