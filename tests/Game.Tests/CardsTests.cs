@@ -57,7 +57,7 @@ public class CardsTests
             game.Do("click OK");
             game.Do("wait 3");
             Assert.Contains("\"Main4\":" + IdxOf(a, 1101), Deck(a));
-            Assert.Contains("slotMain4/prefCtrlCard(Clone)/card/textCardName label \"Card 1101\"", game.Screen());
+            Assert.Contains("slotMain4/prefCtrlCard(Clone)/card/visibleLoaded/textCardName label \"Card 1101\"", game.Screen());
         }
     }
 
@@ -264,6 +264,9 @@ public class CardsTests
             var screen = game.Screen();
             Assert.Contains("deckTab/btnDeck5/open", screen);
             Assert.DoesNotContain("btnDeck5/lock", screen);
+            game.Do("click btnDeck5");                                       // the new deck: its empty slots show no card
+            game.Do("wait 2");
+            Assert.DoesNotContain("textCardName label", game.Screen());
         }
     }
 
@@ -303,7 +306,7 @@ public class CardsTests
             game.Do("click btnDecision");
             game.WaitFor(Localization.Get("layoutEvolution7"));
             game.Do("click OK");
-            game.WaitFor("aniCard/prefCtrlCard(Clone)/card/textCardName label \"Card 3012\"");
+            game.WaitFor("aniCard/prefCtrlCard(Clone)/card/visibleLoaded/textCardName label \"Card 3012\"");
             Assert.Equal(new[] { "3012" }, a.OfType("card").Where(c => c.Name.StartsWith("301")).Select(c => c.Name).ToArray());
             Assert.Equal(karma - 200, a.Value("character", "karma"));
         }
@@ -323,7 +326,7 @@ public class CardsTests
             game.Do("click btnHeroSeal");
             game.WaitFor(string.Format(Localization.Get("layoutEvolution4"), 1));
             game.Do("click OK");
-            game.WaitFor("aniCard/prefCtrlCard(Clone)/card/textCardName label \"Card 1202\"");
+            game.WaitFor("aniCard/prefCtrlCard(Clone)/card/visibleLoaded/textCardName label \"Card 1202\"");
             Assert.Null(Card(a, 1201));
             Assert.NotNull(Card(a, 1202));
             Assert.Equal(0, a.Value("item", "1600002"));
@@ -357,7 +360,7 @@ public class CardsTests
         {
             Open(game, "Deck");
             game.Do("press slotElemental/prefCtrlCard(Clone)/card 1");        // UIButtonHold: 0.8 s opens the details
-            var screen = game.WaitFor(DetailsCard + "/textCardName label \"Card 3001\"");
+            var screen = game.WaitFor(DetailsCard + "/visibleLoaded/textCardName label \"Card 3001\"");
             Assert.Contains("normalSkills/skillMain_Contents label \"Elemental blessing\"", screen);
             Assert.Contains("btnLock/sprUnlocked", screen);
             game.Do("click btnLock");
@@ -394,7 +397,7 @@ public class CardsTests
         {
             Open(game, "Deck");
             game.Do("press slotElemental/prefCtrlCard(Clone)/card 1");
-            game.WaitFor(DetailsCard + "/textCardName label \"Card 3001\"");
+            game.WaitFor(DetailsCard + "/visibleLoaded/textCardName label \"Card 3001\"");
             game.Do("click " + DetailsCard);
             game.WaitFor(Localization.Get("unitDBigCardPopup3"));
             Assert.DoesNotContain("prefCtrlCardBig(Clone)/card/textCardName", game.Screen());
@@ -413,7 +416,7 @@ public class CardsTests
             game.Do("click " + Cell(1301));                                   // now the picker's choice
             game.Do("wait 2");
             game.Do("press layerCard/prefCtrlCard(Clone)/card 1");
-            game.WaitFor(DetailsCard + "/textCardName label \"Card 1301\"");
+            game.WaitFor(DetailsCard + "/visibleLoaded/textCardName label \"Card 1301\"");
             game.Do("click btnLock");
             game.WaitFor(Localization.Get("PE0848"));
             Assert.Contains("\"Lock\":0", Card(a, 1301).Attribute);

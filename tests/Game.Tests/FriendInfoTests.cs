@@ -32,7 +32,7 @@ public class FriendInfoTests
             game.Do("click btnDeckInfo");                              // the leader deck's cards
             var deck = System.Text.Json.Nodes.JsonNode.Parse(bob.OfType("deck").First().Attribute);
             var main1 = bob.Find((long)deck["Main1"]);
-            game.WaitFor("posCard0/prefCtrlCard(Clone)/card/textCardName label \"Card " + main1.Name + "\"");
+            game.WaitFor("posCard0/prefCtrlCard(Clone)/card/visibleLoaded/textCardName label \"Card " + main1.Name + "\"");
         }
     }
 
