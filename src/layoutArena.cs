@@ -382,8 +382,7 @@ public class layoutArena : sslLayoutUnit
 			System.DateTime EndTime = et.AddMilliseconds(DB_Result.I.UtcOffset);
 
 			lblSeasonInfo.text = arenaRankInfoR.Attribute.Attr.Name;
-			// The refresh label shows the season end and the season-end label shows the start, as
-			// set here.
+			// Date_End is the ranking's refresh and Date_Start the season's end.
 			lblRefreshInfo.text = EndTime.ToString( Localization.Get("ctrlMessengerList_Item12") );
 			lblSeasonEnd.text = StartTime.ToString( Localization.Get("ctrlMessengerList_Item12") );
 		}	

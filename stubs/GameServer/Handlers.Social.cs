@@ -449,7 +449,7 @@ namespace GameServerStandIn
             Rows(r).Add(new JsonObject
             {
                 ["Idx"] = 1, ["Type"] = "ARENA", ["Name"] = Json.Str(season?["Name"]) ?? "1", ["Sort"] = 1, ["Number"] = 1, ["State"] = 1, ["RepeatType"] = 0,
-                ["Date_Start"] = UnixMs(start), ["Date_End"] = UnixMs(end), ["Cache_Refresh"] = 0, ["Cache_Initdata"] = 0,
+                ["Date_Start"] = UnixMs(end), ["Date_End"] = UnixMs(end), ["Cache_Refresh"] = 0, ["Cache_Initdata"] = 0,   // the arena screen shows Date_Start as the season's end, Date_End as the ranking's refresh (the next season)
                 ["Attribute"] = attr.ToJsonString(Json.Options), ["LinkIdx"] = 0, ["Created"] = Json.Time(start), ["Modified"] = Json.Time(start),
             });
             return 0;

@@ -92,7 +92,10 @@ public class ArenaRaidTests
     {
         using (var game = InArenaWithoutTickets(100, out var me))
         {
-            Assert.Contains("lblSeasonInfo label \"Season 1\"", game.Screen());
+            var screen0 = game.Screen();
+            Assert.Contains("lblSeasonInfo label \"Season 1\"", screen0);
+            var seasonEnd = new System.DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, 1).AddMonths(1);   // the month's season ends
+            Assert.Contains("lblSeasonEnd label \"" + seasonEnd.ToString("yyyy/MM/dd"), screen0);
             game.Do("click btnSeasonReward");
             var rewards = game.WaitFor("Gold/Rewards/Reward_0/lbl_Name label \"Ki Potion\"");
             Assert.Contains("Gold/lbl_Ranking label \"1st\"", rewards);
