@@ -208,7 +208,7 @@ public class EconomyTests
             game.WaitFor("btnConfirm");
             game.Do("click btnConfirm");
             game.WaitFor("Thank you for your purchase.");
-            game.Do("click OK");
+            game.Do("click Attention");
             game.Do("click btnTotalMenu");
             game.WaitFor("btnMenuOptions");
             game.Do("click btnMenuOptions");

@@ -77,10 +77,10 @@ public class ExplorationTests
 
             account.Rows.First(r => r.Type == "character" && r.Name == "karma").Count = 100;
             items = account.Rows.Where(r => r.Type == "item").Sum(r => r.Count);
-            game.Do("click btnRewardMore");              // one more pick for 500 karma: confirm
+            game.Do("click btnRewardMore");              // the second pick costs 500 karma (CT_LuckyRewardInfos): a confirm first
             game.WaitFor(Localization.Get("unitDRandReward3"));
-            game.Do("click codeButton1");
-            game.Do("wait 5");                           // the server refuses it: 100 karma is not enough
+            game.Do("click Attention");                  // RM_OutDungeon SelectDungeonReward
+            game.WaitFor("Not enough to do this.");      // the server refuses it: 100 karma is not enough
             Assert.Equal(100, account.Value("character", "karma"));
             Assert.Equal(items, account.Rows.Where(r => r.Type == "item").Sum(r => r.Count));
         }

@@ -31,7 +31,7 @@ public sealed class GameSession : IDisposable
     /// <summary> The server stand-in, one for all tests. </summary>
     public static GameServer Server { get { return server ?? (server = GameServer.Start(0, Path.Combine(Root, "server"))); } }
 
-    /// <summary> One typed command (click, type, key, wait, screen); returns what it printed. </summary>
+    /// <summary> A new DMM user id (a new account). </summary>
     public static string NewId() { return "t" + Guid.NewGuid().ToString("N").Substring(0, 10); }
 
     /// <summary>
@@ -64,9 +64,15 @@ public sealed class GameSession : IDisposable
         return game;
     }
 
-    public string Do(string command) { return UnityPlayer.Execute(command); }
+    /// <summary> One typed command (click, type, press, key, wait, screen); returns what it printed. A command the game answers with `error:` fails the test. </summary>
+    public string Do(string command)
+    {
+        var printed = UnityPlayer.Execute(command);
+        if (printed.StartsWith("error:") || printed.Contains("\nerror:")) throw new Xunit.Sdk.XunitException("'" + command + "': " + printed + "\n--- screen ---\n" + Screen());
+        return printed;
+    }
 
-    public string Screen() { return Do("screen"); }
+    public string Screen() { return UnityPlayer.Execute("screen"); }
 
     /// <summary> Waits (simulated time, in steps) until the screen shows text, or fails. </summary>
     public string WaitFor(string text, float seconds = 60)

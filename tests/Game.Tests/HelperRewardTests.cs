@@ -7,8 +7,8 @@ using Xunit;
 public class HelperRewardTests
 {
     /// <summary>
-    /// The player uses friend Bob as helper on the friends screen (FriendsMailTests); once the
-    /// list is read again, Bob's row offers the helper reward.
+    /// The player uses friend Bob as helper on the friends screen (as FriendsMailTests does); the
+    /// game reads the helper list again after the hire, and Bob's row offers the helper reward.
     /// </summary>
     static (GameSession, Account, Account) HelpedBy()
     {
@@ -21,9 +21,6 @@ public class HelperRewardTests
         game.Do("click gridItem/FriendItem 0/btn_employ/btnEmploy");
         game.WaitFor(Localization.Get("ctrlFriends_Item2"));
         game.Do("click OK");
-        game.WaitFor("gridItem/FriendItem 0/employTime");
-        game.Do("wait 2");
-        game.Do("click category_list");
         game.WaitFor("gridItem/FriendItem 0/btnReward1 [click]");
         return (game, a, bob);
     }

@@ -70,7 +70,7 @@ public class ProgressEventTests
             // the buy counts for "Daily shopper" (1 of 1): its reward (the card 2001) comes with the count
             Assert.Contains(account.OfType("card"), c => c.Name == "2001");
             Assert.Equal(karma - 10, account.Value("character", "karma"));
-            game.Do("click OK");
+            game.Do("click Attention");
             game.Do("click btnTotalMenu");
             game.WaitFor("btnMenuAchievement");
             game.Do("click btnMenuAchievement");                       // the daily tab comes first
