@@ -48,7 +48,7 @@ public class BattleJobTests
         {
             var a = ToEncounter(game, nick);
             var s = game.WaitFor("inputName label \"Lv.");
-            Assert.Contains("inputName label \"Lv.", s);
+            Assert.Contains("inputName label \"Lv." + a.Dungeons.Single().Enemies[0][2] + " ", s);   // the level getbattle drew
             Assert.Contains("Card 1002", s);
             Assert.Contains("inputHp label \"600\"", s);
             long ki = DB_Character.O.Ki.Value;
@@ -167,7 +167,7 @@ public class BattleJobTests
             game.Do("click btnDeck");
             game.WaitFor("Card_QuickDeckSelect");
             game.Do("click btnDeck2");
-            Assert.Contains("lblCost label \"11\"", game.WaitFor("lblCost label \"11\""));
+            game.WaitFor("lblCost label \"11\"");
             game.Do("click btnSave");
             var s = game.WaitFor("lblQuickDeckCost label \"11\"");
             Assert.Contains("lblQuickDeckNum label \"2\"", s);

@@ -81,10 +81,11 @@ public class LobbyPopupTests
             game.Do("click btnLoginRewardClose");
             game.Do("wait 3");
             Assert.DoesNotContain("btnLoginRewardClose", game.Screen());
-            Assert.Equal(1100, account.Value("character", "karma"));   // once a day
             game.Do("click btnTotalMenu");
             game.Do("click btnMenuLoginReward");
             game.WaitFor("lbl_AttendingDay label \"1\"");
+            game.Do("wait 3");
+            Assert.Equal(1100, account.Value("character", "karma"));   // once a day
         }, WebNotice(), LoginBonus());
     }
 

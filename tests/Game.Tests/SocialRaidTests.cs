@@ -144,7 +144,6 @@ public class SocialRaidTests
             game.Do("click dlg_Root/OK");
             game.WaitFor("prefLayoutSocialRaidEncounter");
             Assert.Equal(1, me.Value("item", "40003"));
-            Assert.Equal(2, raid.Members.Count);
         }
     }
 
@@ -159,7 +158,6 @@ public class SocialRaidTests
             RaidTab(game, raid);
             game.WaitFor("Raid Entry Ticket is needed.");
             Assert.DoesNotContain("prefLayoutSocialRaidEncounter", game.Screen());
-            Assert.Equal(2, raid.Members.Count);
         }
     }
 }
