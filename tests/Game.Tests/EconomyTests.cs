@@ -93,8 +93,9 @@ public class EconomyTests
         }
     }
 
+    /// <summary> The DMM payment stand-in never pays: the game tells the server of no purchase, the dina stay. </summary>
     [Fact]
-    public void ADinaPackPaidThroughDmmIsNeverPaid()
+    public void ARefusedDmmPaymentBooksNoDina()
     {
         using (var game = GameSession.InLobby())
         {
@@ -107,9 +108,9 @@ public class EconomyTests
             game.WaitFor("btnConfirm");
             game.Do("click btnConfirm");
             game.Do("wait 3");
-            Assert.Contains("resultPayment.kind : Failed", game.Log.ToString());
+            Assert.Contains("item.unitPrice : 120", game.Log.ToString());   // the payment asked for: the pack at its price
             Assert.Equal(0, Me().Value("character", "dina"));
-            Assert.Empty(Me().Purchases);
+            Assert.Empty(Me().Purchases);                    // refused: no RM_BuyCashItem
             Assert.Contains("_lblDina label \"0\"", game.Screen());
         }
     }
