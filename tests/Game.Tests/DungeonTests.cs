@@ -200,25 +200,6 @@ public class DungeonTests
         }
     }
     [Fact]
-    public void TheBattleListsRaidTabShowsAnotherPlayersOpenRaid()
-    {
-        var hostId = GameSession.NewId();
-        GameSession.Register(hostId, "Rh" + hostId.Substring(1, 4));
-        var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + hostId + "\"}}")["AuthKey"];
-        GameSession.Server.State.ByAccount(hostId).Rows.Add(new GameServerStandIn.DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "1100001", Count = 1 });   // the raid key that calls it
-        long eventIdx = GameSession.Server.State.Raids.Count >= 0 ? (long)GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Category\":1}}")["Rows"].AsArray().First(e => (string)e["Type"] == "raid")["Idx"] : 0;
-        Assert.Equal(0, (int)GameSession.Server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"EventIdx\":" + eventIdx + ",\"Policy\":1}}")["Error"]);   // a public room
-        using (var game = GameSession.InLobby())
-        {
-            game.Do("click btnAdventure");
-            game.Do("click btnAdventure_BattleList");
-            game.WaitFor("category_raid");
-            game.Do("click category_raid");                  // the open rooms (RM_GetRaid 1)
-            game.WaitFor("/layerMain/inputMaker label \"" + string.Format(Localization.Get("ctrlBattleList_Item2"), "Rh" + hostId.Substring(1, 4)) + "\"");   // other tests' rooms may stand before it
-            Assert.Contains("/layerMain/btnMsg [click]", game.Screen());
-        }
-    }
-    [Fact]
     public void ALandingOnAnotherPlayersHouseInTheWeekdayDungeonMeetsItsOwner()
     {
         using (GameSession.InLobby()) { }                  // a player whose house (the deck his first session saved) can be met

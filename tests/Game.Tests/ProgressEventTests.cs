@@ -157,30 +157,25 @@ public class ProgressEventTests
         }
     }
 
+    /// <summary> The profile shows the charm worn (wearing one: EconomyTests) and opens the inventory on its charms tab. </summary>
     [Fact]
-    public void ACharmIsEquippedFromTheProfile()
+    public void TheProfileShowsTheWornCharmAndOpensTheCharmsTab()
     {
         var id = GameSession.NewId();
         GameSession.Register(id, "H" + id.Substring(1, 6));
         var account = GameSession.Server.State.ByAccount(id);
         GameSession.Server.Handle("setdata", "{\"AuthKey\":\"" + account.AuthKey + "\",\"Items\":[{\"Operration\":12,\"Type\":\"item\",\"Name\":\"1200001\",\"Count\":1}]}");
+        account.Rows.Add(new GameServerStandIn.DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "slot", Name = "1", Count = account.Find("item", "1200001").Idx });
         using (var game = GameSession.LogIn(id))
         {
             game.Do("click btnMyInfo");
-            game.WaitFor("btnCharm");
-            game.Do("click btnCharm");                                 // the inventory, on its charms tab
-            game.WaitFor("lblItemName label \"Lucky Charm\"");
-            game.Do("click btnEquip");
-            game.WaitFor(string.Format(Localization.Get("unitDInventoryPopup40"), "Lucky Charm"));
-            game.Do("click OK");
-            game.WaitFor(string.Format(Localization.Get("unitDInventoryPopup41"), "Lucky Charm"));
-            game.Do("click OK");
-            game.WaitFor("charmSlot1 [click] sprite item_1200001");             // the profile wears it
+            game.WaitFor("charmSlot1 [click] sprite item_1200001");
             game.Do("click charmSlot1");
             game.WaitFor("inputCharmDesc label \"Lucky Charm");
+            game.Do("click btnCharm");                                 // the inventory, on its charms tab
+            game.WaitFor("lblItemName label \"Lucky Charm\"");
+            Assert.Contains("lblEquip label \"Take off\"", game.Screen());
         }
-        var slot = account.Find("slot", "1");
-        Assert.Equal(account.Find("item", "1200001").Idx, slot.Count);
     }
 
     [Fact]

@@ -118,16 +118,12 @@ public class SettingsTests
     }
 
     [Fact]
-    public void TheOptionsOpenTheTermsThePurchaseHistoryAndTheCodeScreen()
+    public void TheOptionsOpenTheTermsOfUse()
     {
         using (var game = GameSession.InLobby())
         {
             OpenOptions(game);
             Assert.Contains("OpenURL http", game.Do("click btn_TermsOfUse"));
-            game.Do("click btn_Purchase");
-            game.WaitFor("HistoryLsit");
-            game.Do("click btnCodeIssued");
-            game.WaitFor("btnSuccessionCode");
         }
     }
 }

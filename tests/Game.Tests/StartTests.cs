@@ -44,17 +44,6 @@ public class StartTests
     }
 
     [Fact]
-    public void AnExistingAccountLogsInAndLoadsItsData()
-    {
-        var id = GameSession.NewId();
-        GameSession.Register(id, "Old" + id.Substring(1, 4));
-        using (var game = GameSession.LogIn(id))
-        {
-            Assert.Equal(GameSession.Server.State.ByAccount(id).MID, (long)DB_Account.I.MID);
-        }
-    }
-
-    [Fact]
     public void TheLobbyShowsNameLevelAndCurrenciesFromTheServer()
     {
         var id = GameSession.NewId();
@@ -66,6 +55,7 @@ public class StartTests
             var screen = game.WaitFor("Lob" + id.Substring(1, 4));
             Assert.Contains("prefLayoutMain", screen);
             var account = GameSession.Server.State.ByAccount(id);
+            Assert.Equal(account.MID, (long)DB_Account.I.MID);
             Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", account.Value("character", "karma")) + "\"", screen);
             Assert.Contains("numberLevel/parentUI/Digits(1) sprite num_" + account.Value("character", "level"), screen);
         }
