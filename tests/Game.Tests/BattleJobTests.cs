@@ -249,6 +249,7 @@ public class BattleJobTests
     [Fact]
     public void HelpersHiredTodayAreNotOfferedAgain()
     {
+        GameSession.WithinOneDay();
         var nick = "B" + GameSession.NewId().Substring(1, 6);
         using (var game = GameSession.InLobby(nick))
         {

@@ -388,9 +388,12 @@ public class EconomyTests
             game.Do("click btnGacha");
             game.Do("click btnGacha_Gacha");
             game.WaitFor("banner3");
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             Summon(game, "banner3", "Summon 1 card(s) for 30 dina?");
             var screen = game.WaitFor("label \"FEVER\"", 30);
-            Assert.Matches("limitTime label \"(10:00|09:5\\d)\"", screen);     // the fever's ten minutes
+            var left = System.Text.RegularExpressions.Regex.Match(screen, "limitTime label \"(\\d\\d):(\\d\\d)\"");
+            Assert.True(left.Success);       // the fever's ten minutes (server time), less the seconds gone by since the draw
+            Assert.InRange(int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value), 599 - (int)clock.Elapsed.TotalSeconds, 600);
             Assert.Contains("ReGachaPrice label \"15\"", screen);     // a summon again costs the fever box's half price
             Assert.Equal(70, Me().Value("character", "cash"));
             game.Do("wait 2");

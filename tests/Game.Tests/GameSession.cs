@@ -46,6 +46,16 @@ public sealed class GameSession : IDisposable
         Assert.Equal(0, (int)Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"tutorial\",\"Name\":\"save\",\"Count\":10},{\"Operration\":11,\"Type\":\"character\",\"Name\":\"houseid\",\"Count\":1}]}")["Error"]);
     }
 
+    /// <summary>
+    /// For a test of a once-a-day rule (the server's and the game's "today" is the wall clock's date):
+    /// waits out the day's last two minutes, so that the test runs within one day.
+    /// </summary>
+    public static void WithinOneDay()
+    {
+        var left = DateTime.Today.AddDays(1) - DateTime.Now;
+        if (left < TimeSpan.FromMinutes(2)) System.Threading.Thread.Sleep(left + TimeSpan.FromSeconds(1));
+    }
+
     /// <summary> A registered player (Register) started and logged in, in the lobby. </summary>
     public static GameSession InLobby(string nickname = null)
     {

@@ -12,6 +12,7 @@ public class HelperRewardTests
     /// </summary>
     static (GameSession, Account, Account) HelpedBy()
     {
+        GameSession.WithinOneDay();
         var nick = "H" + GameSession.NewId().Substring(1, 6);
         var game = GameSession.InLobby(nick);
         var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);

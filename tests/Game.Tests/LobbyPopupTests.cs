@@ -56,6 +56,7 @@ public class LobbyPopupTests
         var ids = events.Select(e => GameSession.Server.AddEvent(e)).ToList();
         try
         {
+            GameSession.WithinOneDay();
             sslSuddenDialogManager.TodayNoticBanner = false;   // a new start of the app
             sslSuddenDialogManager.TodayPopup = false;
             var id = GameSession.NewId();
@@ -256,8 +257,8 @@ public class LobbyPopupTests
             bool seen = false;
             for (int i = 0; i < 200 && !seen; i++) { seen = game.Screen().Contains(text); game.Do("wait 0.1"); }
             Assert.True(seen);                                       // the raid is open: the ticker rolls the notice
-            System.Threading.Thread.Sleep(5500);                     // NoticeUpdater: notices older than 5 s (server clock)
-            game.Do("wait 6");
+            // NoticeUpdater checks every 5 s for notices older than 5 s by the server's clock (the wall clock)
+            for (int i = 0; i < 60 && me.Mails.Any(x => x.Category == "notice"); i++) { System.Threading.Thread.Sleep(250); game.Do("wait 1"); }
             Assert.DoesNotContain(me.Mails, x => x.Category == "notice");   // are deleted (RM_SetMessage DEL)
         }
     }

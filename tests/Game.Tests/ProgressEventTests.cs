@@ -55,6 +55,7 @@ public class ProgressEventTests
     [Fact]
     public void ADailyAchievementIsReachedByAShopBuyAndRewards()
     {
+        GameSession.WithinOneDay();
         using (var game = GameSession.InLobby())
         {
             var account = GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID);
@@ -87,6 +88,7 @@ public class ProgressEventTests
     [Fact]
     public void ADailyAchievementReachedWithoutItsRewardIsReceivedFromTheList()
     {
+        GameSession.WithinOneDay();
         var id = GameSession.NewId();
         GameSession.Register(id, "D" + id.Substring(1, 6));
         var account = GameSession.Server.State.ByAccount(id);
