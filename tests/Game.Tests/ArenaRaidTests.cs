@@ -64,7 +64,7 @@ public class ArenaRaidTests
         }
     }
 
-    /// <summary> A level 30 player with no arena tickets (AP) and the given free dina, in the arena lobby. </summary>
+    /// <summary> A level 10 player with no arena tickets (AP) and the given free dina, in the arena lobby. </summary>
     static GameSession InArenaWithoutTickets(long dina, out GameServerStandIn.Account me)
     {
         var id = GameSession.NewId();

@@ -62,7 +62,7 @@ public class BattleJobTests
     }
 
     /// <summary>
-    /// A player of level 20 (Ki 30 by CT_CharExpInfos) fights the encounter with the starter deck
+    /// A player of level 20 (up to 54 Ki by CT_CharExpInfos) with 30 Ki fights the encounter with the starter deck
     /// (cost 26): startbattle takes the Ki, the card battle plays out to a win, endbattle books
     /// exp and karma by the dungeon level, and the result screen shows what was booked.
     /// </summary>

@@ -129,7 +129,7 @@ public class EconomyTests
             game.WaitFor("label \"Restores 10 Ki\"");
             game.Do("click btnConfirm");
             game.Do("wait 2");
-            // 3 + 10 Ki, kept at the player's total (11 at level 1)
+            // 3 + 10 Ki, kept at the player's total (35 at level 1)
             Assert.Equal(System.Math.Min(ki + 10, DB_Character.O.GetTotalKi()), Me().Value("character", "ki"));
             Assert.Equal(0, Me().Value("item", "5001"));
             Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
@@ -180,6 +180,12 @@ public class EconomyTests
             game.WaitFor("The coupon's reward was sent to your gift box.");
             Assert.Equal(1500, Me().Value("character", "karma"));
             Assert.Contains("HELLO17", Me().UsedCoupons);
+            game.Do("click OK");                      // the coupon popup closes; the options stay
+            game.Do("click btn_Coupon");
+            game.Do("type inputCoupon HELLO17");      // a second use is refused (10215)
+            game.Do("click btnOK");
+            game.WaitFor("This is already done.");
+            Assert.Equal(1500, Me().Value("character", "karma"));
         }
     }
 
