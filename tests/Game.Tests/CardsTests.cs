@@ -32,13 +32,6 @@ public class CardsTests
 
     static long IdxOf(Account a, long cardId) { return a.OfType("card").First(c => c.Name == cardId.ToString()).Idx; }
 
-    /// <summary> The CardIDs of the player's cards that the deck does not hold (free to enchant, sell, evolve). </summary>
-    public static long[] Free(Account a)
-    {
-        var deck = Deck(a);
-        return a.OfType("card").Where(c => !deck.Contains(":" + c.Idx + ",") && !deck.Contains(":" + c.Idx + "}")).Select(c => long.Parse(c.Name)).ToArray();
-    }
-
     static string Deck(Account a) { return a.OfType("deck").First(d => d.Name == "0").Attribute; }
 
     const string DeckSlot = "prefLayoutDeck(Clone)/slotMain4/prefCtrlCard(Clone)/card";

@@ -60,6 +60,4 @@ public class StartTests
             Assert.Contains("numberLevel/parentUI/Digits(1) sprite num_" + account.Value("character", "level"), screen);
         }
     }
-
-    static GameServerStandIn.Account GameGameServerAccount(string dmmId) { return GameSession.Server.State.ByAccount(dmmId); }
 }
