@@ -50,7 +50,7 @@ public class BattleJobTests
         {
             var a = ToEncounter(game, nick);
             var s = game.WaitFor("inputName label \"Lv.");
-            Assert.Contains("inputName label \"Lv.", s);
+            Assert.Contains("inputName label \"Lv." + a.Dungeons.Single().Enemies[0][2] + " ", s);   // the level getbattle drew
             Assert.Contains("Card 1002", s);
             Assert.Contains("inputHp label \"300\"", s);          // the pool as the fight sizes the monster
             long ki = DB_Character.O.Ki.Value;
@@ -64,7 +64,7 @@ public class BattleJobTests
     }
 
     /// <summary>
-    /// A player of level 20 (Ki 30 by CT_CharExpInfos) fights the encounter with the starter deck
+    /// A player of level 20 (up to 54 Ki by CT_CharExpInfos) with 30 Ki fights the encounter with the starter deck
     /// (cost 26): startbattle takes the Ki, the card battle plays out to a win, endbattle books
     /// exp and karma by the dungeon level, and the result screen shows what was booked.
     /// </summary>
@@ -170,7 +170,7 @@ public class BattleJobTests
             game.Do("click btnDeck");
             game.WaitFor("Card_QuickDeckSelect");
             game.Do("click btnDeck2");
-            Assert.Contains("lblCost label \"11\"", game.WaitFor("lblCost label \"11\""));
+            game.WaitFor("lblCost label \"11\"");
             game.Do("click btnSave");
             var s = game.WaitFor("lblQuickDeckCost label \"11\"");
             Assert.Contains("lblQuickDeckNum label \"2\"", s);
@@ -252,6 +252,7 @@ public class BattleJobTests
     [Fact]
     public void HelpersHiredTodayAreNotOfferedAgain()
     {
+        GameSession.WithinOneDay();
         var nick = "B" + GameSession.NewId().Substring(1, 6);
         using (var game = GameSession.InLobby(nick))
         {

@@ -94,8 +94,9 @@ public class EconomyTests
         }
     }
 
+    /// <summary> The DMM payment stand-in never pays: the game tells the server of no purchase, the dina stay. </summary>
     [Fact]
-    public void ADinaPackPaidThroughDmmIsNeverPaid()
+    public void ARefusedDmmPaymentBooksNoDina()
     {
         using (var game = GameSession.InLobby())
         {
@@ -108,9 +109,9 @@ public class EconomyTests
             game.WaitFor("btnConfirm");
             game.Do("click btnConfirm");
             game.Do("wait 3");
-            Assert.Contains("resultPayment.kind : Failed", game.Log.ToString());
+            Assert.Contains("item.unitPrice : 120", game.Log.ToString());   // the payment asked for: the pack at its price
             Assert.Equal(0, Me().Value("character", "dina"));
-            Assert.Empty(Me().Purchases);
+            Assert.Empty(Me().Purchases);                    // refused: no RM_BuyCashItem
             Assert.Contains("_lblDina label \"0\"", game.Screen());
         }
     }
@@ -129,7 +130,7 @@ public class EconomyTests
             game.WaitFor("label \"Restores 10 Ki\"");
             game.Do("click btnConfirm");
             game.Do("wait 2");
-            // 3 + 10 Ki, kept at the player's total (11 at level 1)
+            // 3 + 10 Ki, kept at the player's total (35 at level 1)
             Assert.Equal(System.Math.Min(ki + 10, DB_Character.O.GetTotalKi()), Me().Value("character", "ki"));
             Assert.Equal(0, Me().Value("item", "5001"));
             Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
@@ -180,6 +181,12 @@ public class EconomyTests
             game.WaitFor("The coupon's reward was sent to your gift box.");
             Assert.Equal(1500, Me().Value("character", "karma"));
             Assert.Contains("HELLO17", Me().UsedCoupons);
+            game.Do("click OK");                      // the coupon popup closes; the options stay
+            game.Do("click btn_Coupon");
+            game.Do("type inputCoupon HELLO17");      // a second use is refused (10215)
+            game.Do("click btnOK");
+            game.WaitFor("This is already done.");
+            Assert.Equal(1500, Me().Value("character", "karma"));
         }
     }
 
@@ -209,7 +216,7 @@ public class EconomyTests
             game.WaitFor("btnConfirm");
             game.Do("click btnConfirm");
             game.WaitFor("Thank you for your purchase.");
-            game.Do("click OK");
+            game.Do("click Attention");
             game.Do("click btnTotalMenu");
             game.WaitFor("btnMenuOptions");
             game.Do("click btnMenuOptions");
@@ -391,9 +398,12 @@ public class EconomyTests
             game.Do("click btnGacha");
             game.Do("click btnGacha_Gacha");
             game.WaitFor("banner3");
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             Summon(game, "banner3", "Summon 1 card(s) for 30 dina?");
             var screen = game.WaitFor("label \"FEVER\"", 30);
-            Assert.Matches("limitTime label \"(10:00|09:5\\d)\"", screen);     // the fever's ten minutes
+            var left = System.Text.RegularExpressions.Regex.Match(screen, "limitTime label \"(\\d\\d):(\\d\\d)\"");
+            Assert.True(left.Success);       // the fever's ten minutes (server time), less the seconds gone by since the draw
+            Assert.InRange(int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value), 599 - (int)clock.Elapsed.TotalSeconds, 600);
             Assert.Contains("ReGachaPrice label \"15\"", screen);     // a summon again costs the fever box's half price
             Assert.Equal(70, Me().Value("character", "cash"));
             game.Do("wait 2");

@@ -32,7 +32,7 @@ public sealed class GameSession : IDisposable
     /// <summary> The server stand-in, one for all tests. </summary>
     public static GameServer Server { get { return server ?? (server = GameServer.Start(0, Path.Combine(Root, "server"))); } }
 
-    /// <summary> One typed command (click, type, key, wait, screen); returns what it printed. </summary>
+    /// <summary> A new DMM user id (a new account). </summary>
     public static string NewId() { return "t" + Guid.NewGuid().ToString("N").Substring(0, 10); }
 
     /// <summary>
@@ -45,6 +45,16 @@ public sealed class GameSession : IDisposable
         var key = (string)Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + dmmId + "\"}}")["AuthKey"];
         Assert.Equal(0, (int)Server.Handle("setholy", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"HolyID\":1}}")["Error"]);
         Assert.Equal(0, (int)Server.Handle("setdata", "{\"AuthKey\":\"" + key + "\",\"Items\":[{\"Operration\":11,\"Type\":\"tutorial\",\"Name\":\"save\",\"Count\":10},{\"Operration\":11,\"Type\":\"character\",\"Name\":\"houseid\",\"Count\":1}]}")["Error"]);
+    }
+
+    /// <summary>
+    /// For a test of a once-a-day rule (the server's and the game's "today" is the wall clock's date):
+    /// waits out the day's last two minutes, so that the test runs within one day.
+    /// </summary>
+    public static void WithinOneDay()
+    {
+        var left = DateTime.Today.AddDays(1) - DateTime.Now;
+        if (left < TimeSpan.FromMinutes(2)) System.Threading.Thread.Sleep(left + TimeSpan.FromSeconds(1));
     }
 
     /// <summary> A registered player (Register) started and logged in, in the lobby. </summary>
@@ -65,9 +75,15 @@ public sealed class GameSession : IDisposable
         return game;
     }
 
-    public string Do(string command) { return UnityPlayer.Execute(command); }
+    /// <summary> One typed command (click, type, press, key, wait, screen); returns what it printed. A command the game answers with `error:` fails the test. </summary>
+    public string Do(string command)
+    {
+        var printed = UnityPlayer.Execute(command);
+        if (printed.StartsWith("error:") || printed.Contains("\nerror:")) throw new Xunit.Sdk.XunitException("'" + command + "': " + printed + "\n--- screen ---\n" + Screen());
+        return printed;
+    }
 
-    public string Screen() { return Do("screen"); }
+    public string Screen() { return UnityPlayer.Execute("screen"); }
 
     /// <summary> Waits (simulated time, in steps) until the screen shows text, or fails. </summary>
     public string WaitFor(string text, float seconds = 60)

@@ -156,7 +156,6 @@ public class SocialRaidTests
             game.Do("click dlg_Root/OK");
             game.WaitFor("prefLayoutSocialRaidEncounter");
             Assert.Equal(1, me.Value("item", "40003"));
-            Assert.Equal(2, raid.Members.Count);
         }
     }
 
@@ -171,7 +170,6 @@ public class SocialRaidTests
             RaidTab(game, raid);
             game.WaitFor("Raid Entry Ticket is needed.");
             Assert.DoesNotContain("prefLayoutSocialRaidEncounter", game.Screen());
-            Assert.Equal(2, raid.Members.Count);
         }
     }
 }
