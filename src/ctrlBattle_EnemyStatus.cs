@@ -38,7 +38,7 @@ public class ctrlBattle_EnemyStatus : ctrlBattle_PlayerStatus
 		if (inputLv != null)
 			inputLv.text = enemy.Lv.ToString();
 		if (inputName != null)
-			inputName.text = !string.IsNullOrEmpty(enemy.Name) ? enemy.Name : (leader != null && leader.CardInfo != null ? leader.CardInfo.Name : string.Empty);
+			inputName.text = enemy is PRIRORA.Battle.BattleActor_Enemy_User user ? user.Nickname : (leader != null && leader.CardInfo != null ? leader.CardInfo.Name : string.Empty);
 		if (inputFriend != null)
 			inputFriend.gameObject.SetActive(false);
 		if (layerBossMessage != null)

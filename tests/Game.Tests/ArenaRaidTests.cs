@@ -33,8 +33,10 @@ public class ArenaRaidTests
             Assert.Contains("lblScore label \"0\"", game.WaitFor("lblRanking label"));
             game.Do("click btnBattle");
             game.WaitFor("prefLayoutArenaEncounter");
+            var fight = game.WaitFor("scriptEnemyStatus/inputName label", 120);
             var result = game.WaitFor("lblKarmaValue label", 600);   // the battle plays out on layoutNewBattle
             var other = System.Text.RegularExpressions.Regex.Match(result, "lblTheOtherName label \"([^\"]+)\"").Groups[1].Value;
+            Assert.Contains("scriptEnemyStatus/inputName label \"" + other + "\"", fight);   // the fight names the other player
             Assert.NotNull(GameSession.Server.State.ByName(other));   // another player the server keeps
             // the server booked the fight: a win adds 10 points, a loss counts (points never fall below 0)
             long points = me.Ranks["RANK/ARENA"];

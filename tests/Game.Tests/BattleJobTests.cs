@@ -49,7 +49,7 @@ public class BattleJobTests
             var a = ToEncounter(game, nick);
             var s = game.WaitFor("inputName label \"Lv.");
             Assert.Contains("inputName label \"Lv.", s);
-            Assert.Contains("Card 1002", s);
+            Assert.Contains("inputName label \"Lv.1 Wild Creature\"", s);   // the monster's card names it
             Assert.Contains("inputHp label \"600\"", s);
             long ki = DB_Character.O.Ki.Value;
             Assert.True(ki < RO_Deck.GetLeader(0).Attribute.Cost);
@@ -80,10 +80,11 @@ public class BattleJobTests
             long karma = a.Value("character", "karma");
 
             game.Do("click btnBattle");
+            Assert.Contains("scriptEnemyStatus/inputName label \"Wild Creature\"", game.WaitFor("scriptEnemyStatus/inputName label", 120));
             var s = game.WaitFor("lblRewardExp label", 600);
 
             Assert.Contains("prefLayoutBattleResult", s);
-            Assert.Contains("lblEnemyName label \"Lv.1 Card 1002\"", s);
+            Assert.Contains("lblEnemyName label \"Lv.1 Wild Creature\"", s);
             Assert.Contains("lblRewardExp label \"10\"", s);      // 10 x PlayerMinLevel 1 of dungeon 300101
             Assert.Contains("lblRewardKarma label \"20\"", s);
             Assert.True(sslProcess.I.dataLocal.IsWinLose);
