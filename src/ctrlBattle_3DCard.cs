@@ -9,14 +9,13 @@ using SSL.Battle;
 /// One card standing on the 3D battle field. The layout readies it (card art on the renderer,
 /// hidden), spawns it in its row (index idx of tot cards), fades it in and out, tints it red while
 /// it takes damage and hangs effects on it. Its animations run through AnimRoot, which reports back
-/// to the layout; an enemy card may carry a ctrlBattle_3DCardStatus under statusRoot.
+/// to the layout; an enemy card may carry a ctrlBattle_3DCardStatus below it.
 /// </summary>
 public class ctrlBattle_3DCard : sslControlUnit
 {
 	public ctrlBattle_AnimCard AnimRoot;		// 카드 애니메이션
 	public Renderer cardRenderer;				// 카드 이미지
 	public GameObject effectRoot;				// 이펙트 부모
-	public GameObject statusRoot;				// 적 카드 상태 표시 (없으면 null)
 
 	public float cardSpace = 3.0f;				// 카드 간격
 
@@ -226,9 +225,6 @@ public class ctrlBattle_3DCard : sslControlUnit
 
 	public GameObject GetStatusObj()
 	{
-		if (statusRoot != null)
-			return statusRoot;
-
 		ctrlBattle_3DCardStatus status = GetComponentInChildren<ctrlBattle_3DCardStatus>();
 		return status != null ? status.gameObject : null;
 	}

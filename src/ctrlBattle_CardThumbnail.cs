@@ -14,7 +14,6 @@ using static Table.Enumerations;
 public class ctrlBattle_CardThumbnail : sslControlUnit
 {
 	public UITexture inputThumbnail;	// 카드 썸네일
-	public UISprite inputFrame;			// 테두리
 	public GameObject layerDamage;		// 피격 표시
 
 	public float ActionScaleDuring = 0.2f;	// 크기 핑퐁 한 방향 시간
@@ -24,9 +23,6 @@ public class ctrlBattle_CardThumbnail : sslControlUnit
 	public float ShakeWidth = 8f;
 	public Color DamageColor = Color.red;
 	public Color AvoidColor = Color.gray;
-
-	public ItemType CardType { get; private set; }
-	public int CardID { get; private set; }
 
 	private Vector3 basePosition;
 	private Vector3 baseScale = Vector3.one;
@@ -55,9 +51,6 @@ public class ctrlBattle_CardThumbnail : sslControlUnit
 
 	public IEnumerator ReadyThumbnail(int cardID, ItemType type)
 	{
-		CardID = cardID;
-		CardType = type;
-
 		CT_CardInfos.Row cardInfo = CT_CardInfos.I[cardID];
 		if (cardInfo != null && inputThumbnail != null && !string.IsNullOrEmpty(cardInfo.BattleThumbnail))
 		{
