@@ -5,7 +5,8 @@ using Dorvaria.Japan;
 using SSL;
 
 /// <summary>
-/// Added to the dialog agent in ProcessInitReady; opens the flows for a full card box. With a card
+/// Added to the dialog agent in ProcessInitReady; opens the flows for a full card box (the deck
+/// screen's card box button opens them at any fill, and is told how full the box is). With a card
 /// box extension item owned, OpenExptendItemUsePopup offers to use it. Without one,
 /// CardInventoyExtendFlowPopup offers the shop's expansion tab or the card sale screen; the
 /// caller may be told which was chosen (funcExpansion when the shop closes, funcCardSale
@@ -25,7 +26,9 @@ public class CardSlotExtendManager : MonoBehaviour
 
 		sslDialogAgent agent = sslProcess.I.Layer.GetDialogAgent();
 		yield return StartCoroutine(agent.ConfirmDialog(
-			Localization.Get("CardSlotExtendManager0"),		// card box is full
+			DB_Character.O.Cards.Count < DB_Character.O.MaxCard.Value		// the deck screen's button: how full the box is
+				? string.Format(Localization.Get("CardSlotExtendManager3"), DB_Character.O.Cards.Count, DB_Character.O.MaxCard.Value)
+				: Localization.Get("CardSlotExtendManager0"),		// card box is full
 			Localization.Get("CardSlotExtendManager1"),		// expand
 			Localization.Get("CardSlotExtendManager2"),		// sell cards
 			SelectExpansion,

@@ -243,6 +243,8 @@ public class CardsTests
             game.Do("wait 3");
             Open(game, "Deck");
             Assert.Contains("info/maxCardCount label \"" + (box + 5) + "\"", game.Screen());
+            game.Do("click btnCardAdd");   // no item left: the expand-or-sell offer says how full the box is
+            game.WaitFor(string.Format(Localization.Get("CardSlotExtendManager3"), a.OfType("card").Count(), box + 5));
         }
     }
 
