@@ -131,6 +131,10 @@ public class ProgressTests
             long karma = account.Value("character", "karma");
             game.Do("click RewardBtn");
             game.Do("wait 2");
+            game.Do("click OK");
+            game.Do("click RewardBtn");   // claimed: the button is off, no second claim reaches the server
+            game.Do("wait 2");
+            Assert.DoesNotContain("This is already done.", game.Screen());
             Assert.Contains(account.Logs, l => l.Type == "clearcollectiont" && l.Name == "1");
             Assert.Equal(karma + 100, account.Value("character", "karma"));
         }
