@@ -45,6 +45,7 @@ public class FriendsMailTests
             game.WaitFor(string.Format(Localization.Get("ctrlFriends_Item3"), ann.Name));
             game.Do("click OK");
             game.Do("wait 3");
+            Assert.DoesNotContain("gridItem/FriendItem 0/input_Name label \"" + ann.Name + "\"", game.Screen());   // the accepted request leaves its tab
             game.Do("click category_list");
             var screen = game.WaitFor("layerCount/lblFriendList label \"1/");
             Assert.Contains("gridItem/FriendItem 0/input_Name label \"" + ann.Name + "\"", screen);
@@ -114,6 +115,9 @@ public class FriendsMailTests
             game.Do("click list/0/btnReward");
             game.WaitFor(Localization.Get("ctrlMessengerList_Item9"));
             Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", before + 300) + "\"", game.Screen());
+            game.Do("click OK");
+            game.Do("wait 3");
+            Assert.DoesNotContain("lblSummary label \"Gift\"", game.Screen());   // the taken gift leaves the list
         }
         Assert.Equal(before + 300, me.Value("character", "karma"));
         Assert.Empty(me.Mails);

@@ -90,6 +90,7 @@ namespace Dorvaria.Japan
 			{
 				case xErrorCode.Succeed:
 					{
+						List<long> accepted = new List<long>();
 						foreach (KeyValuePair<long, object> KVP in this)
 						{
 							Row item = (Row)KVP.Value;
@@ -126,8 +127,10 @@ namespace Dorvaria.Japan
 										break;
 									case CATEGORY.ACCEPT:
 										// Accepting maps the returned reward data onto the current
-										// account.
+										// account. The server no longer holds the message, so its
+										// row goes once every row of the reply is mapped.
 										DataMapping( DB_Account.I.MID, item );
+										accepted.Add( item.MsgIdx );
 										break;
 									}
 								}
@@ -146,6 +149,7 @@ namespace Dorvaria.Japan
 									break;
 							}
 						}
+						accepted.ForEach( DB_Message.RemoveRow );
 					}
 					break;
 
