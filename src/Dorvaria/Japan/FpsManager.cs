@@ -59,7 +59,8 @@ namespace Dorvaria.Japan
         {
             timeleft -= Time.deltaTime;
             // Per-frame FPS scaled by timeScale, e.g. timeScale 1 and deltaTime 0.02 gives 50. If
-            // timeScale is 0, paused frames count as 0 FPS.
+            // timeScale is 0, deltaTime is 0 too: a paused frame adds 0/0 (NaN), and the interval,
+            // which only runs on with deltaTime, shows NaN once time runs again.
             accum += Time.timeScale / Time.deltaTime;
             ++frames;
 			
