@@ -232,6 +232,8 @@ public class CardsTests
             Assert.Equal(box + 5, a.Value("character", "cardbox"));
             Assert.Equal(0, a.Value("item", "5002"));
             Assert.Contains("info/maxCardCount label \"" + (box + 5) + "\"", game.Screen());
+            game.Do("click btnCardAdd");   // no item left: the expand-or-sell offer says how full the box is
+            game.WaitFor(string.Format(Localization.Get("CardSlotExtendManager3"), a.OfType("card").Count(), box + 5));
         }
     }
 
