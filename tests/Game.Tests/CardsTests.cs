@@ -150,7 +150,7 @@ public class CardsTests
     public void SellingCardsRemovesThemForTheirTablePrice()
     {
         Account a;
-        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007))
+        using (var game = Player(out a, 1002, 1003, 1004, 1005, 1007, 1202))
         {
             long karma = a.Value("character", "karma");
             Open(game, "Sale");
@@ -158,15 +158,19 @@ public class CardsTests
             game.Do("wait 2");
             game.Do("click " + Cell(1005));                               // grade 1, level 1: 50
             game.Do("click " + Cell(1007));                               // grade 2, level 1: 100
+            game.Do("click " + Cell(1202));                               // grade 4, level 1: 200
             game.Do("click btnOK");
             game.Do("wait 2");
-            Assert.Contains("input_Karma label \"150\"", game.Screen());
+            Assert.Contains("input_Karma label \"350\"", game.Screen());
             game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutSale2"));                // a grade 3 or higher card is asked about
+            game.Do("click OK");
             game.WaitFor(Localization.Get("layoutSale1"));
             Assert.Null(Card(a, 1005));
             Assert.Null(Card(a, 1007));
-            Assert.Equal(karma + 150, a.Value("character", "karma"));
-            Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", karma + 150) + "\"", game.Screen());
+            Assert.Null(Card(a, 1202));
+            Assert.Equal(karma + 350, a.Value("character", "karma"));
+            Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", karma + 350) + "\"", game.Screen());
         }
     }
 
@@ -195,7 +199,7 @@ public class CardsTests
             game.Do("click btnLeftBox");
             game.Do("wait 2");
             game.Do("click " + Cell(1201));
-            game.WaitFor("input_Name label \"Evolution Stone\"");
+            Assert.Contains("input_HeroSeal label \"" + string.Format(Localization.Get("layoutEvolution8"), 0, 1) + "\"", game.WaitFor("input_Name label \"Evolution Stone\""));
             game.Do("click btnDecision");
             game.WaitFor("aniCard/prefCtrlCard(Clone)/card");                // the presentation; a tap ends it
             game.Do("wait 2");
@@ -206,6 +210,7 @@ public class CardsTests
             Assert.NotNull(Card(a, 1202));
             Assert.Equal(0, a.Value("item", "1600001"));
             Assert.Equal(karma - 100, a.Value("character", "karma"));
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 
@@ -304,6 +309,10 @@ public class CardsTests
             game.WaitFor(Localization.Get("layoutEvolution7"));
             game.Do("click OK");
             game.WaitFor("aniCard/prefCtrlCard(Clone)/card/textCardName label \"Card 3012\"");
+            game.Do("wait 2");
+            game.Do("click aniCard/prefCtrlCard(Clone)/card");
+            game.WaitFor("input_CardName label \"Card 3012\"");
+            Assert.DoesNotContain("Exception", game.Log.ToString());
             Assert.Equal(new[] { "3012" }, a.OfType("card").Where(c => c.Name.StartsWith("301")).Select(c => c.Name).ToArray());
             Assert.Equal(karma - 200, a.Value("character", "karma"));
         }
@@ -370,17 +379,17 @@ public class CardsTests
     public void TappingTheDetailsCardShowsItsBigArtwork()
     {
         Account a;
-        using (var game = Player(out a, 1301))
+        using (var game = Player(out a))
         {
             Open(game, "Enchant");
             game.Do("click btnLeftBox");
             game.Do("wait 2");
-            game.Do("click " + Cell(1301));
+            game.Do("click " + Cell(1101));
             game.Do("wait 2");
             game.Do("press layerCard/prefCtrlCard(Clone)/card 1");
             game.WaitFor("normalSkills/skillMain_Contents label \"Attack:A plain attack\"");
             game.Do("click " + DetailsCard);
-            game.WaitFor("prefCtrlCardBig(Clone)/card/textCardName label \"Card 1301\"");
+            game.WaitFor("prefCtrlCardBig(Clone)/card/textCardName label \"Card 1101\"");
             game.Do("click prefCtrlCardBig(Clone)/card");
             Assert.DoesNotContain("prefCtrlCardBig(Clone)/card/textCardName", game.Screen());
         }
