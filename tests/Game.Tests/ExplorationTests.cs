@@ -126,6 +126,8 @@ public class ExplorationTests
             Assert.Equal(0, account.Value("item", "5001"));
             Assert.Equal(0, account.Value("character", "ki"));   // 2 + the potion's 10 Ki: six rolls
             Assert.InRange(account.Dungeons.Single().Step, 6, 36);
+            game.Do("wait 10");
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
 
