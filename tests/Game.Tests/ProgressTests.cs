@@ -130,7 +130,8 @@ public class ProgressTests
             game.WaitFor("Item Extend/Extend/layerReward/RewardBtn");
             long karma = account.Value("character", "karma");
             game.Do("click RewardBtn");
-            game.Do("wait 2");
+            game.WaitFor("Collection complete!");
+            Assert.DoesNotContain("Exception", game.Log.ToString());
             Assert.Contains(account.Logs, l => l.Type == "clearcollectiont" && l.Name == "1");
             Assert.Equal(karma + 100, account.Value("character", "karma"));
         }
