@@ -642,9 +642,9 @@ public class unitDRandReward : sslDialogUnit
     sslProcess.I.Sound.Play_Sound(101);
     if (_type == SSL.LuckyBoxLogType.DungeonClear && rewardCount > 0)
     {
-      SendClosingReport();
       DialogDisable();
       Hide();
+      SendClosingReport();
     }
   }
 

@@ -88,6 +88,7 @@ public class DungeonTests
             if (game.Screen().Contains(Localization.Get("layoutAdventure2"))) game.Do("click OK");
             game.WaitFor("dice/btnDice");
             Assert.Equal(600102, account.Dungeons.Single().DungeonID);
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
     /// <summary>
