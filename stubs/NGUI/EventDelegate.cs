@@ -12,6 +12,7 @@ public class EventDelegate
 
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters;
 	public bool oneShot = false;
 	Callback mCachedCallback;
 
@@ -45,8 +46,15 @@ public class EventDelegate
 		mCachedCallback = null;
 	}
 
+	/// An argument set in the editor for the method's parameter at the same place: an object.
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+	}
+
 	/// Runs the delegate: the stored callback, or the named method on the target (any access level;
-	/// parameters get their default values).
+	/// a parameter gets its argument of mParameters, else its default value).
 	public bool Execute ()
 	{
 		if (mCachedCallback != null)
@@ -65,7 +73,8 @@ public class EventDelegate
 				object[] args = new object[ps.Length];
 				for (int i = 0; i < ps.Length; ++i)
 				{
-					if (ps[i].HasDefaultValue) args[i] = ps[i].DefaultValue;
+					if (mParameters != null && i < mParameters.Length) args[i] = mParameters[i].obj;
+					else if (ps[i].HasDefaultValue) args[i] = ps[i].DefaultValue;
 					else if (ps[i].ParameterType.IsValueType) args[i] = Activator.CreateInstance(ps[i].ParameterType);
 				}
 				object ret = mi.Invoke(mi.IsStatic ? null : mTarget, args);

@@ -143,7 +143,7 @@ public class DungeonTests
         {
             var account = FightToTheMiniGame(game);
             long potions = account.Value("item", "5001");
-            game.Do("click itemList/Win");                  // RM_ResultGame: the game's prize (CT_RewardInfos 3: a Ki potion)
+            game.Do("click itemList/Win/button");           // RM_ResultGame: the game's prize (CT_RewardInfos 3: a Ki potion)
             game.WaitFor(Localization.Get("PE0964"));
             Assert.Equal(potions + 1, account.Value("item", "5001"));
             Assert.Equal(0, sslProcess.I.dataLocal.BattleCount);
@@ -157,9 +157,13 @@ public class DungeonTests
         {
             var account = FightToTheMiniGame(game);
             long potions = account.Value("item", "5001");
-            foreach (var slot in UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().Where(b => b.gameObject.name == "Lose").Take(3).ToList())
+            var slots = UnityEngine.Object.FindObjectsOfType<UIButtonManaged>().Where(b => b.transform.parent.name == "Lose").Take(3).ToList();
+            for (int i = 0; i < 3; i++) UnityEngine.UnityPlayer.ClickHandler(slots[0].gameObject);   // taps on one wrong slot: one miss
+            game.Do("wait 1");
+            Assert.DoesNotContain(Localization.Get("PE0963"), game.Screen());
+            foreach (var slot in slots.Skip(1))
             {
-                slot.SendMessage("OnClick");                // a tap on a wrong slot: one miss
+                UnityEngine.UnityPlayer.ClickHandler(slot.gameObject);
                 game.Do("wait 1");
             }
             game.WaitFor(Localization.Get("PE0963"));
