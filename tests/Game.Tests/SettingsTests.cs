@@ -20,6 +20,7 @@ public class SettingsTests
         {
             OpenOptions(game);
             Assert.Contains("bg_BGSound sprite Icon_BGM_ON", game.Screen());
+            Assert.DoesNotContain("LanguageButton", game.Screen());   // the language switch is an admin's
             game.Do("click btn_BGSound");
             game.Do("click btn_DPLock");
             game.Do("click btn_MsgAlarm");
