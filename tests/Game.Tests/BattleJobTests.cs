@@ -86,6 +86,7 @@ public class BattleJobTests
             Assert.Contains("lblEnemyName label \"Lv.1 Card 1002\"", s);
             Assert.Contains("lblRewardExp label \"10\"", s);      // 10 x PlayerMinLevel 1 of dungeon 300101
             Assert.Contains("lblRewardKarma label \"20\"", s);
+            Assert.Contains("lblRewardComment label \"No reward this time.\"", s);   // no item or card dropped
             Assert.True(sslProcess.I.dataLocal.IsWinLose);
             Assert.Equal(3810, a.Value("character", "exp"));
             Assert.Equal(karma + 20, a.Value("character", "karma"));
@@ -121,7 +122,7 @@ public class BattleJobTests
             for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
 
             game.Do("click btnBattlePass");
-            Assert.Contains("Avoid this fight for 100 ", game.WaitFor("Avoid this fight"));
+            Assert.Contains("Avoid this fight for 100 Medals?", game.WaitFor("Avoid this fight"));
             game.Do("click OK");
             game.Do("wait 3");
 
