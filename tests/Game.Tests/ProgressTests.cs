@@ -132,7 +132,8 @@ public class ProgressTests
             game.WaitFor("Item Extend/Extend/layerReward/RewardBtn");
             long karma = account.Value("character", "karma");
             game.Do("click RewardBtn");
-            game.Do("wait 2");
+            game.WaitFor("Collection complete!");
+            Assert.DoesNotContain("Exception", game.Log.ToString());
             game.Do("click OK");
             game.Do("click RewardBtn");   // claimed: the button is off, no second claim reaches the server
             game.Do("wait 2");
