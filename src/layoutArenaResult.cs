@@ -58,9 +58,9 @@ public class layoutArenaResult : sslLayoutUnit
         // The base start must finish before the layer type is checked.
         yield return StartCoroutine(base.Start());
 
-        // Only a Sub layout builds the result screen; any other layout type stops here without
-        // initializing.
-        if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.ArenaResult)
+        // The layout manager runs Initialize when it shows the screen, so the coroutine stops here
+        // (no layout type is Max); running it again would start the result timeline twice.
+        if (sslProcess.I.Layer.GetLayoutType() != SSL.eLayOutInst.Max)
         {
             yield break;
         }

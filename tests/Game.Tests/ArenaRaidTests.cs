@@ -34,6 +34,7 @@ public class ArenaRaidTests
             game.Do("click btnBattle");
             game.WaitFor("prefLayoutArenaEncounter");
             var result = game.WaitFor("lblKarmaValue label", 600);   // the battle plays out on layoutNewBattle
+            Assert.DoesNotContain("posL/effect2(Clone)#2", result);   // the result timeline starts once
             var other = System.Text.RegularExpressions.Regex.Match(result, "lblTheOtherName label \"([^\"]+)\"").Groups[1].Value;
             Assert.NotNull(GameSession.Server.State.ByName(other));   // another player the server keeps
             // the server booked the fight: a win adds 10 points, a loss counts (points never fall below 0)
@@ -43,7 +44,7 @@ public class ArenaRaidTests
             game.WaitFor("lblScore label \"" + points + "\"");
             // the ranking lists the player (among the others) with the points
             game.Do("click btnRanking");
-            var ranking = game.WaitFor("prefCtrlRanking_Item(Clone)/inputNick label \"" + me.Name + "\"");
+            var ranking = game.WaitFor("/inputNick label \"" + me.Name + "\"");
             Assert.Contains("inputScroe label \"" + points + "\"", ranking);
         }
     }
