@@ -35,6 +35,7 @@ public class ArenaRaidTests
             game.WaitFor("prefLayoutArenaEncounter");
             var fight = game.WaitFor("scriptEnemyStatus/inputName label", 120);
             var result = game.WaitFor("lblKarmaValue label", 600);   // the battle plays out on layoutNewBattle
+            Assert.DoesNotContain("posL/effect2(Clone)#2", result);   // the result timeline starts once
             var other = System.Text.RegularExpressions.Regex.Match(result, "lblTheOtherName label \"([^\"]+)\"").Groups[1].Value;
             Assert.Contains("scriptEnemyStatus/inputName label \"" + other + "\"", fight);   // the fight names the other player
             Assert.NotNull(GameSession.Server.State.ByName(other));   // another player the server keeps
@@ -45,7 +46,7 @@ public class ArenaRaidTests
             game.WaitFor("lblScore label \"" + points + "\"");
             // the ranking lists the player (among the others) with the points
             game.Do("click btnRanking");
-            var ranking = game.WaitFor("prefCtrlRanking_Item(Clone)/inputNick label \"" + me.Name + "\"");
+            var ranking = game.WaitFor("/inputNick label \"" + me.Name + "\"");
             Assert.Contains("inputScroe label \"" + points + "\"", ranking);
         }
     }
