@@ -65,6 +65,7 @@ public class SocialRaidTests
             game.Do("click btnConfirm");
             game.WaitFor("prefLayoutMain");
             Assert.DoesNotContain("Exception", game.Log.ToString());
+            Assert.DoesNotContain("[Error]", game.Log.ToString());
         }
     }
 
