@@ -193,6 +193,7 @@ public class DungeonTests
             game.Do("click OK");                             // RM_InDungeon resumes the run, RM_GetBattle, the encounter
             game.WaitFor("prefLayoutBattleEncounter");
             game.WaitFor("Bandit");
+            Assert.DoesNotContain("[Error]", game.Log.ToString());
             var run = account.Dungeons.Single();
             Assert.Equal(400103, run.DungeonID);
             Assert.Equal(2, run.State);
