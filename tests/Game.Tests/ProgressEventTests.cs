@@ -70,12 +70,13 @@ public class ProgressEventTests
             // the buy counts for "Daily shopper" (1 of 1): its reward (the card 2001) comes with the count
             Assert.Contains(account.OfType("card"), c => c.Name == "2001");
             Assert.Equal(karma - 10, account.Value("character", "karma"));
-            game.Do("click OK");
+            game.Do("click Attention");
             game.Do("click btnTotalMenu");
             game.WaitFor("btnMenuAchievement");
             game.Do("click btnMenuAchievement");                       // the daily tab comes first
             var screen = game.WaitFor("Draggalbe_Panel/0/lblProgressCount label \"1/1\"");
             Assert.Contains("Draggalbe_Panel/0/lblTitle label \"Daily shopper\"", screen);
+            Assert.DoesNotContain("PE0869", game.WaitFor("lblAllComplete label"));   // the dialog of the day's achievements
             game.Do("click tabSeason");
             game.WaitFor("lblTitle label \"Season customer\"");
             Assert.Contains("lblProgressCount label \"1/5\"", game.Screen());
