@@ -1261,7 +1261,8 @@ namespace GameServerStandIn
                 var d = a.Find("slot", slot);
                 if (d == null) return 10212;
                 a.Rows.Remove(d);
-                rows.Add(RowJson(d, "del", OP_DEL, a.MID));
+                d.Count = 0;   // the emptied slot: RM_EquipItem drops a slot row whose Count is 0
+                rows.Add(RowJson(d, "data", OP_SET, a.MID));
             }
             return 0;
         }

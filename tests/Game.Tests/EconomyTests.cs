@@ -314,6 +314,8 @@ public class EconomyTests
             game.Do("click OK");
             game.WaitFor(Said("unitDInventoryPopup44", "Amulet of Dawn"));
             Assert.Null(Me().Find("slot", "1"));
+            game.Do("click OK");
+            game.WaitFor("lblEquip label \"Wear\"", 10);
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
     }
