@@ -124,7 +124,7 @@ namespace GameServerStandIn
                 HttpListenerContext ctx;
                 try { ctx = listener.GetContext(); }
                 catch (Exception) { break; }
-                ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
+                Serve(ctx);   // one request at a time: replies carry absolute values, so they go out in order
             }
         }
 
