@@ -237,17 +237,23 @@ namespace GameServerStandIn
         void LevelFromExp(Account a, JsonArray rows)
         {
             int lv = LevelForExp(Char(a, "exp"));
-            if (lv > Char(a, "level")) SetCount(a, "character", "level", lv, rows);
+            if (lv > Char(a, "level")) LevelUp(a, Char(a, "level"), lv, rows);
         }
 
         /// <summary> setlevel: level 1 for a new character, else the level the exp reaches (at least one up); Ki refilled. </summary>
         int SetLevel(Request q, JsonObject r)
         {
             var a = q.Account;
-            var rows = Rows(r);
             long lv = Char(a, "level");
             long target = lv < 1 ? 1 : Math.Max(lv, LevelForExp(Char(a, "exp")));
             if (Tables.Get("CT_CharExpInfos").Count == 0 && lv >= 1) target = lv + 1;
+            LevelUp(a, lv, target, Rows(r));
+            return 0;
+        }
+
+        /// <summary> The level target reached from lv (CT_CharExpInfos): Ki refilled to its total, the card box raised to its size, its reward once the level rose. </summary>
+        void LevelUp(Account a, long lv, long target, JsonArray rows)
+        {
             if (target > lv) SetCount(a, "character", "level", target, rows);
             var info = LevelRow((int)target);
             if (info != null)
@@ -257,7 +263,6 @@ namespace GameServerStandIn
                 if (target > lv && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
             }
             AddLog(a, "levelup", target.ToString(), target);
-            return 0;
         }
 
         // ---------------------------------------------------------------- holy

@@ -807,7 +807,7 @@ namespace GameServerStandIn
                 switch (kind)
                 {
                     case 1: AddCount(a, "character", "karma", value, changed); break;
-                    case 2: AddCount(a, "character", "ki", value, changed); break;
+                    case 2: AddKi(a, value, changed); break;
                     case 3: Give(a, new RewardEntry { Kind = "exp", Count = value }, changed); break;
                     case 4: AddCount(a, "character", "fame", value, changed); break;
                 }
@@ -1233,7 +1233,7 @@ namespace GameServerStandIn
                         else if (ToLong(d.Name) == 1040001 || Eq(info.S("MaterialType"), "Expansion")) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
                         // a Ki potion: IntValue Ki, or IntValue percent of the level's total Ki (IntValueType Per)
                         else if (Eq(info.S("MaterialType"), "Potion"))
-                            AddCount(a, "character", "ki", Eq(info.S("IntValueType"), "Per") || info.S("IntValueType") == "2" ? Math.Max(1, TotalKi(a) * info.L("IntValue") / 100) : info.L("IntValue"), rows);
+                            AddKi(a, Eq(info.S("IntValueType"), "Per") || info.S("IntValueType") == "2" ? Math.Max(1, TotalKi(a) * info.L("IntValue") / 100) : info.L("IntValue"), rows);
                     }
                 }
             }
@@ -1241,6 +1241,9 @@ namespace GameServerStandIn
         }
 
         long TotalKi(Account a) { var info = LevelRow((int)Math.Max(1, Char(a, "level"))); return info != null && info.L("TotalKi") > 0 ? info.L("TotalKi") : 10; }
+
+        /// <summary> Adds Ki up to the level's total (Ki already above it stays). </summary>
+        void AddKi(Account a, long value, JsonArray rows) { SetCount(a, "character", "ki", Math.Max(Char(a, "ki"), Math.Min(Char(a, "ki") + value, TotalKi(a))), rows); }
 
         /// <summary> equipitem: slot rows (Type "slot", Name = slot index, Count = the item's Idx); Category 1 equip, 2 take off. </summary>
         int EquipItem(Request q, JsonObject r)

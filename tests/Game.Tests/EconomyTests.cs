@@ -121,17 +121,16 @@ public class EconomyTests
     {
         using (var game = InLobbyWith(a =>
         {
-            a.Find("character", "ki").Count = 3;
+            a.Find("character", "ki").Count = 30;
             a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5001", Count = 1 });
         }))
         {
-            long ki = Me().Value("character", "ki");
             game.Do("click btnKiBall");
             game.WaitFor("label \"Restores 10 Ki\"");
             game.Do("click btnConfirm");
+            for (int i = 0; i < 50 && Me().Value("item", "5001") > 0; i++) game.Do("wait 0.1");
+            Assert.Equal(35, Me().Value("character", "ki"));   // 30 + 10 Ki, kept at the level's total (35 at level 1) by the server itself
             game.Do("wait 2");
-            // 3 + 10 Ki, kept at the player's total (35 at level 1)
-            Assert.Equal(System.Math.Min(ki + 10, DB_Character.O.GetTotalKi()), Me().Value("character", "ki"));
             Assert.Equal(0, Me().Value("item", "5001"));
             Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
         }
