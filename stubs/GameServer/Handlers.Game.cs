@@ -98,7 +98,7 @@ namespace GameServerStandIn
             };
             // the exploration events: the event dungeon of landmark 4201 (Name = LandMarkID, Use = its stage count)
             Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
-            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
+            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its clears, State = the account's clears (getevent)
             rift["Use"] = "3"; rift["State"] = "0";
             // the weekday dungeon of landmark 4101 (Name = LandMarkID, Use = its trials) and its "Daily" banner
             Ev("DayDungeon", "4101", new JsonObject())["Use"] = "2";
@@ -117,8 +117,21 @@ namespace GameServerStandIn
             });
             // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
             var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
-            var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
+            // Attribute: Win/Lose the arena points a fight adds/takes, Rewards the season's reward tiers (getrankinfo ARENA)
+            JsonObject Tier(string name, long potions, long boxes) => new JsonObject
+            {
+                ["Name"] = name,
+                ["Items"] = new JsonArray(new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5001", ["ItemCount"] = potions }, new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5003", ["ItemCount"] = boxes }),
+            };
+            var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject
+            {
+                ["URL"] = string.Empty, ["Desc"] = "Arena", ["Win"] = 10, ["Lose"] = 5,
+                ["Rewards"] = new JsonArray(Tier("1st", 10, 5), Tier("2nd", 8, 4), Tier("3rd - 10th", 6, 3), Tier("11th - 50th", 4, 2), Tier("51st - 100th", 2, 1), Tier("101st -", 1, 1)),
+            });
             arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = (arenaDungeon == null ? 0 : arenaDungeon.L("DungeonID")).ToString();
+            // the helper rewards (DB_HelperReward): "friend" the friend's mail when a player hires him (helper or mercenary), "my" the reward a player takes for a helper
+            Ev("friendhelper", "friend", new JsonObject())["Rewards"] = new JsonArray(new JsonObject { ["Type"] = "character", ["Name"] = "karma", ["Count"] = 20L });
+            Ev("friendhelper", "my", new JsonObject())["Rewards"] = new JsonArray(new JsonObject { ["Type"] = "character", ["Name"] = "karma", ["Count"] = 50L });
             AddOutpostEvents(Ev);
             foreach (long id in new long[] { 100, 200, 300 })
             {
@@ -161,6 +174,9 @@ namespace GameServerStandIn
 
         JsonObject EventByIdx(long idx) { return Events().FirstOrDefault(e => Json.Long(e["Idx"]) == idx); }
 
+        /// <summary> The first event of Type (and Name when given), or null. </summary>
+        JsonObject EventOf(string type, string name = null) { return Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), type) && (name == null || Eq(Json.Str(e["Name"]), name))); }
+
         /// <summary> getevent: Category 1 all, 2 by Type (per item), 3 by Type and Name, 4 changed since a time (none: the events do not change). </summary>
         int GetEvent(Request q, JsonObject r)
         {
@@ -177,7 +193,13 @@ namespace GameServerStandIn
                     found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
                 }
             foreach (var e in found.ToList())
-                if (sent.Add(Json.Long(e["Idx"]))) { var row = IsAchievement(e) ? AchievementFor(q.Account, e) : (JsonObject)e.DeepClone(); OutpostDungeonFor(q.Account, row); rows.Add(Attendance(q.Account, row)); }
+                if (sent.Add(Json.Long(e["Idx"])))
+                {
+                    var row = IsAchievement(e) ? AchievementFor(q.Account, e) : (JsonObject)e.DeepClone();
+                    OutpostDungeonFor(q.Account, row);
+                    if (Eq(Json.Str(row["Type"]), "GuerillaDungeon")) row["State"] = q.Account.EventCounts.GetValueOrDefault(Json.Long(row["Idx"])).ToString();
+                    rows.Add(Attendance(q.Account, row));
+                }
             return 0;
         }
 
@@ -359,6 +381,19 @@ namespace GameServerStandIn
             var rows = Rows(r);
             foreach (var g in gifts) GiveTyped(q.Account, Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1), rows);
             return 0;
+        }
+
+        /// <summary> A reward entry for the server's (Type, Name) pair: ("card", CardID), ("item", ItemID), ("character", currency). </summary>
+        static RewardEntry Typed(string type, string name, long count)
+        {
+            type = (type ?? string.Empty).ToLowerInvariant();
+            return type == "card" || type == "item" ? new RewardEntry { Kind = type, ID = ToLong(name), Count = count } : new RewardEntry { Kind = (name ?? string.Empty).ToLowerInvariant(), Count = count };
+        }
+
+        /// <summary> The rewards of the event of Type and Name (its Rewards: Type, Name, Count each). </summary>
+        List<RewardEntry> EventRewards(string type, string name)
+        {
+            return (EventOf(type, name)?["Rewards"] as JsonArray ?? new JsonArray()).Select(g => Typed(Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1))).ToList();
         }
 
         /// <summary> Gives by the server's (Type, Name) pair: ("character", currency), ("card", CardID), ("item", ItemID). </summary>
@@ -920,7 +955,7 @@ namespace GameServerStandIn
                 var price = Tables.Get("CT_LuckyRewardInfos").FirstOrDefault(t => land != null && t.L("WorldID") == land.L("WorldID") && t.L("Amount") == q.PL("Number"));
                 if (price != null && price.L("Price") > 0 && !Pay(a, "character", price.E("BuyType", Tables.RewardTypeNames) == 2 ? "cash" : "karma", price.L("Price"), rows)) return 10216;
                 Give(a, new RewardEntry { Kind = RewardKind(box.E("RewardType", Tables.RewardTypeNames)) ?? "item", ID = box.L("RewardItemID"), Count = Math.Max(1, box.L("Value")) }, rows);
-                if (run.State == 3) AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                if (run.State == 3) Cleared(a, run, rows);
                 run.State = 4;
                 return 0;
             }
@@ -928,13 +963,22 @@ namespace GameServerStandIn
             {
                 var info = DungeonInfo(run.DungeonID);
                 if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
-                AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                Cleared(a, run, rows);
             }
             a.Dungeons.Remove(run);
             if (a.CurrentDungeon == run.Idx) a.CurrentDungeon = 0;
             return 0;
         }
 
+        /// <summary> Counts a clear: the dungeon's record, and a guerrilla dungeon's clear on the account's count of its event (its State). </summary>
+        void Cleared(Account a, DungeonRun run, JsonArray rows)
+        {
+            AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+            var rift = Eq(run.Type, "Guillria") ? EventOf("GuerillaDungeon", DungeonInfo(run.DungeonID)?.L("LandMarkID").ToString()) : null;
+            if (rift != null) a.EventCounts[Json.Long(rift["Idx"])] = a.EventCounts.GetValueOrDefault(Json.Long(rift["Idx"])) + 1;
+        }
+
+        /// <summary> getbattle: the run's fight; a fought monster (a lost fight's HP left) comes with the MaxHP its startbattle gave, which the client keeps (0: the client builds it at full HP). </summary>
         int GetBattle(Request q, JsonObject r)
         {
             var run = Run(q.Account, q.PL("Idx"));
@@ -942,7 +986,7 @@ namespace GameServerStandIn
             r["Battle"] = new JsonObject
             {
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.EnemyMID > 0 ? "PVP" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
-                ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
+                ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = run.EnemyHP > 0 ? run.EnemyMaxHP : 0, ["Created"] = Json.Time(DateTime.Now),
             };
             if (!Eq(run.Type, "Arena") && run.EnemyMID <= 0) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
             else if (!Eq(run.Type, "Arena")) r["Battle"]["Level"] = Char(State.ByMID(run.EnemyMID) ?? q.Account, "level");
@@ -965,6 +1009,7 @@ namespace GameServerStandIn
                 long groupId = info == null ? 0 : run.Step >= run.MaxStep && info.L("BMGroupID") > 0 ? info.L("BMGroupID") : info.L("GMGroupID");
                 var group = Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", groupId) ?? Tables.Get("CT_EnemyGroupInfos").FirstOrDefault();
                 if (group == null) return;
+                run.EnemyGroupID = group.L("EnemyGroupID");
                 long level = Math.Max(1, Roll(group.L("StartLevel"), group.L("MaxLevel")));
                 var general = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
                 if (general.Count == 0) return;
@@ -977,29 +1022,50 @@ namespace GameServerStandIn
             battle["ID"] = run.Enemies[0][1];
             battle["Level"] = run.Enemies[0][2];
             for (int i = 0; i < run.Enemies.Count; i++)
-                rows.Add(new JsonObject { ["Idx"] = run.Idx * 10 + i, ["InfoIdx"] = run.Idx, ["Type"] = run.Enemies[i][0], ["ID"] = run.Enemies[i][1], ["Level"] = run.Enemies[i][2], ["Created"] = Json.Time(DateTime.Now) });
+            {
+                long hp = EnemyStat(run.Enemies[i], "HP");   // as RO_Enemy.Create builds it
+                rows.Add(new JsonObject { ["Idx"] = run.Idx * 10 + i, ["InfoIdx"] = run.Idx, ["Type"] = run.Enemies[i][0], ["ID"] = run.Enemies[i][1], ["Level"] = run.Enemies[i][2], ["HP"] = hp, ["MaxHP"] = hp, ["Created"] = Json.Time(DateTime.Now) });
+            }
         }
 
-        /// <summary> startbattle: spends the Ki the battle uses (UseKi; 10216 when short). </summary>
+        /// <summary> A monster's stat at its level (enemy = {Type, EnemyID, Level}): CT_EnemyStatInfos D(column) at level 1 up to M(column) at its CT_EnemyInfos MaxLevel (CT_Base.GetStatus). </summary>
+        long EnemyStat(long[] enemy, string column)
+        {
+            var stat = Tables.Find("CT_EnemyStatInfos", "EnemyID", enemy[1]);
+            if (stat == null) return 0;
+            double min = stat.L("D" + column), max = stat.L("M" + column), top = Tables.Find("CT_EnemyInfos", "EnemyID", enemy[1])?.L("MaxLevel") ?? 1;
+            return top <= 1 || enemy[2] <= 1 ? (long)min : (long)(min + (max - min) * (Math.Min(enemy[2], top) - 1) / (top - 1));
+        }
+
+        /// <summary>
+        /// startbattle: spends the Ki the battle uses (UseKi) and, in the arena, a ticket (ap); 10216 when
+        /// short. The monster's MaxHP (EnemyMaxHP; 0 on a retry keeps it) starts its HP unless a lost fight left some.
+        /// </summary>
         int StartBattle(Request q, JsonObject r)
         {
             var a = q.Account;
             var run = Run(a, q.PL("Idx"));
             long use = Math.Max(0, q.PL("UseKi"));
-            if (use > 0)
+            bool arena = run != null && Eq(run.Type, "Arena");
+            if (Char(a, "ki") < use || arena && Char(a, "ap") < 1) return 10216;
+            if (use > 0) SetCount(a, "character", "ki", Char(a, "ki") - use, Rows(r));
+            if (arena) SetCount(a, "character", "ap", Char(a, "ap") - 1, Rows(r));
+            if (run != null)
             {
-                if (Char(a, "ki") < use) return 10216;
-                SetCount(a, "character", "ki", Char(a, "ki") - use, Rows(r));
+                run.InBattle = true;
+                if (q.PL("EnemyMaxHP") > 0) run.EnemyMaxHP = q.PL("EnemyMaxHP");
+                if (run.EnemyHP <= 0) run.EnemyHP = run.EnemyMaxHP;
             }
-            if (run != null) { run.InBattle = true; run.EnemyHP = q.PL("EnemyMaxHP"); }
             return 0;
         }
 
         /// <summary>
-        /// endbattle (the client fights; the server books it): 1 win gives exp and karma by the
-        /// dungeon level and moves the run on (the boss clears it), 3 avoid ends the fight; after 2
+        /// endbattle (the client fights; the server books it): 1 win pays each monster's exp and
+        /// karma at its level (CT_EnemyStatInfos DExp..MExp, DKarma..MKarma) and its group's
+        /// CT_EnemyGroupInfos RewardID, a player's fight (a house, the arena) the dungeon's
+        /// PvPRewardID, and moves the run on (the boss clears it); 3 avoid ends the fight; after 2
         /// lose a dungeon's monster stays with the HP it has left (a retry, or the dice fetch it
-        /// again); arena results add to the arena rank.
+        /// again, getbattle); arena results add or take the arena event's Win/Lose points.
         /// </summary>
         int EndBattle(Request q, JsonObject r)
         {
@@ -1013,17 +1079,21 @@ namespace GameServerStandIn
             run.InBattle = false;
             bool arena = Eq(run.Type, "Arena");
             bool stays = cat == 2 && !arena;
+            if (cat == 1 && (arena || run.EnemyMID > 0)) GiveReward(a, DungeonInfo(run.DungeonID)?.L("PvPRewardID") ?? 0, rows);
+            else if (cat == 1 && run.Enemies != null)
+            {
+                Give(a, new RewardEntry { Kind = "exp", Count = run.Enemies.Sum(e => EnemyStat(e, "Exp")) }, rows);
+                AddCount(a, "character", "karma", run.Enemies.Sum(e => EnemyStat(e, "Karma")), rows);
+                GiveReward(a, Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", run.EnemyGroupID)?.L("RewardID") ?? 0, rows);
+            }
+            var points = Json.Obj(EventOf("ArenaDungeon")?["Attribute"]);
             if (stays) run.EnemyHP = q.PL("HP");
-            else { run.Enemies = null; if (!arena) run.EnemyMID = 0; }   // a house's fight is over too
+            else { run.Enemies = null; run.EnemyHP = run.EnemyMaxHP = 0; if (!arena) run.EnemyMID = 0; }   // a house's fight is over too
             if (cat == 1)
             {
-                var info = DungeonInfo(run.DungeonID);
-                long lv = Math.Max(1, info == null ? Char(a, "level") : Math.Max(1, info.L("PlayerMinLevel")));
-                Give(a, new RewardEntry { Kind = "exp", Count = 10 * lv }, rows);
-                AddCount(a, "character", "karma", 20 * lv, rows);
                 if (arena)
                 {
-                    AddRank(a, "RANK", "ARENA", 10);
+                    AddRank(a, "RANK", "ARENA", Json.Long(points["Win"]));
                     AddCount(a, "integrateddata", "arena1", 1, rows);
                 }
                 run.State = run.Step >= run.MaxStep || arena ? 3 : 1;
@@ -1040,7 +1110,7 @@ namespace GameServerStandIn
             }
             else
             {
-                if (arena) AddRank(a, "RANK", "ARENA", -5);
+                if (arena) AddRank(a, "RANK", "ARENA", -Json.Long(points["Lose"]));
                 run.State = arena ? 0 : stays ? 2 : 1;
                 if (cat == 3) run.Avoid++;
             }

@@ -154,7 +154,8 @@ namespace GameServerStandIn
         /// sethelper: Category 1 uses friend HelperMID as helper (the caller's friend/helper row
         /// gets Count = the helper's MID, Modified = now, which starts the client's 30-minute
         /// window, and the lent elemental and artifact; the friend gets a "friendhelper" mail with
-        /// karma), 2 takes the helper reward (karma, once a day per friend).
+        /// the "friendhelper" "friend" event's rewards), 2 takes the helper reward (the "friendhelper"
+        /// "my" event's rewards, once a day per friend).
         /// </summary>
         int SetHelper(Request q, JsonObject r)
         {
@@ -168,7 +169,7 @@ namespace GameServerStandIn
             {
                 DateTime last;
                 if (me.HelperUsed.TryGetValue(mid, out last) && last.Date == DateTime.Now.Date && me.Logs.Any(l => l.Type == "rewardhelper" && l.LParam == mid && l.Created.Date == DateTime.Now.Date)) return 10215;
-                AddCount(me, "character", "karma", 50, rows);
+                foreach (var e in EventRewards("friendhelper", "my")) Give(me, e, rows);
                 AddLog(me, "rewardhelper", helper.Name, mid);
                 return 0;
             }
@@ -184,7 +185,7 @@ namespace GameServerStandIn
             rows.Add(RowJson(d, "data", OP_SET, me.MID));
             me.HelperUsed[mid] = DateTime.Now;
             AddLog(me, "usehelper", helper.Name, mid);
-            AddMail(helper, "user", "friendhelper", me.MID, me.Name, new List<RewardEntry> { new RewardEntry { Kind = "karma", Count = 20 } });
+            AddMail(helper, "user", "friendhelper", me.MID, me.Name, EventRewards("friendhelper", "friend"));
             return 0;
         }
 
@@ -198,7 +199,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// setmercenary: hires friend MID's card, or the mercenary of CT_AssistInfos ID MID, for the
-        /// day; a friend gets a "mercenary" mail with karma.
+        /// day; a friend gets a "mercenary" mail with the "friendhelper" "friend" event's rewards.
         /// </summary>
         int SetMercenary(Request q, JsonObject r)
         {
@@ -211,7 +212,7 @@ namespace GameServerStandIn
             me.Mercenaries[mid] = DateTime.Now;
             r["MID"] = mid;
             r["Time"] = Json.Time(DateTime.Now);
-            if (friend != null) AddMail(friend, "user", "mercenary", me.MID, me.Name, new List<RewardEntry> { new RewardEntry { Kind = "karma", Count = 20 } });
+            if (friend != null) AddMail(friend, "user", "mercenary", me.MID, me.Name, EventRewards("friendhelper", "friend"));
             return 0;
         }
 
@@ -428,7 +429,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// getrankinfo Type "ARENA": the arena's season (a DB_RankInfo row), the month now running
-        /// (season = the "season" event's Name), with the six reward tiers the reward screen shows.
+        /// (season = the "season" event's Name), with the reward tiers of the arena event (its Rewards).
         /// </summary>
         int GetArenaRankInfo(Request q, JsonObject r)
         {
@@ -436,15 +437,11 @@ namespace GameServerStandIn
             var now = DateTime.Now;
             var start = new DateTime(now.Year, now.Month, 1);
             var end = start.AddMonths(1);
-            JsonObject Tier(string name, long potions, long boxes) => new JsonObject
-            {
-                ["Name"] = name,
-                ["Items"] = new JsonArray(new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5001", ["ItemCount"] = potions }, new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5003", ["ItemCount"] = boxes }),
-            };
+            var tiers = Json.Obj(EventOf("ArenaDungeon")?["Attribute"])["Rewards"] as JsonArray ?? new JsonArray();
             var attr = new JsonObject
             {
-                ["Attr"] = new JsonObject { ["RewardCount"] = 6, ["Name"] = "Season " + (Json.Str(season?["Name"]) ?? "1"), ["Date"] = start.ToString("yyyy/MM/dd") + " - " + end.ToString("yyyy/MM/dd") },
-                ["Rewards"] = new JsonArray(Tier("1st", 10, 5), Tier("2nd", 8, 4), Tier("3rd - 10th", 6, 3), Tier("11th - 50th", 4, 2), Tier("51st - 100th", 2, 1), Tier("101st -", 1, 1)),
+                ["Attr"] = new JsonObject { ["RewardCount"] = tiers.Count, ["Name"] = "Season " + (Json.Str(season?["Name"]) ?? "1"), ["Date"] = start.ToString("yyyy/MM/dd") + " - " + end.ToString("yyyy/MM/dd") },
+                ["Rewards"] = tiers.DeepClone(),
             };
             Rows(r).Add(new JsonObject
             {

@@ -70,7 +70,9 @@ namespace GameServerStandIn
         public int DiceCount;
         public bool InBattle;
         public long EnemyHP;
+        public long EnemyMaxHP;
         public List<long[]> Enemies;   // the monsters of the current fight: {RO_Enemy Type, EnemyID, Level}
+        public long EnemyGroupID;      // their CT_EnemyGroupInfos row
     }
 
     public class Account

@@ -28,6 +28,7 @@ public class ArenaRaidTests
         foreach (var rival in new[] { "Rival1", "Rival2" }) using (GameSession.InLobby(rival)) { }
         using (var game = InLobbyAtLevel30(out var me))
         {
+            me.Find("character", "ap").Count = 1;   // the last ticket
             game.Do("click btnAdventure"); game.Do("wait 1");
             game.Do("click btnAdventure_Arena");
             Assert.Contains("lblScore label \"0\"", game.WaitFor("lblRanking label"));
@@ -43,7 +44,10 @@ public class ArenaRaidTests
             long points = me.Ranks["RANK/ARENA"];
             Assert.Contains(points == 10 ? "\"wincnt\":1" : "\"losecnt\":1", me.RankAttributes["RANK/ARENA"]);
             game.Do("click btnConfirm");
-            game.WaitFor("lblScore label \"" + points + "\"");
+            var lobby = game.WaitFor("lblScore label \"" + points + "\"");
+            Assert.Equal(0, me.Value("character", "ap"));                   // the fight spent the ticket: the charge replaces the battle
+            Assert.Contains("prefLayoutArena(Clone)/btnCharge [click]", lobby);
+            Assert.DoesNotContain("prefLayoutArena(Clone)/btnBattle", lobby);
             // the ranking lists the player (among the others) with the points
             game.Do("click btnRanking");
             var ranking = game.WaitFor("/inputNick label \"" + me.Name + "\"");

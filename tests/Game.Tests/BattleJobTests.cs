@@ -63,9 +63,10 @@ public class BattleJobTests
     }
 
     /// <summary>
-    /// A player of level 20 (up to 54 Ki by CT_CharExpInfos) with 30 Ki fights the encounter with the starter deck
-    /// (cost 26): startbattle takes the Ki, the card battle plays out to a win, endbattle books
-    /// exp and karma by the dungeon level, and the result screen shows what was booked.
+    /// A player of level 20, 10 exp short of 21, fights an encounter on the way (dungeon 400103) with the starter deck (cost 26):
+    /// startbattle takes the Ki, the card battle plays out to a win, endbattle books the monster's
+    /// exp and karma (CT_EnemyStatInfos), the result screen shows them; the level reached refills
+    /// the Ki to its total, so back in the dungeon the next roll goes through.
     /// </summary>
     [Fact]
     public void EncounterFightWinsAndTheResultShowsTheBookedExp()
@@ -73,35 +74,39 @@ public class BattleJobTests
         var nick = "B" + GameSession.NewId().Substring(1, 6);
         using (var game = GameSession.InLobby(nick))
         {
-            var a = ToEncounter(game, nick);
-            a.Find("character", "level").Count = 20; a.Find("character", "exp").Count = 3800; a.Find("character", "ki").Count = 30;
+            var a = ToEncounter(game, nick, general: true, dungeon: 400103);
+            a.Find("character", "level").Count = 20; a.Find("character", "exp").Count = 4190; a.Find("character", "ki").Count = 27;
             bool got = false;
             RM.GetCharacter().RequestSuccess(c => got = true);
             for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
-            long karma = a.Value("character", "karma");
 
             game.Do("click btnBattle");
-            Assert.Contains("scriptEnemyStatus/inputName label \"Wild Creature\"", game.WaitFor("scriptEnemyStatus/inputName label", 120));
+            Assert.Contains("scriptEnemyStatus/inputName label \"Bandit\"", game.WaitFor("scriptEnemyStatus/inputName label", 120));
             var s = game.WaitFor("lblRewardExp label", 600);
 
             Assert.Contains("prefLayoutBattleResult", s);
-            Assert.Contains("lblEnemyName label \"Lv.1 Wild Creature\"", s);
-            Assert.Contains("lblRewardExp label \"10\"", s);      // 10 x PlayerMinLevel 1 of dungeon 300101
-            Assert.Contains("lblRewardKarma label \"20\"", s);
+            Assert.Contains("lblEnemyName label \"Lv.1 Bandit\"", s);
+            Assert.Contains("lblRewardExp label \"10\"", s);      // DExp and DKarma of enemy 4001 at level 1,
+            Assert.Contains("lblRewardKarma label \"110\"", s);   // and level 21's reward
             Assert.Contains("lblRewardComment label \"No reward this time.\"", s);   // no item or card dropped
             Assert.True(sslProcess.I.dataLocal.IsWinLose);
-            Assert.Equal(3810, a.Value("character", "exp"));
-            Assert.Equal(karma + 20, a.Value("character", "karma"));
-            Assert.Equal(4, a.Value("character", "ki"));            // 30 - the deck's cost
+            Assert.Equal(4200, a.Value("character", "exp"));
+            Assert.Equal(21, a.Value("character", "level"));
+            Assert.InRange(a.Value("character", "ki"), 54, 55);     // 27 - the deck's cost, then level 21's total (55; the client's Ki charger may trim it to the total it last showed)
             var run = a.Dungeons.Single();
-            Assert.Equal(run.Step >= run.MaxStep ? 3 : 1, run.State);   // walking on, or the boss beaten: cleared
+            Assert.Equal(1, run.State);                             // walking on
             Assert.False(run.InBattle);
 
-            // the result screen leads back into the dungeon (indungeon resumes the run)
+            // the result screen leads back into the dungeon (indungeon resumes the run), where the die rolls
             game.Do("click btnConfirm");
             var back = game.WaitFor("prefLayoutDungeon");
             Assert.DoesNotContain("prefLayoutBattleResult", back);
             Assert.DoesNotContain("Exception", game.Log.ToString());
+            game.WaitFor("dice/btnDice [click]");
+            int step = run.Step;
+            game.Do("click btnDice");
+            game.Do("wait 5");
+            Assert.True(run.Step > step);
         }
     }
 
@@ -323,6 +328,7 @@ public class BattleJobTests
             game.Do("click btnDice");
             game.WaitFor("prefLayoutBattleEncounter");
             Assert.Equal(2, run.State);
+            Assert.Contains("inputHp label \"" + run.EnemyHP.ToString("N0") + "\"", game.WaitFor("inputHp label"));   // the HP it has left
         }
     }
 

@@ -184,4 +184,24 @@ public class ExplorationTests
             Assert.Equal(430101, account.Dungeons.Single().DungeonID);
         }
     }
+
+    /// <summary> With the guerrilla event's clears (its Use) used up, its lobby refuses the dungeon: the server counts the player's clears in the event's State. </summary>
+    [Fact]
+    public void TheGuerrillaDungeonIsRefusedWhenItsClearsAreUsedUp()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_Adventure");
+            game.WaitFor("posLandMarkList/4301");
+            var rift = GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + account.AuthKey + "\",\"Params\":{\"Category\":1}}")["Rows"].AsArray().First(e => (string)e["Type"] == "GuerillaDungeon");
+            account.EventCounts[(long)rift["Idx"]] = long.Parse((string)rift["Use"]);   // cleared as often as it allows (the world map hides it from then on)
+            game.Do("click 4301");
+            game.WaitFor("listView/0/inputName label \"Rift hall\"");
+            game.Do("click listView/0");
+            game.WaitFor(Localization.Get("T13C00I0501"));
+            Assert.Empty(account.Dungeons);
+        }
+    }
 }
