@@ -151,6 +151,11 @@ public class ExplorationTests
             var run = account.Dungeons.Single();
             Assert.Equal(420101, run.DungeonID);
             Assert.Equal("Event", run.Type);
+            game.Do("wait 5");
+            GameSession.Server.Random = new System.Random(1);   // a roll of 2, short of the boss
+            game.Do("click btnDice");
+            game.Do("wait 10");
+            Assert.InRange(account.Ranks["COIN/FIRST"], 5, 10);   // the square's collection coins (CT_DiceEndEventInfos 43)
         }
     }
 
