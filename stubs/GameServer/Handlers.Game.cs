@@ -441,7 +441,7 @@ namespace GameServerStandIn
                 });
                 idx++;
             }
-            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0 && t.L("ItemlID", "ItemID") != 1040001 && !Eq(t.S("MaterialType"), "Karma") && !Eq(t.S("MaterialType"), "Dina")).Take(12))
+            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0 && t.L("ItemlID", "ItemID") != 1040001 && !Eq(t.S("MaterialType"), "Karma") && !Eq(t.S("MaterialType"), "Dina")))
             {
                 long price = Math.Max(10, item.L("SellAmount") * 2);
                 Add("ItemShop", item.S("Name"), "item", item.L("ItemlID", "ItemID").ToString(), 1, "character", "karma", price);

@@ -159,7 +159,10 @@ public class SocialRaidTests
         }
     }
 
-    /// <summary> A member of the raid entering again needs an entry ticket: without one he is told so and the server is not asked. </summary>
+    /// <summary>
+    /// A member of the raid entering again needs an entry ticket: without one he is told so and the server is not asked;
+    /// the notice leads to the item shop, which sells the ticket.
+    /// </summary>
     [Fact]
     public void AMembersEntryWithoutATicketIsRefused()
     {
@@ -170,6 +173,13 @@ public class SocialRaidTests
             RaidTab(game, raid);
             game.WaitFor("Raid Entry Ticket is needed.");
             Assert.DoesNotContain("prefLayoutSocialRaidEncounter", game.Screen());
+            game.Do("click dlg_Root/Attention");
+            game.WaitFor("_lblName label \"Raid Entry Ticket\"");
+            UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.gameObject.activeInHierarchy && l.text == "Raid Entry Ticket").transform.parent.gameObject.SendMessage("OnClick");   // a tap on its row
+            game.WaitFor("Buy for 10 Medal?");
+            game.Do("click btnConfirm");
+            game.WaitFor("Thank you for your purchase.");
+            Assert.Equal(1, me.Value("item", "40003"));
         }
     }
 }
