@@ -367,7 +367,7 @@ namespace GameServerStandIn
             AddLog(a, "eventreward", idx.ToString(), day);
         }
 
-        /// <summary> usecoupon: codes from coupons.json in the data folder ({"CODE": [{"Type","Name","Count"}...]}), once per account. </summary>
+        /// <summary> usecoupon: codes from coupons.json in the data folder ({"CODE": [{"Type","Name","Count"}...]}), once per account; the gifts go to the gift box (a "coupon" reward mail). </summary>
         int UseCoupon(Request q, JsonObject r)
         {
             var code = (q.P("Code") ?? string.Empty).Trim();
@@ -378,8 +378,7 @@ namespace GameServerStandIn
             if (coupons == null || !(coupons[code] is JsonArray gifts)) return 10212;
             if (q.Account.UsedCoupons.Contains(code)) return 10215;
             q.Account.UsedCoupons.Add(code);
-            var rows = Rows(r);
-            foreach (var g in gifts) GiveTyped(q.Account, Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1), rows);
+            AddMail(q.Account, "reward", "coupon", ManagerMID, code, gifts.Select(g => Typed(Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1))).ToList());
             return 0;
         }
 

@@ -178,7 +178,8 @@ public class EconomyTests
             game.Do("type inputCoupon HELLO17");
             game.Do("click btnOK");
             game.WaitFor("The coupon's reward was sent to your gift box.");
-            Assert.Equal(1500, Me().Value("character", "karma"));
+            Assert.Equal(1000, Me().Value("character", "karma"));
+            Assert.Contains(Me().Mails, m => m.Type == "coupon" && m.Items.Single().Kind == "karma" && m.Items.Single().Count == 500);
             Assert.Contains("HELLO17", Me().UsedCoupons);
             game.Do("click OK");                      // the coupon popup closes; the options stay
             game.Do("click btn_Coupon");
