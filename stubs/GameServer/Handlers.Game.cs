@@ -330,12 +330,11 @@ namespace GameServerStandIn
 
         static bool IsAttendance(JsonObject ev) { var t = Json.Str(ev["Type"]); return t == "login" || t == "newmember" || t == "backmember"; }
 
-        /// <summary> The attendance event's gifts, day 1 first ("type,name,count" each). </summary>
-        static List<string[]> AttendanceGifts(JsonObject ev)
+        /// <summary> The attendance event's gifts by day number ("1": "type,name,count", ...). </summary>
+        static JsonObject AttendanceGifts(JsonObject ev)
         {
             var attr = Json.Obj(ev["Attribute"]);
-            var gifts = Json.Str(ev["Type"]) == "login" ? attr : Json.Obj(attr["Rewards"]);
-            return gifts.Select(g => (Json.Str(g.Value) ?? string.Empty).Split(',')).Where(g => g.Length >= 3).ToList();
+            return Json.Str(ev["Type"]) == "login" ? attr : Json.Obj(attr["Rewards"]);
         }
 
         List<LogRow> AttendedDays(Account a, long idx) { return a.Logs.Where(l => l.Type == "eventresult" && l.Name == idx.ToString()).ToList(); }
@@ -360,9 +359,8 @@ namespace GameServerStandIn
             if (!(bool)Attendance(a, (JsonObject)ev.DeepClone())["IsResult"]) return;
             int day = AttendedDays(a, idx).Count + 1;
             AddLog(a, "eventresult", idx.ToString(), day);
-            var gifts = AttendanceGifts(ev);
-            if (!reward || day > gifts.Count) return;
-            var g = gifts[day - 1];
+            var g = (Json.Str(AttendanceGifts(ev)[day.ToString()]) ?? string.Empty).Split(',');
+            if (!reward || g.Length < 3) return;
             GiveTyped(a, g[0], g[1], ToLong(g[2]), rows);
             AddLog(a, "eventreward", idx.ToString(), day);
         }

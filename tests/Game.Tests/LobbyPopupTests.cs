@@ -21,11 +21,11 @@ public class LobbyPopupTests
         };
     }
 
-    /// <summary> A login bonus of 28 days: the first day's gift, then 100 medals a day, the card 1006 on the last. </summary>
+    /// <summary> A login bonus of 28 days: the first day's gift, then 100 medals a day, the card 1006 on the last (written last day first: a gift goes by its day number). </summary>
     static JsonObject LoginBonus(string firstDay = "character,karma,100")
     {
         var days = new JsonObject();
-        for (int d = 1; d <= 28; d++) days[d.ToString()] = d == 1 ? firstDay : d < 28 ? "character,karma,100" : "card,1006,1";
+        for (int d = 28; d >= 1; d--) days[d.ToString()] = d == 1 ? firstDay : d < 28 ? "character,karma,100" : "card,1006,1";
         return Event("login", "loginreward", days.ToJsonString());
     }
 
@@ -39,11 +39,11 @@ public class LobbyPopupTests
     static JsonObject PopupNotice() { return Event("noti", "popup", "{\"Rank\":1,\"LoopTime\":0}", "http://127.0.0.1:" + GameSession.Server.Port + "/notice/popup1.png"); }
     static JsonObject TopNotice() { return Event("noti", "top", "{\"Rank\":1,\"LoopTime\":60}", "Maintenance tonight at 2:00"); }
 
-    /// <summary> The newcomer reward: 7 days, 50 medals a day and the card 1006 on the last. </summary>
+    /// <summary> The newcomer reward: 7 days, 50 medals a day and the card 1006 on the last (written last day first). </summary>
     static JsonObject NewcomerReward()
     {
         var days = new JsonObject();
-        for (int d = 1; d <= 7; d++) days[d.ToString()] = d < 7 ? "character,karma,50" : "card,1006,1";
+        for (int d = 7; d >= 1; d--) days[d.ToString()] = d < 7 ? "character,karma,50" : "card,1006,1";
         var attr = new JsonObject { ["Attr"] = new JsonObject { ["Main"] = "Welcome to the game!", ["Date"] = "7 days from joining" }, ["Rewards"] = days };
         var ev = Event("newmember", "newmember", attr.ToJsonString(), "", "7");
         ev["ContentType"] = "0";
