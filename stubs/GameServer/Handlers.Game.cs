@@ -487,8 +487,8 @@ namespace GameServerStandIn
             var types = q.Items.Select(i => Json.Str(i["Type"])).Where(t => t != null).ToList();
             foreach (var s in Shops())
                 if (types.Count == 0 || types.Any(t => Eq(t, Json.Str(s["Type"])))) rows.Add(ShopRowFor(q.Account, s));
-            r["CallbackUrl"] = "payment/callback";
-            r["FinishPageUrl"] = "payment/finish";
+            r["CallbackUrl"] = "/payment/callback";   // DmmSdkManager puts them after the server's host:port
+            r["FinishPageUrl"] = "/payment/finish";
             return 0;
         }
 

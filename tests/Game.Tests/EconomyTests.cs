@@ -110,6 +110,7 @@ public class EconomyTests
             game.Do("click btnConfirm");
             game.Do("wait 3");
             Assert.Contains("item.unitPrice : 120", game.Log.ToString());   // the payment asked for: the pack at its price
+            Assert.Equal("/payment/callback", DB_CashShop.I.CallbackUrl);   // after the server's host:port (DmmSdkManager)
             Assert.Equal(0, Me().Value("character", "dina"));
             Assert.Empty(Me().Purchases);                    // refused: no RM_BuyCashItem
             Assert.Contains("_lblDina label \"0\"", game.Screen());
