@@ -647,7 +647,7 @@ namespace GameServerStandIn
                     ["ProbInfo"] = new JsonObject { ["Cards"] = cardList.DeepClone(), ["CLists"] = cardList.DeepClone(), ["Probs"] = new JsonArray() },
                     ["Boxs"] = boxs,
                 };
-                if (fever) attr["Fever"] = new JsonObject { ["Chance"] = 1.0, ["Seconds"] = 600 };
+                if (fever) attr["Fever"] = new JsonObject { ["Chance"] = 0.3, ["Seconds"] = 600 };
                 gachas.Add(new JsonObject
                 {
                     ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = "primium", ["Name"] = "gacha" + idx,

@@ -399,21 +399,28 @@ public class EconomyTests
             game.Do("click btnGacha");
             game.Do("click btnGacha_Gacha");
             game.WaitFor("banner3");
-            var clock = System.Diagnostics.Stopwatch.StartNew();
+            GameSession.Server.Random = new System.Random(0);   // a draw that starts no fever (its chance is 0.3)
             Summon(game, "banner3", "Summon 1 card(s) for 30 dina?");
+            Assert.Contains("ReGachaPrice label \"30\"", game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30));
+            Assert.DoesNotContain("label \"FEVER\"", game.Screen());
+            GameSession.Server.Random = new System.Random(1);   // one that starts it
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            game.Do("click btnReGacha");
+            game.WaitFor("Summon 1 card(s) for 30 dina?");
+            game.Do("click OK");
             var screen = game.WaitFor("label \"FEVER\"", 30);
             var left = System.Text.RegularExpressions.Regex.Match(screen, "limitTime label \"(\\d\\d):(\\d\\d)\"");
             Assert.True(left.Success);       // the fever's ten minutes (server time), less the seconds gone by since the draw
             Assert.InRange(int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value), 599 - (int)clock.Elapsed.TotalSeconds, 600);
             Assert.Contains("ReGachaPrice label \"15\"", screen);     // a summon again costs the fever box's half price
-            Assert.Equal(70, Me().Value("character", "cash"));
+            Assert.Equal(40, Me().Value("character", "cash"));
             game.Do("wait 2");
             game.Do("click btnClose");
             game.Do("click btnReGacha");
             game.WaitFor("Summon 1 card(s) for 15 dina?");
             game.Do("click OK");
             game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
-            Assert.Equal(55, Me().Value("character", "cash"));
+            Assert.Equal(25, Me().Value("character", "cash"));
         }
     }
 
