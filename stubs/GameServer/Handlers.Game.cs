@@ -1206,7 +1206,11 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 the row's material items. </summary>
+        /// <summary>
+        /// evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma;
+        /// 1 uses a second card, 2 hero seals (items of MaterialType EvolutionKey, as many as the card's EvolutionFlag),
+        /// 3 the row's Material01-03 items, Amount01-03 of each. Nothing is taken when any of it is missing.
+        /// </summary>
         int EvolutionCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -1218,33 +1222,24 @@ namespace GameServerStandIn
             var rows = Rows(r);
             long cat = q.PL("Category");
             long sub = q.PL("SubItemIdx");
-            if (cat == 1)
+            var m = cat == 1 ? Card(a, sub) : null;
+            if (cat == 1 && (m == null || m == main)) return 10212;
+            var items = new List<(DataRow item, long count)>();
+            if (cat == 2)
             {
-                var m = Card(a, sub);
-                if (m == null || m == main) return 10212;
-                a.Rows.Remove(m);
-                rows.Add(RowJson(m, "del", OP_DEL, a.MID));
-            }
-            else if (cat == 2)
-            {
-                var item = a.Find(sub);
-                long seals = Math.Max(1, info.L("EvolutionFlag"));   // hero seals: as many as the card's EvolutionFlag
-                if (item == null || !Eq(item.Type, "item") || item.Count < seals) return 10216;
-                SetCount(a, "item", item.Name, item.Count - seals, rows);
+                var seal = a.Find(sub);
+                if (seal == null || !Eq(seal.Type, "item") || !Eq(Tables.Find("CT_ItemInfos", "ItemlID", ToLong(seal.Name))?.S("MaterialType"), "EvolutionKey")) return 10212;
+                items.Add((seal, Math.Max(1, info.L("EvolutionFlag"))));
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
             if (cat == 3 && evo != null)
-                // By material: the row's Material01-03 items, Amount01-03 of each, are used up.
                 foreach (var n in new[] { "01", "02", "03" })
-                {
-                    long id = evo.L("Material" + n), need = evo.L("Amount" + n);
-                    if (id <= 0 || need <= 0) continue;
-                    var item = a.Find("item", id.ToString());
-                    if (item == null || item.Count < need) return 10216;
-                    SetCount(a, "item", item.Name, item.Count - need, rows);
-                }
+                    if (evo.L("Material" + n) > 0 && evo.L("Amount" + n) > 0) items.Add((a.Find("item", evo.L("Material" + n).ToString()), evo.L("Amount" + n)));
+            if (items.Any(i => i.item == null || i.item.Count < i.count)) return 10216;
             long spend = evo != null ? evo.L("SpendKarma") : cat == 3 ? 1000 : 0;
             if (!Pay(a, "character", "karma", spend, rows)) return 10216;
+            if (m != null) { a.Rows.Remove(m); rows.Add(RowJson(m, "del", OP_DEL, a.MID)); }
+            foreach (var (item, count) in items) SetCount(a, "item", item.Name, item.Count - count, rows);
             main.OldCount = main.Count;
             main.Name = target.ToString();
             main.Count = 1;

@@ -312,6 +312,32 @@ public class CardsTests
         }
     }
 
+    /// <summary> An evolution the server refuses (the medals spent elsewhere meanwhile) takes nothing: the second card stays. </summary>
+    [Fact]
+    public void AnEvolutionRefusedForItsMedalsKeepsTheSecondCard()
+    {
+        Account a;
+        using (var game = Player(out a, 3011, 3011))
+        {
+            Open(game, "Evolution");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(3011));
+            game.Do("wait 2");
+            game.Do("click btnRightBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(3011));
+            game.WaitFor("input_Karma label \"200\"");
+            a.Find("character", "karma").Count = 100;
+            game.Do("click btnDecision");
+            game.WaitFor(Localization.Get("layoutEvolution7"));
+            game.Do("click OK");
+            game.WaitFor("Not enough to do this.");
+            Assert.Equal(2, a.OfType("card").Count(c => c.Name == "3011"));
+            Assert.Equal(100, a.Value("character", "karma"));
+        }
+    }
+
     [Fact]
     public void EvolvingByHeroSealSpendsTheSeal()
     {
