@@ -87,9 +87,9 @@ namespace GameServerStandIn
             }
             long coin = Tables.Get("CT_CollectCoinInfos").Select(t => t.L("CollectCoinID")).FirstOrDefault();
             Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
-            // the season's cards (DB_CardMultiple "season"): the main cards, worth double in a raid
+            // the season's cards (DB_CardMultiple "season"): the main cards, each worth its CT_SeasonCardInfos SeasonMultiple (1 without a row, as the battle counts it)
             Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(c => c.E("ItemType", Tables.ItemTypeNames) == 1)
-                .Select(c => (JsonNode)new JsonObject { ["ID"] = c.L("CardID"), ["Multi"] = 2, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
+                .Select(c => (JsonNode)new JsonObject { ["ID"] = c.L("CardID"), ["Multi"] = Num(Tables.Find("CT_SeasonCardInfos", "CardID", c.L("CardID"))?.S("SeasonMultiple") ?? "1"), ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
             JsonObject Charge(long seconds) => new JsonObject
             {
                 ["1"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
@@ -144,21 +144,18 @@ namespace GameServerStandIn
                 };
                 Ev("balance", id.ToString(), attr);
             }
-            // daily ("dairydata", repeated each day from local midnight) and season ("seasondata")
-            // achievements: Name the AchievementFieldType counted, Content its target (the shop or gacha type; empty: any),
-            // Use the count to reach, RewardID a CT_RewardInfos reward; State/IsResult/Reward are the account's
+            // daily ("dairydata", repeated each day from local midnight) and season ("seasondata") achievements, the
+            // CT_AchievementInfos rows of those categories: Name the AchievementFieldType counted, Content its TargetType
+            // (the shop or gacha type; empty: any), Use its Counter, RewardID its reward; State/IsResult/Reward are the account's
             var midnight = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Local);
-            JsonObject Achievement(string type, string field, string content, long target, long rewardID, string name, string purpose)
+            foreach (var t in Tables.Get("CT_AchievementInfos"))
             {
-                var e = Ev(type, field, new JsonObject { ["Name"] = name, ["Image"] = "achieve_icon", ["Keyword"] = string.Empty, ["Purpose"] = purpose, ["Description"] = purpose, ["TitleID"] = 0 });
-                e["Content"] = content; e["Use"] = target.ToString(); e["State"] = "0"; e["RewardID"] = rewardID; e["IsResult"] = true;
-                if (type == "dairydata") { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
-                return e;
+                long category = t.E("AchievementCategory", "None", "Ordinary", "Season", "Daily");
+                if (category != 2 && category != 3) continue;
+                var e = Ev(category == 3 ? "dairydata" : "seasondata", t.S("AchievementFieldType"), new JsonObject { ["Name"] = t.S("Name"), ["Image"] = t.S("Image"), ["Keyword"] = t.S("Keyword"), ["Purpose"] = t.S("Purpose"), ["Description"] = t.S("Description"), ["TitleID"] = t.L("TitleID") });
+                e["Content"] = t.S("TargetType"); e["Use"] = t.L("Counter").ToString(); e["State"] = "0"; e["RewardID"] = t.L("RewardID"); e["IsResult"] = true;
+                if (category == 3) { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
             }
-            Achievement("dairydata", "ShopCount", "ItemShop", 1, 2, "Daily shopper", "Buy once in the item shop today.");
-            Achievement("dairydata", "RandBoxCount", "primium", 1, 3, "Daily summon", "Summon once today.");
-            Achievement("dairydata", "DailyAchievementCount", "", 2, 1, "Busy day", "Complete 2 daily achievements.");
-            Achievement("seasondata", "ShopCount", "ItemShop", 5, 2, "Season customer", "Buy 5 times in the item shop this season.");
             // events.add.json in the data folder: more event rows added to these (the operator's schedule: a login bonus,
             // newcomer rewards, notices; rows as above, Attribute as JSON text), each given an Idx when it has none
             var more = Path.Combine(DataDir, "events.add.json");
