@@ -129,9 +129,9 @@ public class EconomyTests
             game.Do("click btnKiBall");
             game.WaitFor("label \"Restores 10 Ki\"");
             game.Do("click btnConfirm");
-            for (int i = 0; i < 50 && Me().Value("item", "5001") > 0; i++) game.Do("wait 0.1");
-            Assert.Equal(35, Me().Value("character", "ki"));   // 30 + 10 Ki, kept at the level's total (35 at level 1) by the server itself
             game.Do("wait 2");
+            Assert.Equal(35, Me().Value("character", "ki"));   // 30 + 10, kept at the level's total (35 at level 1)
+            Assert.DoesNotContain("[Charger.Update]", game.Log.ToString());   // by the server: the client's Ki charger had no excess to pull down
             Assert.Equal(0, Me().Value("item", "5001"));
             Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
         }
