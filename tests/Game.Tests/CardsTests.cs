@@ -283,6 +283,24 @@ public class CardsTests
         }
     }
 
+    /// <summary> The evolution of a 3011 with a second 3011 (200 karma), chosen and confirmed; meanwhile runs before the decision. </summary>
+    static void EvolveBySecondCard(GameSession game, System.Action meanwhile)
+    {
+        Open(game, "Evolution");
+        game.Do("click btnLeftBox");
+        game.Do("wait 2");
+        game.Do("click " + Cell(3011));
+        game.Do("wait 2");
+        game.Do("click btnRightBox");
+        game.Do("wait 2");
+        game.Do("click " + Cell(3011));                                   // the picker leaves the base card out
+        game.WaitFor("input_Karma label \"200\"");
+        meanwhile();
+        game.Do("click btnDecision");
+        game.WaitFor(Localization.Get("layoutEvolution7"));
+        game.Do("click OK");
+    }
+
     [Fact]
     public void EvolvingAnElementalByASecondCardUsesThatCard()
     {
@@ -290,18 +308,7 @@ public class CardsTests
         using (var game = Player(out a, 3011, 3011))                         // 3011 evolves into 3012 with a second 3011 and 200 karma
         {
             long karma = a.Value("character", "karma");
-            Open(game, "Evolution");
-            game.Do("click btnLeftBox");
-            game.Do("wait 2");
-            game.Do("click " + Cell(3011));
-            game.Do("wait 2");
-            game.Do("click btnRightBox");
-            game.Do("wait 2");
-            game.Do("click " + Cell(3011));                                   // the picker leaves the base card out
-            game.WaitFor("input_Karma label \"200\"");
-            game.Do("click btnDecision");
-            game.WaitFor(Localization.Get("layoutEvolution7"));
-            game.Do("click OK");
+            EvolveBySecondCard(game, () => { });
             game.WaitFor("aniCard/prefCtrlCard(Clone)/card/visibleLoaded/textCardName label \"Card 3012\"");
             game.Do("wait 2");
             game.Do("click aniCard/prefCtrlCard(Clone)/card");
@@ -319,19 +326,7 @@ public class CardsTests
         Account a;
         using (var game = Player(out a, 3011, 3011))
         {
-            Open(game, "Evolution");
-            game.Do("click btnLeftBox");
-            game.Do("wait 2");
-            game.Do("click " + Cell(3011));
-            game.Do("wait 2");
-            game.Do("click btnRightBox");
-            game.Do("wait 2");
-            game.Do("click " + Cell(3011));
-            game.WaitFor("input_Karma label \"200\"");
-            a.Find("character", "karma").Count = 100;
-            game.Do("click btnDecision");
-            game.WaitFor(Localization.Get("layoutEvolution7"));
-            game.Do("click OK");
+            EvolveBySecondCard(game, () => a.Find("character", "karma").Count = 100);
             game.WaitFor("Not enough to do this.");
             Assert.Equal(2, a.OfType("card").Count(c => c.Name == "3011"));
             Assert.Equal(100, a.Value("character", "karma"));

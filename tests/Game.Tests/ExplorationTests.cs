@@ -173,17 +173,24 @@ public class ExplorationTests
         }
     }
 
+    /// <summary> The world map's rift (4301): RM_GetEvent GuerillaDungeon, then its lobby; meanwhile runs before the rift is tapped. </summary>
+    static void OpenRiftLobby(GameSession game, System.Action meanwhile)
+    {
+        game.Do("click btnAdventure");
+        game.Do("click btnAdventure_Adventure");
+        game.WaitFor("posLandMarkList/4301");
+        meanwhile();
+        game.Do("click 4301");
+        game.WaitFor("listView/0/inputName label \"Rift hall\"");
+    }
+
     [Fact]
     public void TheGuerrillaDungeonIsEnteredFromItsLobby()
     {
         using (var game = GameSession.InLobby())
         {
             var account = GameSession.Server.State.Accounts.Last();
-            game.Do("click btnAdventure");
-            game.Do("click btnAdventure_Adventure");
-            game.WaitFor("posLandMarkList/4301");
-            game.Do("click 4301");                      // the rift: RM_GetEvent GuerillaDungeon, then its lobby
-            game.WaitFor("listView/0/inputName label \"Rift hall\"");
+            OpenRiftLobby(game, () => { });
             game.Do("click listView/0");                // RM_InDungeon (Guerrilla)
             game.WaitFor("dice/btnDice");
             Assert.Equal(430101, account.Dungeons.Single().DungeonID);
@@ -197,13 +204,8 @@ public class ExplorationTests
         using (var game = GameSession.InLobby())
         {
             var account = GameSession.Server.State.Accounts.Last();
-            game.Do("click btnAdventure");
-            game.Do("click btnAdventure_Adventure");
-            game.WaitFor("posLandMarkList/4301");
             var rift = GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + account.AuthKey + "\",\"Params\":{\"Category\":1}}")["Rows"].AsArray().First(e => (string)e["Type"] == "GuerillaDungeon");
-            account.EventCounts[(long)rift["Idx"]] = long.Parse((string)rift["Use"]);   // cleared as often as it allows (the world map hides it from then on)
-            game.Do("click 4301");
-            game.WaitFor("listView/0/inputName label \"Rift hall\"");
+            OpenRiftLobby(game, () => account.EventCounts[(long)rift["Idx"]] = long.Parse((string)rift["Use"]));   // cleared as often as it allows (the world map hides it from then on)
             game.Do("click listView/0");
             game.WaitFor(Localization.Get("T13C00I0501"));
             Assert.Empty(account.Dungeons);
