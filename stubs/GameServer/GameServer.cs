@@ -32,7 +32,9 @@
 // The client points at it with GAME_SERVER=127.0.0.1:<port>. The data folder holds state.json,
 // and may hold events.json, shops.json, gachas.json (lists of reply rows that replace the
 // built-in event list and catalogues), events.add.json (event rows added to the list: a login bonus,
-// member rewards, notices) and coupons.json.
+// member rewards, notices) and coupons.json (codes and their gifts, sent to the gift box). The program's
+// folder holds events.base.json, the stand-in's own event rows added before those: the daily and season
+// achievements, the helper rewards, the arena (its tickets, points and season reward tiers).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -58,8 +58,8 @@ namespace GameServerStandIn
         // ---------------------------------------------------------------- events
         /// <summary>
         /// The events the server runs: a social raid, a season, Ki/soul stone/AP recharge rules,
-        /// and the balance rows (from CT_PlayerInfos); events.json in the data folder, a list of
-        /// event rows, replaces them.
+        /// and the balance rows (from CT_PlayerInfos), then the rows of events.base.json and
+        /// events.add.json (below); events.json in the data folder, a list of event rows, replaces them.
         /// </summary>
         List<JsonObject> Events()
         {
@@ -115,23 +115,6 @@ namespace GameServerStandIn
                     ["ENTER"] = new JsonObject { ["Type"] = "item", ["Name"] = "40003", ["Count"] = 1 },   // the raid entry ticket (the battle list reads its item id)
                 },
             });
-            // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
-            var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
-            // Attribute: Win/Lose the arena points a fight adds/takes, Rewards the season's reward tiers (getrankinfo ARENA)
-            JsonObject Tier(string name, long potions, long boxes) => new JsonObject
-            {
-                ["Name"] = name,
-                ["Items"] = new JsonArray(new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5001", ["ItemCount"] = potions }, new JsonObject { ["ItemType"] = "item", ["ItemName"] = "5003", ["ItemCount"] = boxes }),
-            };
-            var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject
-            {
-                ["URL"] = string.Empty, ["Desc"] = "Arena", ["Win"] = 10, ["Lose"] = 5,
-                ["Rewards"] = new JsonArray(Tier("1st", 10, 5), Tier("2nd", 8, 4), Tier("3rd - 10th", 6, 3), Tier("11th - 50th", 4, 2), Tier("51st - 100th", 2, 1), Tier("101st -", 1, 1)),
-            });
-            arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = (arenaDungeon == null ? 0 : arenaDungeon.L("DungeonID")).ToString();
-            // the helper rewards (DB_HelperReward): "friend" the friend's mail when a player hires him (helper or mercenary), "my" the reward a player takes for a helper
-            Ev("friendhelper", "friend", new JsonObject())["Rewards"] = new JsonArray(new JsonObject { ["Type"] = "character", ["Name"] = "karma", ["Count"] = 20L });
-            Ev("friendhelper", "my", new JsonObject())["Rewards"] = new JsonArray(new JsonObject { ["Type"] = "character", ["Name"] = "karma", ["Count"] = 50L });
             AddOutpostEvents(Ev);
             foreach (long id in new long[] { 100, 200, 300 })
             {
@@ -144,25 +127,30 @@ namespace GameServerStandIn
                 };
                 Ev("balance", id.ToString(), attr);
             }
-            // daily ("dairydata", repeated each day from local midnight) and season ("seasondata") achievements, the
-            // CT_AchievementInfos rows of those categories: Name the AchievementFieldType counted, Content its TargetType
-            // (the shop or gacha type; empty: any), Use its Counter, RewardID its reward; State/IsResult/Reward are the account's
+            // more event rows, each completed with the fields above and given an Idx when it has none: events.base.json
+            // beside the program (the stand-in's own: the daily and season achievements, the helper rewards, the arena),
+            // then events.add.json in the data folder (the operator's schedule: a login bonus, newcomer rewards, notices).
+            // - daily ("dairydata", repeated each day from local midnight) and season ("seasondata") achievements: Name the
+            //   AchievementFieldType counted, Content its target (the shop or gacha type; empty: any), Use the count to
+            //   reach, RewardID a CT_RewardInfos reward; State/IsResult/Reward are the account's
+            // - "friendhelper" (DB_HelperReward): the Rewards of "friend" go to a hired friend by mail (as helper or
+            //   mercenary), those of "my" to a player who takes the reward for a helper
+            // - "ArenaDungeon": Name its landmark, Use the free tickets, State the tickets, Content its dungeon; Attribute
+            //   Win/Lose the points a fight adds/takes, Rewards the season's reward tiers (getrankinfo ARENA)
             var midnight = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Local);
-            foreach (var t in Tables.Get("CT_AchievementInfos"))
+            foreach (var more in new[] { Path.Combine(AppContext.BaseDirectory, "events.base.json"), Path.Combine(DataDir, "events.add.json") })
             {
-                long category = t.E("AchievementCategory", "None", "Ordinary", "Season", "Daily");
-                if (category != 2 && category != 3) continue;
-                var e = Ev(category == 3 ? "dairydata" : "seasondata", t.S("AchievementFieldType"), new JsonObject { ["Name"] = t.S("Name"), ["Image"] = t.S("Image"), ["Keyword"] = t.S("Keyword"), ["Purpose"] = t.S("Purpose"), ["Description"] = t.S("Description"), ["TitleID"] = t.L("TitleID") });
-                e["Content"] = t.S("TargetType"); e["Use"] = t.L("Counter").ToString(); e["State"] = "0"; e["RewardID"] = t.L("RewardID"); e["IsResult"] = true;
-                if (category == 3) { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
-            }
-            // events.add.json in the data folder: more event rows added to these (the operator's schedule: a login bonus,
-            // newcomer rewards, notices; rows as above, Attribute as JSON text), each given an Idx when it has none
-            var more = Path.Combine(DataDir, "events.add.json");
-            if (File.Exists(more))
-            {
-                try { foreach (var n in JsonNode.Parse(File.ReadAllText(more)).AsArray()) AddEvent((JsonObject)n.DeepClone()); }
-                catch (Exception e) { Console.Error.WriteLine("[GameServer] events.add.json: " + e.Message); }
+                if (!File.Exists(more)) continue;
+                try
+                {
+                    foreach (JsonObject n in JsonNode.Parse(File.ReadAllText(more)).AsArray())
+                    {
+                        var e = Ev(Json.Str(n["Type"]), Json.Str(n["Name"]), Json.Obj(n["Attribute"]));
+                        foreach (var p in n) if (p.Key != "Attribute") e[p.Key] = p.Value?.DeepClone();
+                        if (Json.Str(e["Type"]) == "dairydata" && n["Date_Start"] == null) { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
+                    }
+                }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] " + Path.GetFileName(more) + ": " + e.Message); }
             }
             return events;
         }
