@@ -174,8 +174,8 @@ public class SocialRaidTests
             game.WaitFor("Raid Entry Ticket is needed.");
             Assert.DoesNotContain("prefLayoutSocialRaidEncounter", game.Screen());
             game.Do("click dlg_Root/Attention");
-            game.WaitFor("_lblName label \"Raid Entry Ticket\"");
-            UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.gameObject.activeInHierarchy && l.text == "Raid Entry Ticket").transform.parent.gameObject.SendMessage("OnClick");   // a tap on its row
+            var ticket = game.WaitFor("_lblName label \"Raid Entry Ticket\"").Split('\n').First(l => l.EndsWith("/_lblName label \"Raid Entry Ticket\""));
+            game.Do("click " + ticket.Substring(0, ticket.LastIndexOf("/_lblName")));   // a tap on its row
             game.WaitFor("Buy for 10 Medal?");
             game.Do("click btnConfirm");
             game.WaitFor("Thank you for your purchase.");
