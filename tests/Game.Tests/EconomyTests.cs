@@ -65,8 +65,8 @@ public class EconomyTests
         {
             game.Do("click btnGacha");
             game.Do("click btnGacha_Shop");
-            game.WaitFor("prefCtrlShop_Item(Clone)#4/input_Name label \"Social Raid Key\"");
-            game.Do("click prefCtrlShop_Item(Clone)#4/btnBuy");    // the fourth line: Social Raid Key, 10 medals
+            game.WaitFor("prefCtrlShop_Item(Clone)#5/input_Name label \"Social Raid Key\"");
+            game.Do("click prefCtrlShop_Item(Clone)#5/btnBuy");    // the fifth line (after the Ki potions, the box expansion and the lucky box): Social Raid Key, 10 medals
             game.WaitFor("Buy for 10 Medal?");
             game.Do("click btnConfirm");
             var screen = game.WaitFor("Thank you for your purchase.");
@@ -187,7 +187,7 @@ public class EconomyTests
             game.Do("type inputCoupon HELLO17");      // a second use is refused (10215)
             game.Do("click btnOK");
             game.WaitFor("This is already done.");
-            Assert.Equal(1500, Me().Value("character", "karma"));
+            Assert.Single(Me().Mails, m => m.Type == "coupon");
         }
     }
 
