@@ -58,8 +58,8 @@ namespace GameServerStandIn
         // ---------------------------------------------------------------- events
         /// <summary>
         /// The events the server runs: a social raid, a season, Ki/soul stone/AP recharge rules,
-        /// and the balance rows (from CT_PlayerInfos); events.json in the data folder, a list of
-        /// event rows, replaces them.
+        /// and the balance rows (from CT_PlayerInfos), then the rows of events.base.json and
+        /// events.add.json (below); events.json in the data folder, a list of event rows, replaces them.
         /// </summary>
         List<JsonObject> Events()
         {
@@ -87,9 +87,9 @@ namespace GameServerStandIn
             }
             long coin = Tables.Get("CT_CollectCoinInfos").Select(t => t.L("CollectCoinID")).FirstOrDefault();
             Ev("season", "1", new JsonObject { ["Type"] = 1, ["CoinID"] = coin, ["DefaultDivision"] = 1 });
-            // the season's cards (DB_CardMultiple "season"): the main cards, worth double in a raid
+            // the season's cards (DB_CardMultiple "season"): the main cards, each worth its CT_SeasonCardInfos SeasonMultiple (1 without a row, as the battle counts it)
             Ev("cardmultiple", "season", new JsonObject { ["Cards"] = new JsonArray(Tables.Get("CT_CardInfos").Where(c => c.E("ItemType", Tables.ItemTypeNames) == 1)
-                .Select(c => (JsonNode)new JsonObject { ["ID"] = c.L("CardID"), ["Multi"] = 2, ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
+                .Select(c => (JsonNode)new JsonObject { ["ID"] = c.L("CardID"), ["Multi"] = Num(Tables.Find("CT_SeasonCardInfos", "CardID", c.L("CardID"))?.S("SeasonMultiple") ?? "1"), ["Ref"] = 0, ["IsPremium"] = false }).ToArray()) });
             JsonObject Charge(long seconds) => new JsonObject
             {
                 ["1"] = new JsonObject { ["Time"] = seconds, ["Count"] = 1 },
@@ -98,7 +98,7 @@ namespace GameServerStandIn
             };
             // the exploration events: the event dungeon of landmark 4201 (Name = LandMarkID, Use = its stage count)
             Ev("EventDungeon", "4201", new JsonObject())["Use"] = "2";
-            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its tickets, State = tickets used
+            var rift = Ev("GuerillaDungeon", "4301", new JsonObject());   // the guerrilla dungeon: Use = its clears, State = the account's clears (getevent)
             rift["Use"] = "3"; rift["State"] = "0";
             // the weekday dungeon of landmark 4101 (Name = LandMarkID, Use = its trials) and its "Daily" banner
             Ev("DayDungeon", "4101", new JsonObject())["Use"] = "2";
@@ -115,10 +115,6 @@ namespace GameServerStandIn
                     ["ENTER"] = new JsonObject { ["Type"] = "item", ["Name"] = "40003", ["Count"] = 1 },   // the raid entry ticket (the battle list reads its item id)
                 },
             });
-            // the arena: Name its landmark, Use the free tickets, State the tickets, Content its dungeon (DB_ArenaDungeon)
-            var arenaDungeon = Tables.Get("CT_DungeonInfos").FirstOrDefault(t => t.S("Name") == "Arena");
-            var arena = Ev("ArenaDungeon", (arenaDungeon == null ? 0 : arenaDungeon.L("LandMarkID")).ToString(), new JsonObject { ["URL"] = string.Empty, ["Desc"] = "Arena" });
-            arena["Use"] = "5"; arena["State"] = "5"; arena["Content"] = (arenaDungeon == null ? 0 : arenaDungeon.L("DungeonID")).ToString();
             AddOutpostEvents(Ev);
             foreach (long id in new long[] { 100, 200, 300 })
             {
@@ -131,28 +127,30 @@ namespace GameServerStandIn
                 };
                 Ev("balance", id.ToString(), attr);
             }
-            // daily ("dairydata", repeated each day from local midnight) and season ("seasondata")
-            // achievements: Name the AchievementFieldType counted, Content its target (the shop or gacha type; empty: any),
-            // Use the count to reach, RewardID a CT_RewardInfos reward; State/IsResult/Reward are the account's
+            // more event rows, each completed with the fields above and given an Idx when it has none: events.base.json
+            // beside the program (the stand-in's own: the daily and season achievements, the helper rewards, the arena),
+            // then events.add.json in the data folder (the operator's schedule: a login bonus, newcomer rewards, notices).
+            // - daily ("dairydata", repeated each day from local midnight) and season ("seasondata") achievements: Name the
+            //   AchievementFieldType counted, Content its target (the shop or gacha type; empty: any), Use the count to
+            //   reach, RewardID a CT_RewardInfos reward; State/IsResult/Reward are the account's
+            // - "friendhelper" (DB_HelperReward): the Rewards of "friend" go to a hired friend by mail (as helper or
+            //   mercenary), those of "my" to a player who takes the reward for a helper
+            // - "ArenaDungeon": Name its landmark, Use the free tickets, State the tickets, Content its dungeon; Attribute
+            //   Win/Lose the points a fight adds/takes, Rewards the season's reward tiers (getrankinfo ARENA)
             var midnight = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Local);
-            JsonObject Achievement(string type, string field, string content, long target, long rewardID, string name, string purpose)
+            foreach (var more in new[] { Path.Combine(AppContext.BaseDirectory, "events.base.json"), Path.Combine(DataDir, "events.add.json") })
             {
-                var e = Ev(type, field, new JsonObject { ["Name"] = name, ["Image"] = "achieve_icon", ["Keyword"] = string.Empty, ["Purpose"] = purpose, ["Description"] = purpose, ["TitleID"] = 0 });
-                e["Content"] = content; e["Use"] = target.ToString(); e["State"] = "0"; e["RewardID"] = rewardID; e["IsResult"] = true;
-                if (type == "dairydata") { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
-                return e;
-            }
-            Achievement("dairydata", "ShopCount", "ItemShop", 1, 2, "Daily shopper", "Buy once in the item shop today.");
-            Achievement("dairydata", "RandBoxCount", "primium", 1, 3, "Daily summon", "Summon once today.");
-            Achievement("dairydata", "DailyAchievementCount", "", 2, 1, "Busy day", "Complete 2 daily achievements.");
-            Achievement("seasondata", "ShopCount", "ItemShop", 5, 2, "Season customer", "Buy 5 times in the item shop this season.");
-            // events.add.json in the data folder: more event rows added to these (the operator's schedule: a login bonus,
-            // newcomer rewards, notices; rows as above, Attribute as JSON text), each given an Idx when it has none
-            var more = Path.Combine(DataDir, "events.add.json");
-            if (File.Exists(more))
-            {
-                try { foreach (var n in JsonNode.Parse(File.ReadAllText(more)).AsArray()) AddEvent((JsonObject)n.DeepClone()); }
-                catch (Exception e) { Console.Error.WriteLine("[GameServer] events.add.json: " + e.Message); }
+                if (!File.Exists(more)) continue;
+                try
+                {
+                    foreach (JsonObject n in JsonNode.Parse(File.ReadAllText(more)).AsArray())
+                    {
+                        var e = Ev(Json.Str(n["Type"]), Json.Str(n["Name"]), Json.Obj(n["Attribute"]));
+                        foreach (var p in n) if (p.Key != "Attribute") e[p.Key] = p.Value?.DeepClone();
+                        if (Json.Str(e["Type"]) == "dairydata" && n["Date_Start"] == null) { e["RepeatType"] = 1; e["Date_Start"] = UnixMs(midnight); e["Date_End"] = UnixMs(midnight.AddDays(1)); }
+                    }
+                }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] " + Path.GetFileName(more) + ": " + e.Message); }
             }
             return events;
         }
@@ -160,6 +158,9 @@ namespace GameServerStandIn
         static double Num(string s) { double d; return double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0; }
 
         JsonObject EventByIdx(long idx) { return Events().FirstOrDefault(e => Json.Long(e["Idx"]) == idx); }
+
+        /// <summary> The first event of Type (and Name when given), or null. </summary>
+        JsonObject EventOf(string type, string name = null) { return Events().FirstOrDefault(e => Eq(Json.Str(e["Type"]), type) && (name == null || Eq(Json.Str(e["Name"]), name))); }
 
         /// <summary> getevent: Category 1 all, 2 by Type (per item), 3 by Type and Name, 4 changed since a time (none: the events do not change). </summary>
         int GetEvent(Request q, JsonObject r)
@@ -177,7 +178,13 @@ namespace GameServerStandIn
                     found = found.Concat(Events().Where(e => Eq(Json.Str(e["Type"]), type) && (cat == 2 && name == null || Eq(Json.Str(e["Name"]), name))));
                 }
             foreach (var e in found.ToList())
-                if (sent.Add(Json.Long(e["Idx"]))) { var row = IsAchievement(e) ? AchievementFor(q.Account, e) : (JsonObject)e.DeepClone(); OutpostDungeonFor(q.Account, row); rows.Add(Attendance(q.Account, row)); }
+                if (sent.Add(Json.Long(e["Idx"])))
+                {
+                    var row = IsAchievement(e) ? AchievementFor(q.Account, e) : (JsonObject)e.DeepClone();
+                    OutpostDungeonFor(q.Account, row);
+                    if (Eq(Json.Str(row["Type"]), "GuerillaDungeon")) row["State"] = q.Account.EventCounts.GetValueOrDefault(Json.Long(row["Idx"])).ToString();
+                    rows.Add(Attendance(q.Account, row));
+                }
             return 0;
         }
 
@@ -308,12 +315,11 @@ namespace GameServerStandIn
 
         static bool IsAttendance(JsonObject ev) { var t = Json.Str(ev["Type"]); return t == "login" || t == "newmember" || t == "backmember"; }
 
-        /// <summary> The attendance event's gifts, day 1 first ("type,name,count" each). </summary>
-        static List<string[]> AttendanceGifts(JsonObject ev)
+        /// <summary> The attendance event's gifts by day number ("1": "type,name,count", ...). </summary>
+        static JsonObject AttendanceGifts(JsonObject ev)
         {
             var attr = Json.Obj(ev["Attribute"]);
-            var gifts = Json.Str(ev["Type"]) == "login" ? attr : Json.Obj(attr["Rewards"]);
-            return gifts.Select(g => (Json.Str(g.Value) ?? string.Empty).Split(',')).Where(g => g.Length >= 3).ToList();
+            return Json.Str(ev["Type"]) == "login" ? attr : Json.Obj(attr["Rewards"]);
         }
 
         List<LogRow> AttendedDays(Account a, long idx) { return a.Logs.Where(l => l.Type == "eventresult" && l.Name == idx.ToString()).ToList(); }
@@ -338,14 +344,13 @@ namespace GameServerStandIn
             if (!(bool)Attendance(a, (JsonObject)ev.DeepClone())["IsResult"]) return;
             int day = AttendedDays(a, idx).Count + 1;
             AddLog(a, "eventresult", idx.ToString(), day);
-            var gifts = AttendanceGifts(ev);
-            if (!reward || day > gifts.Count) return;
-            var g = gifts[day - 1];
+            var g = (Json.Str(AttendanceGifts(ev)[day.ToString()]) ?? string.Empty).Split(',');
+            if (!reward || g.Length < 3) return;
             GiveTyped(a, g[0], g[1], ToLong(g[2]), rows);
             AddLog(a, "eventreward", idx.ToString(), day);
         }
 
-        /// <summary> usecoupon: codes from coupons.json in the data folder ({"CODE": [{"Type","Name","Count"}...]}), once per account. </summary>
+        /// <summary> usecoupon: codes from coupons.json in the data folder ({"CODE": [{"Type","Name","Count"}...]}), once per account; the gifts go to the gift box (a "coupon" reward mail). </summary>
         int UseCoupon(Request q, JsonObject r)
         {
             var code = (q.P("Code") ?? string.Empty).Trim();
@@ -356,9 +361,21 @@ namespace GameServerStandIn
             if (coupons == null || !(coupons[code] is JsonArray gifts)) return 10212;
             if (q.Account.UsedCoupons.Contains(code)) return 10215;
             q.Account.UsedCoupons.Add(code);
-            var rows = Rows(r);
-            foreach (var g in gifts) GiveTyped(q.Account, Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1), rows);
+            AddMail(q.Account, "reward", "coupon", ManagerMID, code, gifts.Select(g => Typed(Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1))).ToList());
             return 0;
+        }
+
+        /// <summary> A reward entry for the server's (Type, Name) pair: ("card", CardID), ("item", ItemID), ("character", currency). </summary>
+        static RewardEntry Typed(string type, string name, long count)
+        {
+            type = (type ?? string.Empty).ToLowerInvariant();
+            return type == "card" || type == "item" ? new RewardEntry { Kind = type, ID = ToLong(name), Count = count } : new RewardEntry { Kind = (name ?? string.Empty).ToLowerInvariant(), Count = count };
+        }
+
+        /// <summary> The rewards of the event of Type and Name (its Rewards: Type, Name, Count each). </summary>
+        List<RewardEntry> EventRewards(string type, string name)
+        {
+            return (EventOf(type, name)?["Rewards"] as JsonArray ?? new JsonArray()).Select(g => Typed(Json.Str(g["Type"]), Json.Str(g["Name"]), Json.Long(g["Count"], 1))).ToList();
         }
 
         /// <summary> Gives by the server's (Type, Name) pair: ("character", currency), ("card", CardID), ("item", ItemID). </summary>
@@ -406,7 +423,7 @@ namespace GameServerStandIn
                 });
                 idx++;
             }
-            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0 && t.L("ItemlID", "ItemID") != 1040001 && !Eq(t.S("MaterialType"), "Karma") && !Eq(t.S("MaterialType"), "Dina")).Take(12))
+            foreach (var item in Tables.Get("CT_ItemInfos").Where(t => t.L("ItemlID", "ItemID") > 0 && t.L("ItemlID", "ItemID") != 1040001 && !Eq(t.S("MaterialType"), "Karma") && !Eq(t.S("MaterialType"), "Dina")))
             {
                 long price = Math.Max(10, item.L("SellAmount") * 2);
                 Add("ItemShop", item.S("Name"), "item", item.L("ItemlID", "ItemID").ToString(), 1, "character", "karma", price);
@@ -455,8 +472,8 @@ namespace GameServerStandIn
             var types = q.Items.Select(i => Json.Str(i["Type"])).Where(t => t != null).ToList();
             foreach (var s in Shops())
                 if (types.Count == 0 || types.Any(t => Eq(t, Json.Str(s["Type"])))) rows.Add(ShopRowFor(q.Account, s));
-            r["CallbackUrl"] = "payment/callback";
-            r["FinishPageUrl"] = "payment/finish";
+            r["CallbackUrl"] = "/payment/callback";   // DmmSdkManager puts them after the server's host:port
+            r["FinishPageUrl"] = "/payment/finish";
             return 0;
         }
 
@@ -615,7 +632,7 @@ namespace GameServerStandIn
                     ["ProbInfo"] = new JsonObject { ["Cards"] = cardList.DeepClone(), ["CLists"] = cardList.DeepClone(), ["Probs"] = new JsonArray() },
                     ["Boxs"] = boxs,
                 };
-                if (fever) attr["Fever"] = new JsonObject { ["Chance"] = 1.0, ["Seconds"] = 600 };
+                if (fever) attr["Fever"] = new JsonObject { ["Chance"] = 0.3, ["Seconds"] = 600 };
                 gachas.Add(new JsonObject
                 {
                     ["Idx"] = idx, ["AppIdx"] = 1, ["Type"] = "primium", ["Name"] = "gacha" + idx,
@@ -807,7 +824,7 @@ namespace GameServerStandIn
                 switch (kind)
                 {
                     case 1: AddCount(a, "character", "karma", value, changed); break;
-                    case 2: AddCount(a, "character", "ki", value, changed); break;
+                    case 2: AddKi(a, value, changed); break;
                     case 3: Give(a, new RewardEntry { Kind = "exp", Count = value }, changed); break;
                     case 4: AddCount(a, "character", "fame", value, changed); break;
                 }
@@ -920,7 +937,7 @@ namespace GameServerStandIn
                 var price = Tables.Get("CT_LuckyRewardInfos").FirstOrDefault(t => land != null && t.L("WorldID") == land.L("WorldID") && t.L("Amount") == q.PL("Number"));
                 if (price != null && price.L("Price") > 0 && !Pay(a, "character", price.E("BuyType", Tables.RewardTypeNames) == 2 ? "cash" : "karma", price.L("Price"), rows)) return 10216;
                 Give(a, new RewardEntry { Kind = RewardKind(box.E("RewardType", Tables.RewardTypeNames)) ?? "item", ID = box.L("RewardItemID"), Count = Math.Max(1, box.L("Value")) }, rows);
-                if (run.State == 3) AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                if (run.State == 3) Cleared(a, run, rows);
                 run.State = 4;
                 return 0;
             }
@@ -928,13 +945,22 @@ namespace GameServerStandIn
             {
                 var info = DungeonInfo(run.DungeonID);
                 if (info != null && info.L("RewardID") > 0) GiveReward(a, info.L("RewardID"), rows);
-                AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+                Cleared(a, run, rows);
             }
             a.Dungeons.Remove(run);
             if (a.CurrentDungeon == run.Idx) a.CurrentDungeon = 0;
             return 0;
         }
 
+        /// <summary> Counts a clear: the dungeon's record, and a guerrilla dungeon's clear on the account's count of its event (its State). </summary>
+        void Cleared(Account a, DungeonRun run, JsonArray rows)
+        {
+            AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
+            var rift = Eq(run.Type, "Guillria") ? EventOf("GuerillaDungeon", DungeonInfo(run.DungeonID)?.L("LandMarkID").ToString()) : null;
+            if (rift != null) a.EventCounts[Json.Long(rift["Idx"])] = a.EventCounts.GetValueOrDefault(Json.Long(rift["Idx"])) + 1;
+        }
+
+        /// <summary> getbattle: the run's fight; a fought monster (a lost fight's HP left) comes with the MaxHP its startbattle gave, which the client keeps (0: the client builds it at full HP). </summary>
         int GetBattle(Request q, JsonObject r)
         {
             var run = Run(q.Account, q.PL("Idx"));
@@ -942,7 +968,7 @@ namespace GameServerStandIn
             r["Battle"] = new JsonObject
             {
                 ["Idx"] = run.Idx, ["MID"] = q.Account.MID, ["DungeonIdx"] = run.Idx, ["Type"] = Eq(run.Type, "Arena") ? "ARENA" : run.EnemyMID > 0 ? "PVP" : run.Step >= run.MaxStep ? "PVEBOSS" : "PVE",
-                ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = 0, ["Created"] = Json.Time(DateTime.Now),
+                ["ID"] = run.EnemyMID, ["Level"] = Char(q.Account, "level"), ["HP"] = run.EnemyHP, ["MaxHP"] = run.EnemyHP > 0 ? run.EnemyMaxHP : 0, ["Created"] = Json.Time(DateTime.Now),
             };
             if (!Eq(run.Type, "Arena") && run.EnemyMID <= 0) EnemyMembers(run, (JsonObject)r["Battle"], Rows(r));
             else if (!Eq(run.Type, "Arena")) r["Battle"]["Level"] = Char(State.ByMID(run.EnemyMID) ?? q.Account, "level");
@@ -965,6 +991,7 @@ namespace GameServerStandIn
                 long groupId = info == null ? 0 : run.Step >= run.MaxStep && info.L("BMGroupID") > 0 ? info.L("BMGroupID") : info.L("GMGroupID");
                 var group = Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", groupId) ?? Tables.Get("CT_EnemyGroupInfos").FirstOrDefault();
                 if (group == null) return;
+                run.EnemyGroupID = group.L("EnemyGroupID");
                 long level = Math.Max(1, Roll(group.L("StartLevel"), group.L("MaxLevel")));
                 var general = Tables.FindAll("CT_EnemyListInfos", "EnemyListID", group.L("GeneralListID")).ToList();
                 if (general.Count == 0) return;
@@ -977,29 +1004,50 @@ namespace GameServerStandIn
             battle["ID"] = run.Enemies[0][1];
             battle["Level"] = run.Enemies[0][2];
             for (int i = 0; i < run.Enemies.Count; i++)
-                rows.Add(new JsonObject { ["Idx"] = run.Idx * 10 + i, ["InfoIdx"] = run.Idx, ["Type"] = run.Enemies[i][0], ["ID"] = run.Enemies[i][1], ["Level"] = run.Enemies[i][2], ["Created"] = Json.Time(DateTime.Now) });
+            {
+                long hp = EnemyStat(run.Enemies[i], "HP");   // as RO_Enemy.Create builds it
+                rows.Add(new JsonObject { ["Idx"] = run.Idx * 10 + i, ["InfoIdx"] = run.Idx, ["Type"] = run.Enemies[i][0], ["ID"] = run.Enemies[i][1], ["Level"] = run.Enemies[i][2], ["HP"] = hp, ["MaxHP"] = hp, ["Created"] = Json.Time(DateTime.Now) });
+            }
         }
 
-        /// <summary> startbattle: spends the Ki the battle uses (UseKi; 10216 when short). </summary>
+        /// <summary> A monster's stat at its level (enemy = {Type, EnemyID, Level}): CT_EnemyStatInfos D(column) at level 1 up to M(column) at its CT_EnemyInfos MaxLevel (CT_Base.GetStatus). </summary>
+        long EnemyStat(long[] enemy, string column)
+        {
+            var stat = Tables.Find("CT_EnemyStatInfos", "EnemyID", enemy[1]);
+            if (stat == null) return 0;
+            double min = stat.L("D" + column), max = stat.L("M" + column), top = Tables.Find("CT_EnemyInfos", "EnemyID", enemy[1])?.L("MaxLevel") ?? 1;
+            return top <= 1 || enemy[2] <= 1 ? (long)min : (long)(min + (max - min) * (Math.Min(enemy[2], top) - 1) / (top - 1));
+        }
+
+        /// <summary>
+        /// startbattle: spends the Ki the battle uses (UseKi) and, in the arena, a ticket (ap); 10216 when
+        /// short. The monster's MaxHP (EnemyMaxHP; 0 on a retry keeps it) starts its HP unless a lost fight left some.
+        /// </summary>
         int StartBattle(Request q, JsonObject r)
         {
             var a = q.Account;
             var run = Run(a, q.PL("Idx"));
             long use = Math.Max(0, q.PL("UseKi"));
-            if (use > 0)
+            bool arena = run != null && Eq(run.Type, "Arena");
+            if (Char(a, "ki") < use || arena && Char(a, "ap") < 1) return 10216;
+            if (use > 0) SetCount(a, "character", "ki", Char(a, "ki") - use, Rows(r));
+            if (arena) SetCount(a, "character", "ap", Char(a, "ap") - 1, Rows(r));
+            if (run != null)
             {
-                if (Char(a, "ki") < use) return 10216;
-                SetCount(a, "character", "ki", Char(a, "ki") - use, Rows(r));
+                run.InBattle = true;
+                if (q.PL("EnemyMaxHP") > 0) run.EnemyMaxHP = q.PL("EnemyMaxHP");
+                if (run.EnemyHP <= 0) run.EnemyHP = run.EnemyMaxHP;
             }
-            if (run != null) { run.InBattle = true; run.EnemyHP = q.PL("EnemyMaxHP"); }
             return 0;
         }
 
         /// <summary>
-        /// endbattle (the client fights; the server books it): 1 win gives exp and karma by the
-        /// dungeon level and moves the run on (the boss clears it), 3 avoid ends the fight; after 2
+        /// endbattle (the client fights; the server books it): 1 win pays each monster's exp and
+        /// karma at its level (CT_EnemyStatInfos DExp..MExp, DKarma..MKarma) and its group's
+        /// CT_EnemyGroupInfos RewardID, a player's fight (a house, the arena) the dungeon's
+        /// PvPRewardID, and moves the run on (the boss clears it); 3 avoid ends the fight; after 2
         /// lose a dungeon's monster stays with the HP it has left (a retry, or the dice fetch it
-        /// again); arena results add to the arena rank.
+        /// again, getbattle); arena results add or take the arena event's Win/Lose points.
         /// </summary>
         int EndBattle(Request q, JsonObject r)
         {
@@ -1013,17 +1061,21 @@ namespace GameServerStandIn
             run.InBattle = false;
             bool arena = Eq(run.Type, "Arena");
             bool stays = cat == 2 && !arena;
+            if (cat == 1 && (arena || run.EnemyMID > 0)) GiveReward(a, DungeonInfo(run.DungeonID)?.L("PvPRewardID") ?? 0, rows);
+            else if (cat == 1 && run.Enemies != null)
+            {
+                Give(a, new RewardEntry { Kind = "exp", Count = run.Enemies.Sum(e => EnemyStat(e, "Exp")) }, rows);
+                AddCount(a, "character", "karma", run.Enemies.Sum(e => EnemyStat(e, "Karma")), rows);
+                GiveReward(a, Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", run.EnemyGroupID)?.L("RewardID") ?? 0, rows);
+            }
+            var points = Json.Obj(EventOf("ArenaDungeon")?["Attribute"]);
             if (stays) run.EnemyHP = q.PL("HP");
-            else { run.Enemies = null; if (!arena) run.EnemyMID = 0; }   // a house's fight is over too
+            else { run.Enemies = null; run.EnemyHP = run.EnemyMaxHP = 0; if (!arena) run.EnemyMID = 0; }   // a house's fight is over too
             if (cat == 1)
             {
-                var info = DungeonInfo(run.DungeonID);
-                long lv = Math.Max(1, info == null ? Char(a, "level") : Math.Max(1, info.L("PlayerMinLevel")));
-                Give(a, new RewardEntry { Kind = "exp", Count = 10 * lv }, rows);
-                AddCount(a, "character", "karma", 20 * lv, rows);
                 if (arena)
                 {
-                    AddRank(a, "RANK", "ARENA", 10);
+                    AddRank(a, "RANK", "ARENA", Json.Long(points["Win"]));
                     AddCount(a, "integrateddata", "arena1", 1, rows);
                 }
                 run.State = run.Step >= run.MaxStep || arena ? 3 : 1;
@@ -1040,7 +1092,7 @@ namespace GameServerStandIn
             }
             else
             {
-                if (arena) AddRank(a, "RANK", "ARENA", -5);
+                if (arena) AddRank(a, "RANK", "ARENA", -Json.Long(points["Lose"]));
                 run.State = arena ? 0 : stays ? 2 : 1;
                 if (cat == 3) run.Avoid++;
             }
@@ -1139,7 +1191,11 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma; 1 uses a second card, 2 an item, 3 the row's material items. </summary>
+        /// <summary>
+        /// evolutioncard: the card becomes its CT_CardInfos EvolutionTarget (level 1) for CT_EvolutionInfos SpendKarma;
+        /// 1 uses a second card, 2 hero seals (items of MaterialType EvolutionKey, as many as the card's EvolutionFlag),
+        /// 3 the row's Material01-03 items, Amount01-03 of each. Nothing is taken when any of it is missing.
+        /// </summary>
         int EvolutionCard(Request q, JsonObject r)
         {
             var a = q.Account;
@@ -1151,33 +1207,24 @@ namespace GameServerStandIn
             var rows = Rows(r);
             long cat = q.PL("Category");
             long sub = q.PL("SubItemIdx");
-            if (cat == 1)
+            var m = cat == 1 ? Card(a, sub) : null;
+            if (cat == 1 && (m == null || m == main)) return 10212;
+            var items = new List<(DataRow item, long count)>();
+            if (cat == 2)
             {
-                var m = Card(a, sub);
-                if (m == null || m == main) return 10212;
-                a.Rows.Remove(m);
-                rows.Add(RowJson(m, "del", OP_DEL, a.MID));
-            }
-            else if (cat == 2)
-            {
-                var item = a.Find(sub);
-                long seals = Math.Max(1, info.L("EvolutionFlag"));   // hero seals: as many as the card's EvolutionFlag
-                if (item == null || !Eq(item.Type, "item") || item.Count < seals) return 10216;
-                SetCount(a, "item", item.Name, item.Count - seals, rows);
+                var seal = a.Find(sub);
+                if (seal == null || !Eq(seal.Type, "item") || !Eq(Tables.Find("CT_ItemInfos", "ItemlID", ToLong(seal.Name))?.S("MaterialType"), "EvolutionKey")) return 10212;
+                items.Add((seal, Math.Max(1, info.L("EvolutionFlag"))));
             }
             var evo = info == null ? null : Tables.Find("CT_EvolutionInfos", "EvolutionID", info.L("EvolutionID"));
             if (cat == 3 && evo != null)
-                // By material: the row's Material01-03 items, Amount01-03 of each, are used up.
                 foreach (var n in new[] { "01", "02", "03" })
-                {
-                    long id = evo.L("Material" + n), need = evo.L("Amount" + n);
-                    if (id <= 0 || need <= 0) continue;
-                    var item = a.Find("item", id.ToString());
-                    if (item == null || item.Count < need) return 10216;
-                    SetCount(a, "item", item.Name, item.Count - need, rows);
-                }
+                    if (evo.L("Material" + n) > 0 && evo.L("Amount" + n) > 0) items.Add((a.Find("item", evo.L("Material" + n).ToString()), evo.L("Amount" + n)));
+            if (items.Any(i => i.item == null || i.item.Count < i.count)) return 10216;
             long spend = evo != null ? evo.L("SpendKarma") : cat == 3 ? 1000 : 0;
             if (!Pay(a, "character", "karma", spend, rows)) return 10216;
+            if (m != null) { a.Rows.Remove(m); rows.Add(RowJson(m, "del", OP_DEL, a.MID)); }
+            foreach (var (item, count) in items) SetCount(a, "item", item.Name, item.Count - count, rows);
             main.OldCount = main.Count;
             main.Name = target.ToString();
             main.Count = 1;
@@ -1233,7 +1280,7 @@ namespace GameServerStandIn
                         else if (ToLong(d.Name) == 1040001 || Eq(info.S("MaterialType"), "Expansion")) AddCount(a, "character", "cardbox", Math.Max(1, info.L("IntValue")), rows);
                         // a Ki potion: IntValue Ki, or IntValue percent of the level's total Ki (IntValueType Per)
                         else if (Eq(info.S("MaterialType"), "Potion"))
-                            AddCount(a, "character", "ki", Eq(info.S("IntValueType"), "Per") || info.S("IntValueType") == "2" ? Math.Max(1, TotalKi(a) * info.L("IntValue") / 100) : info.L("IntValue"), rows);
+                            AddKi(a, Eq(info.S("IntValueType"), "Per") || info.S("IntValueType") == "2" ? Math.Max(1, TotalKi(a) * info.L("IntValue") / 100) : info.L("IntValue"), rows);
                     }
                 }
             }
@@ -1241,6 +1288,9 @@ namespace GameServerStandIn
         }
 
         long TotalKi(Account a) { var info = LevelRow((int)Math.Max(1, Char(a, "level"))); return info != null && info.L("TotalKi") > 0 ? info.L("TotalKi") : 10; }
+
+        /// <summary> Adds Ki up to the level's total (Ki already above it stays). </summary>
+        void AddKi(Account a, long value, JsonArray rows) { SetCount(a, "character", "ki", Math.Max(Char(a, "ki"), Math.Min(Char(a, "ki") + value, TotalKi(a))), rows); }
 
         /// <summary> equipitem: slot rows (Type "slot", Name = slot index, Count = the item's Idx); Category 1 equip, 2 take off. </summary>
         int EquipItem(Request q, JsonObject r)

@@ -65,8 +65,8 @@ public class EconomyTests
         {
             game.Do("click btnGacha");
             game.Do("click btnGacha_Shop");
-            game.WaitFor("prefCtrlShop_Item(Clone)#4/input_Name label \"Social Raid Key\"");
-            game.Do("click prefCtrlShop_Item(Clone)#4/btnBuy");    // the fourth line: Social Raid Key, 10 medals
+            game.WaitFor("prefCtrlShop_Item(Clone)#5/input_Name label \"Social Raid Key\"");
+            game.Do("click prefCtrlShop_Item(Clone)#5/btnBuy");    // the fifth line (after the Ki potions, the box expansion and the lucky box): Social Raid Key, 10 medals
             game.WaitFor("Buy for 10 Medal?");
             game.Do("click btnConfirm");
             var screen = game.WaitFor("Thank you for your purchase.");
@@ -110,6 +110,7 @@ public class EconomyTests
             game.Do("click btnConfirm");
             game.Do("wait 3");
             Assert.Contains("item.unitPrice : 120", game.Log.ToString());   // the payment asked for: the pack at its price
+            Assert.Equal("/payment/callback", DB_CashShop.I.CallbackUrl);   // after the server's host:port (DmmSdkManager)
             Assert.Equal(0, Me().Value("character", "dina"));
             Assert.Empty(Me().Purchases);                    // refused: no RM_BuyCashItem
             Assert.Contains("_lblDina label \"0\"", game.Screen());
@@ -121,17 +122,16 @@ public class EconomyTests
     {
         using (var game = InLobbyWith(a =>
         {
-            a.Find("character", "ki").Count = 3;
+            a.Find("character", "ki").Count = 30;
             a.Rows.Add(new DataRow { Idx = GameSession.Server.State.NewIdx(), Type = "item", Name = "5001", Count = 1 });
         }))
         {
-            long ki = Me().Value("character", "ki");
             game.Do("click btnKiBall");
             game.WaitFor("label \"Restores 10 Ki\"");
             game.Do("click btnConfirm");
             game.Do("wait 2");
-            // 3 + 10 Ki, kept at the player's total (35 at level 1)
-            Assert.Equal(System.Math.Min(ki + 10, DB_Character.O.GetTotalKi()), Me().Value("character", "ki"));
+            Assert.Equal(35, Me().Value("character", "ki"));   // 30 + 10, kept at the level's total (35 at level 1)
+            Assert.DoesNotContain("[Charger.Update]", game.Log.ToString());   // by the server: the client's Ki charger had no excess to pull down
             Assert.Equal(0, Me().Value("item", "5001"));
             Assert.DoesNotContain("prefCtrlChargeKiItem", game.Screen());
         }
@@ -179,14 +179,15 @@ public class EconomyTests
             game.Do("type inputCoupon HELLO17");
             game.Do("click btnOK");
             game.WaitFor("The coupon's reward was sent to your gift box.");
-            Assert.Equal(1500, Me().Value("character", "karma"));
+            Assert.Equal(1000, Me().Value("character", "karma"));
+            Assert.Contains(Me().Mails, m => m.Type == "coupon" && m.Items.Single().Kind == "karma" && m.Items.Single().Count == 500);
             Assert.Contains("HELLO17", Me().UsedCoupons);
             game.Do("click OK");                      // the coupon popup closes; the options stay
             game.Do("click btn_Coupon");
             game.Do("type inputCoupon HELLO17");      // a second use is refused (10215)
             game.Do("click btnOK");
             game.WaitFor("This is already done.");
-            Assert.Equal(1500, Me().Value("character", "karma"));
+            Assert.Single(Me().Mails, m => m.Type == "coupon");
         }
     }
 
@@ -400,21 +401,28 @@ public class EconomyTests
             game.Do("click btnGacha");
             game.Do("click btnGacha_Gacha");
             game.WaitFor("banner3");
-            var clock = System.Diagnostics.Stopwatch.StartNew();
+            GameSession.Server.Random = new System.Random(0);   // a draw that starts no fever (its chance is 0.3)
             Summon(game, "banner3", "Summon 1 card(s) for 30 dina?");
+            Assert.Contains("ReGachaPrice label \"30\"", game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30));
+            Assert.DoesNotContain("label \"FEVER\"", game.Screen());
+            GameSession.Server.Random = new System.Random(1);   // one that starts it
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            game.Do("click btnReGacha");
+            game.WaitFor("Summon 1 card(s) for 30 dina?");
+            game.Do("click OK");
             var screen = game.WaitFor("label \"FEVER\"", 30);
             var left = System.Text.RegularExpressions.Regex.Match(screen, "limitTime label \"(\\d\\d):(\\d\\d)\"");
             Assert.True(left.Success);       // the fever's ten minutes (server time), less the seconds gone by since the draw
             Assert.InRange(int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value), 599 - (int)clock.Elapsed.TotalSeconds, 600);
             Assert.Contains("ReGachaPrice label \"15\"", screen);     // a summon again costs the fever box's half price
-            Assert.Equal(70, Me().Value("character", "cash"));
+            Assert.Equal(40, Me().Value("character", "cash"));
             game.Do("wait 2");
             game.Do("click btnClose");
             game.Do("click btnReGacha");
             game.WaitFor("Summon 1 card(s) for 15 dina?");
             game.Do("click OK");
             game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
-            Assert.Equal(55, Me().Value("character", "cash"));
+            Assert.Equal(25, Me().Value("character", "cash"));
         }
     }
 

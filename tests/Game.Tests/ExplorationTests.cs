@@ -151,6 +151,11 @@ public class ExplorationTests
             var run = account.Dungeons.Single();
             Assert.Equal(420101, run.DungeonID);
             Assert.Equal("Event", run.Type);
+            game.Do("wait 5");
+            GameSession.Server.Random = new System.Random(1);   // a roll of 2, short of the boss
+            game.Do("click btnDice");
+            game.Do("wait 10");
+            Assert.InRange(account.Ranks["COIN/FIRST"], 5, 10);   // the square's collection coins (CT_DiceEndEventInfos 43)
         }
     }
 
@@ -168,20 +173,42 @@ public class ExplorationTests
         }
     }
 
+    /// <summary> The world map's rift (4301): RM_GetEvent GuerillaDungeon, then its lobby; meanwhile runs before the rift is tapped. </summary>
+    static void OpenRiftLobby(GameSession game, System.Action meanwhile)
+    {
+        game.Do("click btnAdventure");
+        game.Do("click btnAdventure_Adventure");
+        game.WaitFor("posLandMarkList/4301");
+        meanwhile();
+        game.Do("click 4301");
+        game.WaitFor("listView/0/inputName label \"Rift hall\"");
+    }
+
     [Fact]
     public void TheGuerrillaDungeonIsEnteredFromItsLobby()
     {
         using (var game = GameSession.InLobby())
         {
             var account = GameSession.Server.State.Accounts.Last();
-            game.Do("click btnAdventure");
-            game.Do("click btnAdventure_Adventure");
-            game.WaitFor("posLandMarkList/4301");
-            game.Do("click 4301");                      // the rift: RM_GetEvent GuerillaDungeon, then its lobby
-            game.WaitFor("listView/0/inputName label \"Rift hall\"");
+            OpenRiftLobby(game, () => { });
             game.Do("click listView/0");                // RM_InDungeon (Guerrilla)
             game.WaitFor("dice/btnDice");
             Assert.Equal(430101, account.Dungeons.Single().DungeonID);
+        }
+    }
+
+    /// <summary> With the guerrilla event's clears (its Use) used up, its lobby refuses the dungeon: the server counts the player's clears in the event's State. </summary>
+    [Fact]
+    public void TheGuerrillaDungeonIsRefusedWhenItsClearsAreUsedUp()
+    {
+        using (var game = GameSession.InLobby())
+        {
+            var account = GameSession.Server.State.Accounts.Last();
+            var rift = GameSession.Server.Handle("getevent", "{\"AuthKey\":\"" + account.AuthKey + "\",\"Params\":{\"Category\":1}}")["Rows"].AsArray().First(e => (string)e["Type"] == "GuerillaDungeon");
+            OpenRiftLobby(game, () => account.EventCounts[(long)rift["Idx"]] = long.Parse((string)rift["Use"]));   // cleared as often as it allows (the world map hides it from then on)
+            game.Do("click listView/0");
+            game.WaitFor(Localization.Get("T13C00I0501"));
+            Assert.Empty(account.Dungeons);
         }
     }
 }
