@@ -64,7 +64,7 @@ namespace GameServerStandIn
         public long DungeonID;
         public int Step;
         public int MaxStep = 10;
-        public int State = 1;   // 1 playing, 2 cleared, 3 failed
+        public int State = 1;   // 1 playing, 2 in a fight (the encounter), 3 cleared with its reward to take, 4 reward taken, 0 ended
         public int Avoid;
         public long EnemyMID;
         public int DiceCount;
