@@ -64,7 +64,7 @@ public class BattleJobTests
 
     /// <summary>
     /// A player of level 20 (up to 54 Ki by CT_CharExpInfos) with 30 Ki fights the encounter with the starter deck
-    /// (cost 26): startbattle takes the Ki, the card battle plays out to a win, endbattle books
+    /// (cost 26): startbattle takes the Ki, the card battle (the player's name and level on his panel) plays out to a win, endbattle books
     /// exp and karma by the dungeon level, and the result screen shows what was booked.
     /// </summary>
     [Fact]
@@ -81,7 +81,10 @@ public class BattleJobTests
             long karma = a.Value("character", "karma");
 
             game.Do("click btnBattle");
-            Assert.Contains("scriptEnemyStatus/inputName label \"Wild Creature\"", game.WaitFor("scriptEnemyStatus/inputName label", 120));
+            var b = game.WaitFor("scriptEnemyStatus/inputName label", 120);
+            Assert.Contains("scriptEnemyStatus/inputName label \"Wild Creature\"", b);
+            Assert.Contains("scriptPlayerStatus/inputName label \"" + nick + "\"", b);
+            Assert.Contains("scriptPlayerStatus/inputLv label \"20\"", b);
             var s = game.WaitFor("lblRewardExp label", 600);
 
             Assert.Contains("prefLayoutBattleResult", s);
