@@ -64,7 +64,8 @@ public class BattleJobTests
 
     /// <summary>
     /// A player of level 20 (up to 54 Ki by CT_CharExpInfos) with 30 Ki fights the encounter with the starter deck
-    /// (cost 26): startbattle takes the Ki, the card battle (the player's name and level on his panel) plays out to a win, endbattle books
+    /// (cost 26): startbattle takes the Ki, the card battle (the player's name and level on his panel; the momentum
+    /// gauge fills and he picks a skill) plays out to a win, endbattle books
     /// exp and karma by the dungeon level, and the result screen shows what was booked.
     /// </summary>
     [Fact]
@@ -85,6 +86,10 @@ public class BattleJobTests
             Assert.Contains("scriptEnemyStatus/inputName label \"Wild Creature\"", b);
             Assert.Contains("scriptPlayerStatus/inputName label \"" + nick + "\"", b);
             Assert.Contains("scriptPlayerStatus/inputLv label \"20\"", b);
+            var m = game.WaitFor("scriptMomentum/inputTime label", 300);   // the gauge fills (CT_MomentumInfos): the prompt counts down
+            Assert.Contains("scriptPlayerStatus/inputMomentum label \"100 %\"", m);
+            Assert.Contains("scriptMomentum/btnSkill1/lblName label \"Attack\"", m);
+            game.Do("click scriptMomentum/btnSkill1");
             var s = game.WaitFor("lblRewardExp label", 600);
 
             Assert.Contains("prefLayoutBattleResult", s);
