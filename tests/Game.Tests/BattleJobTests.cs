@@ -64,7 +64,8 @@ public class BattleJobTests
 
     /// <summary>
     /// A player of level 20, 10 exp short of 21, fights an encounter on the way (dungeon 400103) with the starter deck (cost 26):
-    /// startbattle takes the Ki, the card battle plays out to a win, endbattle books the monster's
+    /// startbattle takes the Ki, the card battle (the player's name and level on his panel; the momentum gauge fills and
+    /// he picks a skill) plays out to a win, endbattle books the monster's
     /// exp and karma (CT_EnemyStatInfos), the result screen shows them; the level reached refills
     /// the Ki to its total, so back in the dungeon the next roll goes through.
     /// </summary>
@@ -81,7 +82,14 @@ public class BattleJobTests
             for (int i = 0; i < 20 && !got; i++) game.Do("wait 0.5");
 
             game.Do("click btnBattle");
-            Assert.Contains("scriptEnemyStatus/inputName label \"Bandit\"", game.WaitFor("scriptEnemyStatus/inputName label", 120));
+            var b = game.WaitFor("scriptEnemyStatus/inputName label", 120);
+            Assert.Contains("scriptEnemyStatus/inputName label \"Bandit\"", b);
+            Assert.Contains("scriptPlayerStatus/inputName label \"" + nick + "\"", b);
+            Assert.Contains("scriptPlayerStatus/inputLv label \"20\"", b);
+            var m = game.WaitFor("scriptMomentum/inputTime label", 300);   // the gauge fills (CT_MomentumInfos): the prompt counts down
+            Assert.Contains("scriptPlayerStatus/inputMomentum label \"100 %\"", m);
+            Assert.Contains("scriptMomentum/btnSkill1/lblName label \"Attack\"", m);
+            game.Do("click scriptMomentum/btnSkill1");
             var s = game.WaitFor("lblRewardExp label", 600);
 
             Assert.Contains("prefLayoutBattleResult", s);
