@@ -878,9 +878,9 @@ namespace GameServerStandIn
                         break;
                     case 4:
                     case 6: end["DiceEndType"] = 3; run.State = 2; break;
-                    case 5:   // another player's house: its owner's deck (any other player with a deck) defends it
-                        end["DiceEndType"] = 6; run.State = 2;
+                    case 5:   // another player's house: its owner's deck (any other player with a deck) defends it; with none, a monster
                         run.EnemyMID = State.Accounts.Where(x => x != a && x.OfType("deck").Any()).OrderBy(_ => Random.Next()).Select(x => x.MID).FirstOrDefault();
+                        end["DiceEndType"] = run.EnemyMID > 0 ? 6 : 3; run.State = 2;
                         break;
                     case 7:   // collection coins
                         long before = Rank(a, "COIN", "FIRST");
