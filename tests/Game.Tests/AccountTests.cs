@@ -155,7 +155,7 @@ public class AccountTests
             try
             {
                 game.Do("key escape");
-                game.WaitFor("dlg_Root/Cancel");
+                game.WaitFor("lblDescription label \"Quit the game?\"");
                 game.Do("click dlg_Root/Cancel");               // cancel: the game goes on
                 Assert.False(UnityEngine.Application.isQuitting);
                 game.Do("key escape");
