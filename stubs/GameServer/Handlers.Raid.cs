@@ -312,7 +312,7 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary> Ends a room; on a kill every member gets his rewards (RaidRewards) by mail. </summary>
+        /// <summary> Ends a room; on a kill every member gets his rewards (RaidRewards) by mail ("outpost" for an outpost raid, as DB_Mail names it). </summary>
         void CloseRaid(Raid raid, bool cleared)
         {
             raid.State = RAID_CLOSED;
@@ -324,7 +324,7 @@ namespace GameServerStandIn
                 var acc = State.ByMID(m.MID);
                 if (acc == null) continue;
                 var mine = rewards.Where(x => x.Item1 == m.MID).ToList();
-                var mail = mine.Count == 0 ? null : AddMail(acc, "reward", raid.RaidType, ManagerMID, "raid", mine.Select(x => x.Item3).ToList(), new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
+                var mail = mine.Count == 0 ? null : AddMail(acc, "reward", ToLong(raid.RaidType) > 0 ? "outpost" : raid.RaidType, ManagerMID, "raid", mine.Select(x => x.Item3).ToList(), new JsonObject { ["EventIdx"] = raid.EventIdx, ["RoomIdx"] = raid.Idx }.ToJsonString(Json.Options));
                 foreach (var x in mine)
                 {
                     var row = MailItemJson(mail, x.Item3);   // its Type, Name and Count as the mail's item

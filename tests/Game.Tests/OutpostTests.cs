@@ -69,6 +69,7 @@ public class OutpostTests
             Assert.Equal(0, raid.HP);
             Assert.Equal(10, host.Ranks["OUTPOST4006/3"]);
             Assert.Equal(110, other.Ranks["OUTPOST4006/3"]);
+            Assert.Contains(other.Mails, m => m.Type == "outpost");   // the reward mail the gift box shows as the outpost's
         }
         host.Ranks.Remove("OUTPOST4006/3");
         other.Ranks.Remove("OUTPOST4006/3");
