@@ -191,7 +191,7 @@ public class EconomyTests
             game.Do("click OK");
             game.Do("click btnOptionClose");
             game.Do("click btnMessenger");
-            game.WaitFor("lblSender label \"Coupon reward\"");     // the gift box names the coupon's mail
+            game.WaitFor("list/0/lblSender label \"Coupon reward\"");   // the gift box names the coupon's gift
         }
     }
 
