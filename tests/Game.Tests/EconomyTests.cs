@@ -396,7 +396,9 @@ public class EconomyTests
     [Fact]
     public void ADrawOfTheFeverGachaStartsAFeverThatHalvesItsPrice()
     {
-        using (var game = GameSession.InLobby())
+        var id = GameSession.NewId();
+        GameSession.Register(id, "P" + id.Substring(1, 6));
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("click btnGacha");
             game.Do("click btnGacha_Gacha");
@@ -424,6 +426,8 @@ public class EconomyTests
             game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
             Assert.Equal(25, Me().Value("character", "cash"));
         }
+        using (var game = GameSession.LogIn(id))
+            Assert.Contains("/btnGacha [click]", game.Screen());    // in the fever the lobby's menu bar keeps its summon button
     }
 
     [Fact]
