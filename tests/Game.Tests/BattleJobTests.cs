@@ -159,10 +159,11 @@ public class BattleJobTests
     }
 
     /// <summary>
-    /// A level-5 player (two deck slots) holds a second deck of elemental, artifact and leader
-    /// only (cost 3 + 3 + 5). At the encounter the 11 Ki don't pay the first deck (26); the player
-    /// picks deck 2 in the quick deck dialog, which makes it the leader on the server, and the
-    /// fight starts with it for its 11 Ki.
+    /// A player at the level cap (four deck slots, the fifth bought) holds a second deck of elemental,
+    /// artifact and leader only (cost 3 + 3 + 5). At the encounter the 11 Ki don't pay the first deck
+    /// (26); the player picks deck 2 in the quick deck dialog, which makes it the leader on the server;
+    /// the quick deck button steps past the empty decks 3 and 4 back to deck 1 and on to deck 2, and
+    /// the fight starts with it for its 11 Ki.
     /// </summary>
     [Fact]
     public void ADeckPickedAtTheEncounterFightsForItsCost()
@@ -171,7 +172,7 @@ public class BattleJobTests
         using (var game = GameSession.InLobby(nick))
         {
             var a = GameSession.Server.State.Accounts.First(x => x.Name == nick);
-            a.Find("character", "level").Count = 5; a.Find("character", "exp").Count = 200;
+            a.Find("character", "level").Count = 20; a.Find("character", "exp").Count = 3800;
             var first = a.OfType("deck").Single();
             var attr = System.Text.Json.Nodes.JsonNode.Parse(first.Attribute).AsObject();
             foreach (var k in new[] { "Main2", "Main3", "Main4", "Sub1", "Sub2", "Sub3", "Sub4" }) attr[k] = 0;
@@ -190,6 +191,10 @@ public class BattleJobTests
             Assert.Contains("lblQuickDeckNum label \"2\"", s);
             Assert.Equal(1, a.Find("deck", "1").Count & 1);      // deck 2 leads now
             Assert.Equal(0, first.Count & 1);
+            game.Do("click prefLayoutBattleEncounter(Clone)/btnQuickDeck");
+            Assert.Contains("lblQuickDeckNum label \"1\"", game.Screen());
+            game.Do("click prefLayoutBattleEncounter(Clone)/btnQuickDeck");
+            Assert.Contains("lblQuickDeckNum label \"2\"", game.Screen());
 
             game.Do("click btnBattle");
             game.WaitFor("prefLayoutNewBattle");
