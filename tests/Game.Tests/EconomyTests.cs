@@ -188,6 +188,10 @@ public class EconomyTests
             game.Do("click btnOK");
             game.WaitFor("This is already done.");
             Assert.Single(Me().Mails, m => m.Type == "coupon");
+            game.Do("click OK");
+            game.Do("click btnOptionClose");
+            game.Do("click btnMessenger");
+            game.WaitFor("lblSender label \"Coupon reward\"");   // the gift box names the coupon's gift
         }
     }
 
@@ -277,7 +281,7 @@ public class EconomyTests
             OpenInventory(game);
             game.WaitFor("label \"A crafting rune\"");
             game.Do("click btnSell");
-            game.WaitFor("lblItemPrice label \"30\"");   // all three at first, 10 medals each
+            Assert.Contains("lblTitle label \"Shop\"", game.WaitFor("lblItemPrice label \"30\""));   // all three at first, 10 medals each
             game.Do("click btnLeft");
             game.WaitFor("lblItemPrice label \"20\"");
             game.Do("click btnOK");
@@ -359,9 +363,9 @@ public class EconomyTests
         using (var game = InLobbyWith(a => { a.Find("character", "level").Count = 5; GiveItem(a, "1100001", 1); }))
         {
             OpenInventory(game);
-            game.WaitFor("label \"Opens a social raid\"");
+            Assert.Contains("lblItemType label \"Raid item\"", game.WaitFor("label \"Opens a social raid\""));
             game.Do("click btnUse");
-            game.WaitFor("Use Social Raid Key?");
+            Assert.Contains("lblTitle label \"Item\"", game.WaitFor("Use Social Raid Key?"));
             game.Do("click OK");
             game.Do("wait 3");
             // the raid is made on the server; its encounter screen (the raid job's) is where the game goes next

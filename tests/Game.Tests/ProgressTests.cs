@@ -108,7 +108,7 @@ public class ProgressTests
         using (var game = AtLevel(20, out account))
         {
             game.Do("click btnMyInfo");
-            game.WaitFor("prefCtrlTrophy_Item(Clone)");
+            Assert.Contains("input_NextExp label \"MAX\"", game.WaitFor("prefCtrlTrophy_Item(Clone)"));
             game.Do("click LayoutManager/Show/prefLayoutInformation(Clone)/PosItem/pos1/prefCtrlTrophy_Item(Clone)");     // the sword (101)
             game.Do("click btnTrainingStart");
             game.WaitFor("\"" + Localization.Get("PE0451") + "\"");    // the notice's button
