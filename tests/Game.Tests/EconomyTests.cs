@@ -281,7 +281,7 @@ public class EconomyTests
             OpenInventory(game);
             game.WaitFor("label \"A crafting rune\"");
             game.Do("click btnSell");
-            game.WaitFor("lblItemPrice label \"30\"");   // all three at first, 10 medals each
+            Assert.Contains("lblTitle label \"Shop\"", game.WaitFor("lblItemPrice label \"30\""));   // all three at first, 10 medals each
             game.Do("click btnLeft");
             game.WaitFor("lblItemPrice label \"20\"");
             game.Do("click btnOK");
@@ -363,9 +363,9 @@ public class EconomyTests
         using (var game = InLobbyWith(a => { a.Find("character", "level").Count = 5; GiveItem(a, "1100001", 1); }))
         {
             OpenInventory(game);
-            game.WaitFor("label \"Opens a social raid\"");
+            Assert.Contains("lblItemType label \"Raid item\"", game.WaitFor("label \"Opens a social raid\""));
             game.Do("click btnUse");
-            game.WaitFor("Use Social Raid Key?");
+            Assert.Contains("lblTitle label \"Item\"", game.WaitFor("Use Social Raid Key?"));
             game.Do("click OK");
             game.Do("wait 3");
             // the raid is made on the server; its encounter screen (the raid job's) is where the game goes next
@@ -400,7 +400,9 @@ public class EconomyTests
     [Fact]
     public void ADrawOfTheFeverGachaStartsAFeverThatHalvesItsPrice()
     {
-        using (var game = GameSession.InLobby())
+        var id = GameSession.NewId();
+        GameSession.Register(id, "P" + id.Substring(1, 6));
+        using (var game = GameSession.LogIn(id))
         {
             game.Do("click btnGacha");
             game.Do("click btnGacha_Gacha");
@@ -428,6 +430,8 @@ public class EconomyTests
             game.WaitFor("prefCtrlGacha_ResultItem(Clone)/lblName", 30);
             Assert.Equal(25, Me().Value("character", "cash"));
         }
+        using (var game = GameSession.LogIn(id))
+            Assert.Contains("/btnGacha [click]", game.Screen());    // in the fever the lobby's menu bar keeps its summon button
     }
 
     [Fact]
