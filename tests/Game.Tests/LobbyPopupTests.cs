@@ -262,6 +262,8 @@ public class LobbyPopupTests
             bool seen = false;
             for (int i = 0; i < 200 && !seen; i++) { seen = game.Screen().Contains(text); game.Do("wait 0.1"); }
             Assert.True(seen);                                       // the raid is open: the ticker rolls the notice
+            game.Do("wait 1");
+            Assert.Contains(text, game.Screen());                    // for long enough that a screen after a tap shows it
             // NoticeUpdater checks every 5 s for notices older than 5 s by the server's clock (the wall clock)
             for (int i = 0; i < 60 && me.Mails.Any(x => x.Category == "notice"); i++) { System.Threading.Thread.Sleep(250); game.Do("wait 1"); }
             Assert.DoesNotContain(me.Mails, x => x.Category == "notice");   // are deleted (RM_SetMessage DEL)
