@@ -188,6 +188,9 @@ public class EconomyTests
             game.Do("click btnOK");
             game.WaitFor("This is already done.");
             Assert.Single(Me().Mails, m => m.Type == "coupon");
+            game.Do("click OK");
+            game.Do("click btnMessenger");
+            game.WaitFor("lblSender label \"Coupon reward\"");   // the gift box names the coupon's gift
         }
     }
 
