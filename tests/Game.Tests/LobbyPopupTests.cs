@@ -21,11 +21,15 @@ public class LobbyPopupTests
         };
     }
 
-    /// <summary> A login bonus of 28 days: the first day's gift, then 100 medals a day, the card 1006 on the last (written last day first: a gift goes by its day number). </summary>
+    /// <summary>
+    /// A login bonus of 28 days: the first day's gift, then 100 medals a day, the card 1006 on the last. Days 27 to 1
+    /// are written backwards (a gift goes by its day number), the card's day last (the popup reads the last entry as its card).
+    /// </summary>
     static JsonObject LoginBonus(string firstDay = "character,karma,100")
     {
         var days = new JsonObject();
-        for (int d = 28; d >= 1; d--) days[d.ToString()] = d == 1 ? firstDay : d < 28 ? "character,karma,100" : "card,1006,1";
+        for (int d = 27; d >= 1; d--) days[d.ToString()] = d == 1 ? firstDay : "character,karma,100";
+        days["28"] = "card,1006,1";
         return Event("login", "loginreward", days.ToJsonString());
     }
 
@@ -87,6 +91,7 @@ public class LobbyPopupTests
             game.WaitFor("lbl_AttendingDay label \"1\"");
             game.Do("wait 3");
             Assert.Equal(1100, account.Value("character", "karma"));   // once a day
+            Assert.DoesNotContain("Exception", game.Log.ToString());
         }, WebNotice(), LoginBonus());
     }
 
