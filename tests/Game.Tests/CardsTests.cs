@@ -312,7 +312,7 @@ public class CardsTests
             game.WaitFor("aniCard/prefCtrlCard(Clone)/card/visibleLoaded/textCardName label \"Card 3012\"");
             game.Do("wait 2");
             game.Do("click aniCard/prefCtrlCard(Clone)/card");
-            game.WaitFor("input_CardName label \"Card 3012\"");
+            Assert.Contains("input_ResultDes label \"The elemental has evolved.\"", game.WaitFor("input_CardName label \"Card 3012\""));
             Assert.DoesNotContain("Exception", game.Log.ToString());
             Assert.Equal(new[] { "3012" }, a.OfType("card").Where(c => c.Name.StartsWith("301")).Select(c => c.Name).ToArray());
             Assert.Equal(karma - 200, a.Value("character", "karma"));
