@@ -1,6 +1,6 @@
 // Stand-in for the game server's outpost war (occupation): the outposts (CT_LandmarkInfos 4006-4008
 // in the client) each run an outpost raid event whose Name is the outpost's landmark; clearing an
-// outpost raid gives each member points in the outpost's ranking (rank Type "OUTPOST<landmark>",
+// outpost raid gives each member points in the outpost's ranking (rank Type the landmark, the raid's type,
 // Name = the member's house). getoccupystate answers each outpost's houses by their points (with
 // each house's first ranker), getoccupyresult the outposts whose war has ended, and the outpost
 // dungeon event names the house that leads its outpost as the one that may enter.
@@ -54,12 +54,10 @@ namespace GameServerStandIn
             ev("lobbybanner", "Lock", new JsonObject { ["Order"] = 1, ["Command"] = "LayerMove", ["TargetType"] = "Page", ["TargetValue"] = "Occupation", ["Width"] = 600, ["Height"] = 200 })["Content"] = "bg_Outpost";
         }
 
-        static string OutpostRankType(string landmark) { return "OUTPOST" + landmark; }
-
         long House(Account a) { return Char(a, "houseid"); }
 
         /// <summary> An account's points at an outpost: its score in the outpost's ranking of its own house. </summary>
-        long OutpostPoints(Account a, string landmark) { return Rank(a, OutpostRankType(landmark), House(a).ToString()); }
+        long OutpostPoints(Account a, string landmark) { return Rank(a, landmark, House(a).ToString()); }
 
         /// <summary> The house (1-3) with the most points at the outpost, 0 while nobody has any. </summary>
         long OutpostLeader(string landmark)
@@ -87,7 +85,7 @@ namespace GameServerStandIn
             }
             return new JsonObject
             {
-                ["Idx"] = Json.Long(ev["Idx"]), ["RaidName"] = ToLong(landmark), ["RankType"] = OutpostRankType(landmark),
+                ["Idx"] = Json.Long(ev["Idx"]), ["RaidName"] = ToLong(landmark), ["RankType"] = landmark,   // the raid type too: a quick match joins by it (layoutOccupation.JoinRaid)
                 ["Ranks"] = ranks.ToJsonString(Json.Options), ["FirstUsers"] = first.ToJsonString(Json.Options),
                 ["Created"] = Json.Time(started), ["Modified"] = Json.Time(DateTime.Now),
             };
@@ -138,7 +136,7 @@ namespace GameServerStandIn
             foreach (var m in raid.Members)
             {
                 var acc = State.ByMID(m.MID);
-                if (acc != null) AddRank(acc, OutpostRankType(raid.RaidType), House(acc).ToString(), 10 + (raid.MaxHP > 0 ? 100 * m.Damage / raid.MaxHP : 0));
+                if (acc != null) AddRank(acc, raid.RaidType, House(acc).ToString(), 10 + (raid.MaxHP > 0 ? 100 * m.Damage / raid.MaxHP : 0));
             }
         }
 

@@ -392,7 +392,7 @@ namespace GameServerStandIn
             var name = q.P("Name") ?? "ARENA";
             long cat = q.PL("Category", 1);
             var ranked = Ranked(type, name);
-            if (type.StartsWith("OUTPOST", StringComparison.OrdinalIgnoreCase)) ranked = ranked.Where(a => House(a).ToString() == name && Rank(a, type, name) > 0).ToList();   // an outpost's ranking: one house's members with points
+            if (ToLong(type) > 0) ranked = ranked.Where(a => House(a).ToString() == name && Rank(a, type, name) > 0).ToList();   // an outpost's ranking: one house's members with points
             var rows = Rows(r);
             r["Main"] = new JsonObject { ["Type"] = type, ["Name"] = name, ["AllCount"] = ranked.Count, ["SortTime"] = Json.Time(DateTime.Now), ["RemainTime"] = 0 };
             var item = q.Items.Count > 0 ? q.Items[0] : new JsonObject();

@@ -67,11 +67,12 @@ public class OutpostTests
             Assert.Equal(4, other.Value("character", "soulstone"));
             game.WaitFor("userPer label", 400);
             Assert.Equal(0, raid.HP);
-            Assert.Equal(10, host.Ranks["OUTPOST4006/3"]);
-            Assert.Equal(110, other.Ranks["OUTPOST4006/3"]);
+            Assert.Equal(10, host.Ranks["4006/3"]);
+            Assert.Equal(110, other.Ranks["4006/3"]);
+            Assert.DoesNotContain("[Error]", game.Log.ToString());   // the room is looked up by its raid type
         }
-        host.Ranks.Remove("OUTPOST4006/3");
-        other.Ranks.Remove("OUTPOST4006/3");
+        host.Ranks.Remove("4006/3");
+        other.Ranks.Remove("4006/3");
     }
 
     /// <summary> Without a soul stone the outpost raid is refused before any room is made. </summary>
@@ -117,8 +118,8 @@ public class OutpostTests
     public void RankingListsTheHousePlayersByPoints()
     {
         Account rival, me;
-        using (InLobby(out rival, a => a.Ranks["OUTPOST4006/1"] = 60)) { }
-        using (var game = InLobby(out me, a => a.Ranks["OUTPOST4006/1"] = 70))
+        using (InLobby(out rival, a => a.Ranks["4006/1"] = 60)) { }
+        using (var game = InLobby(out me, a => a.Ranks["4006/1"] = 70))
         {
             var screen = OpenOccupation(game);
             Assert.Contains("House1/Percentage/lbl_Value label \"100.0\"", screen);
@@ -181,7 +182,7 @@ public class OutpostTests
     public void HoldingHouseEntersTheOutpostDungeon()
     {
         Account me;
-        using (var game = InLobby(out me, a => a.Ranks["OUTPOST4006/1"] = 50))
+        using (var game = InLobby(out me, a => a.Ranks["4006/1"] = 50))
         {
             OpenOccupation(game);
             game.Do("click btnOutpostDungeon");
@@ -200,7 +201,7 @@ public class OutpostTests
     public void OutpostDungeonWithNoEntriesLeftIsRefused()
     {
         Account me;
-        using (var game = InLobby(out me, a => a.Ranks["OUTPOST4006/1"] = 50))
+        using (var game = InLobby(out me, a => a.Ranks["4006/1"] = 50))
         {
             OpenOccupation(game);
             var row = Dorvaria.Japan.DB_OutpostDungeon.I.GetOutpostDungeon(4006);
