@@ -732,7 +732,7 @@ namespace GameServerStandIn
             return new JsonObject
             {
                 ["Idx"] = d.Idx, ["Type"] = d.Type, ["DungeonID"] = d.DungeonID, ["Step"] = d.Step, ["MaxStep"] = d.MaxStep,
-                ["State"] = d.State, ["Avoid"] = d.Avoid, ["Created"] = Json.Time(DateTime.Now), ["Name"] = d.EnemyMID,
+                ["State"] = d.State, ["Avoid"] = d.Avoid, ["Created"] = Json.Time(DateTime.Now), ["Name"] = d.Name,
             };
         }
 
@@ -766,13 +766,15 @@ namespace GameServerStandIn
                 if (run != null) a.Dungeons.Remove(run);
                 int rooms = info != null && info.L("RoomNo") > 0 ? (int)info.L("RoomNo") : 10;
                 run = new DungeonRun { Idx = State.NewIdx(), Type = type, DungeonID = id, Step = 0, MaxStep = rooms, State = 1, EnemyMID = q.PL("EnemyMID") };
+                // Name: an event run's event (the client keeps it at login only while it is the running one), else the fought player
+                var ev = EventOf(Eq(type, "Event") ? "EventDungeon" : Eq(type, "Guillria") ? "GuerillaDungeon" : Eq(type, "Outpost") ? "OutpostDungeon" : null, info?.L("LandMarkID").ToString());
+                run.Name = Json.Long(ev?["Idx"], run.EnemyMID);
                 if (Eq(type, "Arena")) { run.State = 2; run.InBattle = true; }
                 if (Eq(type, "Outpost")) CountOutpostDungeonEntry(a, id);
                 a.Dungeons.Add(run);
             }
             a.CurrentDungeon = run.Idx;
             foreach (var p in DungeonJson(run)) r[p.Key] = p.Value?.DeepClone();
-            r["Name"] = run.EnemyMID.ToString();
             return 0;
         }
 

@@ -67,6 +67,7 @@ namespace GameServerStandIn
         public int State = 1;   // 1 playing, 2 in a fight (the encounter), 3 cleared with its reward to take, 4 reward taken, 0 ended
         public int Avoid;
         public long EnemyMID;
+        public long Name;      // the run's event (its Idx) for an Event, Guillria or Outpost run, else EnemyMID
         public int DiceCount;
         public bool InBattle;
         public long EnemyHP;

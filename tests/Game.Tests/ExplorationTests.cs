@@ -134,9 +134,10 @@ public class ExplorationTests
     [Fact]
     public void TheEventDungeonIsEnteredFromItsListAndALockedStageIsRefused()
     {
+        GameServerStandIn.Account account;
         using (var game = GameSession.InLobby())
         {
-            var account = GameSession.Server.State.Accounts.Last();
+            account = GameSession.Server.State.Accounts.Last();
             game.Do("click btnAdventure");
             game.Do("click btnAdventure_Adventure");
             game.WaitFor("posLandMarkList/4201");
@@ -156,6 +157,11 @@ public class ExplorationTests
             game.Do("click btnDice");
             game.Do("wait 10");
             Assert.InRange(account.Ranks["COIN/FIRST"], 5, 10);   // the square's collection coins (CT_DiceEndEventInfos 43)
+        }
+        using (var again = GameSession.LogIn(account.AccountID))   // the login's RM_GetDungeon keeps the run: its Name is the event's Idx
+        {
+            again.Do("wait 5");
+            Assert.Equal(2, account.Dungeons.Single().Step);
         }
     }
 
