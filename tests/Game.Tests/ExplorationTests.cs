@@ -27,9 +27,12 @@ public class ExplorationTests
             Assert.Equal(400101, run.DungeonID);
             Assert.Equal(0, run.Step);
 
+            GameSession.Server.Random = new System.Random(13);   // a roll of 4, short of the boss
             game.Do("click btnDice");                   // RM_ExploreDungeon: spends 2 Ki, rolls 1-6
+            game.Do("click btnReturn");                 // refused while the player walks (ManagedEvent, KEY_EVENT closed)
             game.Do("wait 10");
-            Assert.InRange(run.Step, 1, 6);
+            Assert.Equal(4, run.Step);
+            Assert.Contains("prefLayoutDungeon", game.Screen());
         }
     }
 
