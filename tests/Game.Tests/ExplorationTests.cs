@@ -27,9 +27,12 @@ public class ExplorationTests
             Assert.Equal(400101, run.DungeonID);
             Assert.Equal(0, run.Step);
 
+            GameSession.Server.Random = new System.Random(13);   // a roll of 4, short of the boss
             game.Do("click btnDice");                   // RM_ExploreDungeon: spends 2 Ki, rolls 1-6
+            game.Do("click btnReturn");                 // refused while the player walks (ManagedEvent, KEY_EVENT closed)
             game.Do("wait 10");
-            Assert.InRange(run.Step, 1, 6);
+            Assert.Equal(4, run.Step);
+            Assert.Contains("prefLayoutDungeon", game.Screen());
         }
     }
 
@@ -134,9 +137,10 @@ public class ExplorationTests
     [Fact]
     public void TheEventDungeonIsEnteredFromItsListAndALockedStageIsRefused()
     {
+        GameServerStandIn.Account account;
         using (var game = GameSession.InLobby())
         {
-            var account = GameSession.Server.State.Accounts.Last();
+            account = GameSession.Server.State.Accounts.Last();
             game.Do("click btnAdventure");
             game.Do("click btnAdventure_Adventure");
             game.WaitFor("posLandMarkList/4201");
@@ -156,6 +160,11 @@ public class ExplorationTests
             game.Do("click btnDice");
             game.Do("wait 10");
             Assert.InRange(account.Ranks["COIN/FIRST"], 5, 10);   // the square's collection coins (CT_DiceEndEventInfos 43)
+        }
+        using (var again = GameSession.LogIn(account.AccountID))   // the login's RM_GetDungeon keeps the run: its Name is the event's Idx
+        {
+            again.Do("wait 5");
+            Assert.Equal(2, account.Dungeons.Single().Step);
         }
     }
 
