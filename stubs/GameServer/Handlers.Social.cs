@@ -143,7 +143,7 @@ namespace GameServerStandIn
             foreach (var l in q.Account.Logs.Where(l => l.Type == "usehelper"))
                 rows.Add(new JsonObject
                 {
-                    ["Idx"] = l.Idx, ["LParam"] = l.LParam, ["IsReward"] = q.Account.HelperUsed.ContainsKey(l.LParam) ? 1 : 0,
+                    ["Idx"] = l.Idx, ["LParam"] = l.LParam, ["IsReward"] = q.Account.Logs.Any(x => x.Type == "rewardhelper" && x.LParam == l.LParam && x.Idx > l.Idx) ? 0 : 1,   // waiting until taken (sethelper 2)
                     ["Created"] = Json.Time(l.Created), ["Sparam"] = l.SParam, ["MID"] = q.Account.MID, ["State"] = 1,
                     ["Modified"] = Json.Time(l.Created), ["Type"] = l.Type, ["Name"] = Json.Time(l.Created),
                 });

@@ -41,7 +41,7 @@ public class HelperRewardTests
         }
     }
 
-    /// <summary> The reward of one friend is taken once a day: a second tap is refused (10215), the karma stays. </summary>
+    /// <summary> The reward of one friend is taken once a day: a second tap is refused (10215), the karma stays, and the friends screen no longer offers it. </summary>
     [Fact]
     public void TheHelperRewardIsTakenOnceADay()
     {
@@ -54,6 +54,9 @@ public class HelperRewardTests
             game.Do("click gridItem/FriendItem 0/btnReward1");
             game.WaitFor("This is already done.");
             Assert.Equal(karma, a.Value("character", "karma"));
+            game.Do("click btnReturn");   // the friends screen again: the taken reward is no longer offered
+            game.Do("click btnFriend");
+            Assert.DoesNotContain("gridItem/FriendItem 0/btnReward1 [click]", game.WaitFor("gridItem/FriendItem 0/input_Name"));
         }
     }
 }
