@@ -768,7 +768,7 @@ public class layoutBattleList : sslLayoutUnit
 
     /// <summary>
     /// Outpost version of SetRaidTab, which reads the outpost tables. With RaidType.Outpost the
-    /// rooms go into dicRaidRoom and UpdateRaidFirst is started.
+    /// rooms go into dicSoulRoom and UpdateSoulFirst is started.
     /// </summary>
     void SetSoulTab(RaidType _raidType, RaidTabType eRaidType)
     {
@@ -789,7 +789,7 @@ public class layoutBattleList : sslLayoutUnit
                     }
                 }
 
-                if (_raidType == RaidType.Outpost)
+                if (_raidType != RaidType.Outpost)
                 {
                     dicRaidRoom = dicRoom;
                 }
@@ -801,7 +801,7 @@ public class layoutBattleList : sslLayoutUnit
                 if (isExtend == true)
                     StartCoroutine(ItemCollapse(true));
 
-                if (_raidType == RaidType.Outpost)
+                if (_raidType != RaidType.Outpost)
                 {
                     StartCoroutine(UpdateRaidFirst());
                 }
@@ -820,7 +820,7 @@ public class layoutBattleList : sslLayoutUnit
                     }
                 }
 
-                if (_raidType == RaidType.Outpost)
+                if (_raidType != RaidType.Outpost)
                 {
                     dicRaidRoom = dicRoom;
                 }
@@ -832,7 +832,7 @@ public class layoutBattleList : sslLayoutUnit
                 if (isExtend == true)
                     StartCoroutine(ItemCollapse(true));
 
-                if (_raidType == RaidType.Outpost)
+                if (_raidType != RaidType.Outpost)
                 {
                     StartCoroutine(UpdateRaidFirst());
                 }
@@ -846,7 +846,7 @@ public class layoutBattleList : sslLayoutUnit
                 if (isExtend == true)
                     StartCoroutine(ItemCollapse(false));
 
-                if (_raidType == RaidType.Outpost)
+                if (_raidType != RaidType.Outpost)
                 {
                     StartCoroutine(UpdateRaidFirst());
                 }
