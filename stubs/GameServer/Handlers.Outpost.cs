@@ -46,6 +46,10 @@ namespace GameServerStandIn
                 },
             });
             war["Date_End"] = weekEnd;
+            // the names the client also looks the outposts' raids up by (Raid = the raid's own name): the battle list's
+            // "outpost1".."outpost3" (CT_LandmarkInfos.LANDMARK_ID 4006-4008) and the rank type the outpost screen joins by
+            for (int i = 1; i <= 3; i++) ev("raid", "outpost" + i, new JsonObject { ["Raid"] = (OutpostLandmark + i - 1).ToString() });
+            ev("raid", OutpostRankType(name), new JsonObject { ["Raid"] = name });
             // the Dark Tower's (landmark 6, the high dungeon) war, its raid at the tower's summit
             ev("raid", "6", new JsonObject { ["Info"] = new JsonObject { ["DungeonID"] = 600103, ["Duration"] = 3600, ["MaxLevel"] = 10, ["MaxMember"] = 10 } })["Date_End"] = weekEnd;
             // Use = the entries a player has, State = the entries he used, ContentType = the house that may enter

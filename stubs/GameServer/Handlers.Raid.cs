@@ -218,7 +218,8 @@ namespace GameServerStandIn
             ExpireRaids();
             long cat = q.PL("Category", RAID_OPENED);
             long ev = q.PL("EventIdx");
-            IEnumerable<Raid> found = State.Raids.Where(x => ev <= 0 || x.EventIdx == ev);
+            string named = Json.Str(RaidEventAttr(RaidEvent(ev))["Raid"]);   // an event naming another raid event's rooms (Handlers.Outpost.cs)
+            IEnumerable<Raid> found = State.Raids.Where(x => ev <= 0 || x.EventIdx == ev || x.RaidType == named);
             switch (cat)
             {
                 case RAID_OPENED: found = found.Where(x => x.State == RAID_OPENED && x.HostMID != a.MID && Visible(x, a)); break;

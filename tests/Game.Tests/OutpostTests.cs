@@ -70,6 +70,7 @@ public class OutpostTests
             Assert.Equal(10, host.Ranks["OUTPOST4006/3"]);
             Assert.Equal(110, other.Ranks["OUTPOST4006/3"]);
             Assert.Contains(other.Mails, m => m.Type == "outpost");   // the reward mail the gift box shows as the outpost's
+            Assert.DoesNotContain("[Error]", game.Log.ToString());   // the join found the raid event by the outpost's rank type
         }
         host.Ranks.Remove("OUTPOST4006/3");
         other.Ranks.Remove("OUTPOST4006/3");
@@ -89,7 +90,7 @@ public class OutpostTests
         }
     }
 
-    /// <summary> A player who already has an open outpost raid is refused another one (and keeps his soul stones). </summary>
+    /// <summary> A player who already has an open outpost raid is refused another one (and keeps his soul stones); the battle list shows it. </summary>
     [Fact]
     public void SecondOutpostRaidIsRefused()
     {
@@ -107,6 +108,14 @@ public class OutpostTests
             game.WaitFor("You already have an outpost raid open.");
             Assert.Equal(5, me.Value("character", "soulstone"));
             Assert.Single(GameSession.Server.State.Raids, r => r.HostMID == me.MID);
+            game.Do("click btnAdventure");   // the battle list's outposts (looked up as "outpost1".."outpost3") show the open raid
+            game.Do("click btnAdventure_BattleList");
+            game.WaitFor("category_soul [click]");
+            game.Do("click category_soul");
+            game.Do("wait 2");
+            game.Do("click layerSoulList/tabs/MyRaid");
+            game.WaitFor("BattleSoulItem 0/layerMain/inputMaker label \"Opened by " + me.Name + "\"");
+            Assert.DoesNotContain("[Error]", game.Log.ToString());
         }
     }
 
