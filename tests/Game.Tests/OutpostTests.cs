@@ -90,7 +90,7 @@ public class OutpostTests
         }
     }
 
-    /// <summary> A player who already has an open outpost raid is refused another one (and keeps his soul stones). </summary>
+    /// <summary> A player who already has an open outpost raid is refused another one (and keeps his soul stones); the battle list shows it. </summary>
     [Fact]
     public void SecondOutpostRaidIsRefused()
     {
@@ -108,6 +108,14 @@ public class OutpostTests
             game.WaitFor("You already have an outpost raid open.");
             Assert.Equal(5, me.Value("character", "soulstone"));
             Assert.Single(GameSession.Server.State.Raids, r => r.HostMID == me.MID);
+            game.Do("click btnAdventure");   // the battle list's outposts (looked up as "outpost1".."outpost3") show the open raid
+            game.Do("click btnAdventure_BattleList");
+            game.WaitFor("category_soul [click]");
+            game.Do("click category_soul");
+            game.Do("wait 2");
+            game.Do("click layerSoulList/tabs/MyRaid");
+            game.WaitFor("BattleSoulItem 0/layerMain/inputMaker label \"Opened by " + me.Name + "\"");
+            Assert.DoesNotContain("[Error]", game.Log.ToString());
         }
     }
 
