@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServerStandIn;
 using Xunit;
 
@@ -52,6 +53,10 @@ public class SocialRaidTests
             game.WaitFor("enemy/status/inputHP label \"4", 120);
             for (int t = 0; t < 30 && raid.HP == raid.MaxHP; t++) game.Do("wait 1");
             Assert.InRange(raid.HP, 1, raid.MaxHP - 1);
+            // the members' panel, rebuilt each turn, shows him once with his rank and share
+            var panel = game.WaitFor("memberPer label \"100%\"").Split('\n').Where(l => l.Contains("/friend/member/member")).ToArray();
+            Assert.EndsWith("/member0/" + me.Name, Assert.Single(panel, l => Regex.IsMatch(l, "/member\\d/[^/]+$")));
+            Assert.Single(panel, l => l.EndsWith("/memberRanking label \"Rank 1\""));
             var result = game.WaitFor("userPer label", 400);
             Assert.Equal(0, raid.HP);
             Assert.Equal(2, raid.State);
