@@ -10,11 +10,7 @@ public class ArenaRaidTests
         account = GameSession.Server.State.ByAccount(id);
         account.Find("character", "level").Count = 30;
         account.Find("character", "ki").Count = 40;
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
+        return GameSession.LogIn(id);
     }
 
     /// <summary>
@@ -80,10 +76,7 @@ public class ArenaRaidTests
         me.Find("character", "level").Count = 10;
         me.Find("character", "ap").Count = 0;
         me.Find("character", "cash").Count = dina;
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
+        var game = GameSession.LogIn(id);
         game.Do("click btnAdventure"); game.Do("wait 1");
         game.Do("click btnAdventure_Arena");
         game.WaitFor("labelFreeRideRestCount label \"0\"");
@@ -97,6 +90,7 @@ public class ArenaRaidTests
     [Fact]
     public void ArenaSeasonRewardsAndTicketCharge()
     {
+        GameSession.WithinOneDay();   // the season end is the month's: the server and the check read one date
         using (var game = InArenaWithoutTickets(100, out var me))
         {
             var screen0 = game.Screen();

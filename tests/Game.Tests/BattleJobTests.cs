@@ -159,7 +159,7 @@ public class BattleJobTests
     }
 
     /// <summary>
-    /// A player at the level cap (four deck slots, the fifth bought) holds a second deck of elemental,
+    /// A player at the level cap (four deck slots) holds a second deck of elemental,
     /// artifact and leader only (cost 3 + 3 + 5). At the encounter the 11 Ki don't pay the first deck
     /// (26); the player picks deck 2 in the quick deck dialog, which makes it the leader on the server;
     /// the quick deck button steps past the empty decks 3 and 4 back to deck 1 and on to deck 2, and

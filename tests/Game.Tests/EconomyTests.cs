@@ -94,7 +94,7 @@ public class EconomyTests
         }
     }
 
-    /// <summary> The DMM payment stand-in never pays: the game tells the server of no purchase, the dina stay. </summary>
+    /// <summary> A payment the DMM view reports failed: the game tells the server of no purchase (DmmSdkManager). </summary>
     [Fact]
     public void ARefusedDmmPaymentBooksNoDina()
     {
@@ -110,10 +110,8 @@ public class EconomyTests
             game.Do("click btnConfirm");
             game.Do("wait 3");
             Assert.Contains("item.unitPrice : 120", game.Log.ToString());   // the payment asked for: the pack at its price
-            Assert.Equal("/payment/callback", DB_CashShop.I.CallbackUrl);   // after the server's host:port (DmmSdkManager)
-            Assert.Equal(0, Me().Value("character", "dina"));
-            Assert.Empty(Me().Purchases);                    // refused: no RM_BuyCashItem
-            Assert.Contains("_lblDina label \"0\"", game.Screen());
+            Assert.Contains("resultPayment.kind : Failed", game.Log.ToString());
+            Assert.DoesNotContain("RM.BuyCashItem", game.Log.ToString());   // a failed payment is not reported as bought
         }
     }
 

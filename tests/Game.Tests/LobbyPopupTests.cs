@@ -221,7 +221,7 @@ public class LobbyPopupTests
             game.Do("click OK");
             game.Do("click btnAchievement");                     // the day's achievements
             game.WaitFor("_lblTitle label \"Daily shopper\"");
-            Assert.DoesNotContain("PE0868", game.WaitFor("lblAllComplete label"));   // none just done: the line that asks for all of them
+            Assert.Contains(Localization.Get("PE0868"), game.WaitFor("lblAllComplete label"));   // none just done: the line that asks for all of them
             Assert.DoesNotContain("Exception", game.Log.ToString());
             game.Do("click btnAchieveClose");
             game.Do("click btnTotalMenu");

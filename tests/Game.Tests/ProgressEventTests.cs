@@ -77,7 +77,7 @@ public class ProgressEventTests
             game.Do("click btnMenuAchievement");                       // the daily tab comes first
             var screen = game.WaitFor("Draggalbe_Panel/0/lblProgressCount label \"1/1\"");
             Assert.Contains("Draggalbe_Panel/0/lblTitle label \"Daily shopper\"", screen);
-            Assert.DoesNotContain("PE0869", game.WaitFor("lblAllComplete label"));   // the dialog of the day's achievements
+            Assert.Contains(Localization.Get("PE0869"), game.WaitFor("lblAllComplete label"));   // the dialog of the day's achievements
             game.Do("click tabSeason");
             game.WaitFor("lblTitle label \"Season customer\"");
             Assert.Contains("lblProgressCount label \"1/5\"", game.Screen());

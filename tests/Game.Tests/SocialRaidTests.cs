@@ -19,11 +19,7 @@ public class SocialRaidTests
             var key = (string)GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}")["AuthKey"];
             Assert.Equal(0, (int)GameSession.Server.Handle("createraid", "{\"AuthKey\":\"" + key + "\",\"Params\":{\"Policy\":2}}")["Error"]);
         }
-        var game = new GameSession(id);
-        game.WaitFor("btnNext");
-        game.Do("click btnNext");
-        game.WaitFor("prefLayoutMain");
-        return game;
+        return GameSession.LogIn(id);
     }
 
     static Raid[] RaidsOf(Account me) { return GameSession.Server.State.Raids.Where(r => r.HostMID == me.MID).ToArray(); }
