@@ -117,6 +117,9 @@ public class SocialRaidTests
         var maker = "/layerMain/inputMaker label \"" + string.Format(Localization.Get("ctrlBattleList_Item2"), raid.Name) + "\"";
         var line = game.WaitFor(maker).Split('\n').First(l => l.EndsWith(maker));
         var row = line.Substring(0, line.Length - maker.Length);
+        // the list's notice check (AchievementManager.DoCheckNotice, 60 frames after it opens) runs first: a quest story it
+        // opens while a dialog of the raid initialises leaves that dialog blank (sslDialogAgent.ShowReturn's shared newGuid)
+        game.Do("wait 3");
         game.Do("click \"" + row.Substring(row.LastIndexOf('/') + 1) + "/layerMain/btnMsg\"");
     }
 
