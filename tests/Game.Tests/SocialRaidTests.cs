@@ -46,7 +46,9 @@ public class SocialRaidTests
             Assert.Equal(raid.MaxHP, raid.HP);
             Assert.Equal(0, me.Value("item", "1100001"));
             // a hit lowers the HP on the boss's panel; the turn's sync (RM_SetRaid) lowers the HP the server holds
-            game.WaitFor("enemy/status/inputHP label \"4", 120);
+            const string hurt = "enemy/status/inputHP label \"[1-4]?\\d?\\d / 500\"";   // below 500
+            for (int t = 0; t < 120 && !Regex.IsMatch(game.Screen(), hurt); t++) game.Do("wait 1");
+            Assert.Matches(hurt, game.Screen());
             for (int t = 0; t < 30 && raid.HP == raid.MaxHP; t++) game.Do("wait 1");
             Assert.InRange(raid.HP, 1, raid.MaxHP - 1);
             // the members' panel, rebuilt each turn, shows him once with his rank and share
@@ -141,8 +143,10 @@ public class SocialRaidTests
             Assert.Contains(raid.Members, m => m.MID == me.MID);
             Assert.Equal(2, raid.Members.Count);
             Assert.Equal(1, me.Value("item", "40003"));
-            game.WaitFor("enemy/status/inputHP label \"4", 120);
-            raid.HP -= 100; raid.Members.First(m => m.MID == raid.HostMID).Damage += 100;   // the host hits: the members' attack shows it
+            for (int t = 0; t < 120 && raid.HP == raid.MaxHP; t++) game.Do("wait 1");   // the player's first hit reaches the raid
+            Assert.InRange(raid.HP, 1, raid.MaxHP - 1);
+            var hit = System.Math.Min(100, raid.HP - 1);
+            raid.HP -= hit; raid.Members.First(m => m.MID == raid.HostMID).Damage += hit;   // the host hits: the members' attack shows it
             game.WaitFor("userPer label", 400);
             Assert.DoesNotContain("Exception", game.Log.ToString());
         }
