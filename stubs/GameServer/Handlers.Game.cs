@@ -381,16 +381,8 @@ namespace GameServerStandIn
         /// <summary> Gives by the server's (Type, Name) pair: ("character", currency), ("card", CardID), ("item", ItemID). </summary>
         void GiveTyped(Account a, string type, string name, long count, JsonArray rows)
         {
-            switch ((type ?? string.Empty).ToLowerInvariant())
-            {
-                case "card": for (int i = 0; i < Math.Max(1, count); i++) GiveCard(a, ToLong(name), 0, rows); break;
-                case "item": GiveItem(a, ToLong(name), Math.Max(1, count), rows); break;
-                case "character":
-                    if (Eq(name, "exp")) Give(a, new RewardEntry { Kind = "exp", Count = count }, rows);
-                    else AddCount(a, "character", (name ?? string.Empty).ToLowerInvariant(), count, rows);
-                    break;
-                default: AddCount(a, type, name, count, rows); break;
-            }
+            if (Eq(type, "card") || Eq(type, "item") || Eq(type, "character")) Give(a, Typed(type, name, count), rows);
+            else AddCount(a, type, name, count, rows);
         }
 
         // ---------------------------------------------------------------- shops
@@ -958,8 +950,7 @@ namespace GameServerStandIn
         void Cleared(Account a, DungeonRun run, JsonArray rows)
         {
             AddCount(a, "dungeonrecord", run.DungeonID.ToString(), 1, rows);
-            var rift = Eq(run.Type, "Guillria") ? EventOf("GuerillaDungeon", DungeonInfo(run.DungeonID)?.L("LandMarkID").ToString()) : null;
-            if (rift != null) a.EventCounts[Json.Long(rift["Idx"])] = a.EventCounts.GetValueOrDefault(Json.Long(rift["Idx"])) + 1;
+            if (Eq(run.Type, "Guillria") && run.Name > 0) a.EventCounts[run.Name] = a.EventCounts.GetValueOrDefault(run.Name) + 1;   // Name: the run's event
         }
 
         /// <summary> getbattle: the run's fight; a fought monster (a lost fight's HP left) comes with the MaxHP its startbattle gave, which the client keeps (0: the client builds it at full HP). </summary>
@@ -1070,7 +1061,7 @@ namespace GameServerStandIn
                 AddCount(a, "character", "karma", run.Enemies.Sum(e => EnemyStat(e, "Karma")), rows);
                 GiveReward(a, Tables.Find("CT_EnemyGroupInfos", "EnemyGroupID", run.EnemyGroupID)?.L("RewardID") ?? 0, rows);
             }
-            var points = Json.Obj(EventOf("ArenaDungeon")?["Attribute"]);
+            var points = arena ? Json.Obj(EventOf("ArenaDungeon")?["Attribute"]) : null;
             if (stays) run.EnemyHP = q.PL("HP");
             else { run.Enemies = null; run.EnemyHP = run.EnemyMaxHP = 0; if (!arena) run.EnemyMID = 0; }   // a house's fight is over too
             if (cat == 1)
