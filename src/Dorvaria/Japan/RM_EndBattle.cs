@@ -139,15 +139,7 @@ namespace Dorvaria.Japan
 
             // The max HP is the pool as the fight sized the enemy (the arena opponent's deck, or
             // the members), the one the encounter showed.
-            if(_BattleRow.GetMonsterType() == global::Table.Enumerations.MonsterType.AnotherPlayer)
-            {
-                var _Deck = RO_Deck.GetArena(_BattleRow.ID);
-                _BattleRow.MaxHP = _BattleRow.GetPoolHP();
-            }
-            else
-            {
-                _BattleRow.MaxHP = _BattleRow.GetMembersMaxHP();
-            }
+            _BattleRow.MaxHP = _BattleRow.GetPoolHP();
 
             // Cleared before filling, so rows from an earlier battle never stay in the list.
             arenaResultList.Clear();
