@@ -128,14 +128,14 @@ public class BattleData : NetData
         if (false == sslProcess.I.Table.IsLoadTable())
             return;
 
-        foreach (KeyValuePair<DeckSlotNum, MonsterData> pair in Deck_EnemyMonster)
+        foreach (DeckSlotNum key in new List<DeckSlotNum>(Deck_EnemyMonster.Keys))
         {
-            Deck_EnemyMonster[pair.Key] = null;
+            Deck_EnemyMonster[key] = null;
         }
 
-        foreach (KeyValuePair<DeckSlotNum, InventoryData> pair in Deck_EnemyPlayer)
+        foreach (DeckSlotNum key in new List<DeckSlotNum>(Deck_EnemyPlayer.Keys))
         {
-            Deck_EnemyPlayer[pair.Key] = null;
+            Deck_EnemyPlayer[key] = null;
         }
 
         Deck_EnemyMonster.Clear();
