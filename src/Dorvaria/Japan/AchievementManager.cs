@@ -655,7 +655,7 @@ namespace Dorvaria.Japan
             // A row with IsResult false counts as finished regardless of its counts.
             if (!Event.IsResult) Data.State = STATE.Complete;
 
-            else if (Event.CurrentCount == Event.TargetCount) Data.State = STATE.CanReward;
+            else if (Event.CurrentCount.Value >= Event.TargetCount.Value) Data.State = STATE.CanReward;
             else Data.State = STATE.Ing;
         }
 
