@@ -58,7 +58,7 @@ namespace Dorvaria.Japan
                     break;
                 case eCraftBuyType.Fame:
                     {
-                        amount = DB_Character.O.GetCharacterRefMainData().Karma;
+                        amount = DB_Character.O.GetCharacterRefMainData().Fame;
                     }
                     break;
             }
