@@ -255,9 +255,9 @@ namespace Dorvaria.Japan
         /// </summary>
         static void AddLog(LogItem.TYPE Type, object Message)
         {
-            // Everything below, including the file and the console list, only runs when IsEditer
-            // was set in Awake; IsEditer stays false until some Awake has run.
-            if (IsEditer == true)
+            // Everything below, including the file and the console list, runs in player builds,
+            // and in the editor once IsEditer was set in Awake.
+            if (IsEditer == true || Application.isEditor == false)
             {
                 if (Application.platform == RuntimePlatform.IPhonePlayer)
                 {
