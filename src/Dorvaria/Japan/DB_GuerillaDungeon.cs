@@ -63,8 +63,8 @@ namespace Dorvaria.Japan
 		public List<CT_DungeonInfos.Row> GetDungeonInfos()
 		{
 			DB_GuerillaDungeon.Row nRow = GetActiveEvent<DB_GuerillaDungeon.Row>();
-			// Assumes an active event exists; if GetActiveEvent returns null this throws instead
-			// of returning an empty list.
+			// If GetActiveEvent returns null this returns an empty list.
+			if(nRow == null) return new List<CT_DungeonInfos.Row>();
 			return CT_DungeonInfos.I.Finds<CT_DungeonInfos.Row>("LandMarkID", nRow.LandMarkID);
 		}
 		public bool IsRunningTime()
@@ -119,8 +119,9 @@ namespace Dorvaria.Japan
 		public string GetClearCount()
 		{ 
 			DB_GuerillaDungeon.Row nRow = GetActiveEvent<DB_GuerillaDungeon.Row>();
-			// Shows State over TicketCount, for example "2 / 5"; it throws when there is no active
-			// event.
+			// Shows State over TicketCount, for example "2 / 5"; it returns an empty string when
+			// there is no active event.
+			if(nRow == null) return string.Empty;
 			return string.Format("{0} / {1}", nRow.State.Value, nRow.TicketCount.Value);
 		}
 	}
