@@ -252,9 +252,16 @@ namespace Dorvaria.Japan
 					}
 					else
 					{
-						// Other rewards are keyed by their enum value with Add, so a second entry
-						// of the same kind in one mail throws instead of merging.
-						rm.rewardList.Add((int)md.m_RewardType, md);
+						// Other rewards are keyed by their enum value, so a second entry of the
+						// same kind in one mail adds to the first.
+						if (rm.rewardList.ContainsKey((int)md.m_RewardType))
+						{
+							rm.rewardList[(int)md.m_RewardType].m_Value += md.m_Value;
+						}
+						else
+						{
+							rm.rewardList.Add((int)md.m_RewardType, md);
+						}
 					}
 				}
 				return rm;
