@@ -217,11 +217,13 @@ namespace Dorvaria.Japan
                              }, ex =>
                              {
                                  xDebug.Log("에러시의 처리 1");
+                                 sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENTDIALOG);
                                  Debug.LogException(ex);
                              });
                          }, ex =>
                          {
                              xDebug.Log("에러시의 처리 2");
+                             sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENTDIALOG);
                              Debug.LogException(ex);
                          });
         }
