@@ -586,9 +586,8 @@ namespace Dorvaria.Japan {
         public RM_GetCraft SetParams(int Category, int[] SlotIdx = null) {
 			Method.SetInParam("Category", Category);
 			if(Category == CATEGORY.SLOTIDX){
-				// The loop stops at Length-1, so the last slot index is never sent. SlotIdx must
-				// not be null when Category is SLOTIDX.
-				for(int i=0; i<SlotIdx.Length-1;i++){
+				// Every slot index is sent. SlotIdx must not be null when Category is SLOTIDX.
+				for(int i=0; i<SlotIdx.Length;i++){
 					Method.SetInItem(InItemIndex, "SlotIndex", SlotIdx[i]);
 					InItemIndex ++;
 				}
