@@ -470,10 +470,9 @@ namespace Dorvaria.Japan
             if (Leader != Set && Set != null) {
                 if (Leader != null) {
                     // Clears bit 1 on the current leader before setting it on the new deck, so
-                    // only one deck holds the flag. The cleared value is computed from the new
-                    // deck's Type, not the old leader's. For example, a Set.Type of 3 writes 2 to
-                    // the old leader and 3 to the new one.
-                    Instance.SetParams(11, "deck", DeckID, Leader.Idx, (Set.Type & ~1));
+                    // only one deck holds the flag. The cleared value is computed from the old
+                    // leader's own Type. For example, an old Type of 3 writes 2 to the old leader.
+                    Instance.SetParams(11, "deck", DeckID, Leader.Idx, (Leader.Type & ~1));
                 }
                 Instance.SetParams(11, "deck", DeckID, Set.Idx, (Set.Type | 1));
             }
@@ -489,7 +488,7 @@ namespace Dorvaria.Japan
             // change or an unknown deck, the returned instance has no parameters.
             if (Battle != Set && Set != null) {
                 if (Battle != null) {
-                    Instance.SetParams(11, "deck", DeckID, Battle.Idx, (Set.Type & ~1));
+                    Instance.SetParams(11, "deck", DeckID, Battle.Idx, (Battle.Type & ~1));
                 }
                 Instance.SetParams(11, "deck", DeckID, Set.Idx, (Set.Type | 1));
             }
