@@ -18,6 +18,8 @@ namespace Dorvaria.Japan
 	{
 		public static RM_GetGacha I;
 
+		private DateTime requestServerTime;
+
 
 		protected override void Awake()
 		{
@@ -30,10 +32,9 @@ namespace Dorvaria.Japan
 			RM_GetGacha rm = (RM_GetGacha)CreateBaseInstance( null );
 
 			// The previous update time is kept for this request, and the table's time is advanced
-			// to the server time before the response arrives. A failed request therefore still
-			// moves the mark forward.
+			// to the server time of the request once the response succeeds.
 			rm.LastUpdateTime  = DB_Gacha.I.LastUpdateTime;
-			DB_Gacha.I.LastUpdateTime = DB_Result.I.ServerTime;
+			rm.requestServerTime = DB_Result.I.ServerTime;
 
 			// 한 번의 요청으로 복수의 리스트를 서버에게 요청 한다.
 			xRemoteMethod.OutObjectInfo ooi;
@@ -99,6 +100,7 @@ namespace Dorvaria.Japan
 			switch( Method.ResultCode )
 			{
 			case xErrorCode.Succeed :
+				DB_Gacha.I.LastUpdateTime = requestServerTime;
 				break;
 
 			case xErrorCode.AuthenticationFail :
