@@ -23,6 +23,8 @@ namespace Dorvaria.Japan
         public string CallbackUrl = string.Empty;
         public string FinishPageUrl = string.Empty;
 
+        private Action pendingStampUpdate;
+
         protected override void Awake()
         {
             base.Awake();
@@ -58,6 +60,9 @@ namespace Dorvaria.Japan
             DB_CashShop.I.FinishPageUrl = FinishPageUrl;
             DB_CashShop.I.CallbackUrl = CallbackUrl;
 
+            if (pendingStampUpdate != null) pendingStampUpdate();
+            pendingStampUpdate = null;
+
             return true;
         }
 
@@ -82,6 +87,7 @@ namespace Dorvaria.Japan
             method.Method.OutObjects.Add(outobject1);
 
             var outobject2 = new xRemoteMethod.OutObjectInfo();
+            var requestTime = DB_Result.I.ServerTime;
 
             switch (Type)
             {
@@ -89,59 +95,57 @@ namespace Dorvaria.Japan
                     outobject2.Object = DB_CashShop.I.gameObject;
                     outobject2.Component = DB_CashShop.I.GetType().Name;
                     // The request takes the shop's old update time, and the shop's stamp is moved
-                    // to the current server time before any response arrives.
+                    // to the request's server time only once a successful response arrives.
                     method.LastUpdateTime = DB_CashShop.I.LastUpdateTime;
-                    // If the call fails, the shop already looks refreshed and the next request
-                    // sends the newer time.
-                    DB_CashShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_CashShop.I.LastUpdateTime = requestTime;
                     break;
                 case "ItemShop":
                     outobject2.Object = DB_ItemShop.I.gameObject;
                     outobject2.Component = DB_ItemShop.I.GetType().Name;
                     method.LastUpdateTime = DB_ItemShop.I.LastUpdateTime;
-                    DB_ItemShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_ItemShop.I.LastUpdateTime = requestTime;
                     break;
                 case "BoxShop":
                     outobject2.Object = DB_BoxShop.I.gameObject;
                     outobject2.Component = DB_BoxShop.I.GetType().Name;
                     method.LastUpdateTime = DB_BoxShop.I.LastUpdateTime;
-                    DB_BoxShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_BoxShop.I.LastUpdateTime = requestTime;
                     break;
                 case "popshop":
                     outobject2.Object = DB_PopShop.I.gameObject;
                     outobject2.Component = DB_PopShop.I.GetType().Name;
                     method.LastUpdateTime = DB_PopShop.I.LastUpdateTime;
-                    DB_PopShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_PopShop.I.LastUpdateTime = requestTime;
                     break;
                 case "PlusOperShop":
                     outobject2.Object = DB_PlusOperShop.I.gameObject;
                     outobject2.Component = DB_PlusOperShop.I.GetType().Name;
                     method.LastUpdateTime = DB_PlusOperShop.I.LastUpdateTime;
-                    DB_PlusOperShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_PlusOperShop.I.LastUpdateTime = requestTime;
                     break;
                 case "DeckShop":
                     outobject2.Object = DB_DeckShop.I.gameObject;
                     outobject2.Component = DB_DeckShop.I.GetType().Name;
                     method.LastUpdateTime = DB_DeckShop.I.LastUpdateTime;
-                    DB_DeckShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_DeckShop.I.LastUpdateTime = requestTime;
                     break;
                 case "SoulstoneShop":
                     outobject2.Object = DB_SoulstoneShop.I.gameObject;
                     outobject2.Component = DB_SoulstoneShop.I.GetType().Name;
                     method.LastUpdateTime = DB_SoulstoneShop.I.LastUpdateTime;
-                    DB_SoulstoneShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_SoulstoneShop.I.LastUpdateTime = requestTime;
                     break;
                 case "CraftShop":
                     outobject2.Object = DB_CraftShop.I.gameObject;
                     outobject2.Component = DB_CraftShop.I.GetType().Name;
                     method.LastUpdateTime = DB_CraftShop.I.LastUpdateTime;
-                    DB_CraftShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_CraftShop.I.LastUpdateTime = requestTime;
                     break;
                 case "ApShop":
                     outobject2.Object = DB_APShop.I.gameObject;
                     outobject2.Component = DB_APShop.I.GetType().Name;
                     method.LastUpdateTime = DB_APShop.I.LastUpdateTime;
-                    DB_APShop.I.LastUpdateTime = DB_Result.I.ServerTime;
+                    method.pendingStampUpdate = () => DB_APShop.I.LastUpdateTime = requestTime;
                     break;
             }
 
