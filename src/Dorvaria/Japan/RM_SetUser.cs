@@ -119,9 +119,10 @@ namespace Dorvaria.Japan
             switch (Method.ResultCode)
             {
                 case 0: //OpLogged: Okj된 결과 이므로 성공입니다.
-                    // The indexer is assumed to return a row for this MID; a missing row would
-                    // fail here.
+                    // Starts from the row for this MID, or from a blank row when none is loaded yet.
                     var user = DB_User.I[DB_Account.I.MID];
+                    if (user == null)
+                        user = new DB_User.Row();
                     user.NickName = Name;
                     user.Attribute = Attribute;
                     DB_User.I.SetValue(DB_Account.I.MID, user);
