@@ -81,10 +81,9 @@ namespace Dorvaria.Japan
 				// Timed items end Count seconds after the slot's Modified time.
 				ItemData.TimeRemaining = this.Modified.AddSeconds(item.Count);
 			}else{
-				ItemData.ItemCount = 0;
+				ItemData.ItemCount = (int)item.Count;
 				ItemData.TimeRemaining = DateTime.MinValue;
 			}
-			ItemData.ItemCount = (int)item.Count;
 			ItemData.SlotNum = int.Parse(this.SlotIndex);
 			return ItemData;
 		}
