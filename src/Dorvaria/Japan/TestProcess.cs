@@ -457,8 +457,8 @@ namespace Dorvaria.Japan
         {
             다음순번++;
             var      a     = S(s);
-            다음순번_성공  = xConvert.ToInt32(a[0], 다음순번);
-            다음순번_실패  = xConvert.ToInt32(a[1], 다음순번);
+            다음순번_성공  = xConvert.ToInt32(a[0], 0);
+            다음순번_실패  = xConvert.ToInt32(a[1], 0);
         }
 
         /// <summary>
