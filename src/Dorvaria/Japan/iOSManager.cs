@@ -69,9 +69,9 @@ namespace Dorvaria.Japan
 			_guid = guid;
 			_receiveType = receiveType;
 			if (callBack != null) _callback = callBack;
-			// Passing an empty ID runs the receive path immediately, so on the first call the
-			// switch for the chosen receive type fires with "" as the ID.
-			ReceiveGameCenterID("");
+			// The native side answers through ReceiveGameCenterID, which runs the switch for the
+			// chosen receive type with the received ID.
+			InitGameCenter();
 		}
 
 		public void ReceiveGameCenterID(string strID)
