@@ -89,7 +89,12 @@ public class LocalRecordUtil
 
     public int LoadInt(string _key)
     {
-        return Int32.Parse(Load(_key));
+        string value = Load(_key);
+        if (value == null)
+        {
+            return 0;
+        }
+        return Int32.Parse(value);
     }
 
     public void RecordEnd()
