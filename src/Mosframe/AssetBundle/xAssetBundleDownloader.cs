@@ -259,14 +259,16 @@ namespace Mosframe.AssetBundle
                 error = www.error;
             }
 
-            // A failed bundle is retried after one second on a fresh coroutine with the same info,
-            // and this does not touch failCount.
+            // A failed bundle is counted through OnFailed after one second and requeued while under
+            // the limit, and this worker moves on to the next queued item.
             if (error != null)
             {
                 Warning(string.Format("www.error : ( {0} : {1} ) => {2}", url, downloadName, error));
                 yield return new WaitForSeconds(1f);
 
-                StartCoroutine(DoDownload( index, downloadInfo));
+                OnFailed(downloadInfo);
+                if (downloadQueue.Count > 0)
+                    StartCoroutine(DoDownload( index, this.downloadQueue.Dequeue()));
                 yield break;
             }
 
