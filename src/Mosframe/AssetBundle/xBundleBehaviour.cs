@@ -121,7 +121,8 @@ namespace Mosframe.AssetBundle
 							break;
 						case "Texture":
 							{
-								Material mtrl = info.target.GetComponent<Material>();
+								Renderer targetRenderer = info.target.GetComponent<Renderer>();
+								Material mtrl = targetRenderer != null ? targetRenderer.sharedMaterial : null;
 								if (mtrl != null)
 								{
 									Texture tex = GetBundleAsset<Texture>(info.pathType, info.name);
