@@ -153,6 +153,7 @@ namespace Mosframe.AssetBundle
 			if (this.error != null)
 			{
 				xDebug.LogError(this.error);
+				this.isDone = true;
 				return false;
 			}
 			// True only while the bundle is not yet available; a loaded asset or an error both
