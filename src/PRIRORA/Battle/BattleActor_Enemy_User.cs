@@ -534,7 +534,7 @@ namespace PRIRORA.Battle
             this.Hp = BattleCalculator.GetBattleTotalHp(this);
             this.Atk = BattleCalculator.GetBattleTotalATK(this);
             
-            // Passing null means GetTitleBuff and GetTrophyBuff read from a null data object.
+            // Passing null leaves out the title and trophy bonuses.
             CorrectAttrByArtifactAndFriendAndTrophyAndTitleAndCharm(null);
 
             // 기본 능력치 기록
@@ -678,6 +678,7 @@ namespace PRIRORA.Battle
         protected Dictionary<BuffType, float> GetTitleBuff( BattleData data )
         {
             Dictionary<BuffType, float> buffDic = GetNewBuffDic();
+            if (data == null) return buffDic;
 
             // Title values are added as given, with no scaling.
             this.AddBuffToDic(BuffType.ADD_HP_RATE,   (float)data.PVP_AddTitleHPFloat, ref buffDic );
@@ -695,6 +696,7 @@ namespace PRIRORA.Battle
         protected Dictionary<BuffType, float> GetTrophyBuff(BattleData data)
         {
             Dictionary<BuffType, float> buffDic = GetNewBuffDic();
+            if (data == null) return buffDic;
 
             this.AddBuffToDic(BuffType.ADD_HP_RATE, (float)data.PVP_AddTrophyHPFloat, ref buffDic);
             this.AddBuffToDic(BuffType.ADD_ATK_RATE, (float)data.PVP_AddTrophyATKFloat, ref buffDic);
