@@ -717,9 +717,10 @@ namespace SSL.Battle
 		{
 			List<BattleCard> cards = new List<BattleCard> ();
 
-			// If there is no elemental card, this adds null, and SelectCardForCasting reads
+			// The elemental card is added only when one exists, since SelectCardForCasting reads
 			// Skill_01 from every entry it is given.
-			cards.Add (GetElementalCard ());
+			BattleCard elementalCard = GetElementalCard ();
+			if (elementalCard != null) { cards.Add (elementalCard); }
 			cards.AddRange (supportCards);
 
 			return SelectCardForCasting (cards);
@@ -1058,9 +1059,8 @@ namespace SSL.Battle
 		{
 			for(int i = 0; i < list.Count; i++)
 			{
-				// The refList.Count < 1 check means only the first matched card is kept. A second
-				// slot then finds nothing, fails its match, and the link breaks.
-				if(list[i].CardInfo != null && idx == list[i].CardInfo.CardID && refList.Count < 1)
+				// A card already in refList is skipped, so each slot keeps its own matched card.
+				if(list[i].CardInfo != null && idx == list[i].CardInfo.CardID && !refList.Contains(list[i]))
 				{
 					refList.Add(list[i]);
 					return true;
@@ -1184,10 +1184,9 @@ namespace SSL.Battle
 			}
 		}
 		/// <summary>
-		/// The bonuses are passed in flat-then-rate order here, while the other stats pass rate
-		/// then flat.
+		/// The bonuses are passed in rate-then-flat order, like the other stats.
 		/// </summary>
-		public float GetPvpRate(float pvr) { return BattleCalculator.GetActorAttr(pvr, AddPvr, AddPvrRate); }
+		public float GetPvpRate(float pvr) { return BattleCalculator.GetActorAttr(pvr, AddPvrRate, AddPvr); }
 		public int GetDamageReduce() { return CurDr; }
 		public float GetRes() { return CurRes; }
 		#endregion
