@@ -193,7 +193,7 @@ namespace SSL.Battle
 			if(!IsPass && IsAbsorb)
 			{
 				damage *= AbsorbRate;
-				battleManager.Player.Heal(((int)damage));
+				Heal(((int)damage));
 
 				string colors = "FFFF00";
 				string msg = string.Format("[{0}]{1}[-]", colors, (int)damage);
