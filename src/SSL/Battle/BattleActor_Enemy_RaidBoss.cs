@@ -74,7 +74,7 @@ namespace SSL.Battle
                 // is kept, so a running pattern is not restarted at turn one. Otherwise the queue
                 // is cleared first, because SetPatternQueue does nothing while the queue still
                 // holds entries.
-                if (patternR != null && patternR.PatternID == info.PatternID)
+                if (patternR != null && info != null && patternR.PatternID == info.PatternID)
                     return;
 
                 patternR = info;
@@ -350,7 +350,7 @@ namespace SSL.Battle
             if (!this.IsPass && this.IsAbsorb)
             {
                 damage *= this.AbsorbRate;
-                this.battleManager.Player.Heal((int)damage);
+                this.Heal((int)damage);
                 
                 var color = "FFFF00";
                 var value = string.Format("[{0}]{1}[-]", color, (int)damage);
