@@ -15,10 +15,10 @@ public class SpriteScrollingUV : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs only while gizmos are drawn, so the offset advances per editor repaint, scaled by the
+	/// Runs once per frame, so the offset advances each frame, scaled by the
 	/// frame delta time.
 	/// </summary>
-	void OnDrawGizmos()
+	void LateUpdate()
 	{
 		if( sprite != null )
 		{
