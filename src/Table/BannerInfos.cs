@@ -53,8 +53,7 @@ namespace Table
 
             for (int i = 0; i < rows.Count; i++)
             {
-                // Each Record is built per row but not added to dataset here, so this path leaves
-                // dataset as it was.
+                // Each Record is built per row and added to dataset.
                 Record value = new Record();
                 value.BannerID = yGameUtils.I.ConvertToInt(mosTable.GetValue(rows[i], cols[0]));
                 value.Location = (Enumerations.Location)yGameUtils.I.ConvertToInt(mosTable.GetValue(rows[i], cols[1]));
@@ -63,6 +62,7 @@ namespace Table
                 value.Value01 = mosTable.GetValue(rows[i], cols[4]);
                 value.Value02 = mosTable.GetValue(rows[i], cols[5]);
                 value.Image = mosTable.GetValue(rows[i], cols[6]);
+                dataset.Add(value);
             }
 
             // The table object is destroyed once read, so the same xUnityTable cannot be built
