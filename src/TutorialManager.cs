@@ -177,9 +177,7 @@ public class sslTutorialManager : sslManager
             return null;
         }
         
-        // If the Scenario table exists, this block always returns, so Layout tutorials are never
-        // searched; BuildTable always creates all three tables, so the Layout loop below is
-        // reached only if BuildTable never ran.
+        // Scenario tutorials are searched first; if none matches, Layout tutorials are searched.
         if (Tutorials.ContainsKey(eTutType.Scenario))
         {
             TutorialProgress founded = null;
@@ -199,7 +197,10 @@ public class sslTutorialManager : sslManager
                 }
             }           
             
-            return founded;
+            if (founded != null)
+            {
+                return founded;
+            }
         }
 
         if (Tutorials.ContainsKey(eTutType.Layout))
