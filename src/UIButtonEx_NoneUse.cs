@@ -118,7 +118,7 @@ public class UIButtonEx_NoneUse : UIWidgetContainer
 						// Swaps Target for clickTarget and delays onClick until clickDuration runs
 						// out in Update. clickTarget must be set.
 						clickCalcDuring = clickDuration;
-						Target.gameObject.SetActive(false);
+						if ( Target != this.gameObject ) Target.gameObject.SetActive(false);
 						clickTarget.gameObject.SetActive(true);
 					}
 					else 
