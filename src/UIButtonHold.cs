@@ -96,7 +96,7 @@ public class UIButtonHold : UIWidgetContainer
 			else
 			{
 				float sum = ( Input.mousePosition - holdPos ).magnitude;
-				if (  sum < 10f )
+				if (  sum < 10f || termClickActive )
 				{
 					if (termClickEnable && termClickActive)
 					{
