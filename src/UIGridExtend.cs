@@ -129,7 +129,7 @@ public class UIGridExtend : UIGrid {
 			t = t2;
 		}
 
-		scrollView.RestrictWithinBounds( true );
+		if( scrollView != null ) scrollView.RestrictWithinBounds( true );
 		Reposition();
 		panel.Refresh();
 		panel.widgetsAreStatic = widgetsAreStatic;
@@ -192,7 +192,7 @@ public class UIGridExtend : UIGrid {
 			}
 			cursor = i;
 		} else {
-			int i = ( int )( ( panel.clipOffset.y + cellHeight / 2 ) / cellHeight );
+			int i = ( int )( ( -panel.clipOffset.y + cellHeight / 2 ) / cellHeight );
 			if( i < 0 || i >= Count ) {
 				i = Count <= 0 ? -1 : 0;
 			}
