@@ -59,6 +59,7 @@ public class UIScrollList : MonoBehaviour {
 	public int fakeCursorIndex;
 	List<GameObject> fake_head = new List<GameObject>();
 	List<GameObject> fake_tail = new List<GameObject>();
+	Coroutine fakeItemCreateRoutine;
 
 	public int targetCursor;
 
@@ -155,7 +156,7 @@ public class UIScrollList : MonoBehaviour {
 	}
 
 	void CallDragFinished() {
-		centerOnChild.Recenter();
+		if( centerOnChild != null ) centerOnChild.Recenter();
 	}
 
 	void CallScrollBarChange() {
@@ -248,7 +249,8 @@ public class UIScrollList : MonoBehaviour {
 		if( Application.isPlaying ) {
 			// In play mode, rebuilding fakes spreads destroys across physics steps, so the grid is
 			// repositioned some frames later.
-			StartCoroutine( FakeItemCreateIE( index ) );
+			if( fakeItemCreateRoutine != null ) StopCoroutine( fakeItemCreateRoutine );
+			fakeItemCreateRoutine = StartCoroutine( FakeItemCreateIE( index ) );
 		} else {
 			SetViewPosition( Vector3.zero );
 			grid.Reposition();
