@@ -60,9 +60,9 @@ public class ctrlAchieveInfoItem : sslControlUnit
         if (_dataInfo.Info.RewardID == 0)
         {
             bool Requesting = true;
-            // The event ID is the achievement ID with 100000000 removed. If the request never
-            // succeeds, Requesting stays true and this loop never ends.
-            RM.GetEventInfo(_dataInfo.Info.AchievementID - 100000000).RequestSuccess((rm) => {
+            // The event ID is the achievement ID with 100000000 removed. The loop ends once a
+            // reply arrives, whether or not it succeeded.
+            RM.GetEventInfo(_dataInfo.Info.AchievementID - 100000000).Request((rm) => {
                 Requesting = false;
             });
             while (Requesting)
