@@ -33,17 +33,21 @@ public class ctrlAdultEvent : MonoBehaviour
         Vector3 pos = new Vector3(Input.touches[id].position.x, Input.touches[id].position.y, -_cam.transform.position.z);
         _trans.position = _cam.ScreenToWorldPoint(pos);
 
-        // The loop never ends, and the object is disabled once the first particle system checked
-        // is no longer alive.
+        // The loop never ends, and the object is disabled once no particle system is alive.
         while (true)
         {
+            bool alive = false;
             for (int i = 0; i < _particles.Length; ++i)
             {
                 if (_particles[i].IsAlive())
+                {
+                    alive = true;
                     break;
-
-                gameObject.SetActive(false);
+                }
             }
+
+            if (!alive)
+                gameObject.SetActive(false);
 
             yield return new WaitForFixedUpdate();
         }
