@@ -86,6 +86,8 @@ public class ctrlBattleList_Item : sslControlUnit
         // hide both the time label and its static caption.
         if (_battleData.IsDisappear)
         {
+            inputTime.gameObject.SetActive(true);
+            staticTime.gameObject.SetActive(true);
             TimeSpan timeDisappear;
 
             // 사라짐 설정
