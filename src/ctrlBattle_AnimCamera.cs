@@ -384,10 +384,9 @@ public class ctrlBattle_AnimCamera : sslControlUnit
 		{
 			return Vector3.zero;
 		}
-		// Feeds viewport coordinates (0..1) straight into ScreenToWorldPoint as if they were
-		// pixels.
+		// Converts viewport coordinates (0..1) back to a world point with the same camera.
 		Vector3 a = camera3D.WorldToViewportPoint(pos2D.transform.position);
-		Vector3 b = camera3D.ScreenToWorldPoint(a);
+		Vector3 b = camera3D.ViewportToWorldPoint(a);
 		return b;
 	}
 
