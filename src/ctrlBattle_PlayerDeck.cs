@@ -391,7 +391,10 @@ public class ctrlBattle_PlayerDeck : sslControlUnit
             StartCoroutine(thumbnail.Active_CardSizePingPong());
 
         //Action Finish까지 기다림
-        yield return new WaitForSeconds(mainThumbnails[0].ActionScaleDuring * 2.0f);
+        if (mainThumbnails.Count > 0)
+            yield return new WaitForSeconds(mainThumbnails[0].ActionScaleDuring * 2.0f);
+        else if (supportThumbnails.Count > 0)
+            yield return new WaitForSeconds(supportThumbnails[0].ActionScaleDuring * 2.0f);
 
         //AssistSlot이 제어
         if (selectThumbnail != null) {
@@ -487,7 +490,10 @@ public class ctrlBattle_PlayerDeck : sslControlUnit
             StartCoroutine(thumbnail.Active_CardSizePingPong());
 
         //Action Finish까지 기다림
-        yield return new WaitForSeconds(mainThumbnails[0].ActionScaleDuring * 2.0f);
+        if (mainThumbnails.Count > 0)
+            yield return new WaitForSeconds(mainThumbnails[0].ActionScaleDuring * 2.0f);
+        else if (supportThumbnails.Count > 0)
+            yield return new WaitForSeconds(supportThumbnails[0].ActionScaleDuring * 2.0f);
 
         //AssistSlot이 제어
         if (selectThumbnail != null) {
