@@ -354,7 +354,7 @@ public class ctrlBattle_Splash : sslControlUnit
 			CutEffectName = prefEffectCutSkillEnemy;
 		
 		// 2. カットイン開始
-		yield return StartCoroutine(LoadBundle(ePathT.Matinee, prefMatineeSeasonCut));
+		yield return StartCoroutine(LoadBundle(ePathT.Matinee, CutEffectName));
 		// 背景出現マテチネ
 		GameObject prefEffect = GetBundleAsset<GameObject>(ePathT.Matinee, CutEffectName);
 		if(null != prefEffect)
