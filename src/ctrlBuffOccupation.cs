@@ -154,6 +154,7 @@ public class ctrlBuffOccupation : sslControlUnit
 				var buffInfo = CT_ItemBuffInfos.I[itemInfo.ItemBuffID];				
 				if(buffInfo == null || string.IsNullOrEmpty(buffInfo.IconName)) continue;
 			
+				if(posBuff.Length <= buffIconList.Count) break;
 				buffInconObject buff = new buffInconObject();
 				buff.iconName = buffInfo.IconName;
 			
