@@ -87,6 +87,7 @@ public class ctrlCameraCardRT : sslControlUnit
 		MonsterData monsterData = null;
 		
 		parent.GetCardRT().gameObject.SetActive(true);
+		RenderTexture cardTarget = cam.targetTexture;
 		foreach(sysBattleParty party in cardList)
 		{
 			userData = party.data as InventoryData;
@@ -105,10 +106,10 @@ public class ctrlCameraCardRT : sslControlUnit
 			// Waits for the card setup to reach the screen before forcing a render, then waits
 			// again so the frame completes.
 			yield return new WaitForEndOfFrame();
+			cam.targetTexture = cardTarget;
 			cam.Render();
 			yield return new WaitForEndOfFrame();
-			// Clears the target after the first card, so the remaining Render calls have no render
-			// texture unless one is set again elsewhere.
+			// Clears the target after each card; it is set again before the next render.
 			cam.targetTexture = null;
 		}
 		
