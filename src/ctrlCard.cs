@@ -586,6 +586,7 @@ public class ctrlCard : sslControlUnit {
 			
 			if (isSame)
 			{
+				this.currentCard = card;
 				this.isComplete = true;
 				
 				///////////////////////////////////////////////////////////////////////////////////////
@@ -617,14 +618,14 @@ public class ctrlCard : sslControlUnit {
 		if( null != this.btnRecharge )
 			this.btnRecharge.SetActive( false );
 
-		if( null != this.currentCard )
-		if( null != this.currentCard.Data)
+		this.isLimitedCard = false;
+		if( null != card.Data)
 		{
-			this.isLimitedCard = SSLUtil.IsTimeLimitCard(this.currentCard.Data);
+			this.isLimitedCard = SSLUtil.IsTimeLimitCard(card.Data);
 			
 			if( null != this.layerExpired && this.isLimitedCard )
 			{
-				bool isExp = SSLUtil.IsExpiredCard(currentCard.Data);
+				bool isExp = SSLUtil.IsExpiredCard(card.Data);
 				this.layerExpired.SetActive( isExp );
 				
 				///////////////////////////
@@ -632,11 +633,11 @@ public class ctrlCard : sslControlUnit {
 				if( null != this.btnRecharge )
 				{
 					bool activateBtnRecharge = false;
-					var cardInfosR = Japan.CT_CardInfos.I[this.currentCard.Data.CardID];
-					if (SSLUtil.IsTimeLimitCard(this.currentCard.Data) && cardInfosR.DurationType == Table.Enumerations.DurationType.StackDuration)
+					var cardInfosR = Japan.CT_CardInfos.I[card.Data.CardID];
+					if (SSLUtil.IsTimeLimitCard(card.Data) && cardInfosR.DurationType == Table.Enumerations.DurationType.StackDuration)
 					{
-						var cardDurationInfosR = sslProcess.I.Table.dicCardDurationInfos.Get(this.currentCard.Data.CardID);
-						if ( cardDurationInfosR != null && this.currentCard.Data.ExtendCount + 1 <= cardDurationInfosR.ExtendLimitCount)
+						var cardDurationInfosR = sslProcess.I.Table.dicCardDurationInfos.Get(card.Data.CardID);
+						if ( cardDurationInfosR != null && card.Data.ExtendCount + 1 <= cardDurationInfosR.ExtendLimitCount)
 						{
 							activateBtnRecharge = true;
 						}
@@ -657,6 +658,7 @@ public class ctrlCard : sslControlUnit {
 			this.Display( CardDisplay.Invaild );
 			///////////////////////////////////////////////////////////////////////////////////////
 			
+			this.isComplete = true;
 			yield break;
 		}
 		#endregion
@@ -670,6 +672,7 @@ public class ctrlCard : sslControlUnit {
 			// Show Card
 			this.Display( CardDisplay.Invaild );			
 			///////////////////////////////////////////////////////////////////////////////////////
+			this.isComplete = true;
 			yield break;
 		}
 		#endregion // Check Valid CardID
