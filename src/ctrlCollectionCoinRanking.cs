@@ -57,6 +57,8 @@ public class ctrlCollectionCoinRanking : sslControlUnit
 				break;
 			default:
 				spr_Rank.gameObject.SetActive(false);
+				goRanking.SetActive(true);
+				lbl_Ranking.gameObject.SetActive(true);
 				lbl_Ranking.text = string.Format("{0} {1}", RankInfo.Rank, Localization.Get("PE0052"));
 				break;
 		}
