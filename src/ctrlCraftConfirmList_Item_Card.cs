@@ -99,8 +99,8 @@ public class ctrlCraftConfirmList_Item_Card : ctrlCraftConfirmList_Item
 
     // 등급
     int grade = UnityEngine.Mathf.Min(gradeIcons.Length, (int)cardInfo.Grade);
-    for (int i = 0; i < grade; i++) {
-      gradeIcons[i].gameObject.SetActive(true);
+    for (int i = 0; i < gradeIcons.Length; i++) {
+      gradeIcons[i].gameObject.SetActive(i < grade);
     }
 
     // 랭크
