@@ -39,8 +39,8 @@ public class ctrlCraftList_Item_Card : sslControlUnit
 	//----------------------------------------------------------------------------------------------------------
 	private void SetResultCardUI( CT_CardInfos.Row card )
 	{
-		lblName.text = resultCardR.Name;
-		lblDesc.text = resultCardR.Description;
+		lblName.text = card.Name;
+		lblDesc.text = card.Description;
 	}
 	//----------------------------------------------------------------------------------------------------------
 	//	date	:	2016.02.15
