@@ -65,14 +65,14 @@ public class ctrlDailyDungeonBanner : sslControlUnit
         }
 
         DB_WeekDailyDungeon.Row Event = null;
-        // Polls every 0.2 seconds until an active weekday dungeon event exists; with none, this
-        // coroutine never finishes.
+        // Reads the active weekday dungeon event; with none, the banner is closed.
         while (Event == null)
         {
             Event = DB_WeekDailyDungeon.I.GetActiveEvent<DB_WeekDailyDungeon.Row>();
             if (Event == null) {
                 xDebug.Log(xUnityTag.FontColor("[요일던전 이벤트가 없음:" + worldTarget + "]", "#ff0000ff"));
-                yield return new WaitForSeconds(0.2f);
+                SetClosed();
+                yield break;
             }
         }
 
