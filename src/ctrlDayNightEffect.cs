@@ -26,6 +26,7 @@ public class ctrlDayNightEffect : sslControlUnit
     public override IEnumerator Release()
     {
         yield return StartCoroutine(ClearDayNightEffect());
+        currEffectType = 0;
         yield return StartCoroutine(base.Release());
     }
 
