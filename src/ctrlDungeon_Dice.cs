@@ -344,6 +344,7 @@ public class ctrlDungeon_Dice : sslControlUnit
 		var Battle = Japan.DB_Battle.GetBattle();
 
 		//Enemyデータを取得
+		monsterCardR = null;
 		if (Battle.Type == "PVE" || Battle.Type == "PVEBOSS")
 		{
 			var Enemy = Japan.DB_Battle.GetLeader();
@@ -380,8 +381,7 @@ public class ctrlDungeon_Dice : sslControlUnit
 			{	//通常戦闘
 				yield return StartCoroutine(EncounterEvent(false));
 
-				// For PVP, monsterCardR can still hold the card from an earlier event, and that
-				// card's image is then shown.
+				// For PVP, monsterCardR is null, so no monster image is set.
 				if (monsterCardR != null)
 				{
 					yield return StartCoroutine(LoadBundle(SSL.ePathT.CardPng, monsterCardR.EncounterImage));
