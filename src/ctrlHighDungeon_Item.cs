@@ -167,12 +167,12 @@ public class ctrlHighDungeon_Item : sslControlUnit
         if (dungeonInfoR.PreviousDC == 0)
             return true;
 
-        // Otherwise both this dungeon and the previous one must appear in the clear archive; a
-        // missing row for either locks it.
+        // Otherwise a dungeon already in the clear archive stays open; else the previous one must
+        // appear there, and a missing row for it locks this one.
         DB_ClearDungeonArchive.Row rowO = DB_ClearDungeonArchive.I.Find<DB_ClearDungeonArchive.Row>("DungeonID", dungeonInfoR.DungeonID);
 
-        if (null == rowO)
-            return false;
+        if (null != rowO)
+            return true;
 
         DB_ClearDungeonArchive.Row rowP = DB_ClearDungeonArchive.I.Find<DB_ClearDungeonArchive.Row>("DungeonID", dungeonInfoR.PreviousDC);
 
