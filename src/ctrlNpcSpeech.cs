@@ -105,6 +105,7 @@ public class ctrlNpcSpeech : sslControlUnit
 				twAlpha.enabled	= true;
 				twAlpha.from	= 0;
 				twAlpha.to		= 1;
+				twAlpha.delay	= 0f;
 				// The fade-in time is fixed at 0.5 seconds, ignoring twDuration.
 				twAlpha.duration = 0.5f;
 				twAlpha.ResetToBeginning();
@@ -141,6 +142,7 @@ public class ctrlNpcSpeech : sslControlUnit
 				twAlpha.enabled	= true;
 				twAlpha.from	= 0;
 				twAlpha.to		= 1;
+				twAlpha.delay	= 0f;
 				twAlpha.duration = 0.5f;
 				twAlpha.ResetToBeginning();
 			}
