@@ -26,8 +26,8 @@ public class ctrlNumber : sslControlUnit
 	UIAtlas				atlas;
 
 	/// <summary>
-	/// Starts at 0, so InitNumber 0 matches it and the setter skips drawing. All sprites then stay
-	/// hidden after Init.
+	/// Starts at 0. Init draws InitNumber directly, so a starting match with InitNumber does not
+	/// leave the sprites hidden.
 	/// </summary>
 	int inputNumber = 0;
 	public int InputNumber
@@ -162,7 +162,9 @@ public class ctrlNumber : sslControlUnit
 			CreateSprite( i );
 		}
 		this.isValid = true;
-		InputNumber = InitNumber;
+		SetNumber(InitNumber);
+		ResetPosition(InitNumber);
+		inputNumber = InitNumber;
 	}
 	
 	// Update is called once per frame
