@@ -196,15 +196,16 @@ public class ctrlOutpostBossInfo : sslControlUnit
 	}
 
 	/// <summary>
-	/// Only activates and fills a slot; a slot shown by an earlier boss is never hidden again here.
+	/// Activates and fills a slot when the skill row exists; otherwise hides the slot.
 	/// </summary>
 	private void SetSkillInfo( int skillID, int index )
 	{
 		var skillR	= Dorvaria.Japan.CT_SkillInfos.I[ skillID ];
 
+		_skillInfos[ index ].Root.SetActive( skillR != null );
+
 		if ( skillR != null )
 		{
-			_skillInfos[ index ].Root.SetActive( true );
 			_skillInfos[ index ].Name.text	= skillR.Name;
 			_skillInfos[ index ].Desc.text	= Dorvaria.Japan.CT_SkillDescription.I.GetSkillDescription( skillR );
 		}
