@@ -65,9 +65,12 @@ public class ctrlPlayerStatusKi : sslControlUnit
 
 	public override IEnumerator Release()
 	{
-		// Release assumes InitializeAsync has already created the effect. Destroying it here also
+		// Release destroys the effect when InitializeAsync has created it. Destroying it here also
 		// drops the reference that UpdateKiBead checks.
-		UnityEngine.Object.Destroy(_kiStatus.gameObject);
+		if (null != _kiStatus)
+		{
+			UnityEngine.Object.Destroy(_kiStatus.gameObject);
+		}
 		_kiStatus = null;
 		yield return StartCoroutine(base.Release());
 	}
