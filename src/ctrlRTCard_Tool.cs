@@ -138,6 +138,18 @@ public class ctrlRTCard_Tool : sslControlUnit {
 
 		string resourcePath = cardPath.Replace( "\\", "/" );
 
+		wwwLoader = new WWW( resourcePath );
+		yield return wwwLoader;
+
+		if( string.IsNullOrEmpty( wwwLoader.error ) == true )
+		{
+			wwwLoader.LoadImageIntoTexture( texture );
+			_cardTextureImage.mainTexture = texture;
+		}
+
+		wwwLoader.Dispose();
+		wwwLoader = null;
+
 		//-----------------------------------------------------------------
 
 		switch( cardInfoR.Grade.Value )
@@ -290,6 +302,10 @@ public class ctrlRTCard_Tool : sslControlUnit {
 
 	void OnDestroy()
 	{
+		if( texture != null )
+		{
+			Destroy( texture );
+		}
 		texture = null;
 
 		DataReset();
