@@ -162,6 +162,10 @@ public class ctrlRTThumbnail_Tool : sslControlUnit {
 
 	void OnDestroy()
 	{
+		if( texture != null )
+		{
+			Destroy( texture );
+		}
 		texture = null;
 
 		DataReset();
