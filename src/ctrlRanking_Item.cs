@@ -113,6 +113,7 @@ public class ctrlRanking_Item : sslControlUnit
 		if( 1 <= viewRanker && (int)eRankingMedalType.Max >= viewRanker )
 		{
 			inputIcon_Medal.gameObject.SetActive( true );
+			inputIcon_Medal.spriteName = medalIconNames[viewRanker - 1];
 			sprback.spriteName = bgImageNames[viewRanker - 1];
 		}
 		else
@@ -150,10 +151,9 @@ public class ctrlRanking_Item : sslControlUnit
         // Outpost rows show no win/loss record, so both values and their captions are hidden.
         inputLose.text =  string.Format( "-" );
         inputLose.gameObject.SetActive( false );
-        // Split() yields a string array that binds as the single {0} argument, so the whole
-        // nickname is not what gets printed; then the long vowel mark is swapped for a vertical
+        // The whole nickname is printed; then the long vowel mark is swapped for a vertical
         // stroke glyph.
-        inputNick.text = string.Format( "{0:N0}", data.NickName.Split() ).Replace( 'ー', '丨' );
+        inputNick.text = string.Format( "{0:N0}", data.NickName ).Replace( 'ー', '丨' );
         inputScroe.text = string.Format( "{0:N0}", data.Fame);
         inputWin.text = string.Format( "-"  );
         inputWin.gameObject.SetActive( false );
@@ -212,7 +212,7 @@ public class ctrlRanking_Item : sslControlUnit
 		}
 
 		inputLose.text = string.Format("{0:N0}", data.Lose );
-        inputNick.text = string.Format( "{0:N0}", data.NickName.Split() ).Replace( 'ー', '丨' );
+        inputNick.text = string.Format( "{0:N0}", data.NickName ).Replace( 'ー', '丨' );
 		inpuRank.text = string.Format( Localization.Get("ctrlRanking_Item1"), data.Rank );
 		inputScroe.text = string.Format("{0:N0}", data.Fame);
 		inputWin.text = string.Format("{0:N0}", data.Win );
@@ -250,7 +250,7 @@ public class ctrlRanking_Item : sslControlUnit
         inputIcon_Medal.gameObject.SetActive( false );
 
 		inputLose.text = string.Format("{0:N0}", data.Lose );
-        inputNick.text = string.Format( "{0:N0}", data.NickName.Split() ).Replace( 'ー', '丨' );
+        inputNick.text = string.Format( "{0:N0}", data.NickName ).Replace( 'ー', '丨' );
 		// A zero rank is shown as a dash instead of the number.
 		inpuRank.text = string.Format( Localization.Get("ctrlRanking_Item2"), data.Rank != 0 ? data.Rank.ToString() : "- " );
 		inputScroe.text = string.Format("{0:N0}", data.Fame);
@@ -266,14 +266,14 @@ public class ctrlRanking_Item : sslControlUnit
 		if( bSelected )
 		{
 			sprback.spriteName = bgImageNames[(int)eRankingBGImageType.BGIT_Selected];
-			// Tint of (0, 125/255, 1): blue. Deselecting restores the sprite but leaves this tint
-			// in place.
+			// Tint of (0, 125/255, 1): blue. Deselecting restores the sprite and clears this tint.
 			Color color = new Color(0, 125 / 255.0f, 1, 1);
 			sprback.color = color;
 		}
 		else
 		{
 			sprback.spriteName = bgImageNames[(int)eRankingBGImageType.BGIT_Normal];
+			sprback.color = Color.white;
 		}
 	}
 
