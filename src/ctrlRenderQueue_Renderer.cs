@@ -69,4 +69,17 @@ public class ctrlRenderQueue_Renderer : ctrlRenderQueue
 			}
 		}
 	}
+
+	void OnDestroy()
+	{
+		if ( _renderers == null || _lastQueue == 0 ) {
+			return;
+		}
+
+		foreach ( Renderer renderer in _renderers ) {
+			if ( renderer != null ) {
+				Destroy( renderer.material );
+			}
+		}
+	}
 }
