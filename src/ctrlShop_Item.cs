@@ -269,7 +269,9 @@ public class ctrlShop_Item : sslControlUnit
         // 개인 보유중인 아이템 갯수 확인
         CT_ItemInfos.Row giftInfoR = CT_ItemInfos.I[_productID];
 
-        int amount = RO_Item.GetItemCount((int)giftInfoR.ItemlID);
+        int amount = 0;
+        if (giftInfoR.MaterialType == Table.Enumerations.MaterialType.Charm) { amount = RO_Item.GetCharmItemCount((int)giftInfoR.ItemlID); }
+        else { amount = RO_Item.GetItemCount((int)giftInfoR.ItemlID); }
         input_Count.text = string.Format("{0:N0}", amount);
     }
 
