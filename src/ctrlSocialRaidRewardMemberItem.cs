@@ -68,6 +68,7 @@ public class ctrlSocialRaidRewardMemberItem : sslControlUnit
                 bgNormal.SetActive(false);
             }
 
+            bgSelect.SetActive(false);
             UISprite bgSprite = bgPoint.GetComponent<UISprite>();
             bgSprite.alpha = 0;
         }
