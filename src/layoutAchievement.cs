@@ -379,14 +379,15 @@ public class layoutAchievement : sslLayoutUnit
 			log_v.Add(log);
 		}
 
-		// With no clear log this method returns without touching _questList or the panel, so the
-		// Quest tab keeps whatever list the panel last showed.
-		if (log_v.Count > 0) {
-			// Sorts by QuestID descending, so log_v[0] is the highest cleared id. The comparer
-			// never returns 0, so equal ids have no defined order.
+		// With no clear log no Marie quest is listed, while the Tina quests still follow the
+		// character level.
+		{
+			// Sorts by QuestID descending, so log_v[0] is the highest cleared id. Equal ids have
+			// no defined order.
 			log_v.Sort(delegate(DB_ClearQuestLog.Row q1, DB_ClearQuestLog.Row q2) {
 				if(q1.QuestID < q2.QuestID) return 1;
-				return -1;
+				if(q1.QuestID > q2.QuestID) return -1;
+				return 0;
 			});
 
 
@@ -406,6 +407,7 @@ public class layoutAchievement : sslLayoutUnit
 						}
 					}
 					
+					if (log_v.Count == 0) continue;
 					// The newest cleared quest (log_v[0] after the descending sort) gives the next
 					// quest, and every Marie quest whose AddValue is at or below that next quest's
 					// AddValue is listed.
@@ -425,6 +427,7 @@ public class layoutAchievement : sslLayoutUnit
 			// The Progressing view lists only Marie quests, using the same cutoff as the Total
 			// view.
 			case AchieveViewType.Progressing:
+				if (log_v.Count == 0) break;
 				int nextQid_ = (int)CT_QuestInfos.I[(long)log_v[0].QuestID].NextQuestID;
 				var cq_ = CT_QuestInfos.I[nextQid_];	// current quest
 				foreach(var questPair in CT_QuestInfos.I)
