@@ -521,17 +521,23 @@ public class layoutArena : sslLayoutUnit
 		yield return StartCoroutine(ActiveSearching());
 		
 		bool bListRequsting = true;
+		bool bNoEnemy = false;
         RM.GetArenaEnemys().RequestSuccess((RM_Base rm1) =>
         {
-            // An empty list still clears the flag, so the code below runs with MatchUserMID left
-            // at 0.
+            // An empty list shows a notice and ends the search without requesting a battle.
             if (rm1.Count <= 0)
             {
                 StartCoroutine(NoticeDialog(Localization.Get("PE0857"), Localization.Get("common0"), sslProcess.I.GetInput.SetClickAllowAll, Localization.Get("common8"), SSL.eNpcPopupT.NpcPopup_Khali));
+                bNoEnemy = true;
             }
             bListRequsting = false;
         }, false);
         while (bListRequsting == true) yield return new UnityEngine.WaitForEndOfFrame();
+        if (bNoEnemy)
+        {
+            obSearching.SetActive(false);
+            yield break;
+        }
 
         long MatchUserMID = 0;
         // Only the last row enumerated is kept as the opponent; with no rows the id stays 0.
@@ -549,14 +555,15 @@ public class layoutArena : sslLayoutUnit
 	public IEnumerator NetSend_ArenaBattleEncounter(long gid)
 	{
 		bool ReqBatttle = false;
+		bool bEnterFailed = false;
 		CT_LandmarkInfos.Row  landmarkInfo = CT_LandmarkInfos.I[_ArenaInfo.LandMarkID];
 		RM.InDungeon("Arena", (int)_ArenaInfo.DungeonID, gid).Request(rm =>
 		{
-			// A non-zero result code returns without setting the flag, so the wait loop below
-			// keeps running until cancel stops it.
+			// A non-zero result code marks the entry as failed, which ends the wait loop below.
 			int result = rm.Method.ResultCode;
 			if (0 != result)
 			{
+				bEnterFailed = true;
 				return;
 			}
 			sslProcess.I.dataLocal.current_Dungeon = CT_DungeonInfos.I[_ArenaInfo.DungeonID];
@@ -567,7 +574,13 @@ public class layoutArena : sslLayoutUnit
 				ReqBatttle = true;
 			});
 		}, false);
-		while(!ReqBatttle) yield return new UnityEngine.WaitForEndOfFrame();
+		while(!ReqBatttle && !bEnterFailed) yield return new UnityEngine.WaitForEndOfFrame();
+		if (bEnterFailed)
+		{
+			obSearching.SetActive(false);
+			sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENT);
+			yield break;
+		}
 
 		// The battle row gives the opponent id used by all the loads below, and each load must
 		// finish before the encounter layout opens.
@@ -613,9 +626,10 @@ public class layoutArena : sslLayoutUnit
     public void MsgClick_BattleCancel()
     {
         obSearching.SetActive(false);
-        // Stopping all coroutines also stops the UpdateChargeTime loop, so the ticket timer and
-        // buttons stop refreshing until RefreshCount runs again.
+        // Stopping all coroutines also stops the UpdateChargeTime loop, so RefreshCount starts it
+        // again here.
         StopAllCoroutines();
+        RefreshCount();
         sslProcess.I.GetInput.SetClickAllow(true, sslInputManager.KEY_EVENT);
     }
 
