@@ -731,6 +731,12 @@ public class layoutBattleEncounter : sslLayoutUnit
 		}
 
 
+		if (null == rAvoidPassR) {
+			StartCoroutine ( sslProcess.I.Layer.GetDialogAgent().NoticeDialog (Localization.Get("PE0821")
+				, Localization.Get ("common0"), this.CancelPass, null) );
+			return;
+		}
+
 		long playerValue = 0;
 		switch (rAvoidPassR.BuyType) {
 		case Table.Enumerations.BuyType.Cash: 
