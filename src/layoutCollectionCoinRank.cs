@@ -218,16 +218,15 @@ public class layoutCollectionCoinRank : sslLayoutUnit
         // 데이터 다운
         bool waiting = true;
         // The three info requests are chained, so each starts only after the one before it
-        // succeeds. The flag is cleared only by the last success, so a failure anywhere leaves the
-        // loop below waiting forever.
+        // finishes. The flag is cleared when the last one finishes, whatever its result.
         RM.GetCollectionCoinRankInfo("COINALL", DB_Season.O.SeasonID)
-            .RequestSuccess((InfoAll) =>
+            .Request((InfoAll) =>
             {
                 RM.GetCollectionCoinRankInfo("COINFIRST", DB_Season.O.SeasonID)
-                .RequestSuccess((InfoFirst) =>
+                .Request((InfoFirst) =>
                 {
                     RM.GetCollectionCoinRankInfo("COINSECOND", DB_Season.O.SeasonID)
-                    .RequestSuccess((InfoSecond) =>
+                    .Request((InfoSecond) =>
                     {
                         waiting = false;
 
