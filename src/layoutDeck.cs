@@ -808,9 +808,9 @@ public class layoutDeck : sslLayoutUnit
 						
 						if (null != loopInvenData)
 						{
-							// Keyed by CardID, so Add throws if two deck entries share the same
-							// CardID.
-							cardByDeckIndex.Add(loopInvenData.CardID, loopInvenData);
+							// Keyed by CardID, so deck entries sharing the same CardID keep the
+							// last one.
+							cardByDeckIndex[loopInvenData.CardID] = loopInvenData;
 						}
 					}
 
@@ -987,7 +987,7 @@ public class layoutDeck : sslLayoutUnit
 
 	/// <summary>
 	/// The card's own rate is Probe / 100, e.g. Probe 25 gives 0.25. For main cards the link rate
-	/// from GetLinkedSkillRate is added as returned, without dividing. Any other ItemType, or a
+	/// from GetLinkedSkillRate is added after dividing it by 100. Any other ItemType, or a
 	/// null card, gives 0.
 	/// </summary>
 	public static float GetCardSkillRate(CT_CardInfos.Row cardInfo, Dictionary<DeckSlotNum, long> deckList)
@@ -1012,7 +1012,7 @@ public class layoutDeck : sslLayoutUnit
 				}
 
 				// 연계
-				retSkillRate += layoutDeck.GetLinkedSkillRate(cardInfo, deckList);
+				retSkillRate += layoutDeck.GetLinkedSkillRate(cardInfo, deckList) / 100.0f;
 
 				break;
 			case Table.Enumerations.ItemType.Support:
