@@ -387,9 +387,9 @@ public class layoutEnchant : sslLayoutUnit
         dataList.Remove(data);
         SeletedIdx.Remove(data.Idx);
         string removeDataIdx = string.Format("{0},", data.Idx);
-        // Entries are stored as "idx," so removing "12," from "5,12,30," leaves "5,30,"; a plain
-        // substring match could also hit an index that ends in the same digits, such as "112,".
-        materialCardIdx = materialCardIdx.Replace(removeDataIdx, string.Empty);
+        // Entries are stored as "idx," so removing "12," from "5,12,30," leaves "5,30,"; a leading
+        // comma is matched too so an index ending in the same digits, such as "112,", is kept.
+        materialCardIdx = ("," + materialCardIdx).Replace("," + removeDataIdx, ",").Substring(1);
 
         if (dataList.Count != 0)
         {
