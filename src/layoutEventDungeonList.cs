@@ -80,9 +80,11 @@ public class layoutEventDungeonList : sslLayoutUnit
         }
 
 
-        // Both boss lookups read listDungeonR[0], so an empty dungeon list fails here; only a null
-        // list is checked above. The boss shown for the whole screen is the last enemy in the
+        // Both boss lookups read listDungeonR[0], so they are skipped for an empty dungeon list;
+        // only a null list stops above. The boss shown for the whole screen is the last enemy in the
         // first dungeon's BM group.
+        if (listDungeonR.Count > 0)
+        {
         CT_EnemyGroupInfos.Row enemyBMGroup = CT_EnemyGroupInfos.I[listDungeonR[0].BMGroupID];
         List<CT_EnemyListInfos.Row> enemyBMList = CT_EnemyListInfos.I.Finds<CT_EnemyListInfos.Row>("EnemyListID", enemyBMGroup.GeneralListID);
         if (enemyBMList != null)
@@ -101,6 +103,7 @@ public class layoutEventDungeonList : sslLayoutUnit
             CT_EnemyListInfos.Row groupR = enemyGMList.Last();
 
             m_SMonsterID = (int)groupR.EnemyID;
+        }
         }
 
         // Both shared dialogs are created disabled. They are only switched on in LayoutEnable, so
