@@ -776,6 +776,7 @@ public class layoutEvolution : sslLayoutUnit
 							if(changedItem.UpdateCheckType == SSL.UpdateCheckType.Card)
 							{
 								_afterCardData = RO_Card.GetInventory(changedItem.ValueInt1, DB_Account.I.MID);
+								targetCardIdx = _afterCardData.Idx;
 								StartCoroutine(ShowEvolutionPopup());
 							}						
 						}						
@@ -794,6 +795,7 @@ public class layoutEvolution : sslLayoutUnit
 					if(changedItem.UpdateCheckType == SSL.UpdateCheckType.Card)
 					{
 						_afterCardData = RO_Card.GetInventory(changedItem.ValueInt1, DB_Account.I.MID);
+						targetCardIdx = _afterCardData.Idx;
 						StartCoroutine(ShowEvolutionPopup());
 					}						
 				}						
@@ -944,6 +946,8 @@ public class layoutEvolution : sslLayoutUnit
         RO_Card tempCard = RO_Card.GetCard(targetCardIdx);
         int evolTargetCardId = (int)tempCard.GetCardInfo().EvolutionTarget;
         CT_CardInfos.Row nextEvolcardInfo = CT_CardInfos.I[evolTargetCardId];
+        if (nextEvolcardInfo == null)
+            return true;
         int currentCardCost = (int)tempCard.GetCardInfo().Cost;
         int nextCardCost = (int)nextEvolcardInfo.Cost;
         int differentCost = nextCardCost - currentCardCost;
