@@ -626,6 +626,7 @@ public class layoutFriends : sslLayoutUnit
     IEnumerator UpdateCurrent()
     {
         int Count = 0;
+        List<GameObject> matchedItems = new List<GameObject>();
         int ItemCount = 0;
         for (int Number = 0; Number < InstSummeryLists.Count; Number++)
         {
@@ -650,6 +651,7 @@ public class layoutFriends : sslLayoutUnit
                             scriptItem.Init(this);
                             StartCoroutine(scriptItem.Restore());
                             StartCoroutine(scriptItem.FriendSetting(item));
+                            matchedItems.Add(itemObject);
                             Count++;
                             break;
                         }
@@ -668,6 +670,7 @@ public class layoutFriends : sslLayoutUnit
                             scriptItem.Init(this);
                             StartCoroutine(scriptItem.Restore());
                             StartCoroutine(scriptItem.RequestItemSetting(item));
+                            matchedItems.Add(itemObject);
                             Count++;
                             break;
                         }
@@ -682,13 +685,12 @@ public class layoutFriends : sslLayoutUnit
         scrollView.ItemMax = Mathf.Max(scrollView.ItemCreateCount, ItemCount);
         scrollView.ResetBuildItem();
 
-        // This assumes the matched rows are the first Count entries of the pool. Rows from that
-        // position onward are hidden.
-        for (int hi = Count; hi < InstSummeryLists.Count; hi++)
+        // Rows that did not match an entry in the loop above are hidden.
+        for (int hi = 0; hi < InstSummeryLists.Count; hi++)
         {
             GameObject hideItem = InstSummeryLists[hi];
             var scriptItem = hideItem.GetComponentInChildren<UIDragScrollItemView>();
-            if (hideItem != null && scriptItem != null)
+            if (hideItem != null && scriptItem != null && !matchedItems.Contains(hideItem))
             {
                 SSLUtil.AttachChild(gridHideItem, hideItem);
             }
