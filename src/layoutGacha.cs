@@ -319,7 +319,7 @@ public class layoutGacha : sslLayoutUnit
 				if(GachaData.FeverTime != 0)
 				{
 					goSale.SetActive(false);
-					DB_Gacha.Row.Attributes.BOX_INFO.ITEM_INFO temp = GachaData.Attribute.Boxs[BoxData.FeverBox] as DB_Gacha.Row.Attributes.BOX_INFO.ITEM_INFO;
+					DB_Gacha.Row.Attributes.BOX_INFO.ITEM_INFO temp = string.IsNullOrEmpty(BoxData.FeverBox) ? BoxData : GachaData.Attribute.Boxs[BoxData.FeverBox] as DB_Gacha.Row.Attributes.BOX_INFO.ITEM_INFO;
 					string SaleOFF = DB_Gacha.I.GetSaleOFF(GachaData);
 					SaleOff.text = string.Format("{0}% OFF!", SaleOFF);
 					SalePrice.text = BoxData.Price.Value.ToString("N0");
@@ -637,6 +637,7 @@ public class layoutGacha : sslLayoutUnit
 	IEnumerator DropCardLoad()
 	{
         bool isSummonVoice = false;
+        bool isVoicePlayed = false;
 
         sslProcess.I.Resources.UnloadUnusedAssets();
 
@@ -677,6 +678,7 @@ public class layoutGacha : sslLayoutUnit
 					if (this.summonVoiceInfoR != null)
 					{
 						PlayVoiceClip(summonVoiceInfoR);
+						isVoicePlayed = true;
 
 #if !UNITY_EDITOR
                     Handheld.Vibrate();
@@ -685,7 +687,7 @@ public class layoutGacha : sslLayoutUnit
 				}
 			}
 		}
-        else
+        if (!isVoicePlayed)
         {
 			sslProcess.I.Layer.GetDialogAgent().UnLockDialog(SSL.eLoadingVis.Data);
 
