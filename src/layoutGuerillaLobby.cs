@@ -83,7 +83,7 @@ public class layoutGuerillaLobby : sslLayoutUnit
         currBattleList.Clear();
 
         var listDungeonR = DB_GuerillaDungeon.I.GetDungeonInfos();
-        if (listDungeonR == null)
+        if (listDungeonR == null || listDungeonR.Count == 0)
             yield break;
 
         foreach (var dungeonR in listDungeonR)
