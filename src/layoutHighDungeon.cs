@@ -141,8 +141,8 @@ public class layoutHighDungeon : sslLayoutUnit
 		}
 		List<CT_DungeonInfos.Row> listDungeonInfosR = CT_DungeonInfos.I.Finds<CT_DungeonInfos.Row>("LandMarkID", this._landMarkID);
 		// Only the first dungeon row of the landmark supplies the background and the initial boss
-		// art. An empty but non-null list would throw on [0].
-		if (listDungeonInfosR != null)
+		// art. An empty list is skipped, since it has no [0].
+		if (listDungeonInfosR != null && listDungeonInfosR.Count > 0)
 		{
 			yield return StartCoroutine(this.LoadBundle(SSL.ePathT.Tex2DDungeon, listDungeonInfosR[0].BackGroundImage, true));
 			Material matBack = base.GetBundleAsset<Material>(SSL.ePathT.Tex2DDungeon, listDungeonInfosR[0].BackGroundImage, true);
