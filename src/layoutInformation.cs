@@ -308,8 +308,8 @@ public class layoutInformation : sslLayoutUnit
                 yield break;
             }
 
-            // Adding a duplicate trophy ID would throw. ResponseTrainning later indexes trophyDic
-            // by every ID, so every item has to be registered.
+            // Adding a duplicate trophy ID would throw. ResponseTrainning later refreshes every
+            // item registered in trophyDic.
             trophyDic.Add(TrophyID, ItemObj);
 
             var tropyItem = ItemObj.GetComponent<ctrlTrophy_Item>();
@@ -503,7 +503,7 @@ public class layoutInformation : sslLayoutUnit
                 this.input_EleName.text = string.Empty;
             }
 
-            CT_ElementalSkillInfos.Row elemSkill = CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardR.GeneralSkillID).SkillID);
+            CT_ElementalSkillInfos.Row elemSkill = (null == cardR) ? null : CT_ElementalSkillInfos.I.Find<CT_ElementalSkillInfos.Row>("ElementalSkillID", CT_SkillListInfos.I.Find<CT_SkillListInfos.Row>("SkillGroupID", cardR.GeneralSkillID).SkillID);
             if (null != elemSkill)
             {
                 this.input_EleBuff.text = elemSkill.RateDescription;
@@ -547,6 +547,7 @@ public class layoutInformation : sslLayoutUnit
             // Rates are stored as fractions. Example: 0.125 shows as "▲12.5%". A zero buff hides
             // the label rather than showing "▲0.0%".
             label.text = string.Format("▲{0:F1}%", buffValue * 100.0f);
+            label.gameObject.SetActive(true);
         }
         else
         {
@@ -664,7 +665,12 @@ public class layoutInformation : sslLayoutUnit
         {
             // The current active state may have changed on the server, so every trophy item is
             // refreshed, not only the selected one.
-            var trophyItem = trophyDic[TrophyID].GetComponent<ctrlTrophy_Item>();
+            GameObject itemObj;
+            if (false == trophyDic.TryGetValue(TrophyID, out itemObj))
+            {
+                continue;
+            }
+            var trophyItem = itemObj.GetComponent<ctrlTrophy_Item>();
             if (null != trophyItem)
             {
                 trophyItem.UpdateItem(TrophyID);
