@@ -330,10 +330,10 @@ public class layoutMessengerList : sslLayoutUnit
 
             lblCount.text = string.Format("{0}", DB_UserMail.I.MsgCount);
         }
-        // Sorts newest first by RegDate. The comparer never returns 0, so items with equal RegDate
+        // Sorts newest first by RegDate. List.Sort is not stable, so items with equal RegDate
         // have no stable order between refreshes.
         dicMessageData.Sort((r1, r2) => {
-                    return (r1.RegDate < r2.RegDate) ? 1 : (-1);
+                    return (r1.RegDate < r2.RegDate) ? 1 : ((r2.RegDate < r1.RegDate) ? (-1) : 0);
                 });
 
         if (first)
