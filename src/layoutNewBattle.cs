@@ -1234,7 +1234,7 @@ public class layoutNewBattle : sslLayoutUnit, IBattleLayout
 
         // The acting card takes slot 0 of linkCards.Count + 1. For example, with two links the
         // spawns are 0/3, 1/3 and 2/3.
-        Card3DSpawn(actor, card3D, effectR.SpawnAnimation, 0, 1, "MsgWaitEvent");
+        Card3DSpawn(actor, card3D, effectR.SpawnAnimation, 0, linkCards != null && linkCards.Count > 0 ? linkCards.Count + 1 : 1, "MsgWaitEvent");
 
         if (linkCards != null && linkCards.Count > 0)
         {
@@ -2189,7 +2189,10 @@ public class layoutNewBattle : sslLayoutUnit, IBattleLayout
 
         if (target.CCSkill == null)
         {
-            enemyCondType = SkillAffectType.None;
+            if (target is BattleActor_Player)
+                playerCondType = SkillAffectType.None;
+            else
+                enemyCondType = SkillAffectType.None;
             ClearBadCondEffect(target);
             yield break;
         }
