@@ -636,7 +636,7 @@ public class layoutOccupation : sslLayoutUnit
         {
             // A null result means no request was built. The lock is still removed so input is not
             // left blocked.
-            RM_Base resultRaid = RM.InRaid(_currLandmarkData.RankType, _roomIdx, mixCardArr);
+            RM_Base resultRaid = RM.InRaid(_currLandmarkData.LandmarkID.ToString(), _roomIdx, mixCardArr);
 
             if (resultRaid != null)
             {
