@@ -99,11 +99,12 @@ public class layoutOutPost : sslLayoutUnit {
             InstList.Clear();
         }
 
-        // No null checks here, so all three dialogs must exist; the info popup is only created at
-        // the end of InitializeAsync.
+        // The main menu and coin dialogs must exist; the info popup is only created at the end of
+        // InitializeAsync, so it may be missing.
         dialogMainMenu.Hide();
         dialogCoin.Hide();
-        dialogOPDungeonInfoPopup.Hide();
+        if (null != dialogOPDungeonInfoPopup)
+            dialogOPDungeonInfoPopup.Hide();
 
         yield return StartCoroutine(base.Shutdown());
     }
