@@ -335,7 +335,7 @@ public class layoutSale : sslLayoutUnit
 			TPos.ResetToBeginning();
 
 			// ボタンの制御
-			isLock = on?false:true;
+			isLock = on;
 
 			// When the deck slides in, the main menu is disabled at once. When it slides out, the
 			// menu is enabled only after the tween duration.
