@@ -171,8 +171,7 @@ public class matineeArenaResult : MonoBehaviour
                 }
             }
 
-            // Both branches hide the RIGHT text and show the RIGHT lose animation regardless of
-            // which side lost.
+            // Each branch hides the losing side's text and shows that side's lose animation.
             textObj[(int)matineeArena.pos.RIGHT].SetActive(false);
             animObj[(int)matineeArena.pos.RIGHT].SetActive(true);
 
@@ -200,13 +199,13 @@ public class matineeArenaResult : MonoBehaviour
                 }
             }
 
-            textObj[(int)matineeArena.pos.RIGHT].SetActive(false);
-            animObj[(int)matineeArena.pos.RIGHT].SetActive(true);
+            textObj[(int)matineeArena.pos.LEFT].SetActive(false);
+            animObj[(int)matineeArena.pos.LEFT].SetActive(true);
 
             yield return new WaitForSeconds(waitTime);
 
-            animObjLose[(int)matineeArena.pos.LEFT].Play("active");
-            animObjLose[(int)matineeArena.pos.RIGHT].Play("Crack");
+            animObjLose[(int)matineeArena.pos.RIGHT].Play("active");
+            animObjLose[(int)matineeArena.pos.LEFT].Play("Crack");
         }
 
         // Reward panel slides in from the left offset and the control panel from the right, after
