@@ -100,7 +100,15 @@ public class matineeDominate_garage : MonoBehaviour
 		if (r != null)
 		{
 			r.material.SetTexture ("_MainTex", texFlag[0].mainTexture);
+		}
+		r = _modelFlag[rankChe].GetComponent<Renderer>();
+		if (r != null)
+		{
 			r.material.SetTexture ("_MainTex", texFlag[1].mainTexture);
+		}
+		r = _modelFlag[rankCon].GetComponent<Renderer>();
+		if (r != null)
+		{
 			r.material.SetTexture ("_MainTex", texFlag[2].mainTexture);
 		}
 		
