@@ -213,10 +213,6 @@ public class matineeEncounter : xAssetBundleBehaviour
             twEncounterTextR.ResetToBeginning();
         }
 
-        // The ribbon container is hidden here while the ribbon tweens still run later; the outro
-        // tweens then act on inactive objects.
-        EffectRibbon.SetActive(false);
-
         // Hold of 2s while the title and monster are on screen before everything slides out.
         yield return new WaitForSeconds(2f);
 
@@ -298,6 +294,13 @@ public class matineeEncounter : xAssetBundleBehaviour
             twUpDownPan1.enabled = true;
             twUpDownPan1.ResetToBeginning();
         }
+
+        // The ribbon container is hidden once the last ribbon has finished folding away.
+        if (null != twRibbon5)
+        {
+            yield return new WaitForSeconds(twRibbon5.duration);
+        }
+        EffectRibbon.SetActive(false);
     }
 
     /// <summary>
