@@ -341,10 +341,10 @@ public class matineeGacha : sslControlUnit
         // the loop below wait until the voice clip reports completion.
         if (_index != 0 && _scriptGacha.dropCardList[_index].GetRare >= 5)
         {
-            isWait = true;
+            isWait = false;
 
-            // Candidate voice rows are those with IsBefore false and Grade 5; with none found,
-            // isWait stays true and the wait loop below keeps polling.
+            // Candidate voice rows are those with IsBefore false and Grade 5; isWait is set only
+            // when a voice clip with a sound is actually played.
             List<CT_SummonVoiceInfos.Row> summonVoiceList = Dorvaria.Japan.CT_SummonVoiceInfos.I.Finds<CT_SummonVoiceInfos.Row>(new string[] { "IsBefore", "Grade" }, new object[] { false, 5 });
             if (0 < summonVoiceList.Count)
             {
@@ -355,6 +355,7 @@ public class matineeGacha : sslControlUnit
                 summonVoiceInfoR = Dorvaria.Japan.CT_SummonVoiceInfos.I[(long)summonVoiceList[randIndex].Index];
                 if (null != summonVoiceInfoR)
                 {
+                    isWait = 0 != summonVoiceInfoR.Sound;
                     PlayVoiceClip(summonVoiceInfoR);
 
                     // バイブレーション
