@@ -158,10 +158,12 @@ public class matineeMomentum : MonoBehaviour
         // 전체를 비활성화.
         for (int i = 0; i < 3; ++i)
         {
+            MomentumBtn[i].gameObject.SetActive(false);
             ctrlSkillIcon ctrlSkill = MomentumSkill[i];
             if (ctrlSkill != null)
             {
                 ctrlSkill.SkillIconType = null;
+                ctrlSkill.gameObject.SetActive(false);
             }
         }
 
