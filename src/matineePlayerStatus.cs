@@ -20,6 +20,7 @@ public class matineePlayerStatus : MonoBehaviour
     /// </summary>
     private         float       _transValue = 0.01f;
     private         float       _accountTime = 0.01f;
+    private         Coroutine   _updateRoutine;
 
     [HideInInspector]
     public          Color       _glayColor = new Color(0.2f, 0.2f, 0.2f, 0.59f);
@@ -45,13 +46,15 @@ public class matineePlayerStatus : MonoBehaviour
         set
         {
             // Only a changed value starts an UpdateValue coroutine; a new change while one is
-            // running starts a second coroutine beside it.
+            // running replaces it.
             if (_inputValue == value)   // Not Update
                 return;
 
             _inputValue = value;
 
-            StartCoroutine(UpdateValue());
+            if (_updateRoutine != null)
+                StopCoroutine(_updateRoutine);
+            _updateRoutine = StartCoroutine(UpdateValue());
         }
     }
 
