@@ -85,9 +85,9 @@ public class matineeRaidBoss_garage : MonoBehaviour
 
     void Awake()
     {
-        // Only boss, attack and skill1 to skill3 are checked; without them AnimInstBoss and
+        // Only boss, attack, skill1 and skill2 are checked; without them AnimInstBoss and
         // animBool stay null and later calls throw.
-        if ( boss != null && attack != null && skill1 != null && skill2 != null && skill3 != null )
+        if ( boss != null && attack != null && skill1 != null && skill2 != null )
         {
             AnimInstBoss = boss.GetComponent<Animation>();
             animBool = AnimInstBoss.GetComponent<matineeBool>();
