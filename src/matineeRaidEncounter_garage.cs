@@ -95,6 +95,7 @@ public class matineeRaidEncounter_garage : xAssetBundleBehaviour
 	private int raidBossNum;
 	private int raidBossSkillNum;
 	private bool bStartSpawn;
+	private bool bEncounterStarted;
 	
 	/**
 	 *	@ Vector3 값
@@ -297,7 +298,10 @@ public class matineeRaidEncounter_garage : xAssetBundleBehaviour
 
 		if (bStartSpawn)
 		{
-			yield return StartCoroutine(EncounterActive());
+			if (bEncounterStarted)
+				RaidBossSpawn();
+			else
+				yield return StartCoroutine(EncounterActive());
 		}
 
 		yield return null;
@@ -305,8 +309,8 @@ public class matineeRaidEncounter_garage : xAssetBundleBehaviour
 
 	
 	/// <summary>
-	/// When the boss is still loading, the request is remembered and SetBossData starts
-	/// EncounterActive after loading finishes.
+	/// When the boss is still loading, the request is remembered and SetBossData spawns the boss
+	/// after loading finishes, starting EncounterActive if it has not run yet.
 	/// </summary>
 	public void RaidBossSpawn()
 	{
@@ -341,6 +345,7 @@ public class matineeRaidEncounter_garage : xAssetBundleBehaviour
 	/// </summary>
 	public IEnumerator EncounterActive()
 	{
+		bEncounterStarted = true;
 		sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(true);
 		instEffectEncounter[1] = NGUITools.AddChild(pos[0], effectEncounter[1]);
 		Destroy(instEffectEncounter[1], 1f);
