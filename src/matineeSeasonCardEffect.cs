@@ -17,10 +17,15 @@ internal class matineeSeasonCardEffect : MonoBehaviour
         if (effectType == ctrlCard.SeasonEffectType.None)
             return;
 
-        // Turning off is ignored, so an effect that is on stays on until another type is chosen or
-        // the object is disabled.
+        // Turning off stops only the effect of the given type.
         if (!isOn)
+        {
+            if (effectType == ctrlCard.SeasonEffectType.Big)
+                TurnBigEffect(false);
+            else if (effectType == ctrlCard.SeasonEffectType.Small)
+                TurnSmallEffect(false);
             return;
+        }
 
         if (effectType == ctrlCard.SeasonEffectType.Big)
         {
