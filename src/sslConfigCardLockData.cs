@@ -25,9 +25,9 @@ public class sslConfigCardLockData : sslConfigFileData
 		int idx = 0;
 		string[] aSep;
 		aSep = strData.Split(',');
-		// Read back with int.Parse, so an index outside the int range does not survive a save and
+		// Read back with long.Parse, so any stored index survives a save and
 		// load.
-		invenIdx = int.Parse(aSep[idx++]);
+		invenIdx = long.Parse(aSep[idx++]);
 		isLock = bool.Parse(aSep[idx++]);
 		return;
 	}
