@@ -289,6 +289,7 @@ public class sslConfigFile : sslConfigUnit
         TripleDES des = new TripleDESCryptoServiceProvider();
         des.Key = Key_bt;
         des.Mode = CipherMode.CBC;
+        des.IV = new byte[8];
 
         ICryptoTransform encrypt = des.CreateEncryptor();
         byte[] result = encrypt.TransformFinalBlock(plaintext, 0, plaintext.Length);
@@ -314,6 +315,7 @@ public class sslConfigFile : sslConfigUnit
             TripleDES des = new TripleDESCryptoServiceProvider();
             des.Key = Key_bt;
             des.Mode = CipherMode.CBC;
+            des.IV = new byte[8];
             ICryptoTransform decrypt = des.CreateDecryptor();
             byte[] result = decrypt.TransformFinalBlock(entext, 0, entext.Length);
             return UTF8Encoding.UTF8.GetString(result);
