@@ -433,24 +433,27 @@ public class sslDialogAgent : xAssetBundleBehaviour
         if (scriptPage != null) {
             scriptPage.DialogDisable();
 
-            // Unlike Show, this writes newGuid on every try, so GetLastID reflects this dialog as
-            // soon as it is registered.
+            // As in Show, newGuid is set once the id is chosen, so GetLastID reflects this dialog
+            // as soon as it is registered.
+            Guid createGuid = Guid.Empty;
             do {
-                newGuid = Guid.NewGuid();
+                createGuid = Guid.NewGuid();
             }
-            while (InstDialogs.ContainsKey(newGuid));
+            while (InstDialogs.ContainsKey(createGuid));
 
-            InstDialogs[newGuid] = dialog;
+            newGuid = createGuid;
+
+            InstDialogs[createGuid] = dialog;
 
             // isTop can only force a dialog onto the top list. A prefab already marked IsTop stays
             // top even when isTop is false.
             if (isTop) scriptPage.IsTop = true;
 
             if (scriptPage.IsTop) {
-                scriptPage.Registry(this, newGuid, GetDepth() + 1, GetDistance());
+                scriptPage.Registry(this, createGuid, GetDepth() + 1, GetDistance());
                 SortTopDialogs.Add(scriptPage);
             } else {
-                scriptPage.Registry(this, newGuid, GetDepth() + 1, GetDistance(false));
+                scriptPage.Registry(this, createGuid, GetDepth() + 1, GetDistance(false));
                 SortDialogs.Add(scriptPage);
                 UpdateDepth();
             }
@@ -461,7 +464,7 @@ public class sslDialogAgent : xAssetBundleBehaviour
             else scriptPage.DialogEnable();
 
             if (dialogSetting != null) {
-                dialogSetting(newGuid, Parameter);
+                dialogSetting(createGuid, Parameter);
             }
         }
 
