@@ -222,8 +222,9 @@ public class sslDialogUnit : xAssetBundleBehaviour
         var obj     = NGUITools.AddChild( parent, prefab );
         var panels  = obj.GetComponentsInChildren<UIPanel>( true ); // 비활성화된 GameObject라도 가져온다
 
+        int baseDepthMax = GetBasePanelDepthMax( atDialog );
         foreach(var panel in panels )
-            panelSet.Add( new sslDialogUnit.PanelInfo() { _baseDepth = GetBasePanelDepthMax( atDialog ) + panel.depth, _panel = panel, _owner = obj } );
+            panelSet.Add( new sslDialogUnit.PanelInfo() { _baseDepth = baseDepthMax + panel.depth, _panel = panel, _owner = obj } );
 
         manager.UpdateDepth();
         
