@@ -253,8 +253,8 @@ public class sslLayoutManager : sslManager
                 var pop = flowStack.Pop();
 
                 // Entries equal to the current screen are skipped. If the stack holds only such
-                // entries, Pop throws on the empty stack.
-                while (CurrentLayoutUnit.instType == pop)
+                // entries, the last one is passed on and LayoutChange ignores it.
+                while (CurrentLayoutUnit.instType == pop && flowStack.Count > 0)
                 {
                     pop = flowStack.Pop();
                 }
