@@ -777,7 +777,15 @@ public class sslResourceManager : sslManager
             Texture2D texture = new Texture2D( 1, 1, TextureFormat.ARGB32, false );
             if (texture.LoadImage(textAsset.bytes))
             {
-                Material material = new Material(Shader.Find(shader));
+                Shader found = Shader.Find(shader);
+                if (found == null)
+                {
+                    UnityEngine.Object.Destroy(texture);
+                    DropBunCard(dataname);
+                    Debug.LogWarning("Card Material - Create Failed!");
+                    return null;
+                }
+                Material material = new Material(found);
 
                 if (material != null)
                 {
@@ -1696,9 +1704,9 @@ public class sslResourceManager : sslManager
 
     public TextAsset GetBunStreamingText(string dataname, Stack<BundleStack> stack = null)
     {
-        // The lookup uses the Streaming path while the stack records StreamingText. DropStack
-        // therefore releases a different key from the one this call counted.
-        BundleUnit unit = GetBundle(SSL.ePathT.Streaming, dataname);
+        // The lookup uses the StreamingText path, as the stack and DropBunStreamingText do, so
+        // DropStack releases the key this call counted.
+        BundleUnit unit = GetBundle(SSL.ePathT.StreamingText, dataname);
         if (unit == null || unit.bundle == null)
         {
             Debug.LogWarning("Streaming Is not Exist! - " + dataname);
