@@ -520,6 +520,7 @@ public class sslVersionManager : sslManager
                         {
                             target._byte = byteCount;
                             target._version = fileVersion;
+                            target._status = status;
                         }
                     }
                 }
