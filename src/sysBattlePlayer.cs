@@ -584,6 +584,7 @@ public class sysBattlePlayer : Mosframe.AssetBundle.xAssetBundleBehaviour
                             skillR = CT_SkillInfos.I[(long)StadyR.SkillID];
                             List<CT_LinkListInfos.Row> LinkList =
                                 CT_LinkListInfos.I.Finds("LinkListID", skillR.LinkListID);
+                            LinkCheck = false;
                             for (int i = 0; i < LinkList.Count; i++)
                             {
                                 // 2-1) 덱에서 넘식별자 중에 카드 아이디 찾아서 비교, 있으면 스킬 리스트에 등록
@@ -594,6 +595,7 @@ public class sysBattlePlayer : Mosframe.AssetBundle.xAssetBundleBehaviour
                                     {
                                         ignoreList.Add(FindDeckIndex);
                                     }
+                                    else break;
                                 }
                             }
 
@@ -1077,28 +1079,28 @@ public class sysBattlePlayer : Mosframe.AssetBundle.xAssetBundleBehaviour
 
             // 표기된 수치를 그대로 사용하므로.
             // 보정은 크리에이팅에서만 이루어져야 함
-            figure.statBase.HP += monsterStatR.HP;
-            // Unlike the user path, the rank multiplier here scales the running total of every
-            // monster so far, not just this monster's stats. Example: two monsters with HP 100 and
-            // StatAdd 2 give (100·2 + 100)·2 = 600. Changing the loop order or the multiplier
-            // changes earlier monsters too.
+            int AddHP = (int)monsterStatR.HP;
+            // As in the user path, the rank multiplier scales only this monster's stats before
+            // they are added to the total.
             if (pair.Value._RankInfo != null)
             {
-                figure.statBase.HP = (int)((float)figure.statBase.HP * (pair.Value._RankInfo.StatAdd));
+                AddHP = (int)((float)AddHP * (pair.Value._RankInfo.StatAdd));
             }
+            figure.statBase.HP += AddHP;
 
-            figure.statBase.ATK += monsterStatR.ATK;
+            int AddATK = (int)monsterStatR.ATK;
             if (pair.Value._RankInfo != null)
             {
-                figure.statBase.ATK = (int)((float)figure.statBase.ATK * (pair.Value._RankInfo.StatAdd));
+                AddATK = (int)((float)AddATK * (pair.Value._RankInfo.StatAdd));
             }
 
             // 몬스터에 대한 이벤트 보너스는 없으므로 우선 적용되있는 switch문 상태를 유지합니다.
             if (pair.Value._SeasonInfo != null)
             {
-                // SeasonMultiple also scales the accumulated ATK total, after the rank multiplier.
-                figure.statBase.ATK = (int)((float)figure.statBase.ATK * (pair.Value._SeasonInfo.SeasonMultiple));
+                // SeasonMultiple also scales this monster's ATK, after the rank multiplier.
+                AddATK = (int)((float)AddATK * (pair.Value._SeasonInfo.SeasonMultiple));
             }
+            figure.statBase.ATK += AddATK;
 
             figure.statBase.DEF += monsterStatR.DEF;
             figure.statBase.RES += monsterStatR.RES;
@@ -1445,6 +1447,7 @@ public class sysBattlePlayer : Mosframe.AssetBundle.xAssetBundleBehaviour
 
                         List<CT_LinkListInfos.Row> LinkList =
                             CT_LinkListInfos.I.Finds("LinkListID", skillR.LinkListID);
+                        LinkCheck = false;
                         for (int i = 0; i < LinkList.Count; i++)
                         {
                             // 1-1) 덱에서 넘식별자 중에 카드 아이디 찾아서 비교, 있으면 스킬 리스트에 등록
@@ -1456,6 +1459,7 @@ public class sysBattlePlayer : Mosframe.AssetBundle.xAssetBundleBehaviour
                                     // 자신은 제외
                                     LinkDeckList.Add(FindDeckIndex);
                                 }
+                                else break;
                             }
                         }
 
