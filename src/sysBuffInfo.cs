@@ -779,14 +779,14 @@ public class sysBuffInfo
                     {
                         case eBattlePlayerT.User:
                             dmg = (float)party._cardStatInfo.ATK + turnData.turnEnemy.figure.statBase.addATK;
-                            dmg = dmg + (dmg * turnData.turnOwner.figure.statBase.addRate_ATK);
+                            dmg = dmg + (dmg * turnData.turnEnemy.figure.statBase.addRate_ATK);
                             dmg = dmg + (dmg * buffValue);
                             break;
                         case eBattlePlayerT.Monster:
                             if (party._monsterStatInfo != null)
                             {
                                 dmg = (float)party._monsterStatInfo.ATK + turnData.turnEnemy.figure.statBase.addATK;
-                                dmg = dmg + (dmg * turnData.turnOwner.figure.statBase.addRate_ATK);
+                                dmg = dmg + (dmg * turnData.turnEnemy.figure.statBase.addRate_ATK);
                                 dmg = dmg + (dmg * buffValue);
                             }
                             break;
@@ -824,14 +824,14 @@ public class sysBuffInfo
                     {
                         case eBattlePlayerT.User:
                             dmg = (float)party._cardStatInfo.ATK + turnData.turnEnemy.figure.statBase.addATK;
-                            dmg = dmg + (dmg * turnData.turnOwner.figure.statBase.addRate_ATK);
+                            dmg = dmg + (dmg * turnData.turnEnemy.figure.statBase.addRate_ATK);
                             dmg = dmg + (dmg * buffValue);
                             break;
                         case eBattlePlayerT.Monster:
                             if (party._monsterStatInfo != null)
                             {
                                 dmg = (float)party._monsterStatInfo.ATK + turnData.turnEnemy.figure.statBase.addATK;
-                                dmg = dmg + (dmg * turnData.turnOwner.figure.statBase.addRate_ATK);
+                                dmg = dmg + (dmg * turnData.turnEnemy.figure.statBase.addRate_ATK);
                                 dmg = dmg + (dmg * buffValue);
                             }
                             break;
