@@ -55,7 +55,7 @@ public class testUnityFunctionCall : MonoBehaviour {
 	}
 	void OnRenderImage(RenderTexture source, RenderTexture destination)
 	{
-        destination = source;
+        Graphics.Blit(source, destination);
 	}
 	void OnDrawGizmos()
 	{

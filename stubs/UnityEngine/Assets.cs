@@ -136,6 +136,12 @@ namespace UnityEngine
         public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
+    public static class Graphics
+    {
+        // The renderer draws nothing here, so a render texture holds no pixels to copy.
+        public static void Blit(Texture source, RenderTexture dest) { }
+    }
+
     public sealed class Shader : Object
     {
         public int renderQueue { get; set; } = 2000;
