@@ -126,16 +126,21 @@ public class tutLayerGuid : sslTutorialUnit
                 yield return StartCoroutine(LoadBundle(ePathT.Matinee, data.ImageEffect, true));
 
                 GameObject prefMatinee = GetBundleAsset<GameObject>(ePathT.Matinee, data.ImageEffect, true);
-                GameObject instMatinee = NGUITools.AddChild(attachImage, prefMatinee);
+                if (prefMatinee != null)
+                {
+                    GameObject instMatinee = NGUITools.AddChild(attachImage, prefMatinee);
 
-                ctrlRenderQueuePack renderQP = instMatinee.GetComponent<ctrlRenderQueuePack>();
-                if (renderQP != null) renderQP.SetWidget(texUI);
+                    ctrlRenderQueuePack renderQP = instMatinee.GetComponent<ctrlRenderQueuePack>();
+                    if (renderQP != null) renderQP.SetWidget(texUI);
 
-                // The effect sits at the centre of the working resolution, which with the top-left
-                // pivot of the image is also the image centre when the image fills the screen.
-                instMatinee.gameObject.transform.localPosition = new Vector3(sslProcess.I.ResWork.width * 0.5f, sslProcess.I.ResWork.height * 0.5f, 0);
+                    // The effect sits at the centre of the working resolution, which with the
+                    // top-left pivot of the image is also the image centre when the image fills
+                    // the screen.
+                    instMatinee.gameObject.transform.localPosition = new Vector3(sslProcess.I.ResWork.width * 0.5f, -sslProcess.I.ResWork.height * 0.5f, 0);
                 
-                InstObjs.Add(instMatinee);
+                    InstObjs.Add(instMatinee);
+                }
+                else Debug.LogError(string.Format("Tutorial Guid in not Exist ImageEffect FileData! > {0}", data.ImageEffect));
             }
 
             if (data.ImageScrollX != 0 || data.ImageScrollY != 0)
