@@ -325,7 +325,7 @@ public class unitDArenaMatchPopup : sslDialogUnit
 				List<ArenaRankData> arenaRankDataList = DB_ArenaMatchingRank.I.GetArenaMatchingList();
 				// The player's own entry can appear in the list; it is deselected and never
 				// becomes selectedIndex.
-				if (DB_Account.I.MID == arenaRankDataList[index].GID)
+				if (index >= arenaRankDataList.Count || DB_Account.I.MID == arenaRankDataList[index].GID)
 				{
 					matchUpItemObjectList[index].GetComponent<ctrlRanking_Item>().SetSelected(false);
 					ClearDoubleClickValues();
