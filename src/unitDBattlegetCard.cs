@@ -476,6 +476,10 @@ public class unitDBattleGetCard : sslDialogUnit
                     }
                 }
             }
+            else
+            {
+                texMovie.play = true;
+            }
         }
         else
         {
