@@ -86,6 +86,10 @@ public class unitDCardInfoPopup : sslDialogUnit
 
 	private MyCallback yCallback;
 
+	Vector3 passiveSkillBasePos = Vector3.zero;
+	int linkAddPosApplied = 0;
+	SSL.eInputLock _eroLockSupport;
+
 	//------------------------------------------------------------------------------------------------------------------------
 	protected override IEnumerator Start()
 	{
@@ -179,6 +183,8 @@ public class unitDCardInfoPopup : sslDialogUnit
 	protected override void Awake()
 	{
 		base.Awake();
+		passiveSkillBasePos = layerPassiveSkill.transform.localPosition;
+		_eroLockSupport = btnEroEvent.m_LockSupport;
 		if(normalSkills == null || 0 >= normalSkills.Length || null == linkSkill)
 		{
 			Debug.LogError("unitDCardPopup is not Valid");
@@ -214,8 +220,10 @@ public class unitDCardInfoPopup : sslDialogUnit
 			}
 		}
 		
+		currOffest = 0f;
 		layerHiddenSkill.SetActive(false);
-		layerHiddenSkill.SetActive(false);
+		layerPassiveSkill.SetActive(false);
+		layerPassiveSkill.transform.localPosition = passiveSkillBasePos;
 		// The hidden, link and story layers are all returned to slot 0's position for the same
 		// reason.
 		layerHiddenSkill.transform.localPosition = normalSkills[0].gameObject.transform.localPosition;
@@ -271,6 +279,7 @@ public class unitDCardInfoPopup : sslDialogUnit
 		float expRate = 0f;
 		if(data.GetCardInfo().ItemType == Table.Enumerations.ItemType.Main || data.GetCardInfo().ItemType == Table.Enumerations.ItemType.Support)
 		{
+			labelExp.gameObject.SetActive(true);
 			if(0 != cardExpInfo.Grade && 0 != cardExpInfo.NextExp)
 			{
 				// Progress within the current level. Example: Exp 1500, TotalExp 1200 and NextExp
@@ -324,6 +333,13 @@ public class unitDCardInfoPopup : sslDialogUnit
 	IEnumerator SetDetailCardInfo(CT_CardInfos.Row cardInfo)
 	{
 		if(null == cardInfo) yield break;
+
+		foreach( ctrlCard oldLinkCard in _linkedCardObjectList )
+		{
+			yield return StartCoroutine(oldLinkCard.Release());
+			RemoveChild(oldLinkCard.gameObject);
+		}
+		_linkedCardObjectList.Clear();
 		
 		eLayOutInst currLayout = sslProcess.I.Layer.GetLayoutType();
 	
@@ -575,7 +591,8 @@ public class unitDCardInfoPopup : sslDialogUnit
 			// The link description's maximum line count adds 15 units per line. Example: 3 lines
 			// give 45.
 			var addLine = linkSkill.SkillLink_Desc.maxLineCount;
-			var addPos = addLine * 15;
+			var addPos = addLine * 15 - linkAddPosApplied;
+			linkAddPosApplied = addLine * 15;
 
 			// position setting
 			{
@@ -1044,6 +1061,8 @@ public class unitDCardInfoPopup : sslDialogUnit
 	void CheckActiveEro()
 	{
 		CT_CardInfos.Row d = CT_CardInfos.I[currCardID];
+		btnEroEvent.enabled = true;
+		btnEroEvent.m_LockSupport = _eroLockSupport;
 
 		if(_typeEroEvent == eEroEventType.MaxRank)
 		{
