@@ -247,8 +247,10 @@ public class unitDCardUpResult : sslDialogUnit
                     _beforeExp = _beforeExp + (1 + (int)((float)(_beforeExpInfo.NextExp) * Time.deltaTime));
 
                     // The step can overshoot the level's NextExp; the overshoot counts as a
-                    // level-up, and the next frame measures against the new level's TotalExp.
-                    if (_beforeExp - _beforeExpInfo.TotalExp > _beforeExpInfo.NextExp)
+                    // level-up only when the target exp also reaches the next level, and the next
+                    // frame measures against the new level's TotalExp.
+                    if (_beforeExp - _beforeExpInfo.TotalExp > _beforeExpInfo.NextExp &&
+                        _afterData.Exp - _beforeExpInfo.TotalExp >= _beforeExpInfo.NextExp)
                     {
                         isLevelUp = true;
                         input_Lv.text = string.Format("{0}", _beforeLv = _beforeLv + 1);
@@ -559,13 +561,14 @@ public class unitDCardUpResult : sslDialogUnit
                         = string.Format("{0:N0}",
                         SetRateOfChange(_beforeData.GetATK, _afterData.GetATK));
 
-                    // The skill row is looked up before the null check, so a missing skill list
-                    // row throws here instead of being skipped.
+                    // A missing skill list or skill row leaves skillInfo null, and the skill
+                    // display is skipped.
+                    CT_SkillListInfos.Row skillListInfo = CT_SkillListInfos.I.Find("SkillGroupID", afterCardinfo.GeneralSkillID);
                     CT_SkillInfos.Row skillInfo =
-                        CT_SkillInfos.I[CT_SkillListInfos.I.Find("SkillGroupID", afterCardinfo.GeneralSkillID).SkillID];
+                        skillListInfo != null ? CT_SkillInfos.I[skillListInfo.SkillID] : null;
 
                     CT_SkillEffectInfos.Row skillEffectInfo =
-                            CT_SkillEffectInfos.I[skillInfo.SkillEffectID];
+                            skillInfo != null ? CT_SkillEffectInfos.I[skillInfo.SkillEffectID] : null;
 
                     if (skillInfo != null)
                     {
@@ -875,9 +878,8 @@ public class unitDCardUpResult : sslDialogUnit
 
         sslProcess.I.Sound.Play_Sound((int)Table.Enumerations.SoundIDEnum.SSL_SE100);
 
-        // The confirm text quotes the cost label, but that label is only set in the "1" branch;
-        // the cost actually checked is computed in CheckCash.
-        string noticeMsg = string.Format(Localization.Get("unitDCardUpResult8"), input_Cash.text);
+        // The confirm text quotes the same cost that CheckCash computes and checks.
+        string noticeMsg = string.Format(Localization.Get("unitDCardUpResult8"), string.Format("{0:N0}", Mathf.CeilToInt((_afterData.Exp - _beforeData.Exp) / 100.0f)));
 
         StartCoroutine(
             sslProcess.I.Layer.GetDialogAgent().ConfirmDialog(
