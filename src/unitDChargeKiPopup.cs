@@ -300,11 +300,11 @@ public class unitDChargeKiPopup : sslDialogUnit
 			yield break;
 
 		// Clicking the row that is already selected does nothing.
-		if( _selectedItemData.ItemID == chargeKiItem.itemInfosR.ItemlID )
+		if( null != _selectedItemData && _selectedItemData.ItemID == chargeKiItem.itemInfosR.ItemlID )
 			yield break;
 		
 		ctrlChargeKiItem TchargeKiItem= null;
-		if( null != InstList && 0 < InstList.Count )
+		if( null != _selectedItemData && null != InstList && 0 < InstList.Count )
 		{
 			foreach( GameObject obj in InstList )
 			{
