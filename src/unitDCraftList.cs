@@ -317,6 +317,10 @@ public class unitDCraftList : sslDialogUnit
 			// The material is read only after the bundle load coroutine finishes; a null result
 			// leaves the previous texture in place.
 			yield return StartCoroutine(LoadBundle(SSL.ePathT.Item, itemData.Normal, true));
+			if (_currTab != tab || dicSelectedData[tab] != infoData)
+			{
+				yield break;
+			}
 			Material mat = GetBundleAsset<Material>(SSL.ePathT.Item, itemData.Normal, true);
 			if (mat != null)
 			{
@@ -335,6 +339,10 @@ public class unitDCraftList : sslDialogUnit
 			_goCard.gameObject.SetActive(false);
 
 			yield return StartCoroutine(LoadBundle(SSL.ePathT.CardPng, luckyData.Thumbnail, true));
+			if (_currTab != tab || dicSelectedData[tab] != infoData)
+			{
+				yield break;
+			}
 			Material mat = GetBundleAsset<Material>(SSL.ePathT.CardPng, luckyData.Thumbnail, true);
 			if (mat != null)
 			{
