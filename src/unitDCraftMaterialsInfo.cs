@@ -190,6 +190,7 @@ public class unitDCraftMaterialsInfo : sslDialogUnit
 
 	public void MsgClick_Close()
 	{
+		sslProcess.I.GetInput.SetClickAllowAll();
 		Hide();
 	}
 
