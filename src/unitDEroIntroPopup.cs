@@ -241,13 +241,15 @@ public class unitDEroIntroPopup : sslDialogUnit
     private IEnumerator AddTexChar(CharacterType type, int key)
     {
         var cardinfo = CT_CardInfos.I[key];
-        // A card whose image is already cached is skipped before it is recorded in _dicCard. A
-        // second character type that shares an image therefore gets no entry, and SetCharacter and
-        // SetFloor treat it as unknown.
-        if (cardinfo == null || _dicChar.ContainsKey(cardinfo.EncounterImage) == true)
+        if (cardinfo == null)
             yield break;
 
         _dicCard.Add(type, cardinfo);
+
+        // A card whose image is already cached is recorded in _dicCard but not loaded again, so
+        // character types that share an image share one material.
+        if (_dicChar.ContainsKey(cardinfo.EncounterImage) == true)
+            yield break;
 
         yield return StartCoroutine(LoadBundle(SSL.ePathT.CardPng, cardinfo.EncounterImage));
 
