@@ -32,7 +32,7 @@ public class unitDEventDungeonIconInfo : sslDialogUnit
 
 	private DB_Season.Row						collectCoinSeason;
 	private CT_CollectCoinInfos.Row				collectCoinInfo;
-	private List<CT_CollectCoinRewardInfos.Row>	listCoinRewardR;
+	private List<CT_CollectCoinRewardInfos.Row>	listCoinRewardR		= new List<CT_CollectCoinRewardInfos.Row>();
 
 	private UIAtlas								collectCoinAtlas;
 
@@ -105,7 +105,7 @@ public class unitDEventDungeonIconInfo : sslDialogUnit
 				collectCoinAtlas	= GetBundleAsset<UIAtlas>(SSL.ePathT.Atlas, collectCoinInfo.Atlas, true);
 				lblEventTitle.text	= collectCoinInfo.EventDungeonName;
 			}
-			// listCoinRewardR stays null when no active season is found, and BuildRewardItems then
+			// listCoinRewardR stays empty when no active season is found, and BuildRewardItems then
 			// reads its Count.
 			listCoinRewardR = CT_CollectCoinRewardInfos.I.Finds<CT_CollectCoinRewardInfos.Row>("CollectCoinID", collectCoinSeason.Attribute.CoinID);
 		}
