@@ -88,10 +88,9 @@ public class unitDLoading : sslDialogUnit
             {
 				// Loading Image
 
-				if(DB_SeasonImage.O != null)
+				if(DB_SeasonImage.O != null && DB_SeasonImage.O.Attribute.Loading.Count > 0)
 				{
-					// If the season Loading list is empty, Range(0, 0) returns 0 and indexing the
-					// list would throw.
+					// The Loading list is not empty here, so the random index always names an entry.
 					int Index = UnityEngine.Random.Range(0, DB_SeasonImage.O.Attribute.Loading.Count);
 
 					var Loading = DB_SeasonImage.O.Attribute.Loading[ Index ];
