@@ -319,7 +319,8 @@ public class unitDLoginRewardPopup : sslDialogUnit
         }
 
         // 마지막 아이템의 효과 연출
-        StartCoroutine(SetAttendingEffect(addendingCount - 1));
+        if (addendingCount > 0)
+            StartCoroutine(SetAttendingEffect(addendingCount - 1));
     }
 
     private IEnumerator SetAttendingEffect(int index)
