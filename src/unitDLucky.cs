@@ -30,6 +30,7 @@ public class unitDLucky : sslDialogUnit
     /// timer.
     /// </summary>
     private bool isClick = false;
+    private Coroutine _autoCloseRoutine = null;
 
     private GameObject _caller = null;
     private DiceData _curStep;
@@ -161,7 +162,9 @@ public class unitDLucky : sslDialogUnit
         // effect loads.
         isClick = false;
 
-        StartCoroutine(LevelUpActive());
+        if (null != _autoCloseRoutine)
+            StopCoroutine(_autoCloseRoutine);
+        _autoCloseRoutine = StartCoroutine(LevelUpActive());
         if (rootLayerEffect.transform.childCount > 0)
         {
             foreach (Transform child in rootLayerEffect.transform)
@@ -301,7 +304,9 @@ public class unitDLucky : sslDialogUnit
         _func = func;
         isClick = false;
 
-        StartCoroutine(LevelUpActive());
+        if (null != _autoCloseRoutine)
+            StopCoroutine(_autoCloseRoutine);
+        _autoCloseRoutine = StartCoroutine(LevelUpActive());
         if (rootLayerEffect.transform.childCount > 0)
         {
             foreach (Transform child in rootLayerEffect.transform)
