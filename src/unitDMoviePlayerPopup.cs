@@ -132,6 +132,10 @@ public class unitDMoviePlayerPopup : sslDialogUnit
                     }
                 }
             }
+            else
+            {
+                texMovie.play   = true;
+            }
         }
         else if(_movieData.soundClip!=null)
         {
