@@ -787,6 +787,17 @@ public class unitDNoticeDispaly : sslDialogUnit {
         _sbToday.Append(DB_Result.I.ServerTime.ToShortDateString());
         _sbToday.Append(',');
 
+        // Ids already hidden today are carried over so saving the list keeps them.
+        List<string> saved = LocalDataManager.I.IsPopupNoticeToday().Split(',').ToList();
+        if (saved.Contains(DB_Result.I.ServerTime.ToShortDateString())) {
+            foreach (string id in saved) {
+                if (!string.IsNullOrEmpty(id) && id != DB_Result.I.ServerTime.ToShortDateString()) {
+                    _sbToday.Append(id);
+                    _sbToday.Append(',');
+                }
+            }
+        }
+
         // Both tickers are hidden while popups are open and shown again after the last one.
         SetTopPuase(true);
         SetBottomPuase(true);
