@@ -120,6 +120,7 @@ public class unitDPurchasehistory : sslDialogUnit
 				});
 		}
 
+		StartCoroutine(CheckUseList());
 		yield return null;
 	}
 
