@@ -327,6 +327,10 @@ public class unitDStoryPopup : sslDialogUnit
             {
                 _curTypeState = eTypeState.Disable;
             }
+            else
+            {
+                _curTypeState = eTypeState.None;
+            }
         }
 
         foreach (GameObject item in _hideObjectsIntialTime)
