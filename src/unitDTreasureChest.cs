@@ -543,8 +543,27 @@ public class unitDTreasureChest : sslDialogUnit
                         }
                         continue;
                     case SSL.UpdateCheckType.Exp:
-                    // Exp and Karma are summed into the same row, so they appear as a single
-                    // thumbnail.
+                        //exp
+                        CT_ItemInfos.Row expItemR = CT_ItemInfos.I[1190001];
+
+                        if (null == expItemR)
+                        {
+                            continue;
+                        }
+
+                        if (!itemCounting.ContainsKey(expItemR.ItemlID))
+                        {
+                            DropData ddd = new DropData();
+                            ddd.Id = expItemR.ItemlID;
+                            ddd.Count = (int)_dropList[i].ValueInt1;
+                            ddd.InfoR = expItemR;
+                            itemCounting.Add(ddd.Id, ddd);
+                        }
+                        else
+                        {
+                            itemCounting[expItemR.ItemlID].Count += (int)_dropList[i].ValueInt1;
+                        }
+                        continue;
                     case SSL.UpdateCheckType.Karma:
                         //hp
                         CT_ItemInfos.Row karmaItemR = CT_ItemInfos.I[1160001];
