@@ -299,7 +299,10 @@ public class yGamedata : MonoBehaviour
 	/// </summary>
 	public int GetXmlDataCount(yCODETABLE tab)
 	{
-		return GetTable (tab).XmlNodes.Count;
+		Mosframe.xUnityTable CodeTable = GetTable (tab);
+		int Count = CodeTable.XmlNodes.Count;
+		if (!LocalTable) Destroy (CodeTable.gameObject);
+		return Count;
 	}
 
 	/// <summary>
@@ -316,6 +319,7 @@ public class yGamedata : MonoBehaviour
 						ResultString = CodeTable.GetValue (row, col);
 				}
 
+		if (!LocalTable) Destroy (CodeTable.gameObject);
 		return ResultString;
 	}
 }
