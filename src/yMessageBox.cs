@@ -221,8 +221,7 @@ public class yMessageBox : MonoBehaviour {
 			if( kLabel.text.Length > 1 )
 			{
 				Char[] CharList = kLabel.text.ToCharArray();
-				CharList[CharList.Length-1] = '\0';
-				kLabel.text = new string(CharList);
+				kLabel.text = new string(CharList, 0, CharList.Length-1);
 			}
 		
 			kLabel.text += Data + Cursor;
@@ -288,6 +287,8 @@ public class yMessageBox : MonoBehaviour {
 			msg.text = kLabel.text;
 			msg.size = kLabel.printedSize;
 			Messagelist.Add (msg);		
+
+			NowMessage = null;
 		}
 		else
 		{
