@@ -36,8 +36,9 @@ namespace Dorvaria.Japan
 
         public List<CT_DungeonInfos.Row> GetDungeonInfos()
         {
-            // Assumes an event is active; a null row throws on the next line.
+            // With no active event this returns an empty list.
             DB_EventDungeon.Row row = GetActiveEvent<DB_EventDungeon.Row>();
+            if (row == null) return new List<CT_DungeonInfos.Row>();
             return CT_DungeonInfos.I.Finds<CT_DungeonInfos.Row>("LandMarkID", row.LandMarkID);
         }
 
