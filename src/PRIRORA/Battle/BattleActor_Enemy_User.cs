@@ -192,7 +192,7 @@ namespace PRIRORA.Battle
             if (this.IsPass == false && this.IsAbsorb == true)
             {
                 damage *= this.AbsorbRate;
-                this.battleManager.Player.Heal((int)damage);
+                this.Heal((int)damage);
 
                 // 데미지 스킬명 출력
                 string opt = "FFFF00";
