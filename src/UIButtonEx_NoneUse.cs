@@ -103,7 +103,7 @@ public class UIButtonEx_NoneUse : UIWidgetContainer
 			else
 			{
 				float sum = ( Input.mousePosition - holdPos ).magnitude;
-				if (  sum < 10f )
+				if (  sum < 10f || termClickIsOpened )
 				{
 					// Releasing after the long-press popup has opened closes the popup instead of
 					// clicking.
