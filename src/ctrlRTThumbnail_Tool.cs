@@ -108,6 +108,18 @@ public class ctrlRTThumbnail_Tool : sslControlUnit {
 
 		string resourcePath = cardPath.Replace( "\\", "/" );
 
+		wwwLoader = new WWW( resourcePath );
+		yield return wwwLoader;
+
+		if( string.IsNullOrEmpty( wwwLoader.error ) == true )
+		{
+			wwwLoader.LoadImageIntoTexture( texture );
+			_textureThumbnail.mainTexture = texture;
+		}
+
+		wwwLoader.Dispose();
+		wwwLoader = null;
+
 		//-----------------------------------------------------------------
 
 		_bigStar.SetActive( false );
