@@ -72,9 +72,9 @@ public class layoutOutpostDungeonLobby : sslLayoutUnit
 		var OutpostDungeon = DB_OutpostDungeon.I.CurrentOutpostDungeon;
 
 		var listDungeonR = DB_OutpostDungeon.I.GetDungeonInfos((int)OutpostDungeon.LandMarkID);
-		// A null list ends Initialize before the title, the boss IDs and InitializeSync are set
-		// up.
-		if (listDungeonR == null)
+		// A null or empty list ends Initialize before the title, the boss IDs and InitializeSync
+		// are set up.
+		if (listDungeonR == null || listDungeonR.Count == 0)
 			yield break;
 		for (int i = 0; i < listDungeonR.Count; i++) {
 			if(listDungeonR[i] != null)
