@@ -182,6 +182,7 @@ public class unitDAssistantPopup : sslDialogUnit
 	private IEnumerator UpdateCurrent()
 	{
 		int Count = 0;
+		List<GameObject> matchedItems = new List<GameObject>();
 		for (int i = 0; i < InstAssistantLists.Count; i++)
 		{
 			GameObject itemObject = InstAssistantLists[i];
@@ -199,6 +200,7 @@ public class unitDAssistantPopup : sslDialogUnit
 					{
 						SSLUtil.AttachChild(gridActiveItem.gameObject, itemObject);
 						StartCoroutine(scriptItem.SetAssistantItem(CallBackFunction, data));
+						matchedItems.Add(itemObject);
 						Count++;
 						break;
 					}
@@ -209,13 +211,12 @@ public class unitDAssistantPopup : sslDialogUnit
 		scrollView.ItemMax = Mathf.Max(scrollView.ItemCreateCount, currAssistantList.Count);
 		scrollView.ResetBuildItem();
 		int hi;
-		// Assumes filled rows are the first Count in the pool; a filled row past that position
-		// would be hidden.
-		for (hi = Count; hi < InstAssistantLists.Count; hi++)
+		// Rows that did not match an entry in the loop above are hidden.
+		for (hi = 0; hi < InstAssistantLists.Count; hi++)
 		{
 			GameObject hideItem = InstAssistantLists[hi];
 			UIDragScrollItemView scriptItem = hideItem.GetComponentInChildren<UIDragScrollItemView>();
-			if (hideItem != null && scriptItem != null)
+			if (hideItem != null && scriptItem != null && !matchedItems.Contains(hideItem))
 			{
 				SSLUtil.AttachChild(gridHideItem, hideItem);
 			}
