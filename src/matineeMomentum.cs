@@ -67,12 +67,14 @@ public class matineeMomentum : MonoBehaviour
         // 전체를 비활성화.
         for (int i = 0; i < 3; ++i)
         {
+            MomentumBtn[i].gameObject.SetActive(false);
             ctrlSkillIcon ctrlSkill = MomentumSkill[i];
             if (ctrlSkill != null)
             {
                 // Clearing every icon first keeps a skill from an earlier call from showing in a
                 // slot that this user leaves empty.
                 ctrlSkill.SkillIconType = null;
+                ctrlSkill.gameObject.SetActive(false);
             }
         }
 
