@@ -701,6 +701,7 @@ public class sysBattlePlayer : Mosframe.AssetBundle.xAssetBundleBehaviour
                             skillR = CT_SkillInfos.I[(long)StadyR.SkillID];
                             List<CT_LinkListInfos.Row> LinkList =
                                 CT_LinkListInfos.I.Finds("LinkListID", skillR.LinkListID);
+                            LinkCheck = false;
                             for (int i = 0; i < LinkList.Count; i++)
                             {
                                 // 2-1) 덱에서 넘식별자 중에 카드 아이디 찾아서 비교, 있으면 스킬 리스트에 등록
@@ -711,6 +712,7 @@ public class sysBattlePlayer : Mosframe.AssetBundle.xAssetBundleBehaviour
                                     {
                                         ignoreList.Add(FindDeckIndex);
                                     }
+                                    else break;
                                 }
                             }
 
