@@ -561,8 +561,12 @@ public class tutLayerNarration : sslTutorialUnit
 			this.narContents &= ~NarrationContentType.Typing;
 			if (this.narContents == NarrationContentType.None)
 			{
+				CT_TutorialData.Row row = this.activeData;
 				yield return new WaitForSeconds(this.skipDelayTime);
-				base.StartCoroutine(this.LeaveTutorialLine(this.activeData));
+				if (this.activeData == row)
+				{
+					base.StartCoroutine(this.LeaveTutorialLine(this.activeData));
+				}
 			}
 		}
 		yield return null;
