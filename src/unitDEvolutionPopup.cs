@@ -334,6 +334,10 @@ public class unitDEvolutionPopup : sslDialogUnit
 						_soundData._loadedPlay	= false;
 				}
 			}
+			else
+			{
+				texMovie.play				= true;
+			}
 		}
 		else if(null != movieData.soundClip)
 		{
