@@ -294,9 +294,9 @@ public class unitDUserReward : sslDialogUnit
 			Reward.go_Stamp.SetActive(true);
 			RewardList[i].count_box_get.gameObject.SetActive(true);
 		}
-		// Only the latest stamp is animated. With a count of 0 this index is -1, which is out of
-		// range for RewardList.
-		StartCoroutine(SetAttendingEffect(addendingCount - 1));
+		// Only the latest stamp is animated, and none with a count of 0.
+		if (addendingCount > 0)
+			StartCoroutine(SetAttendingEffect(addendingCount - 1));
 	}
 
 	IEnumerator SetAttendingEffect(int index)
