@@ -123,6 +123,39 @@ public class CardsTests
     }
 
     [Fact]
+    public void TheEnchantResultShowsALevelReachedExactlyButNotOneJustMissed()
+    {
+        Account a;
+        using (var game = Player(out a, new long[] { 1002, 1003, 1004, 1201, 1202 }.Concat(Enumerable.Repeat(1301L, 19)).ToArray()))
+        {
+            Open(game, "Enchant");
+            game.Do("click btnLeftBox");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1202));                                   // grade 4: level 3 from 120 exp, level 5 from 400
+            game.Do("wait 2");
+            System.Func<long[], string> enchant = materials =>               // the result dialog's level line
+            {
+                game.Do("click btnRightBox");
+                game.Do("wait 2");
+                var cells = Object.FindObjectsOfType<ctrlCardThumbnail>().Where(c => c.gameObject.activeInHierarchy && c._data != null).ToList();
+                foreach (var m in materials.GroupBy(id => id))
+                    foreach (var c in cells.Where(c => c._data.CardID == m.Key).Take(m.Count())) game.Do("click " + c.name);
+                game.Do("click btnOK");
+                game.Do("wait 2");
+                game.Do("click btnDecision");
+                game.WaitFor(Localization.Get("layoutEnchant4"));                // rare materials are asked about
+                game.Do("click OK");
+                var level = game.WaitFor("input_LvGrowth label").Split('\n').First(l => l.Contains("layerEnchant/input_Lv label")).Trim();
+                game.Do("click btnClose");
+                return level;
+            };
+            Assert.EndsWith("input_Lv label \"3\"", enchant(Enumerable.Repeat(1301L, 6).ToArray()));                         // 6 x 20 = 120
+            Assert.EndsWith("input_Lv label \"4\"", enchant(Enumerable.Repeat(1301L, 13).Concat(new[] { 1201L }).ToArray()));   // + 13 x 20 + 15 = 395
+            Assert.Equal(4, Card(a, 1202).Count);
+        }
+    }
+
+    [Fact]
     public void EnchantWithoutMaterialsIsRefused()
     {
         Account a;
@@ -164,6 +197,23 @@ public class CardsTests
             Assert.Null(Card(a, 1202));
             Assert.Equal(karma + 350, a.Value("character", "karma"));
             Assert.Contains("lblKarma label \"" + string.Format("{0:N0}", karma + 350) + "\"", game.Screen());
+        }
+    }
+
+    [Fact]
+    public void TheSellPickerOpensAgainAfterAChoice()
+    {
+        Account a;
+        using (var game = Player(out a, 1002, 1003, 1004, 1005))
+        {
+            Open(game, "Sale");
+            game.Do("click btnSelect");
+            game.Do("wait 2");
+            game.Do("click " + Cell(1005));
+            game.Do("click btnOK");
+            game.Do("wait 2");
+            game.Do("click btnSelect");
+            game.WaitFor("lblCount label \"1/30\"", 5);                       // the picker, the card still chosen
         }
     }
 
