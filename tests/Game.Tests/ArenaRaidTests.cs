@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class ArenaRaidTests
@@ -64,6 +65,34 @@ public class ArenaRaidTests
             game.WaitFor("The arena opens at level 10.");
             var me = GameSession.Server.State.ByMID(Dorvaria.Japan.DB_Account.I.MID);
             Assert.DoesNotContain(me.Dungeons, d => d.Type == "Arena");
+        }
+    }
+
+    /// <summary> A player alone on the server finds no opponent: the search says so and starts no fight (no arena run against nobody), the arena lobby stays. </summary>
+    [Fact]
+    public void ArenaBattleWithoutAnOpponentStartsNoFight()
+    {
+        using (var game = InLobbyAtLevel30(out var me))
+        {
+            var state = GameSession.Server.State;
+            var all = state.Accounts.ToList();
+            state.Accounts.RemoveAll(x => x != me);   // the tests share one server: its other players leave it for this test
+            try
+            {
+                long ap = me.Value("character", "ap");
+                game.Do("click btnAdventure"); game.Do("wait 1");
+                game.Do("click btnAdventure_Arena");
+                game.WaitFor("lblRanking label");
+                game.Do("click btnBattle");
+                game.WaitFor("No opponent was found.");
+                game.Do("wait 6");
+                Assert.DoesNotContain(me.Dungeons, d => d.Type == "Arena");
+                Assert.Equal(ap, me.Value("character", "ap"));
+                var screen = game.Screen();
+                Assert.Contains("prefLayoutArena(Clone)/btnBattle [click]", screen);
+                Assert.DoesNotContain("prefLayoutArenaEncounter", screen);
+            }
+            finally { state.Accounts.Clear(); state.Accounts.AddRange(all); }
         }
     }
 

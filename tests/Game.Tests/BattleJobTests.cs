@@ -149,6 +149,44 @@ public class BattleJobTests
         }
     }
 
+    /// <summary>
+    /// The weekday shrine's first trial (410101) has no avoid prices (no AvoidCountID); a player alone on the server lands on
+    /// a monster there (no other player's house). The avoid is refused with a notice, whose OK gives the buttons back.
+    /// </summary>
+    [Fact]
+    public void AnAvoidWhereTheDungeonHasNoPricesIsRefused()
+    {
+        var nick = "B" + GameSession.NewId().Substring(1, 6);
+        using (var game = GameSession.InLobby(nick))
+        {
+            var state = GameSession.Server.State;
+            var all = state.Accounts.ToList();
+            var a = all.First(x => x.Name == nick);
+            state.Accounts.RemoveAll(x => x != a);   // the tests share one server: its other players leave it for this test
+            try
+            {
+                game.Do("click btnAdventure");
+                game.Do("click btnAdventure_Adventure");
+                game.WaitFor("btnDailyDungeon");
+                game.Do("click btnDailyDungeon");
+                game.WaitFor("dailyDungeon-0");
+                game.Do("click dailyDungeon-0");
+                game.WaitFor("dice/btnDice");
+                game.Do("wait 5");
+                game.Do("click btnDice");
+                game.WaitFor("prefLayoutBattleEncounter(Clone)/btnBattlePass");
+                game.Do("click btnBattlePass");
+                game.WaitFor("This dungeon allows no more avoiding.");
+                game.Do("click OK");
+                Assert.DoesNotContain("This dungeon allows no more avoiding.", game.Screen());
+                game.Do("click btnBattlePass");                    // the buttons work again: the same notice
+                game.WaitFor("This dungeon allows no more avoiding.");
+                Assert.Equal(0, a.Dungeons.Single().Avoid);
+            }
+            finally { state.Accounts.Clear(); state.Accounts.AddRange(all); }
+        }
+    }
+
     /// <summary> Reloads the player's character and decks from the server, as login does. </summary>
     static void Reload(GameSession game)
     {

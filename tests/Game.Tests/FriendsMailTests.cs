@@ -123,6 +123,30 @@ public class FriendsMailTests
         Assert.Empty(me.Mails);
     }
 
+    /// <summary> A gift of two karma entries (as a social raid's mail gives the first place's and the opener's) opens as one entry of their sum, and pays it. </summary>
+    [Fact]
+    public void AGiftOfTwoEntriesOfOneCurrencyOpensAsTheirSum()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Two" + id.Substring(1, 4));
+        var me = Account(id);
+        Gift(me, 300);
+        me.Mails[0].Items.Add(new GameServerStandIn.RewardEntry { Kind = "karma", Count = 100 });
+        long before = me.Value("character", "karma");
+        using (var game = GameSession.LogIn(id))
+        {
+            game.Do("click btnMessenger");
+            game.WaitFor("list/0/Summary/lblSummary label \"Gift\"");
+            game.Do("click list/0/Summary/btnOpen");
+            var open = game.WaitFor("rootItem/prefCtrlRewardItem(Clone)/valueLayer/valueNumber label \"400\"");
+            Assert.DoesNotContain("prefCtrlRewardItem(Clone)#2", open);
+            game.Do("click panelMessengerEach/prefCtrlMessengerList_Item(Clone)/btnReward");
+            game.WaitFor(Localization.Get("ctrlMessengerList_Item9"));
+        }
+        Assert.Equal(before + 400, me.Value("character", "karma"));
+        Assert.Empty(me.Mails);
+    }
+
     [Fact]
     public void ReceiveAllTakesEveryGift()
     {

@@ -95,6 +95,49 @@ public class LobbyPopupTests
         }, WebNotice(), LoginBonus());
     }
 
+    /// <summary>
+    /// A new player who skips the tutorial comes to the lobby before the day's login bonus is taken (the lobby opens while
+    /// the tutorial value is still below 10): the menu's login bonus shows no day attended, and its close button closes it.
+    /// </summary>
+    [Fact]
+    public void TheLoginBonusWithNoDayAttendedYetCloses()
+    {
+        var idx = GameSession.Server.AddEvent(LoginBonus());
+        var id = GameSession.NewId();
+        Environment.SetEnvironmentVariable("GAME_TEST_FLAGS", "UseTutorialSkip");
+        try
+        {
+            using (var game = new GameSession(id))
+            {
+                foreach (var (shown, command) in new[] {
+                    ("btnNext", "click btnNext"), ("btnConfirm", "click btnConfirm"), ("btnAccept", "click btnAccept"),
+                    ("InputAvataName", "type InputAvataName New" + id.Substring(1, 4)), ("InputAvataName", "click prefLayoutCreateAvata(Clone)/btnNext"),
+                    ("\"OK\"", "click OK"), ("btnTirsha", "click btnTirsha"), ("prefLayoutCreateHoly(Clone)/btnOK", "click prefLayoutCreateHoly(Clone)/btnOK"),
+                    ("dlg_Root/OK", "click dlg_Root/OK"), ("flagChester", "wait 1"), ("flagChester", "click flagChester"),
+                    ("familyinfo/btnOK", "click familyinfo/btnOK"), ("btnSkipAll", "click btnSkipAll"),
+                    (Localization.Get("unitDTutorialPopup0"), "click \"" + Localization.Get("PE0451") + "\"") })
+                {
+                    game.WaitFor(shown);
+                    game.Do(command);
+                }
+                game.WaitFor("prefLayoutMain(Clone)");
+                game.Do("wait 5");
+                game.Do("click btnTotalMenu");
+                game.Do("click btnMenuLoginReward");
+                game.WaitFor("lbl_AttendingDay label \"0\"");
+                game.Do("wait 3");
+                game.Do("click btnLoginRewardClose");
+                game.Do("wait 3");
+                Assert.DoesNotContain("btnLoginRewardClose", game.Screen());
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_TEST_FLAGS", null);
+            GameSession.Server.RemoveEvent(idx);
+        }
+    }
+
     [Fact]
     public void ALevelGainedInTheLobbyShowsTheLevelUpBannerAfterTheLoginBonus()
     {
