@@ -337,20 +337,17 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		lblMyPoint.text = "0 P";
 		lblDesc.text = string.Empty;
 		lblTime.text = string.Empty;
-		GameObject[] array = rankObjects;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject rankObject in rankObjects)
 		{
-			gameObject.SetActive(value: false);
+			rankObject.SetActive(value: false);
 		}
-		UILabel[] array2 = paramLabels;
-		foreach (UILabel obj in array2)
+		foreach (UILabel paramLabel in paramLabels)
 		{
-			obj.text = string.Empty;
+			paramLabel.text = string.Empty;
 		}
-		UILabel[] array3 = valueLabels;
-		foreach (UILabel obj2 in array3)
+		foreach (UILabel valueLabel in valueLabels)
 		{
-			obj2.text = string.Empty;
+			valueLabel.text = string.Empty;
 		}
 	}
 
@@ -701,26 +698,22 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		leftBtn.SetActive(value: false);
 		rightBtn.SetActive(value: false);
 		lblTime.gameObject.SetActive(value: false);
-		string text = string.Empty;
-		SSL.HouseID hID = houseIDs[0];
-		string text2;
-		SSL.HouseID houseID = hID;
-		switch (houseID)
+		string leadHouseName = string.Empty;
+		switch (houseIDs[0])
 		{
 		case SSL.HouseID.Verus:
-			text = Localization.Get("T51C00I0000");
+			leadHouseName = Localization.Get("T51C00I0000");
 			break;
 		case SSL.HouseID.Chester:
-			text = Localization.Get("T51C00I0001");
+			leadHouseName = Localization.Get("T51C00I0001");
 			break;
 		case SSL.HouseID.Konrad:
-			text = Localization.Get("T51C00I0002");
+			leadHouseName = Localization.Get("T51C00I0002");
 			break;
 		}
-		text2 = string.Empty;
+		string phaseText = string.Empty;
 		SSL.OutpostStatus outpostStatus = sslProcess.I.dataSingle.GetOutpostStatus(outpostData);
-		SSL.OutpostStatus result = outpostStatus;
-		switch (result)
+		switch (outpostStatus)
 		{
 		case SSL.OutpostStatus.None:
 		case SSL.OutpostStatus.Lock:
@@ -729,8 +722,8 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		case SSL.OutpostStatus.Ing:
 			// Treats the log index as whole hours since the start, so log 12 counts as 43200
 			// seconds for the halfway test.
-			text2 = ((!IsPassHalf((double)curLogIdx * 60.0 * 60.0)) ? Localization.Get("unitDSoulRaidInfo034") : Localization.Get("unitDSoulRaidInfo033"));
-			lblDesc.text = ((totLogCount <= 0) ? Localization.Get("unitDSoulRaidInfo036") : string.Format(Localization.Get("unitDSoulRaidInfo032"), text, text2));
+			phaseText = ((!IsPassHalf((double)curLogIdx * 60.0 * 60.0)) ? Localization.Get("unitDSoulRaidInfo034") : Localization.Get("unitDSoulRaidInfo033"));
+			lblDesc.text = ((totLogCount <= 0) ? Localization.Get("unitDSoulRaidInfo036") : string.Format(Localization.Get("unitDSoulRaidInfo032"), leadHouseName, phaseText));
 			break;
 		case SSL.OutpostStatus.Checking:
 			lblDesc.text = Localization.Get("unitDSoulRaidInfo036");
@@ -740,11 +733,11 @@ public class unitDSoulRaidInfo : sslDialogUnit
 			// standing text.
 			if (curLogIdx == totLogCount)
 			{
-				lblDesc.text = string.Format(Localization.Get("unitDSoulRaidInfo035"), text);
+				lblDesc.text = string.Format(Localization.Get("unitDSoulRaidInfo035"), leadHouseName);
 				break;
 			}
-			text2 = ((!IsPassHalf((double)curLogIdx * 60.0 * 60.0)) ? Localization.Get("unitDSoulRaidInfo034") : Localization.Get("unitDSoulRaidInfo033"));
-			lblDesc.text = ((totLogCount <= 0) ? Localization.Get("unitDSoulRaidInfo036") : string.Format(Localization.Get("unitDSoulRaidInfo032"), text, text2));
+			phaseText = ((!IsPassHalf((double)curLogIdx * 60.0 * 60.0)) ? Localization.Get("unitDSoulRaidInfo034") : Localization.Get("unitDSoulRaidInfo033"));
+			lblDesc.text = ((totLogCount <= 0) ? Localization.Get("unitDSoulRaidInfo036") : string.Format(Localization.Get("unitDSoulRaidInfo032"), leadHouseName, phaseText));
 			break;
 		default:
 			lblDesc.text = Localization.Get("unitDSoulRaidInfo037");
@@ -774,17 +767,17 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		lblMyPoint.text = $"{userRaidPoint:##,###,##0} P";
 		// rankPageIdx only ever grows or shrinks by one, so it is normalised here before being
 		// used as the first index of the 3x3 table.
-		int num = GetRankPageIdx(rankPageIdx, 3);
+		int pageIdx = GetRankPageIdx(rankPageIdx, 3);
 		// Shows at most three rows, and never more than the smallest of the label and texture
 		// arrays.
-		int num2 = Mathf.Min(3, Mathf.Min(nicknameLabels.Length, Mathf.Min(pointLabels.Length, cardTextures.Length)));
-		for (int i = 0; i < num2; i++)
+		int rowCount = Mathf.Min(3, Mathf.Min(nicknameLabels.Length, Mathf.Min(pointLabels.Length, cardTextures.Length)));
+		for (int i = 0; i < rowCount; i++)
 		{
-			StartCoroutine(GetCardImg(rankInfoArray[num, i].leaderCardID, cardTextures[i]));
-			pointLabels[i].text = $"{rankInfoArray[num, i].Point:##,###,##0}";
-			nicknameLabels[i].text = rankInfoArray[num, i].NickName;
+			StartCoroutine(GetCardImg(rankInfoArray[pageIdx, i].leaderCardID, cardTextures[i]));
+			pointLabels[i].text = $"{rankInfoArray[pageIdx, i].Point:##,###,##0}";
+			nicknameLabels[i].text = rankInfoArray[pageIdx, i].NickName;
 			// A leader card ID of zero or less marks an empty rank slot, so that row is hidden.
-			if (rankInfoArray[num, i].leaderCardID > 0)
+			if (rankInfoArray[pageIdx, i].leaderCardID > 0)
 			{
 				rankObjects[i].SetActive(value: true);
 			}
@@ -795,7 +788,7 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		}
 		// The house name is looked up by the HouseID value of the page's first entry. Index 0 of
 		// houseNames is the entry used for value 0, and the three house names follow it.
-		lblCurHouseName.text = houseNames[(int)rankInfoArray[num, 0].houseID];
+		lblCurHouseName.text = houseNames[(int)rankInfoArray[pageIdx, 0].houseID];
 		isSettingRankUI = false;
 	}
 
