@@ -86,25 +86,23 @@ public class matineeArena : MonoBehaviour
   {
     sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(true);
     effect[2].SetActive(value: true);
-    int[] array = objNum;
-    foreach (int num in array)
+    foreach (int side in objNum)
     {
-      twpInfoPanel[num].from = strObj[num];
-      twpInfoPanel[num].to = endObj;
-      twpInfoPanel[num].enabled = true;
-      twpInfoPanel[num].ResetToBeginning();
+      twpInfoPanel[side].from = strObj[side];
+      twpInfoPanel[side].to = endObj;
+      twpInfoPanel[side].enabled = true;
+      twpInfoPanel[side].ResetToBeginning();
     }
     yield return new WaitForSeconds(delayTime[0]);
     instAnimObj.Play("action");
     sslProcess.I.Sound.Play_Sound(214);
     yield return new WaitForSeconds(delayTime[0]);
-    array = objNum;
-    foreach (int num2 in array)
+    foreach (int side in objNum)
     {
-      twpObjVs[num2].from = strObj[num2];
-      twpObjVs[num2].to = endObj;
-      twpObjVs[num2].enabled = true;
-      twpObjVs[num2].ResetToBeginning();
+      twpObjVs[side].from = strObj[side];
+      twpObjVs[side].to = endObj;
+      twpObjVs[side].enabled = true;
+      twpObjVs[side].ResetToBeginning();
     }
     instEffect[1] = NGUITools.AddChild(posRoot, effect[1]);
     if (instEffect[1] != null)
@@ -164,29 +162,26 @@ public class matineeArena : MonoBehaviour
     sslProcess.I.Sound.Play_Sound(222);
     yield return new WaitForSeconds(delayTime[1]);
     Destroy(instEffect[1]);
-    int[] array = objNum;
-    foreach (int num in array)
+    foreach (int side in objNum)
     {
-      twpObjVs[num].from = endObj;
-      twpObjVs[num].to = strObj[num];
-      twpObjVs[num].enabled = true;
-      twpObjVs[num].ResetToBeginning();
+      twpObjVs[side].from = endObj;
+      twpObjVs[side].to = strObj[side];
+      twpObjVs[side].enabled = true;
+      twpObjVs[side].ResetToBeginning();
     }
     yield return new WaitForSeconds(delayTime[1]);
-    array = objNum;
-    foreach (int num2 in array)
+    foreach (int side in objNum)
     {
-      twpInfoPanel[num2].from = endObj;
-      twpInfoPanel[num2].to = strObj[num2];
-      twpInfoPanel[num2].enabled = true;
-      twpInfoPanel[num2].ResetToBeginning();
+      twpInfoPanel[side].from = endObj;
+      twpInfoPanel[side].to = strObj[side];
+      twpInfoPanel[side].enabled = true;
+      twpInfoPanel[side].ResetToBeginning();
     }
     yield return new WaitForSeconds(delayTime[1]);
     effect[2].SetActive(value: false);
-    GameObject[] array2 = instAttackOrderEffect;
-    foreach (GameObject obj in array2)
+    foreach (GameObject orderEffect in instAttackOrderEffect)
     {
-      Destroy(obj);
+      Destroy(orderEffect);
     }
     nextAction?.Invoke();
     sslProcess.I.Layer.GetDialogAgent().Noti.SetBottomPuase(false);
