@@ -98,9 +98,9 @@ public class sslCheatKeyUnit : MonoBehaviour
 	/// </summary>
 	private bool DrawButton(int widthPartyID, string label)
 	{
-		int num = this.buttonCounter;
-		this.buttonCounter = num + 1;
-		if (num > 100)
+		int buttonIndex = this.buttonCounter;
+		this.buttonCounter = buttonIndex + 1;
+		if (buttonIndex > 100)
 		{
 			return false;
 		}
@@ -108,19 +108,19 @@ public class sslCheatKeyUnit : MonoBehaviour
 		{
 			this.buttonStack.Add(new List<bool>());
 		}
-		float num2 = (float)Screen.height / this.hParty;
+		float rowHeight = (float)Screen.height / this.hParty;
 		// Integer division: the screen width is truncated before it is converted to float.
-		float num3 = (float)(Screen.width / this.buttonStack.Count);
+		float columnWidth = (float)(Screen.width / this.buttonStack.Count);
 		this.buttonStack[widthPartyID].Add(true);
 		if (this.buttonStack.Count < 4)
 		{
-			num3 = (float)(Screen.width / 4);
+			columnWidth = (float)(Screen.width / 4);
 		}
 		if (!this.cheatSwitch || (this.buttonStack.Count == 1 && this.buttonStack[0].Count == 1))
 		{
-			num3 = (float)(Screen.width / 12);
+			columnWidth = (float)(Screen.width / 12);
 		}
-		return GUI.Button(new Rect((float)widthPartyID * num3, (float)(this.buttonStack[widthPartyID].Count - 1) * num2, num3, num2), label);
+		return GUI.Button(new Rect((float)widthPartyID * columnWidth, (float)(this.buttonStack[widthPartyID].Count - 1) * rowHeight, columnWidth, rowHeight), label);
 	}
 
 	private void DrawCommon()
@@ -188,22 +188,22 @@ public class sslCheatKeyUnit : MonoBehaviour
 		}
 		if (this.DrawButton(1, "RaidListCount" + sslProcess.I.dataLocal.TickerMessage_OpenRaidCount))
 		{
-			int num = sslProcess.I.dataLocal.TickerMessage_OpenRaidCount;
+			int raidCount = sslProcess.I.dataLocal.TickerMessage_OpenRaidCount;
 			// The count runs 0 to 10 and then wraps back to 0.
-			num = ((num + 1 <= 10) ? (num + 1) : 0);
-			sslProcess.I.dataLocal.TickerMessage_OpenRaidCount = num;
+			raidCount = ((raidCount + 1 <= 10) ? (raidCount + 1) : 0);
+			sslProcess.I.dataLocal.TickerMessage_OpenRaidCount = raidCount;
 			base.StartCoroutine(layoutMain.CreateRaidBanner());
 		}
 		if (this.DrawButton(1, "OutpostCount" + sslProcess.I.dataLocal.TickerMessage_OpenOutpostCount))
 		{
-			int num2 = sslProcess.I.dataLocal.TickerMessage_OpenOutpostCount;
-			num2 = ((num2 + 1 <= 10) ? (num2 + 1) : 0);
-			sslProcess.I.dataLocal.TickerMessage_OpenOutpostCount = num2;
+			int outpostCount = sslProcess.I.dataLocal.TickerMessage_OpenOutpostCount;
+			outpostCount = ((outpostCount + 1 <= 10) ? (outpostCount + 1) : 0);
+			sslProcess.I.dataLocal.TickerMessage_OpenOutpostCount = outpostCount;
 			base.StartCoroutine(layoutMain.CreateRaidBanner());
 		}
 		if (this.DrawButton(1, "GuerrillaClear"))
 		{
-			List<CT_DungeonInfos.Row> list = CT_DungeonInfos.I.Finds<CT_DungeonInfos.Row>("LandMarkID", GuerrillaStatic.GetGuerrileInfo().LandMarkID);
+			CT_DungeonInfos.I.Finds<CT_DungeonInfos.Row>("LandMarkID", GuerrillaStatic.GetGuerrileInfo().LandMarkID);
 		}
 	}
 
