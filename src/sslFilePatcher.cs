@@ -37,21 +37,21 @@ public class sslFilePatcher
 			// Loops until all bytes are read or Read returns zero; a short file leaves trailing
 			// zero bytes in the array.
 			System.IO.FileStream fileStream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-			byte[] array = new byte[fileStream.Length];
-			int num = (int)fileStream.Length;
-			int num2 = 0;
-			while (num > 0)
+			byte[] bytes = new byte[fileStream.Length];
+			int remaining = (int)fileStream.Length;
+			int offset = 0;
+			while (remaining > 0)
 			{
-				int num3 = fileStream.Read(array, num2, num);
-				if (num3 == 0)
+				int readCount = fileStream.Read(bytes, offset, remaining);
+				if (readCount == 0)
 				{
 					break;
 				}
-				num2 += num3;
-				num -= num3;
+				offset += readCount;
+				remaining -= readCount;
 			}
 			fileStream.Close();
-			return array;
+			return bytes;
 		}
 		return null;
 	}
