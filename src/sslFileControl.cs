@@ -39,22 +39,22 @@ public class sslFileControl
 			// Reads in a loop because Read may return fewer bytes than asked; a zero return stops
 			// early, leaving the rest of the array zeroed.
 			FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
-			byte[] array = new byte[fileStream.Length];
+			byte[] bytes = new byte[fileStream.Length];
 			// The length is cast to int, so files over int.MaxValue bytes are not handled here.
-			int num = (int)fileStream.Length;
-			int num2 = 0;
-			while (num > 0)
+			int remaining = (int)fileStream.Length;
+			int offset = 0;
+			while (remaining > 0)
 			{
-				int num3 = fileStream.Read(array, num2, num);
-				if (num3 == 0)
+				int readCount = fileStream.Read(bytes, offset, remaining);
+				if (readCount == 0)
 				{
 					break;
 				}
-				num2 += num3;
-				num -= num3;
+				offset += readCount;
+				remaining -= readCount;
 			}
 			fileStream.Close();
-			return array;
+			return bytes;
 		}
 		return null;
 	}
