@@ -302,12 +302,10 @@ public class layoutBattle : sslLayoutUnit
 		{
 			yield break;
 		}
-		GameObject[] array = spawn3DPos;
-		foreach (GameObject rot in array)
+		foreach (GameObject spawnPos in spawn3DPos)
 		{
-			objectRotation[] rots = rot.GetComponentsInChildren<objectRotation>();
-			objectRotation[] array2 = rots;
-			foreach (objectRotation scriptrot in array2)
+			objectRotation[] rots = spawnPos.GetComponentsInChildren<objectRotation>();
+			foreach (objectRotation scriptrot in rots)
 			{
 				scriptrot.enabled = false;
 			}
@@ -425,12 +423,10 @@ public class layoutBattle : sslLayoutUnit
 	{
 		btnSkip.gameObject.SetActive(false);
 		btnCamera.gameObject.SetActive(false);
-		GameObject[] array = spawn3DPos;
-		foreach (GameObject rot in array)
+		foreach (GameObject spawnPos in spawn3DPos)
 		{
-			objectRotation[] rots = rot.GetComponentsInChildren<objectRotation>();
-			objectRotation[] array2 = rots;
-			foreach (objectRotation scriptrot in array2)
+			objectRotation[] rots = spawnPos.GetComponentsInChildren<objectRotation>();
+			foreach (objectRotation scriptrot in rots)
 			{
 				scriptrot.enabled = true;
 			}
