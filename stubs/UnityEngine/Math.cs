@@ -478,11 +478,11 @@ namespace UnityEngine
         public static float SmoothDamp(float c, float target, ref float vel, float smoothTime) => SmoothDamp(c, target, ref vel, smoothTime, float.PositiveInfinity, Time.deltaTime);
         public static float SmoothDamp(float c, float target, ref float vel, float smoothTime, float maxSpeed, float dt)
         {
-            smoothTime = Math.Max(0.0001f, smoothTime); float num = 2f / smoothTime, num2 = num * dt, num3 = 1f / (1f + num2 + 0.48f * num2 * num2 + 0.235f * num2 * num2 * num2);
-            float num4 = c - target, num5 = target, max = maxSpeed * smoothTime; num4 = Clamp(num4, -max, max); target = c - num4;
-            float num7 = (vel + num * num4) * dt; vel = (vel - num * num7) * num3; float num8 = target + (num4 + num7) * num3;
-            if (num5 - c > 0f == num8 > num5) { num8 = num5; vel = (num8 - num5) / dt; }
-            return num8;
+            smoothTime = Math.Max(0.0001f, smoothTime); float omega = 2f / smoothTime, x = omega * dt, exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            float change = c - target, originalTo = target, max = maxSpeed * smoothTime; change = Clamp(change, -max, max); target = c - change;
+            float step = (vel + omega * change) * dt; vel = (vel - omega * step) * exp; float output = target + (change + step) * exp;
+            if (originalTo - c > 0f == output > originalTo) { output = originalTo; vel = (output - originalTo) / dt; }
+            return output;
         }
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
         public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
