@@ -3,7 +3,7 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary> Cards and decks (issue 16): deck edit, enchant, sell, evolve, card details, card box. </summary>
+/// <summary> Cards and decks: deck edit, enchant, sell, evolve, card details, card box. </summary>
 public class CardsTests
 {
     /// <summary> A registered player given these extra cards (CardIDs) through the server, in the lobby. </summary>

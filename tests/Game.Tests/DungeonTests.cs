@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary> Dungeons (issue 13): the weekday dungeon, the high dungeon, the battle list, the mini game, a dungeon's story. </summary>
+/// <summary> Dungeons: the weekday dungeon, the high dungeon, the battle list, the mini game, a dungeon's story. </summary>
 public class DungeonTests
 {
     static void WorldMap(GameSession game)

@@ -3,7 +3,7 @@ using Dorvaria.Japan;
 using GameServerStandIn;
 using Xunit;
 
-/// <summary> Gacha, shop and economy (issue 17), driven from the lobby's menu. </summary>
+/// <summary> Gacha, shop and economy, driven from the lobby's menu. </summary>
 public class EconomyTests
 {
     static Account Me() { return GameSession.Server.State.Accounts.First(a => a.MID == DB_Account.I.MID); }

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary> Exploration (issue 13): the world map, entering a dungeon, the dice. </summary>
+/// <summary> Exploration: the world map, entering a dungeon, the dice. </summary>
 public class ExplorationTests
 {
     static void EnterForestPath(GameSession game)

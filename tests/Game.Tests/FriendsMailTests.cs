@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary> Friends, helpers and mail between two accounts of the server stand-in (issue 19). </summary>
+/// <summary> Friends, helpers and mail between two accounts of the server stand-in. </summary>
 public class FriendsMailTests
 {
     /// <summary> A registered account that has played once (its first deck made at login). </summary>

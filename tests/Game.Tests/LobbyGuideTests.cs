@@ -2,7 +2,7 @@ using System;
 using Dorvaria.Japan;
 using Xunit;
 
-/// <summary> Lobby menus, status bars, automatic popups and guide pages (issue 12). </summary>
+/// <summary> Lobby menus, status bars, automatic popups and guide pages. </summary>
 public class LobbyGuideTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using Dorvaria.Japan;
 using Xunit;
 
 /// <summary>
-/// The lobby's automatic popups (sslSuddenDialogManager), notices and web pages, and the Ki bar (issue 12).
+/// The lobby's automatic popups (sslSuddenDialogManager), notices and web pages, and the Ki bar.
 /// The events they need are scheduled on the server for the test only (the built-in list has none).
 /// </summary>
 public class LobbyPopupTests

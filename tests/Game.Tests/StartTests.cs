@@ -38,7 +38,7 @@ public class StartTests
             game.Do("click prefLayoutCreateAvata(Clone)/btnNext");
             game.WaitFor("\"OK\"");
             game.Do("click OK");
-            game.WaitFor("prefLayoutCreateHoly");     // the tutorial goes on to the guardian (issue 11)
+            game.WaitFor("prefLayoutCreateHoly");     // the tutorial goes on to the guardian
             game.WaitFor("btnTirsha");
             Assert.DoesNotContain("[Error]", game.Log.ToString());
             Assert.Equal("Hero" + id.Substring(1, 4), GameSession.Server.State.ByAccount(id).Name);
