@@ -549,8 +549,7 @@ public class unitDSoulRaidInfo : sslDialogUnit
 		SSL.OutpostStatus outpostStatus = sslProcess.I.dataSingle.GetOutpostStatus(outpostData);
 		TimeSpan timeSpan = DB_Result.I.ServerTime - outpostData.StartDate;
 		int myRank = GetMyRank();
-		int num = myRank;
-		switch (num)
+		switch (myRank)
 		{
 		case 0:
 			if (outpostStatus == SSL.OutpostStatus.End)
@@ -623,7 +622,7 @@ public class unitDSoulRaidInfo : sslDialogUnit
 			lblBuffName.text = Localization.Get(row.BuffName);
 			sprBuffIcon.spriteName = row.BuffIcon;
 		}
-		BuffInfo[] array = new BuffInfo[5]
+		BuffInfo[] buffs = new BuffInfo[5]
 		{
 			new BuffInfo(BuffType.HP, outpostData.AddHPFloat),
 			new BuffInfo(BuffType.ATK, outpostData.AddATKFloat),
@@ -631,24 +630,24 @@ public class unitDSoulRaidInfo : sslDialogUnit
 			new BuffInfo(BuffType.CP, outpostData.AddCPFloat),
 			default(BuffInfo)
 		};
-		int num = 0;
+		int slot = 0;
 		// Fills label slots only for non-zero buffs and stops once either label array runs out.
 		// The empty fifth entry has a value of 0, so it is always skipped.
-		for (int i = 0; i < array.Length && num != paramLabels.Length && num != valueLabels.Length; i++)
+		for (int i = 0; i < buffs.Length && slot != paramLabels.Length && slot != valueLabels.Length; i++)
 		{
-			if (array[i].BuffValue != 0.0)
+			if (buffs[i].BuffValue != 0.0)
 			{
-				paramLabels[num].text = array[i].BuffParam;
-				if (array[i].BuffValue > 0.0)
+				paramLabels[slot].text = buffs[i].BuffParam;
+				if (buffs[i].BuffValue > 0.0)
 				{
 					// DEF uses different format strings from the other stats. Positive and
 					// negative values also have separate formats.
-					valueLabels[num].text = ((array[i].Type != BuffType.DEF) ? string.Format(Localization.Get("unitDSoulRaidInfo025"), array[i].BuffValue) : string.Format(Localization.Get("unitDSoulRaidInfo024"), array[i].BuffValue));
-					num++;
+					valueLabels[slot].text = ((buffs[i].Type != BuffType.DEF) ? string.Format(Localization.Get("unitDSoulRaidInfo025"), buffs[i].BuffValue) : string.Format(Localization.Get("unitDSoulRaidInfo024"), buffs[i].BuffValue));
+					slot++;
 					continue;
 				}
-				valueLabels[num].text = ((array[i].Type != BuffType.DEF) ? string.Format(Localization.Get("unitDSoulRaidInfo027"), array[i].BuffValue) : string.Format(Localization.Get("unitDSoulRaidInfo026"), array[i].BuffValue));
-				num++;
+				valueLabels[slot].text = ((buffs[i].Type != BuffType.DEF) ? string.Format(Localization.Get("unitDSoulRaidInfo027"), buffs[i].BuffValue) : string.Format(Localization.Get("unitDSoulRaidInfo026"), buffs[i].BuffValue));
+				slot++;
 			}
 		}
 	}
