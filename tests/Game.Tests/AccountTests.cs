@@ -2,7 +2,7 @@ using System;
 using Dorvaria.Japan;
 using Xunit;
 
-/// <summary> Issue 11: guardian and family, the tutorial, data succession, back-key quit, return to the title. </summary>
+/// <summary> Guardian and family, the tutorial, data succession, back-key quit, return to the title. </summary>
 public class AccountTests
 {
     /// <summary> A new id through welcome, terms and nickname to the guardian screen (tutorial scenario 2). </summary>

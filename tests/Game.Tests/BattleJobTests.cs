@@ -7,7 +7,7 @@ using SSL;
 using Xunit;
 using static Table.Enumerations;
 
-/// <summary> Issue 14: a dungeon fight from its encounter through the card battle to the result screen. </summary>
+/// <summary> A dungeon fight from its encounter through the card battle to the result screen. </summary>
 public class BattleJobTests
 {
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary> Issue 19, friends: a friend's profile and deck, denying a request, the recommended players. </summary>
+/// <summary> Friends: a friend's profile and deck, denying a request, the recommended players. </summary>
 public class FriendInfoTests
 {
     /// <summary> A registered account that has played once (its first deck made at login). </summary>

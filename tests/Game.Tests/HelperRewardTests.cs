@@ -3,7 +3,7 @@ using Dorvaria.Japan;
 using GameServerStandIn;
 using Xunit;
 
-/// <summary> Issue 19, helpers: the reward for a friend used as helper, taken on the friends screen. </summary>
+/// <summary> Helpers: the reward for a friend used as helper, taken on the friends screen. </summary>
 public class HelperRewardTests
 {
     /// <summary>

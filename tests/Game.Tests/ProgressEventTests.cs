@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary> Issue 18, continued: the collection-coin event, daily and season achievements, quest shortcuts, the profile's charm. </summary>
+/// <summary> The collection-coin event, daily and season achievements, quest shortcuts, the profile's charm. </summary>
 public class ProgressEventTests
 {
     [Fact]

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary> Issue 18: quests, achievements, collection and profile, driven from the lobby. </summary>
+/// <summary> Quests, achievements, collection and profile, driven from the lobby. </summary>
 public class ProgressTests
 {
     /// <summary> A registered player at level 2 (which "Newcomer" and Tina's first quest ask for), logged in, in the lobby. </summary>

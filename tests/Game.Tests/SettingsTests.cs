@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary> Issue 20: options, story replay and the developer tools, driven from the lobby. </summary>
+/// <summary> Options, story replay and the developer tools, driven from the lobby. </summary>
 public class SettingsTests
 {
     static void OpenOptions(GameSession game)

@@ -2,7 +2,7 @@ using System;
 using Dorvaria.Japan;
 using Xunit;
 
-/// <summary> The start and a new player reaching the lobby (issue: the start and the server). </summary>
+/// <summary> The start and a new player reaching the lobby. </summary>
 public class StartTests
 {
     [Fact]
