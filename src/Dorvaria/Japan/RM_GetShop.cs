@@ -23,7 +23,8 @@ namespace Dorvaria.Japan
         public string CallbackUrl = string.Empty;
         public string FinishPageUrl = string.Empty;
 
-        private Action pendingStampUpdate;
+        private DB_Shop requestedShop;
+        private DateTime requestServerTime;
 
         protected override void Awake()
         {
@@ -60,8 +61,7 @@ namespace Dorvaria.Japan
             DB_CashShop.I.FinishPageUrl = FinishPageUrl;
             DB_CashShop.I.CallbackUrl = CallbackUrl;
 
-            if (pendingStampUpdate != null) pendingStampUpdate();
-            pendingStampUpdate = null;
+            if (requestedShop != null) requestedShop.LastUpdateTime = requestServerTime;
 
             return true;
         }
@@ -87,7 +87,7 @@ namespace Dorvaria.Japan
             method.Method.OutObjects.Add(outobject1);
 
             var outobject2 = new xRemoteMethod.OutObjectInfo();
-            var requestTime = DB_Result.I.ServerTime;
+            method.requestServerTime = DB_Result.I.ServerTime;
 
             switch (Type)
             {
@@ -97,55 +97,55 @@ namespace Dorvaria.Japan
                     // The request takes the shop's old update time, and the shop's stamp is moved
                     // to the request's server time only once a successful response arrives.
                     method.LastUpdateTime = DB_CashShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_CashShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_CashShop.I;
                     break;
                 case "ItemShop":
                     outobject2.Object = DB_ItemShop.I.gameObject;
                     outobject2.Component = DB_ItemShop.I.GetType().Name;
                     method.LastUpdateTime = DB_ItemShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_ItemShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_ItemShop.I;
                     break;
                 case "BoxShop":
                     outobject2.Object = DB_BoxShop.I.gameObject;
                     outobject2.Component = DB_BoxShop.I.GetType().Name;
                     method.LastUpdateTime = DB_BoxShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_BoxShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_BoxShop.I;
                     break;
                 case "popshop":
                     outobject2.Object = DB_PopShop.I.gameObject;
                     outobject2.Component = DB_PopShop.I.GetType().Name;
                     method.LastUpdateTime = DB_PopShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_PopShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_PopShop.I;
                     break;
                 case "PlusOperShop":
                     outobject2.Object = DB_PlusOperShop.I.gameObject;
                     outobject2.Component = DB_PlusOperShop.I.GetType().Name;
                     method.LastUpdateTime = DB_PlusOperShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_PlusOperShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_PlusOperShop.I;
                     break;
                 case "DeckShop":
                     outobject2.Object = DB_DeckShop.I.gameObject;
                     outobject2.Component = DB_DeckShop.I.GetType().Name;
                     method.LastUpdateTime = DB_DeckShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_DeckShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_DeckShop.I;
                     break;
                 case "SoulstoneShop":
                     outobject2.Object = DB_SoulstoneShop.I.gameObject;
                     outobject2.Component = DB_SoulstoneShop.I.GetType().Name;
                     method.LastUpdateTime = DB_SoulstoneShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_SoulstoneShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_SoulstoneShop.I;
                     break;
                 case "CraftShop":
                     outobject2.Object = DB_CraftShop.I.gameObject;
                     outobject2.Component = DB_CraftShop.I.GetType().Name;
                     method.LastUpdateTime = DB_CraftShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_CraftShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_CraftShop.I;
                     break;
                 case "ApShop":
                     outobject2.Object = DB_APShop.I.gameObject;
                     outobject2.Component = DB_APShop.I.GetType().Name;
                     method.LastUpdateTime = DB_APShop.I.LastUpdateTime;
-                    method.pendingStampUpdate = () => DB_APShop.I.LastUpdateTime = requestTime;
+                    method.requestedShop = DB_APShop.I;
                     break;
             }
 
