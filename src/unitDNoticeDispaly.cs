@@ -784,14 +784,15 @@ public class unitDNoticeDispaly : sslDialogUnit {
         _goPopup.SetActive(true);
         // The hide list is stored as "date,idx,idx,…"; the date comes first so the next day's
         // check ignores old entries.
-        _sbToday.Append(DB_Result.I.ServerTime.ToShortDateString());
+        string today = DB_Result.I.ServerTime.ToShortDateString();
+        _sbToday.Append(today);
         _sbToday.Append(',');
 
         // Ids already hidden today are carried over so saving the list keeps them.
         List<string> saved = LocalDataManager.I.IsPopupNoticeToday().Split(',').ToList();
-        if (saved.Contains(DB_Result.I.ServerTime.ToShortDateString())) {
+        if (saved.Contains(today)) {
             foreach (string id in saved) {
-                if (!string.IsNullOrEmpty(id) && id != DB_Result.I.ServerTime.ToShortDateString()) {
+                if (!string.IsNullOrEmpty(id) && id != today) {
                     _sbToday.Append(id);
                     _sbToday.Append(',');
                 }
