@@ -64,4 +64,18 @@ public class StartTests
             Assert.DoesNotContain("[Error]", game.Log.ToString());
         }
     }
+
+    [Fact]
+    public void ABundleLoaderHangsEachEntrysAssetUnderItsTarget()
+    {
+        using (var game = new GameSession(GameSession.NewId()))
+        {
+            game.WaitFor("btnNext");
+            var target = new UnityEngine.GameObject("target");
+            var loaders = new UnityEngine.GameObject("loaders").AddComponent<Mosframe.AssetBundle.xAssetBundleLoaders>();
+            loaders.list.Add(new Mosframe.AssetBundle.xAssetBundleLoaders.DownloadInfo { assetName = "prefElementalArius", target = target });
+            game.Do("wait 1");
+            Assert.NotNull(target.transform.Find("prefElementalArius"));
+        }
+    }
 }

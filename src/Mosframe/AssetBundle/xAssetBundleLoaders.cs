@@ -20,7 +20,7 @@ namespace Mosframe.AssetBundle {
 		/// <summary>
 		/// Waits for the manager, and when content is not served from Resources also for its
 		/// manifest and the cache. Only then does it attach a loader to each non-null target with
-		/// that entry's asset, path type, component and property. Entries with no target are
+		/// that entry's asset, path type, target, component and property. Entries with no target are
 		/// skipped.
 		/// </summary>
 		private IEnumerator Start() {
@@ -45,6 +45,7 @@ namespace Mosframe.AssetBundle {
 						new xAssetBundleBehaviour.AssetLoadInfo {
 							name = info.assetName,
 							pathType = info.pathType,
+							target = info.target,
 							component = info.component,
 							property = info.property
 						}
