@@ -36,9 +36,9 @@ public class ctrlTitle_Item : sslControlUnit
         yield return StartCoroutine(base.Release());
     }
 
-    void Awake()
+    protected override void Awake()
     {
-
+        base.Awake();
     }
 
     /// <summary>

@@ -64,6 +64,7 @@ public class ProgressTests
 
             game.Do("click btnTitle");                  // "Newcomer", claimed at login, gave the title "Rookie"
             game.WaitFor("Rookie");
+            Assert.Contains(UnityEngine.Object.FindObjectOfType<ctrlTitle_Item>().fixedAssets, a => a.name == sslResourceManager.ATLAS_ICONS);   // the row's base Awake ran
             game.Do("click prefCtrlTitle_Item(Clone)");
             game.Do("click btnEquip");
             game.WaitFor("\u25b6Rookie");
