@@ -564,11 +564,11 @@ public class sslSoundManager : sslManager
 				break;
 			case SoundType.Effect:
 				soundClip = ((data._isBundle == true) ?
-					this.GetBundleAsset<AudioClip>(SSL.ePathT.SoundEffect, data._data.Name, true) : sslProcess.I.Resources.GetResSoundBG(data._data.Name));
+					this.GetBundleAsset<AudioClip>(SSL.ePathT.SoundEffect, data._data.Name, true) : sslProcess.I.Resources.GetResSoundEffect(data._data.Name));
 				break;
 			case SoundType.Voice:
 				soundClip = ((data._isBundle == true) ?
-					this.GetBundleAsset<AudioClip>(SSL.ePathT.SoundVoice, data._data.Name, true) : sslProcess.I.Resources.GetResSoundBG(data._data.Name));
+					this.GetBundleAsset<AudioClip>(SSL.ePathT.SoundVoice, data._data.Name, true) : sslProcess.I.Resources.GetResSoundVoice(data._data.Name));
 				break;
 			}
 			// A missing clip returns early with state still Ready and neither callback run;
