@@ -98,6 +98,10 @@ public class unitDMoviePlayerPopup : sslDialogUnit
             {
                 _movieTextAsset = GetBundleAsset<TextAsset>(ePathT.StreamingText, _movieData.moviefile, true);
             }
+            else
+            {
+                _movieTextAsset = Resources.Load<TextAsset>(sslProcess.I.path.GetResPath(ePathT.StreamingText, _movieData.moviefile));
+            }
 
             texMovie.source = _movieTextAsset;
             // A loop count of zero or less makes the texture loop by itself; a positive count is
