@@ -255,13 +255,16 @@ public class unitDTutorialPopup : sslDialogUnit
         {
 			// Server steps are chained so each runs only after the one before succeeds: save
 			// tutorial state, reload the user, then push the user. If any step fails, the local
-			// skip never runs and the game stays paused.
-			RM.SetTutorial(11, 10).RequestSuccess((RM_Base rm) =>
+			// skip does not run and the tutorial continues as on cancel.
+			RM.SetTutorial(11, 10).Request((RM_Base rm) =>
 			{
-				RM.GetUser(DB_Account.I.MID).RequestSuccess((RM_Base rm2) =>
+				if (rm.Method.ResultCode != 0) { MsgContinueTutorial(); return; }
+				RM.GetUser(DB_Account.I.MID).Request((RM_Base rm2) =>
 				{
-					RM.SetUser().RequestSuccess((RM_Base rm3) =>
+					if (rm2.Method.ResultCode != 0) { MsgContinueTutorial(); return; }
+					RM.SetUser().Request((RM_Base rm3) =>
 					{
+						if (rm3.Method.ResultCode != 0) { MsgContinueTutorial(); return; }
                         StartCoroutine(TutorialIndexSaveAndSkip());
                         return;
 					});

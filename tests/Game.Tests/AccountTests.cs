@@ -85,6 +85,30 @@ public class AccountTests
     }
 
     [Fact]
+    public void ASkipTheServerRefusesLetsTheTutorialGoOn()
+    {
+        var id = GameSession.NewId();
+        Environment.SetEnvironmentVariable("GAME_TEST_FLAGS", "UseTutorialSkip");
+        try
+        {
+            using (var game = NewPlayer(id))
+            {
+                ChooseGuardianAndFamily(game, id);
+                game.WaitFor("btnSkipAll");
+                game.Do("click btnSkipAll");
+                game.WaitFor(Localization.Get("unitDTutorialPopup0"));
+                GameSession.Server.Handle("login", "{\"Params\":{\"AccountID\":\"" + id + "\"}}");   // signed in on another device
+                game.Do("click \"" + Localization.Get("PE0451") + "\"");
+                game.WaitFor("Your session key is not valid");
+                Assert.Equal(1f, UnityEngine.Time.timeScale);      // not left frozen
+                Assert.False(sslProcess.I.Tutorial.TutorialPause);
+                Assert.NotEqual(10, GameSession.Server.State.ByAccount(id).Value("tutorial", "save"));
+            }
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_TEST_FLAGS", null); }
+    }
+
+    [Fact]
     public void TheGuardianScreenAsksNothingUntilAGuardianIsTouched()
     {
         using (var game = NewPlayer(GameSession.NewId()))
