@@ -180,13 +180,16 @@ public class sslSuddenDialogManager : sslManager
                 if (login.IsResult)
                 {
                     // The DailyReward entry is queued only after both server calls succeed;
-                    // ExecuteDialog waits on this flag so the reward is not skipped.
+                    // ExecuteDialog waits on this flag so the reward is not skipped, and a failed
+                    // call clears it so the other popups still show.
                     LoginRewardRequesting = true;
-                    RM.SetEvent(login.Idx, 1).RequestSuccess(delegate(RM_Base rm1)
+                    RM.SetEvent(login.Idx, 1).Request(delegate(RM_Base rm1)
 					{
-						RM.GetEventState(login.Idx).RequestSuccess(delegate(RM_Base rm2)
+						if (rm1.Method.ResultCode != 0) { LoginRewardRequesting = false; return; }
+						RM.GetEventState(login.Idx).Request(delegate(RM_Base rm2)
 						{
-							listSuddenPopupData.Add(new SuddenPopupData(eSuddenPopup.DailyReward));
+							if (rm2.Method.ResultCode == 0)
+								listSuddenPopupData.Add(new SuddenPopupData(eSuddenPopup.DailyReward));
 							LoginRewardRequesting = false;
 						});
 					});

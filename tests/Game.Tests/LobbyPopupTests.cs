@@ -95,6 +95,33 @@ public class LobbyPopupTests
         }, WebNotice(), LoginBonus());
     }
 
+    /// <summary> The login bonus ends on the server after the client read the events: its day is refused, the other popups still show. </summary>
+    [Fact]
+    public void ALoginBonusEndedWhileLoggingInLeavesTheOtherPopupsShowing()
+    {
+        var login = GameSession.Server.AddEvent(LoginBonus());
+        var ids = new[] { GameSession.Server.AddEvent(WebNotice()), GameSession.Server.AddEvent(NewcomerReward()) };
+        try
+        {
+            sslSuddenDialogManager.TodayNoticBanner = false;
+            var id = GameSession.NewId();
+            GameSession.Register(id, "P" + id.Substring(1, 6));
+            using (var game = new GameSession(id))
+            {
+                game.WaitFor("btnNext");
+                UnityEngine.UnityPlayer.ClickHandler(UnityEngine.UnityPlayer.FindTarget("btnNext"));
+                for (int i = 0; i < 3000 && DB_LoginReward.I.Count == 0; i++) UnityEngine.UnityPlayer.Step();
+                GameSession.Server.RemoveEvent(login);
+                game.WaitFor("The game data was not found.");
+                game.Do("click OK");
+                game.WaitFor("webview=");
+                game.Do("click btn_Close");
+                game.WaitFor("round label \"Day 1\"");
+            }
+        }
+        finally { GameSession.Server.RemoveEvent(login); foreach (var idx in ids) GameSession.Server.RemoveEvent(idx); }
+    }
+
     /// <summary>
     /// A new player who skips the tutorial comes to the lobby before the day's login bonus is taken (the lobby opens while
     /// the tutorial value is still below 10): the menu's login bonus shows no day attended, and its close button closes it.
