@@ -247,8 +247,9 @@ public class sslSuddenDialogManager : sslManager
             }
 		}
 		{
-            // Queued at most once per session and once per day on this device.
-            if (false == TodayNoticBanner && false == LocalDataManager.I.IsOpenedTodayNoticeBanner())
+            // Queued at most once per session and once per day on this device, and only while a
+            // web notice is there to show.
+            if (false == TodayNoticBanner && false == LocalDataManager.I.IsOpenedTodayNoticeBanner() && null != DB_WebNotification.O)
 			    listSuddenPopupData.Add( new SuddenPopupData( eSuddenPopup.WebBanner));
 		}
 	}

@@ -183,6 +183,17 @@ public class LobbyPopupTests
     }
 
     [Fact]
+    public void WithoutAWebNoticeTheLoginBonusAndTheLevelUpBannerShow()
+    {
+        WithEvents((game, id) =>
+        {
+            game.WaitFor("lbl_AttendingDay label \"1\"", 10);
+            game.Do("click btnLoginRewardClose");
+            game.WaitFor("btnLevelUpClose", 10);
+        }, LoginBonus("character,exp,20"));
+    }
+
+    [Fact]
     public void ANewcomerGetsTheDaysNewcomerRewardAfterTheWebNotice()
     {
         WithEvents((game, id) =>
