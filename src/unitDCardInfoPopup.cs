@@ -1002,6 +1002,7 @@ public class unitDCardInfoPopup : sslDialogUnit
 		currInventoryIdx	= selectCardIdx;
 		_caller				= caller;
 		_callerFunc			= func;
+		yCallback			= null;
 		// Cleared before the new card is read so LateUpdate stops updating the previous card.
 		isLimitedCard 		= false;
 		
@@ -1123,6 +1124,7 @@ public class unitDCardInfoPopup : sslDialogUnit
 		currInventoryIdx= 0;
 		_caller			= null;
 		_callerFunc		= string.Empty;
+		yCallback		= null;
 		isLimitedCard	= false;
 		
 		ClearControls();
