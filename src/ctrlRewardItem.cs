@@ -75,6 +75,7 @@ public class ctrlRewardItem : sslControlUnit {
 		valueLayer.SetActive (true);
 
 		switch (type) {
+		    case Table.Enumerations.RewardType.Dina:
 		    case Table.Enumerations.RewardType.Cash: valueIcon.spriteName = "Icon_Cash"; break;
 		    case Table.Enumerations.RewardType.Karma: valueIcon.spriteName = "Icon_Karma"; break;
             case Table.Enumerations.RewardType.Fame: valueIcon.spriteName = "Icon_Fame"; break;
@@ -368,8 +369,6 @@ public class ctrlRewardItem : sslControlUnit {
             case Table.Enumerations.RewardType.Karma:
             case Table.Enumerations.RewardType.Fame:
             case Table.Enumerations.RewardType.Exp:
-            // Dina goes through SetValue, but SetValue has no case for it, so the icon sprite is
-            // left unchanged.
             case Table.Enumerations.RewardType.Dina:
                 yield return StartCoroutine(SetValue(data.m_RewardType, data.m_Value));
                 break;

@@ -147,6 +147,25 @@ public class FriendsMailTests
         Assert.Empty(me.Mails);
     }
 
+    /// <summary> A dina gift opens with the dina (cash) icon beside its amount. </summary>
+    [Fact]
+    public void ADinaGiftOpensWithTheDinaIcon()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Din" + id.Substring(1, 4));
+        var me = Account(id);
+        Gift(me, 50);
+        me.Mails[0].Items[0].Kind = "dina";
+        using (var game = GameSession.LogIn(id))
+        {
+            game.Do("click btnMessenger");
+            game.WaitFor("list/0/Summary/lblSummary label \"Gift\"");
+            game.Do("click list/0/Summary/btnOpen");
+            game.WaitFor("prefCtrlRewardItem(Clone)/valueLayer/valueNumber label \"50\"");
+            Assert.Contains("prefCtrlRewardItem(Clone)/valueLayer/valueIcon sprite Icon_Cash", game.Screen());
+        }
+    }
+
     [Fact]
     public void ReceiveAllTakesEveryGift()
     {
