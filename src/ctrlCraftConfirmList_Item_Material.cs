@@ -114,10 +114,9 @@ public class ctrlCraftConfirmList_Item_Material : ctrlCraftConfirmList_Item
 	//----------------------------------------------------------------------------------------------------------
 	private IEnumerator SetThumbnail()
 	{
-		// Every item material is drawn from the single "Atlas_Thumbnail_Item1" atlas, whatever
-		// atlas the item row itself names.
-		yield return StartCoroutine( LoadBundle( ePathT.Atlas, "Atlas_Thumbnail_Item1", true ));
-		UIAtlas iconAtlas = GetBundleAsset<UIAtlas>( ePathT.Atlas, "Atlas_Thumbnail_Item1", true );
+		// The thumbnail is drawn from the atlas that the item row names.
+		yield return StartCoroutine( LoadBundle( ePathT.Atlas, _data.ItemInfo.Atlas, true ));
+		UIAtlas iconAtlas = GetBundleAsset<UIAtlas>( ePathT.Atlas, _data.ItemInfo.Atlas, true );
 		
 		// If the bundle fails to load, the sprite keeps the "none" placeholder set in Awake.
 		if( iconAtlas == null )
