@@ -46,8 +46,8 @@ public class ctrlShopPopup_DinaKarma : sslControlUnit
 		{
 			this._lblCost.text = string.Format("{0}{1:N}", paytype, this._payInfo.Price);
 		}
-		// The amount is the number of product entries in the offer, not a quantity field.
-		this._lblAmount.text = string.Format("x{0:N0}", this._exchangeInfosR.Attribute.Product.Count);
+		// The amount is the chosen product's quantity.
+		this._lblAmount.text = string.Format("x{0:N0}", this._productInfo.Count);
 		if (null != this._exchangeInfosR)
 		{
 			if (this._productInfo.FlagType > 0)
