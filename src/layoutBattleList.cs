@@ -1076,7 +1076,7 @@ public class layoutBattleList : sslLayoutUnit
             }
             else if (_SoulTab == RaidTabType.RaidEnd)
             {
-                ListCount = DB_ClosedSocialRaid.I.GetRaidResultData().Count;
+                ListCount = DB_ClosedOutpostRaid.I.GetRaidResultData().Count;
             }
         }
         // The label is shared by all three tabs, so it reflects only the tab whose count was just
@@ -1265,7 +1265,7 @@ public class layoutBattleList : sslLayoutUnit
             }
             else if (_SoulTab == RaidTabType.RaidEnd)
             {
-                ListCount = DB_ClosedSocialRaid.I.GetRaidResultData().Count;
+                ListCount = DB_ClosedOutpostRaid.I.GetRaidResultData().Count;
             }
         }
         if (ListCount > 0)

@@ -119,6 +119,31 @@ public class OutpostTests
         }
     }
 
+    /// <summary> The battle list's closed outpost raids: the list shows one, and its empty label stays hidden when the list scrolls. </summary>
+    [Fact]
+    public void ClosedOutpostRaidKeepsTheEmptyLabelHiddenWhileTheListScrolls()
+    {
+        Account me;
+        using (var game = InLobby(out me, InHouse3))
+        {
+            var info = Dorvaria.Japan.DB_RaidInfo.I.Find<Dorvaria.Japan.DB_RaidInfo.Row>("Name", "4006");
+            var closed = new Raid { Idx = GameSession.Server.State.NewIdx(), EventIdx = info.Idx, RaidType = "4006", HostMID = me.MID, State = 2, HP = 0, EndTime = System.DateTime.Now.AddHours(-1) };
+            closed.Members.Add(new RaidMember { MID = me.MID, Name = me.Name });
+            GameSession.Server.State.Raids.Add(closed);
+            game.Do("click btnAdventure");
+            game.Do("click btnAdventure_BattleList");
+            game.WaitFor("category_soul [click]");
+            game.Do("click category_soul");
+            game.Do("wait 2");
+            game.Do("click layerSoulList/tabs/RaidEnd");
+            game.WaitFor("soulGridItem/BattleSoulItem 0/");
+            Assert.DoesNotContain("text_empty", game.Screen());
+            UnityEngine.Object.FindObjectOfType<layoutBattleList>().OnMsg_ItemPosChange();   // what a scroll of the list sends (the stand-in has no drag)
+            game.Do("wait 1");
+            Assert.DoesNotContain("text_empty", game.Screen());
+        }
+    }
+
     /// <summary>
     /// The houses' shares of the outpost's points and each house's first ranker; the ranking lists the players of
     /// the house by their points, and the outposts' buffs.
