@@ -84,13 +84,13 @@ public class ctrlOutpostBattleList : sslControlUnit
         ClearOutpostRaidTable();
         bool wait = true;
         string type = _data.LandmarkID.ToString();
-        // The three lists are requested one after another, and the wait ends only when the closed
-        // list succeeds.
-        RM.GetCreatedRaidList(type).RequestSuccess((create) =>
+        // The three lists are requested one after another, and the wait ends when the closed list
+        // answers, whatever the result.
+        RM.GetCreatedRaidList(type).Request((create) =>
         {
-            RM.GetOpenedRaidList(type).RequestSuccess((open) =>
+            RM.GetOpenedRaidList(type).Request((open) =>
             {
-                RM.GetClosedRaidList(type).RequestSuccess((close) =>
+                RM.GetClosedRaidList(type).Request((close) =>
                     {
                         wait = false;
                     });
