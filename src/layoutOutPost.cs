@@ -264,11 +264,13 @@ public class layoutOutPost : sslLayoutUnit {
     {
         sslProcess.I.Sound.Play_Sound((int)Sound_Grp_KindOfTable.Commons, null, null);
         StartCoroutine(sslProcess.I.Layer.GetDialogAgent().LockDialog(eLoadingVis.Network, true));
+        StartCoroutine(IEnumSetMyRankingOK());
     }
 
     IEnumerator IEnumSetMyRankingOK()
     {
         yield return StartCoroutine(sslProcess.I.Layer.GetDialogAgent().Show(eDialogInst.OPInfoPopup, null, true));
+        sslProcess.I.Layer.GetDialogAgent().UnLockDialog(eLoadingVis.Network);
 
         Guid dialogInfoID = sslProcess.I.Layer.GetDialogAgent().GetLastID();
         unitDOPInfoPopup dialogInfo = sslProcess.I.Layer.GetDialogAgent().Find(dialogInfoID) as unitDOPInfoPopup;
