@@ -111,9 +111,9 @@ public class ctrlDungeon_FriendAddEvent : sslControlUnit {
 	public void NetSend_FriendSend() {
 		sslProcess.I.Sound.Play_Sound(108);
 
-		// The panel hides and input and auto exploration resume only when the request succeeds. If
-		// it fails, they stay paused.
-		Dorvaria.Japan.RM.AskFriend(this._data.SearchGID).RequestSuccess((Dorvaria.Japan.RM_Base rm) => {
+		// The panel hides and input and auto exploration resume when the request answers, whether
+		// the server accepts or refuses it.
+		Dorvaria.Japan.RM.AskFriend(this._data.SearchGID).Request((Dorvaria.Japan.RM_Base rm) => {
 			this.gameObject.SetActive(false);
 			sslProcess.I.GetInput.SetClickAllowAll();
 			if(AutoExplorationManager.I.TurnOnAuto){
