@@ -166,6 +166,28 @@ public class FriendsMailTests
         }
     }
 
+    /// <summary> A gift of a card and an item of one id, and of karma beside an item whose id is karma's kind number, opens as four entries. </summary>
+    [Fact]
+    public void RewardsOfTwoKindsWithOneIdOpenApart()
+    {
+        var id = GameSession.NewId();
+        GameSession.Register(id, "Same" + id.Substring(1, 4));
+        var me = Account(id);
+        Gift(me, 50);
+        me.Mails[0].Items.Add(new GameServerStandIn.RewardEntry { Kind = "card", ID = 1002, Count = 1 });
+        me.Mails[0].Items.Add(new GameServerStandIn.RewardEntry { Kind = "item", ID = 1002, Count = 2 });
+        me.Mails[0].Items.Add(new GameServerStandIn.RewardEntry { Kind = "item", ID = 3, Count = 1 });
+        using (var game = GameSession.LogIn(id))
+        {
+            game.Do("click btnMessenger");
+            game.WaitFor("list/0/Summary/lblSummary label \"Gift\"");
+            game.Do("click list/0/Summary/btnOpen");
+            var open = game.WaitFor("rootItem/1002/slotLayer/slotCount label \"x1\"");
+            Assert.Contains("valueLayer/valueNumber label \"50\"", open);
+            Assert.Contains("rootItem/prefCtrlRewardItem(Clone)#3", open);
+        }
+    }
+
     [Fact]
     public void ReceiveAllTakesEveryGift()
     {

@@ -236,18 +236,20 @@ namespace Dorvaria.Japan
                         
 					}
 
-					// Cards and items are keyed by RefID so repeats add up, for example item 7
-					// twice with counts 3 and 4 gives one entry of 7; a card and an item with the
-					// same RefID share one key.
+					// Cards and items are keyed by RefID and kind (RefID * 16 + kind, a key that no
+					// other kind's key below takes) so repeats add up, for example item 7 twice with
+					// counts 3 and 4 gives one entry of 7; a card and an item with the same RefID
+					// stay apart.
 					if (md.m_RewardType == global::Table.Enumerations.RewardType.Card || md.m_RewardType == global::Table.Enumerations.RewardType.Item)
 					{
-						if (rm.rewardList.ContainsKey(md.m_RefID))
+						int refKey = md.m_RefID * 16 + (int)md.m_RewardType;
+						if (rm.rewardList.ContainsKey(refKey))
 						{
-							rm.rewardList[md.m_RefID].m_Value += md.m_Value;
+							rm.rewardList[refKey].m_Value += md.m_Value;
 						}
 						else
 						{
-							rm.rewardList.Add(md.m_RefID, md);
+							rm.rewardList.Add(refKey, md);
 						}
 					}
 					else
