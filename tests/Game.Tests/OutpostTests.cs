@@ -90,7 +90,7 @@ public class OutpostTests
         }
     }
 
-    /// <summary> A player who already has an open outpost raid is refused another one (and keeps his soul stones); the battle list shows it. </summary>
+    /// <summary> A player who already has an open outpost raid is refused another one (and keeps his soul stones); the battle list shows it, of his house. </summary>
     [Fact]
     public void SecondOutpostRaidIsRefused()
     {
@@ -100,7 +100,7 @@ public class OutpostTests
             OpenOccupation(game);
             var info = Dorvaria.Japan.DB_RaidInfo.I.Find<Dorvaria.Japan.DB_RaidInfo.Row>("Name", "4006");
             var open = new Raid { Idx = GameSession.Server.State.NewIdx(), EventIdx = info.Idx, RaidType = "4006", HostMID = me.MID, Policy = 3, EndTime = System.DateTime.Now.AddHours(1) };
-            open.Members.Add(new RaidMember { MID = me.MID, Name = me.Name });
+            open.Members.Add(new RaidMember { MID = me.MID, Name = me.Name, HolyID = 1, HouseID = 3 });
             GameSession.Server.State.Raids.Add(open);
             game.Do("click btnCreate");
             game.WaitFor("btnSoulOK");
@@ -116,6 +116,7 @@ public class OutpostTests
             game.Do("click layerSoulList/tabs/MyRaid");
             game.WaitFor("BattleSoulItem 0/layerMain/inputMaker label \"Opened by " + me.Name + "\"");
             Assert.DoesNotContain("[Error]", game.Log.ToString());
+            Assert.Equal(3, Dorvaria.Japan.DB_Raid.GetRaidRoomData()[open.Idx].HouseID);   // the host's house, not his holy
         }
     }
 

@@ -114,8 +114,7 @@ namespace Dorvaria.Japan
                 rm.RaidID = EventIdx;
                 rm.RaidType = GetRaidType();
                 rm._OpenNN = Attribute.OwnerName;
-                // HouseID comes from OwnerHolyID, not OwnerHouseID.
-                rm.HouseID = Attribute.OwnerHolyID;
+                rm.HouseID = Attribute.OwnerHouseID;
                 rm.BossID = Attribute.EnemyID;
                 rm.BossLV = Attribute.EnemyLevel;
                 rm.BossHP = Attribute.EnemyCurHP.Value;
