@@ -135,6 +135,17 @@ public class EconomyTests
         }
     }
 
+    /// <summary> Each recharge table gives its own rule for the player's house (the server's: Ki every 180 s, soul stones every 10800 s). </summary>
+    [Fact]
+    public void EachRechargeTableGivesItsRuleForThePlayersHouse()
+    {
+        using (GameSession.InLobby())
+        {
+            Assert.Equal(180, DB_ChargeKi.I.GetChargingInfo().Time.Value);
+            Assert.Equal(10800, DB_ChargeSoul.I.GetChargingInfo().Time.Value);
+        }
+    }
+
     [Fact]
     public void TheInventoryUsesACardBoxExpansion()
     {

@@ -53,12 +53,11 @@ namespace Dorvaria.Japan
         }
 
 
-        public DB_Charge.Row GetChargingInfo()
+        public DB_Charge.Row.Attributes.CHARGEINFO GetChargingInfo()
         {
-            // Looks up the attribute field whose JSON name equals the player's house number, for
-            // example house 2 gives "2". It then casts that field to Row, but the fields are
-            // CHARGEINFO.
-            return ((xObject)O.Attribute)[DB_Character.O.House.Value.ToString()] as DB_Charge.Row;
+            // Looks up, in this table's row, the attribute field whose JSON name equals the
+            // player's house number, for example house 2 gives "2".
+            return ((xObject)((DB_Charge.Row)GetValueByIndex(0)).Attribute)[DB_Character.O.House.Value.ToString()] as DB_Charge.Row.Attributes.CHARGEINFO;
         }
 
 
