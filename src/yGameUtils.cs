@@ -172,9 +172,9 @@ public class yGameUtils : MonoBehaviour
 		int iplace = 1;
 		int iNumber = Number;
 
-		// Always runs at least once, so one- and two-digit numbers both count as two digits; for
-		// 7, Place 1 gives 0 and Place 2 gives 7.
-		while( true )
+		// iCount is the digit count less one, so iplace below is the leftmost digit's place
+		// value; for 7, Place 1 gives 7.
+		while( iNumber >= 10 )
 		{
 			++iCount;
 			iNumber /= 10;
