@@ -23,6 +23,7 @@ public class matineeElementalSetinelTileAni : MonoBehaviour {
 
 		StartCoroutine (updateTiling());
 		
+		// With the default 2×2 sheet the scale is (0.5, 0.5), so one cell shows at a time.
 		Vector2 size = new Vector2(1f / columns ,1f / rows);
 
 		if(rdr != null) {
